@@ -1,0 +1,30 @@
+using IXInterface.Constants;
+using Shared;
+
+namespace BrisaVex.UI.Views;
+
+/// <summary>
+/// Internally used to switch between UI and NanoVNA id sets
+/// </summary>
+readonly struct SequencerIdMap
+{ 
+    /// <summary>
+    /// Fields are readonly; build a new map to change any id.
+    /// </summary>
+    public readonly VectorId Vector;
+    public readonly VSourceId Vsource;
+    public readonly DEVID DevId;
+    public readonly ChName NameId;
+        
+    /// <summary>
+    /// Stores the four ids together without validation, so a mismatched combination passes through
+    /// unchanged.
+    /// </summary>
+    public SequencerIdMap(VectorId vec, VSourceId vsource, DEVID dev, ChName nameid)
+    {
+        Vector = vec;
+        Vsource = vsource;
+        DevId = dev;
+        NameId = nameid;
+    }
+}

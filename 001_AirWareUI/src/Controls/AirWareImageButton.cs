@@ -1,0 +1,26 @@
+using Android.Content;
+using Android.Util;
+using Android.Widget;
+using AndroidX.Core.Content;
+using AirWare.UI.Activity;
+
+namespace AirWare.UI.Controls
+{
+    /// <summary>
+    /// Image view that gets the button box background matching the current theme when it is
+    /// created.
+    /// </summary>
+    public class AirWareImageButton : ImageView
+    {
+
+        int _bkg;
+        Context _context;
+
+        public AirWareImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            _context = context;
+            _bkg = Globals.Theme == Theme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            this.SetBackgroundResource(_bkg);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace AirWare.UI.Util.Bluetooth
+{
+    /// <summary>
+    /// Has no fields or behaviour; its constructor does nothing.
+    /// </summary>
+    class BluetoothHandler
+    {
+        public BluetoothHandler()
+        {
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using IXInterface.Categories;
+using UseCases.LogAirFileCase;
+using Shared.DataStructures;
+using Android.App;
+using Android.OS;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Android.Content;
+using IXInterface.Model;
+using UseCase.Domain.Model;
+using AirWare.UI.BaseClass;
+using AirWare.UI.Controls;
+using AirWare.UI.Views.LogFileScrubbing;
+using AirWare.UI.Views.Adapters;
+using AirWare.UI.Util;
+using System.Threading;
+
+namespace AirWare.UI.Views
+{
+    [Activity(ScreenOrientation = Android.Content.PM.ScreenOrientation.Landscape, Exported = false)]
+    public class ChannelReverseActivity : AirWareActivity
+    {
+        private ChannelViewAdapter<ChannelReverseControl> _adapter;
+
+        private LinearLayout _topBarLayout;
+        private CustomGridLayout _gridLayout;
+        private bool _initialLayoutLoaded;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            //This activity finishes itself when the splash screen hasn't been opened yet. Just return and quit out of this function
+            if (!Globals.IsSplashStarted)
+            {
+                return;
+            }
+
+            SetContentView(Resource.Layout.ChannelReverseActivity);
+
+            _gridLayout = FindViewById<CustomGridLayout>(Resource.Id.ChannelGridView);
+            // Two columns: even channels show the left switch and odd channels the right one, so
+            // each switch sits on the outer side of its column.
+            _gridLayout.NumColumns = 2;
+            _adapter = new ChannelViewAdapter<ChannelReverseControl>(this, (context, channelNumber) => {
+                var control = new ChannelReverseControl(context, channelNumber);
+                if (channelNumber % 2 == 0)
+                {
+                    control.ShowLeftSwitch();
+                }
+                else
+                {
+                    control.ShowRightSwitch();
+                }
+                return control;
+            });
+            _gridLayout.Adapter = _adapter;
+
+            var bkgColorID = (int)Globals.Theme == 0 ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+            _topBarLayout = FindViewById<LinearLayout>(Resource.Id.TopBarLayout);
+            _topBarLayout.SetBackgroundResource(bkgColorID);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            _adapter?.Destroy();
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            _adapter.Pause();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            _adapter.Resume();
+
+            // The grid is built only on the first resume. When async layout is supported, the
+            // reload runs on a pool thread.
+            if (!_initialLayoutLoaded)
+            {
+                if (Globals.Features.AsyncLayoutSupported)
+                {
+                    ThreadPool.QueueUserWorkItem(o => LoadLayoutAsync(true));
+                }
+                else
+                {
+                    LoadLayoutAsync(false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Marks the layout as loaded only after ReloadViewsAsync returns, so a resume before then
+        /// can queue another load.
+        /// </summary>
+        protected void LoadLayoutAsync(bool isAsync)
+        {
+            _gridLayout.ReloadViewsAsync(isAsync);
+            _initialLayoutLoaded = true;
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using ModelLib;
+using System.Collections.Generic;
+using IXInterface.Constants;
+using AirWare.UI;
+using Shared;
+using Shared.ViewModels;
+
+namespace IX20App
+{
+	/// <summary>
+	/// Feature flags read by the shared UI. Nothing here sets them, so they stay false, 0 or null
+	/// until assigned.
+	/// </summary>
+	public class IX20AppFeatures : IAppFeatures
+	{
+		public byte ProductCode { get; set; }
+		public string ProductURL { get; set; }
+		public int MaxChannelsSupported { get; set; }
+		public int MaxChannelsDisplayed { get; set; }
+		public int NumSequencersDisplayed { get; set; }
+		public int NumPMixesDisplayed { get; set; }
+		public int NumCurvablePMixes { get; set; }
+		public bool XPlusSupported { get; set; }
+		public bool PMixCurvePerSwitchSupported { get; set; }
+		public bool OtfSupported { get; set; }
+		public bool MultiEngineSupported { get; set; }
+		public bool HorizontalTrimsSupported { get; set; }
+		public bool MyListSupported { get; set; }
+		public bool MenuAutoPopulateSupported { get; set; }
+
+		/// <summary>
+		/// Import and export format switches.
+		/// </summary>
+		public bool LegacySOLLAZAExportSupported { get; set; }
+		public bool iSOLLAZA_v1_ImportSupported { get; set; }
+		public bool NSPM_ImportSupported { get; set; }
+
+		public bool CameraSupported { get; set; }
+		public string Generator { get; set; }
+		public bool TelemetryGaugesSupported { get; set; }
+		public bool HasTouchEvents { get; set; }
+		public bool TelemetryServiceSupported { get; set; }
+		public bool ConfigurablePowerButtonSupported { get; set; }
+		public bool AdvancedModelRecoverySupported { get; set; }
+		public bool CanardTailTypeSupported { get; set; }
+		public bool GaugeLayoutSecondRowSupported { get; set; }
+		public bool SmartGaugeSupported { get; set; }
+		public bool SmartDashboardSupported { get; set; }
+		public bool ExtendedFlightModesSupported { get; set; }
+		public bool ExtendedAssignedCurvesSupported { get; set; }
+		public bool DarkModeSupported { get; set; }
+		public bool SRXL2ThroughModufaceSupported { get; set; }
+		public bool ServoMode14at22Supported { get; set; }
+		public bool AileronSupportedOnFlapScreen { get; set; }
+		public bool MultiSpeedFlapsSupported { get; set; }
+		public bool OriginMixSupported { get; set; }
+		public bool AsyncLayoutSupported { get; set; }
+		public bool SmartDashboardCurvedGraphs { get; set; }
+		public bool UseSAFForImportExport { get; set; }
+		public bool SmartRxBatterySupported { get; set; }
+		public bool HelpFeatureSupported { get; set; }
+
+
+		/// <summary>
+		/// Null until assigned.
+		/// </summary>
+		public DEVID[] AvailableInputs { get; set; }
+
+        private Dictionary<MenuActivityID, int> _pageNumMap;
+        
+        /// <summary>
+        /// Returns -1 when no manual page is mapped for menuId.
+        /// </summary>
+        public int ManualPageForFeature(MenuActivityID menuId)
+        {
+            int id = -1;
+            if(_pageNumMap.ContainsKey(menuId))
+            {
+                id = _pageNumMap[menuId];
+            }
+            return id;
+        }
+	}
+}

@@ -1,0 +1,47 @@
+namespace ModelLib.Audio_Events
+{
+    /// <summary>
+    /// Tone played for a centre event on a given device.
+    /// </summary>
+    public class CenterTone : GenericReport
+    {
+        public IEvent AssociatedTone { get; set; }
+
+        public IContent ReportData { get; set; }
+
+        public CenterTone()
+        {
+            AssociatedTone = new IEvent();
+            ReportData = new IContent();
+        }
+
+        /// <summary>
+        /// EventId holds the device id cast to int, so the event matches on that device.
+        /// </summary>
+        public CenterTone(ValidEventType cENTERTONEEVENT, IXInterface.Constants.DEVID deviceId, WarningReportTypes tONE, string _textValue)
+        {
+            AssociatedTone = new IEvent();
+            ReportData = new IContent();
+
+            AssociatedTone.AssociatedEvent = cENTERTONEEVENT;
+            AssociatedTone.EventId = ((int)deviceId);
+            ReportData.type = tONE;
+            ReportData.data = _textValue;
+
+        }
+
+        /// <summary>
+        /// Carries IsSubscribed as well as Enable.
+        /// </summary>
+        public CenterTone Copy()
+        {
+            return new CenterTone()
+            {
+                AssociatedTone = this.AssociatedTone.Copy(),
+                ReportData = this.ReportData.Copy(),
+                Enable = this.Enable,
+                IsSubscribed = this.IsSubscribed
+            };
+        }
+    }
+}

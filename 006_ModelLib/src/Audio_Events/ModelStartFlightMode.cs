@@ -1,0 +1,22 @@
+namespace ModelLib.Audio_Events
+{
+    /// <summary>
+    /// Start-up check tied to a flight mode. It has no Copy method of its own.
+    /// </summary>
+    public class ModelStartFlightMode : GenericReport
+    {
+        public IEvent AssociatedFlightMode { get; set; }
+
+        public IContent FlightModeReports { get; set; }
+
+        public int FlightModeNumber { get; set; }
+
+        public string FlightModeDisplayName { get; set; }
+        public ModelStartFlightMode()
+        {
+            AssociatedFlightMode = new IEvent();
+            AssociatedFlightMode.EventId = 0;
+            FlightModeReports = new IContent();
+        }
+    }
+}

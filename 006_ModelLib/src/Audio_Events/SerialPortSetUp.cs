@@ -1,0 +1,13 @@
+namespace ModelLib.Audio_Events
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class SerialPortSetUp
+    {
+        public SerialPortSetUp()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace ModelLib.Audio_Events
+{
+    /// <summary>
+    /// TIMER1 is the default value.
+    /// </summary>
+    public enum TimerAlertsType
+    {
+        TIMER1,
+        TIMER2,
+        LAPTIMER
+    }
+}

@@ -1,0 +1,14 @@
+using Shared;
+using Newtonsoft.Json.Linq;
+
+namespace ModelLib.NSPM
+{
+    public class STRU_RHYTHM_TIMER
+    {
+        public string Serialize() { return "{}"; }
+        /// <summary>
+        /// Serialize returns an empty object; Deserialize reads nothing.
+        /// </summary>
+        public void Deserialize(JToken obj) { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared
+{
+    /// <summary>
+    /// Record asks for the whole field.
+    /// </summary>
+    public enum DigitalSubIds : byte
+    {
+        Record = 128
+    }
+}

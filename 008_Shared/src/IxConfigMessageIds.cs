@@ -1,0 +1,113 @@
+namespace Shared
+{
+    public enum VectorId
+    {
+        /// <summary>
+        /// Values are not contiguous: the low block counts up from zero, and the rest jump to
+        /// higher codes. Other code may depend on these numbers, so a member must not be
+        /// renumbered.
+        /// </summary>
+        Throttle = 0b000000,
+        Aileron  = 0b000001, // Aeleron
+        Elevator = 0b000010,
+        Rudder   = 0b000011,
+        Gear     = 0b000100,
+        Pitch    = 0b000101, // Collective
+        /// <summary>
+        /// Auxiliary1 has the same value as Pitch. Casting 0b000101 back to this enum can give
+        /// either name, and a switch cannot use both as separate cases.
+        /// </summary>
+        Auxiliary1 = 0b000101,
+        Auxiliary2 = 0b000110,
+        Auxiliary3 = 0b000111,
+        Auxiliary4 = 0b001000,
+        Auxiliary5 = 0b001001,
+        Auxiliary6 = 0b001010,
+        Auxiliary7 = 0b001011,
+
+        Flap           = 0b101001,
+        RightKnob      = 0b101011,
+        SliderA        = 0b101100,
+        SliderB        = 0b101101,
+        Spoiler        = 0b110010,
+        SwitchA        = 0b110110,
+        SwitchB        = 0b110111,
+        SwitchC        = 0b111000,
+        SwitchD        = 0b111001,
+        SwitchE        = 0b111010,
+        SwitchF        = 0b111011,
+        SwitchG        = 0b111100,
+        SwitchH        = 0b111101,
+        SwitchI        = 0b111110,
+        /// <summary>
+        /// From here the literals need more than six bits, and from Sequencer6B more than seven.
+        /// The enum is int-backed, so none of them are truncated.
+        /// </summary>
+        SwitchTrainer  = 0b1001100,
+        Sequencer1A    = 0b1110101,
+        Sequencer1B    = 0b1110110,
+        Sequencer2A    = 0b1110111,
+        Sequencer2B    = 0b1111000,
+        Sequencer3A    = 0b1111001,
+        Sequencer3B    = 0b1111010,
+        Sequencer4A    = 0b1111011,
+        Sequencer4B    = 0b1111100,
+        Sequencer5A    = 0b1111101,
+        Sequencer5B    = 0b1111110,
+        Sequencer6A    = 0b1111111,
+        Sequencer6B    = 0b10000000,
+        Sequencer7A    = 0b10000001,
+        Sequencer7B    = 0b10000010,
+        Sequencer8A    = 0b10000011,
+        Sequencer8B    = 0b10000100,
+        LeftTrim       = 0b10001001,
+        RightTrim      = 0b10001010,
+        FlightMode     = 0b10010100,
+    }
+
+    public enum VideoTxId : byte
+    {
+        Channel = 0x1,
+        Band    = 0x2,
+        Power   = 0x3,
+        RacePit = 0x4,
+        /// <summary>
+        /// Record is a flag-like high bit (0x80). The low values 1 to 4 select a setting.
+        /// </summary>
+        Record = 0x80
+    }
+    public enum VideoTxSubId : byte
+    {
+        Record = 0x80
+    }
+
+    public enum WingType
+    {
+        /// <summary>
+        /// Each Description holds two numbers joined by a hyphen, not display text. Code that reads
+        /// these attributes must split the string rather than show it.
+        /// </summary>
+        [global::System.ComponentModel.Description("2153-3698")]
+        Normal = 0,
+        [global::System.ComponentModel.Description("2154-3699")]
+        DualAil = 1,
+        [global::System.ComponentModel.Description("2155-3700")]
+        Flaperon = 2,
+        [global::System.ComponentModel.Description("2156-3701")]
+        OneAilOneFlap = 3,
+        [global::System.ComponentModel.Description("2157-3702")]
+        OneAilTwoFlap = 4,
+        [global::System.ComponentModel.Description("2158-3703")]
+        TwoAilOneFlap = 5,
+        [global::System.ComponentModel.Description("2159-18057")]
+        TwoAilTwoFlap = 6,  // ?302/315?
+        [global::System.ComponentModel.Description("2160-18056")]
+        Elevon = 7,
+        [global::System.ComponentModel.Description("2161-20278")]
+        ElevonB = 8,
+        [global::System.ComponentModel.Description("2162-21799")]
+        FourAil = 9,    // #307
+        [global::System.ComponentModel.Description("2163-22834")]
+        SixAil = 10,    // #318 / #321
+    }
+}

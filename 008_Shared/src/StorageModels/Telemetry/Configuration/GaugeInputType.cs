@@ -1,0 +1,78 @@
+namespace Shared.StorageModels.Telemetry.Configuration
+{
+    public enum GaugeInputType
+    {
+        /// <summary>
+        /// Apart from None, the values count up implicitly. Inserting a member shifts every later
+        /// number and breaks any stored gauge input, so new inputs go at the end.
+        /// </summary>
+        None                        = 0,
+        Airspeed_Airspeed           ,
+        Altitude_Altitude           ,
+        Amps_Current                ,
+        ESC_FET_Temperature         ,
+        ESC_Current                 ,
+        ESC_Volts                   ,
+        FP_mAh_Current_A            ,
+        FP_mAh_Temperature_A        ,
+        FP_mAh_Capacity_A           ,
+        G_Meter_X                   ,
+        G_Meter_Y                   ,
+        G_Meter_Z                   ,
+        JetCat_Pack_Volt            ,
+        JetCat_RPM                  ,
+        JetCat_Fuel_Flow_Rate       ,
+        JetCat_Rest_Fuel_Volume     ,
+        Lipo_14S_Volts              ,
+        Lipo_14S_Imbalance          ,
+        Lipo_6S_Volts               ,
+        Lipo_6S_Imbalance           ,
+        Lipo_6S_Temperature         ,
+        RX_mAh_Amps_A               ,
+        RX_mAh_Amps_B               ,
+        RX_mAh_Capacity_A           ,
+        RX_mAh_Capacity_B           ,
+        RX_mAh_Volts_A              ,
+        RX_mAh_Volts_B              ,
+        RPM_RPM                     ,
+        RXV_Volts                   ,
+        Temperature_Temperature     ,
+        PowerBox_Capacity_1         ,
+        PowerBox_Capacity_2         ,
+        PowerBox_Volt_1             ,
+        PowerBox_Volt_2             ,
+        Volts_Volts                 ,
+        Battery_1_Current           ,
+        Battery_1_Imbalance         ,
+        Battery_1_Temperature       ,
+        Battery_1_Voltage           ,
+        Battery_2_Current           ,
+        Battery_2_Imbalance         ,
+        Battery_2_Temperature       ,
+        Battery_2_Voltage           ,
+        /// <summary>
+        /// The _B inputs come after the Battery entries, not next to their _A partners, so A and B
+        /// sensors cannot be paired by adding 1.
+        /// </summary>
+        FP_mAh_Current_B            ,
+        FP_mAh_Temperature_B        ,
+        FP_mAh_Capacity_B           ,
+        Ground_Speed                ,
+        RXBattery_1_Current         ,
+        RXBattery_1_Imbalance       ,
+        RXBattery_1_Temperature     ,
+        RXBattery_1_Voltage         ,
+        RXBattery_2_Current         ,
+        RXBattery_2_Imbalance       ,
+        RXBattery_2_Temperature     ,
+        RXBattery_2_Voltage         ,
+        Battery_1_Percent           ,
+        Battery_2_Percent           ,
+        RXBattery_1_Percent         ,
+        RXBattery_2_Percent         ,
+        Battery_1_lowestCell        ,
+        Battery_2_lowestCell        ,
+        JetCat_Pump_Volt            ,
+        JetCat_EGT                  ,
+    }
+}

@@ -1,0 +1,17 @@
+namespace Shared.StorageModels.Telemetry.Configuration
+{
+    public enum GaugeType
+    {
+        /// <summary>
+        /// Values 1 to 6 are unused, and zero means no gauge.
+        /// </summary>
+        None            = 0,
+        Sweep_Gauge     = 7,
+        Upsweep_Gauge   = 8,
+        Bar_Gauge       = 9,
+
+        Quarter_Radial_Gauge = 10,
+        Full_Radial_Gauge    = 11,
+        Smart_Gauge          = 12
+    }
+}

@@ -1,0 +1,50 @@
+using System.ComponentModel;
+namespace Shared
+{
+    /// <summary>
+    /// Normal through DualEle use the same description strings as the first four TailType members.
+    /// </summary>
+    public enum SailPlaneTailType
+    {
+        [Description("4421-31002")]
+        Normal,
+        [Description("4422-31003")]
+        VTail,
+        [Description("4423-31004")]
+        VTailB,
+        [Description("4424-31005")]
+        DualEle
+
+    }
+
+    /// <summary>
+    /// Values are fixed and skip 2 to 4, so members cannot be renumbered.
+    /// </summary>
+    public enum SailPlaneWingType
+    {
+        [Description("2153-3698")]
+        Servo = 0,
+        [Description("2154-3699")]
+        DualAil = 1,
+        [Description("2158-3703")]
+        TwoAilOneFlap = 5,
+        [Description("2159-18057")]
+        TwoAilTwoFlap = 6,
+        [Description("2160-18056")]
+        FourAilTwoFlap = 7
+    }
+
+    /// <summary>
+    /// Values are implicit, starting with Normal = 0, so inserting a member shifts every later one.
+    /// </summary>
+    public enum SwashType
+    {
+        Normal,
+        SwashType2_180,
+        SwashType3_90,
+        SwashType3_120,
+        SwashType3_135,
+        SwashType3_140,
+        SwashType4_90
+    }
+}

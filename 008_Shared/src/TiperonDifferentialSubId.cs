@@ -1,0 +1,12 @@
+using Shared;
+
+namespace Shared
+{
+    /// <summary>
+    /// Record asks for the whole field.
+    /// </summary>
+    public enum TiperonDifferentialSubId : byte
+    {
+        Record = 128
+    }
+}

@@ -1,0 +1,11 @@
+using Shared;
+namespace Shared
+{
+    /// <summary>
+    /// Record asks for the whole field.
+    /// </summary>
+    public enum TrainerSubId : byte
+    {
+        Record = 128
+    }
+}
