@@ -1,0 +1,7 @@
+namespace Obderex.Toolbox.StorageInterfaces
+{
+    public interface IStorageProvider
+    {
+        IStorage GetStorage();
+    }
+}
