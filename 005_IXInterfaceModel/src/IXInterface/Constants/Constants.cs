@@ -725,4 +725,24 @@ namespace IXInterface.Constants
 		STEPPING_REPORTS,  //!< Stepping Annoucements	
 		TIMER,			   //!< Timer	
     }
+
+    /// <summary>
+    /// Processing state of the channel processor, sent and read as one byte in declaration order.
+    /// Unknown marks a state not read yet and is never sent.
+    /// </summary>
+    public enum ProcessingState
+    {
+        None = 0,
+        Halted,
+        OnAutoFrames,
+        Imported,
+        Normal,
+        RfSafe,
+        ProcessingIdle,
+        ProcessingActive,
+        CPPOLL,
+        CPDEFAULT,
+        PS_STOPPED,
+        Unknown,
+    }
 }
