@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using IXInterface.CPComms;
 
 namespace IXInterface.Constants
 {
@@ -141,7 +142,7 @@ namespace IXInterface.Constants
     /// <summary>
     /// Values start at 0 and follow declaration order, so Airplane is 0, Helicopter 1, Sailplane 2
     /// and Multirotor 3. Inserting or reordering a member would shift every later value and change
-    /// what a stored or sent number means.
+    /// what a stored or sent number means. The other spellings callers use are aliases.
     /// </summary>
     public enum ModelType
     {
@@ -153,12 +154,61 @@ namespace IXInterface.Constants
         Helicopter,              //!< Helicopter Model type.
         Sailplane,               //!< Sailplane Model type.
         Multirotor,              //!< Multi Rotor Model type.
+        NONE,                    //!< No model type.
+        CP,
+        INV_FIXED_WING,
+
+        /// <summary>
+        /// Other names callers use for the same types.
+        /// </summary>
+        ACRO = Airplane,
+        Acro = Airplane,
+        mdlAcro = Airplane,
+        AcroPlane = Airplane,
+        Acrobatic = Airplane,
+        Aircraft = Airplane,
+        Plane = Airplane,
+        PLANE = Airplane,
+        FWAirplane = Airplane,
+        F3A = Airplane,
+        FIXED_WING = Airplane,
+        PoweredFixedWing = Airplane,
+        Wing = Airplane,
+        HELI = Helicopter,
+        Heli = Helicopter,
+        heli = Helicopter,
+        mdlHeli = Helicopter,
+        HELICOPTER = Helicopter,
+        H = Helicopter,
+        ROTOR = Helicopter,
+        SAIL = Sailplane,
+        Sail = Sailplane,
+        mdlSail = Sailplane,
+        GLIDER = Sailplane,
+        Glider = Sailplane,
+        SAILPLANE = Sailplane,
+        S = Sailplane,
+        LAND = Sailplane,
+        GlidingFixedWing = Sailplane,
+        Foil = Sailplane,
+        MULTI = Multirotor,
+        Multi = Multirotor,
+        multi = Multirotor,
+        mdlMulti = Multirotor,
+        MultiRotor = Multirotor,
+        MULTICOPTER = Multirotor,
+        Rotory = Multirotor,
+        MultiEngine = Multirotor,
+        Mcast = Multirotor,
+        Unknown = NONE,
+        _NotSet = NONE,
     }
 
     /// <summary>
     /// Members after UNASSIGNED take implicit values in declaration order: THROTTLE_CURVE is 1,
     /// PMIX is 6, DUAL_RATE is 10, and MIX_SWASHPLATE is 46. Any new function must be appended at
-    /// the end, since inserting one shifts every later number.
+    /// the end, since inserting one shifts every later number. The other spellings callers use are
+    /// aliases of these.
     /// </summary>
     public enum OtfFunction
     {
@@ -216,6 +266,143 @@ namespace IXInterface.Constants
         FMDELAYS,					//!< FM Delay Function from the control process.
         SWASHPLATE,					//!< Swashplate Function from the control process.
         MIX_SWASHPLATE,				//!< Mix Swashplate Function from the control process.
+        OTF_TRIM_FUNCTION,
+        OTF_DR_OVERRIDE,
+        OTF_CTRL_ELEV_DOUBLE,
+        OTF_CTRL_AIL_DOUBLE,
+        OTF_CTRL_RUD_DOUBLE,
+        OTF_CTRL_Y1_OFFSET,
+        OTF_HELI_SWASH_AIL,
+        OTF_HELI_SWASH_ELEV,
+        OTF_HELI_SWASH_PITCH,
+        OTF_HELI_TAIL_OFFSET,
+        OTF_SAILPLANE_RUD_ELE_MIX,
+        StickMixOtPitchToPitch,
+        StickMixOtPitchToCollective,
+
+        /// <summary>
+        /// Other names callers use for the functions above.
+        /// </summary>
+        NotAssigned = UNASSIGNED,
+        OTF_HELI_THROTTLE_CURVE = THROTTLE_CURVE,
+        OTF_HELI_TAIL_CURVE = TAIL_CURVE,
+        OTF_HELI_PITCH_CURVE = HELI_PITCH_CURVE,
+        PMix = PMIX,
+        MixerRates = PMIX,
+        OTF_CTRL_Y2_OFFSET = PMIX,
+        EleFlp = ELE_FLP_MIX,
+        EFMIX = ELE_FLP_MIX,
+        OTF_ELEV_FLAP = ELE_FLP_MIX,
+        AilRud = AIL_RUD_MIX,
+        ARMIX = AIL_RUD_MIX,
+        OTF_AIL_RUD = AIL_RUD_MIX,
+        PmixCurveSelect = AIL_RUD_MIX,
+        CrowMix = CROW_MIX,
+        CRWMIX = CROW_MIX,
+        OTF_CROW_MIX = CROW_MIX,
+        DualRate = DUAL_RATE,
+        DRLO = DUAL_RATE,
+        OTF_CTRL_DUAL_RATE_HI = DUAL_RATE,
+        FNC_DRATES = DUAL_RATE,
+        Expo = EXPO,
+        DRHI = EXPO,
+        OTF_CTRL_DUAL_EXPO_HI = EXPO,
+        FNC_EXPO2 = EXPO,
+        RaeAileron = RAE_MIX_AILERON,
+        PFA_FP_L = RAE_MIX_AILERON,
+        OTF_RAE_CONTROL_RATIO_1 = RAE_MIX_AILERON,
+        RaeAileronLeft = RAE_MIX_ELEVATOR,
+        PFA_FP_R = RAE_MIX_ELEVATOR,
+        OTF_RAE_CONTROL_RATIO_2 = RAE_MIX_ELEVATOR,
+        FlpSysFlap = FLAP_SYS_FLAP,
+        PFA_FL_F = FLAP_SYS_FLAP,
+        OTF_FLAP_SYS_FLAP = FLAP_SYS_FLAP,
+        FlpSysElev = FLAP_SYS_ELEVATOR,
+        PFA_FL_L = FLAP_SYS_ELEVATOR,
+        OTF_FLAP_SYS_ELEV = FLAP_SYS_ELEVATOR,
+        WingTipTwist = FLAP_SYS_ELEVATOR,
+        FlpSysAil = FLAP_SYS_AILERON,
+        PFA_FL_R = FLAP_SYS_AILERON,
+        OTF_FLAP_SYS_AIL = FLAP_SYS_AILERON,
+        RudderOnly = FLAP_SYS_AILERON,
+        AcroDiff = ACRO_DIFFERENTIAL,
+        PFA_LDEF = ACRO_DIFFERENTIAL,
+        OTF_ACRO_DIFF = ACRO_DIFFERENTIAL,
+        ACRO_DEMAND = ACRO_DIFFERENTIAL,
+        Rudder = ACRO_RUD_DIFFERENTIAL,
+        PFA_LDEF_1 = ACRO_RUD_DIFFERENTIAL,
+        OTF_RUD_DIFF = ACRO_RUD_DIFFERENTIAL,
+        AsRudder = SAIL_RUD_DIFFERENTIAL,
+        PFA_LDEF_2 = SAIL_RUD_DIFFERENTIAL,
+        OTF_SAILPLANE_RUDDER_DIFF = SAIL_RUD_DIFFERENTIAL,
+        AsAil = SAIL_AIL_DIFFERENTIAL,
+        PFA_AIL_LDEF = SAIL_AIL_DIFFERENTIAL,
+        OTF_SAILPLANE_AILERON_DIFF = SAIL_AIL_DIFFERENTIAL,
+        ADL = SAIL_AIL_DIFFERENTIAL,
+        AsFlp = SAIL_FLAP_DIFFERENTIAL,
+        PFA_FLP_LDEF = SAIL_FLAP_DIFFERENTIAL,
+        OTF_SAILPLANE_FLAP_DIFF = SAIL_FLAP_DIFFERENTIAL,
+        FDL = SAIL_FLAP_DIFFERENTIAL,
+        AsTip = SAIL_TIP_DIFFERENTIAL,
+        PFA_TIP_LDEF = SAIL_TIP_DIFFERENTIAL,
+        OTF_SAILPLANE_TIP_DIFF = SAIL_TIP_DIFFERENTIAL,
+        TPL = SAIL_TIP_DIFFERENTIAL,
+        Gyro = GYRO_ACRO,
+        PFA_GEA = GYRO_ACRO,
+        OTF_GYRO_GAIN = GYRO_ACRO,
+        HeliGov = HELI_GOV,
+        PFA_GVR = HELI_GOV,
+        OTF_HELI_GOV_GAIN = HELI_GOV,
+        HeliGyro = HELI_GYRO,
+        PFA_GY = HELI_GYRO,
+        OTF_HELI_GYRO_GAIN = HELI_GYRO,
+        CamberFlap = CAMBER_PRESET_FLAP,
+        SOLLAZA_SRCF = CAMBER_PRESET_FLAP,
+        OTF_CAMBER_PRESET_FLAP = CAMBER_PRESET_FLAP,
+        Flap = CAMBER_PRESET_FLAP,
+        CamberFlaperon = CAMBER_PRESET_FLAPERON,
+        SOLLAZA_LCF = CAMBER_PRESET_FLAPERON,
+        OTF_CAMBER_PRESET_FLAPERON = CAMBER_PRESET_FLAPERON,
+        Flaperon = CAMBER_PRESET_FLAPERON,
+        CamberTiperon = CAMBER_PRESET_TIPERON,
+        SOLLAZA_RCF = CAMBER_PRESET_TIPERON,
+        OTF_CAMBER_PRESET_TIPERON = CAMBER_PRESET_TIPERON,
+        Tiperon = CAMBER_PRESET_TIPERON,
+        CamberElevator = CAMBER_PRESET_ELEVATOR,
+        SOLLAZA_SYR = CAMBER_PRESET_ELEVATOR,
+        OTF_CAMBER_PRESET_ELEVATOR = CAMBER_PRESET_ELEVATOR,
+        Elevator = CAMBER_PRESET_ELEVATOR,
+        CamberSysFlap = CAMBER_SYSTEM_FLAP,
+        SOLLAZA_CF_F = CAMBER_SYSTEM_FLAP,
+        OTF_CAMBER_SYS_FLAP = CAMBER_SYSTEM_FLAP,
+        Flaps = CAMBER_SYSTEM_FLAP,
+        CamberSysFlaperon = CAMBER_SYSTEM_FLAPERON,
+        SOLLAZA_CF_L = CAMBER_SYSTEM_FLAPERON,
+        OTF_CAMBER_SYS_FLAPERON = CAMBER_SYSTEM_FLAPERON,
+        CamberSysTiperon = CAMBER_SYSTEM_TIPERON,
+        SOLLAZA_CF_R = CAMBER_SYSTEM_TIPERON,
+        OTF_CAMBER_SYS_TIPERON = CAMBER_SYSTEM_TIPERON,
+        Tips = CAMBER_SYSTEM_TIPERON,
+        EleFlpFlap = SAIL_ELE_FLP_FLAP,
+        SOLLAZA_S_EFMIX = SAIL_ELE_FLP_FLAP,
+        OTF_ELE_FLP_FLAP = SAIL_ELE_FLP_FLAP,
+        MIX_FLAP = SAIL_ELE_FLP_FLAP,
+        EleFlpFlaperon = SAIL_ELE_FLP_FLAPERON,
+        SOLLAZA_EFMIX_L = SAIL_ELE_FLP_FLAPERON,
+        OTF_ELE_FLP_FLAPERON = SAIL_ELE_FLP_FLAPERON,
+        MIX_FLAPERON = SAIL_ELE_FLP_FLAPERON,
+        EleFlpTiperon = SAIL_ELE_FLP_TIPERON,
+        SOLLAZA_EFMIX_R = SAIL_ELE_FLP_TIPERON,
+        OTF_ELE_FLP_TIPERON = SAIL_ELE_FLP_TIPERON,
+        MIX_TIPERON = SAIL_ELE_FLP_TIPERON,
+        SailAr = SAIL_AIL_RUD,
+        SOLLAZA_SAMIX = SAIL_AIL_RUD,
+        OTF_SAILPLANE_AIL_RUD_MIX = SAIL_AIL_RUD,
+        AIL_2_RUD_POS = SAIL_AIL_RUD,
+        SailAf = SAIL_AIL_FLAP,
+        SOLLAZA_FAMIX = SAIL_AIL_FLAP,
+        OTF_SAILPLANE_AIL_FLP_MIX = SAIL_AIL_FLAP,
+        AIL_2_FLAP_POS = SAIL_AIL_FLAP,
     }
 
     /// <summary>
@@ -283,6 +470,56 @@ namespace IXInterface.Constants
         /// </summary>
         Qos636 = 0xFF,
         GPS = 0x0100,        //!< GPS
+        /// <summary>
+        /// Packet kinds callers name that the list above does not hold. They arrive as a kind byte,
+        /// so they take the free values from 0x60.
+        /// </summary>
+        RaceEvo = 0x60,
+        RaceEvoVario,
+        Unviersal,
+        UnvVario,
+        RcStatus,
+        TELEM_PCMPRM,
+        TELEM_I2CPRM,
+        /// <summary>
+        /// Sensor kinds and addresses only the telemetry configuration uses, numbered on from GPS.
+        /// </summary>
+        PT_VLB_IR12 = 0x0101,
+        PT_NULL,
+        PT_MAX_SPEED,
+        RxVOLT,
+        UNIVERSAL_ID,
+        kPT_UserDefinedFoursensor,
+        kPT_UserDefinedFoursensor_Addr,
+        ID_ADDR_TELEMETRY_TEMPERATURE_SENSOR_1,
+        ID_ADDR_TELEMETRY_TEXTGEN_SENSOR,
+        ID_ADDR_SENSOR,
+        UD2_Log,
+        UD3_Log,
+        /// <summary>
+        /// Other names callers use for the kinds above.
+        /// </summary>
+        TELEM_STATUS = RcStatus,
+        GpsLoc = Gps_loc,
+        TELEM_GPSLOC = Gps_loc,
+        GpsStat = Gps_stats,
+        TELEM_GPSSTAT = Gps_stats,
+        PT_EMPTY = Nodata,
+        ID_TEMPERATURE_SENSOR = Temperature,
+        PT_CURRENT = Amps,
+        PowerBox = Pbox,
+        ID_TEXTGEN_SENSOR = Textgen,
+        PT_GFORCE = Gmeter,
+        ID_TURBINE_SENSOR = Jetcat,
+        RxPACK = Rx_mah,
+        PT_GYROSCOPE = Gyro,
+        PT_ESC = Esc,
+        PINString = Alpha6,
+        PT_FLIGHT_BATTERY = Fp_mah,
+        TeleGauge6 = Lipomon,
+        PT_LIPO14CELL = Lipomon_14,
+        RPM = Rpm,
+        PT_GPS = GPS,
     }
 
 	/// <summary>
@@ -299,6 +536,8 @@ namespace IXInterface.Constants
 		P_Module    = 0x02,
 		TI_Module   = 0x03,
 		Legacy = 0x0F,
+		RADIOLINK_112D,
+		Ti_Module = TI_Module,
 	}
 
     /// <summary>
@@ -344,6 +583,15 @@ namespace IXInterface.Constants
         /// </summary>
         BadEraseAddress = -(20),            //!< Bad Address provided.
         BadWriteAddress = -(21),            //!< Bad Address provided.
+        /// <summary>
+        /// Other names callers use for the codes above.
+        /// </summary>
+        kNoError = Success,
+        NO_ERROR_0 = Success,
+        CONNECTION_ERROR_NEGATIVE_2 = NotIntialized,
+        kXmitTimeout = Timeout,
+        SIO_TIMEOUT = Timeout,
+        READ_TIMEOUT_EXCEEDED = Timeout,
     }
 
     /// <summary>
@@ -724,6 +972,41 @@ namespace IXInterface.Constants
 		CUSTOM_REPORTS,	   //!< Custom Annoucements	
 		STEPPING_REPORTS,  //!< Stepping Annoucements	
 		TIMER,			   //!< Timer	
+        /// <summary>
+        /// Other names callers use for the features above.
+        /// </summary>
+        PitCurve = PITCH_CURVE,
+        AilRudMix = AIL_RUD_MIX,
+        EleFlpMix = ELE_FLP_MIX,
+        FlapSystem = FLAP_SYSTEM,
+        RaeMix = RAE_MIX,
+        DifferentialThrow = DIFFERENTIAL,
+        RudderDifferential = RUD_DIFFERENTIAL,
+        Gyro = GYRO,
+        TailCurve = TAIL_CURVE,
+        Governor = GOVERNOR,
+        CyclicZero = CYCLIC,
+        Swashmix = SWASH_MIX,
+        FlapEleMix = FLP_ELE_MIX,
+        AileronDifferential = AIL_DIFFERENTIAL,
+        FlapDifferential = FLP_DIFFERENTIAL,
+        TipDifferential = TIP_DIFFERENTIAL,
+        CamberMix = CAMBER_SYSTEM,
+        CambMixOnly = CAMBER_PRESET,
+        AilFlapMix = AIL_FLP_MIX,
+        HeliGyro = MOTOR,
+        ThrottleCurve = THR_CURVE,
+        Crackroll = CRACKROLL,
+        ThrottleCut = THR_CUT,
+        ProgrammableMix = PMIX,
+        DualRate = DR_EXPO,
+        ServoRange = SERVO,
+        Sequencer = SEQUENCER,
+        AudioReport = SWITCH_REPORTS,
+        AudioSteppingReport = STEPPING_REPORTS,
+        AudioCustomReport = CUSTOM_REPORTS,
+        AudioTimer = TIMER,
+        CrowMix = CROW_MIX,
     }
 
     /// <summary>
@@ -744,5 +1027,190 @@ namespace IXInterface.Constants
         CPDEFAULT,
         PS_STOPPED,
         Unknown,
+    }
+
+    /// <summary>
+    /// The trims as audio events and trim click events number them (Shared Trim: Throttle is 1).
+    /// </summary>
+    public enum TRIMID
+    {
+        THROTTLE = 1,
+        AILERON,
+        ELEVATOR,
+        RUDDER,
+        LEFT_THUMB,
+        RIGHT_THUMB,
+        LEFT_UPDOWN,
+        RIGHT_UPDOWN,
+    }
+
+    public static class TrimSetupConstants
+    {
+        /// <summary>
+        /// [0] is no trim, [1] the full trim travel (max clicks times step size), and [2] on the
+        /// click limits the trim setup offers; the default 50 clicks of step 12 is [6].
+        /// </summary>
+        public static readonly int[] TrimLimit = { 0, 600, 5, 10, 20, 25, 50, 75, 100, 150, 200, 300 };
+    }
+
+    /// <summary>
+    /// Protocol of a bind. NOT_BOUND is zero, the state before any bind.
+    /// </summary>
+    public enum BindProtocol
+    {
+        NOT_BOUND = 0,
+        DSM2,
+        DSMX,
+        Proprietary,
+        DSM2xx = DSM2,
+    }
+
+    /// <summary>
+    /// Frame rate of a bind: 22 ms (45 Hz) or 11 ms (91 Hz) frames.
+    /// </summary>
+    public enum BindFrameRate
+    {
+        Fr45Hz = 0,
+        Fr91Hz,
+    }
+
+    /// <summary>
+    /// What a bind gives: its protocol and frame rate.
+    /// </summary>
+    public class BindType
+    {
+        public BindProtocol Protocol { get; set; }
+        public BindFrameRate FrameRate { get; set; }
+    }
+
+    /// <summary>
+    /// Result of a bind, numbered as the raw bind state: 2 is bound. Other raw states (0 boot, 1
+    /// binding) are not a success.
+    /// </summary>
+    public enum BindState
+    {
+        SUCCESS = 2,
+        BindingSuccess = SUCCESS,
+    }
+
+    /// <summary>
+    /// Trainer types, stored with the model and sent to the channel processor.
+    /// </summary>
+    public enum TrainerType
+    {
+        Inhibit = 0,
+        ProgrammableMaster,
+        PilotLinkMaster,
+        FPV,
+        PilotLinkSlave,
+        ReceiverInput,
+        None,
+        SimpleProcessor,
+        SimpleProcessorBtOnly,
+    }
+
+    /// <summary>
+    /// The trainer chip direction field: 1 while the trainer port is an input (slave).
+    /// </summary>
+    public static class TrainerDir
+    {
+        public static IFieldData FieldData()
+        {
+            return new FieldDataX
+            {
+                GroupId = (byte)GroupId.SG3_ID_TRAINER,
+                SubGroupId = (byte)SubGroupId.SG3_SUBID_TR_TRAINER_CHIP_DIRECTION
+            };
+        }
+    }
+
+    /// <summary>
+    /// Operating state of the channel processor as it reports it; 0 is neither state.
+    /// </summary>
+    public enum OpsState
+    {
+        FRONT_END = 1,
+        Trainer,
+    }
+
+    /// <summary>
+    /// Positions of a switch.
+    /// </summary>
+    public enum SwitchPos
+    {
+        POS_0 = 0,
+        POS_1,
+        POS_2,
+    }
+
+    /// <summary>
+    /// Points of a mix curve by index.
+    /// </summary>
+    public enum PMix
+    {
+        Y0 = 0,
+        Y2 = 2,
+    }
+
+    public static class OtfSelector
+    {
+        /// <summary>
+        /// The condition an on-the-fly adjustment has when nothing selects it.
+        /// </summary>
+        public const DEVID AlwaysOff = DEVID.DEV_OFF;
+    }
+
+    public static class AnalogInput
+    {
+        /// <summary>
+        /// No analog input: the zero device, which marks an unused mix.
+        /// </summary>
+        public const DEVID INH = DEVID.ID_INHIBIT;
+    }
+
+    /// <summary>
+    /// Devices with a fixed role: the default start-up warning is on the throttle stick.
+    /// </summary>
+    public enum GlobalDevices
+    {
+        FLIGHT_WARNING = DEVID.ID_THROTTLE_STICK,
+    }
+
+    public enum GyroType
+    {
+        Heading = 0,
+        Pitch,
+    }
+
+    /// <summary>
+    /// The sail motor (dual tail channel) condition: Off is the switch selector's off.
+    /// </summary>
+    public static class DualTailCh
+    {
+        public enum ConditionTypes
+        {
+            Off = DEVID.DEV_OFF,
+        }
+    }
+
+    public static class DEVID_Util
+    {
+        /// <summary>
+        /// The member name of a device id, or null for a value with no name.
+        /// </summary>
+        public static string IdName(this DEVID devId)
+        {
+            return Enum.GetName(typeof(DEVID), devId);
+        }
+
+        public static bool IsSwitch(DEVID devId)
+        {
+            return devId >= DEVID.ID_SWITCH_BASE && devId <= DEVID.ID_SWITCH_LAST;
+        }
+
+        public static bool IsAnalog(DEVID devId)
+        {
+            return devId >= DEVID.ID_ANALOG_BASE && devId <= DEVID.ID_ANALOG_LAST;
+        }
     }
 }
