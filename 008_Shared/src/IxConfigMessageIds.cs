@@ -63,6 +63,26 @@ namespace Shared
         LeftTrim       = 0b10001001,
         RightTrim      = 0b10001010,
         FlightMode     = 0b10010100,
+
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        AileronA2Ch = 149,
+        AileronB2Ch,
+        CamberA2Ch,
+        CamberAB2Ch,
+        ElevatorA2Ch,
+        ElevatorB2Ch,
+        FlapA2Ch,
+        FlapB2Ch,
+        MixA2Ch,
+        MixB2Ch,
+        RudderA2Ch,
+        RudderB2Ch,
+        TailPitchA2Ch,
+        TailPitchB2Ch,
+        ThrottleA2Ch,
+        ThrottleB2Ch
     }
 
     public enum VideoTxId : byte
@@ -109,5 +129,75 @@ namespace Shared
         FourAil = 9,    // #307
         [global::System.ComponentModel.Description("2163-22834")]
         SixAil = 10,    // #318 / #321
+
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        Aileron2 = 11,
+        Announniaca,
+        AutoFlaps,
+        Biwing,
+        Canard,
+        Conventional,
+        ConventionalFlap,
+        Delta,
+        DELTA_2_AIL,
+        Dual,
+        DualAileron,
+        Dualaileron,
+        DualAilerons,
+        DualAileronsFlap,
+        DualAileronsFlapAileron,
+        DualAileronsFlaperon,
+        DualAileronsFlaps,
+        DualFlaperons,
+        DualFlaperonsAileron,
+        DualFlaperonsFlap,
+        DualFlaperonsFlapAileron,
+        DualFlaperonsFlaps,
+        DualSplit,
+        DualSplitFlap,
+        DualSplitFlapHelper,
+        Flap2ail1,
+        Flap2Ail2,
+        Flap3ail1,
+        Flap3Ail2,
+        Flap4ail1,
+        Flaperon2,
+        Flyingwing,
+        Four_Aileron,
+        FourAileron,
+        FourAileron_Flaps,
+        ModelSailPlane2,
+        OneAileronOneFlap,
+        OneAileronTwoFlaps,
+        Quad,
+        Quadailerons,
+        QuadAilerons,
+        QuadaileronsNoElevFlaps,
+        QuadFlap,
+        QuadFlaps,
+        QuadFlapsHelper,
+        SailPlaneFourPlusAil,
+        SailPlaneSixPlusAil,
+        SailPlaneTwoPlusAil,
+        SelectableFlaps,
+        SixAileronOneFlap,
+        STANDARD_DELTA_W_ELEVON,
+        STANDARD_WING_DELTA,
+        Two_Aileron_Flaps,
+        TwoAileronOneFlap,
+        TwoAileronTwoFlaps,
+        WING_A1_2AIL_2FLAP,
+        WING_A1_2AIL_4FLAP,
+        WING_A1_2AIL_4FLAP_CH8,
+        WING_A1_2AIL_4FLAP_CH9,
+        WING_A1_2FLAP,
+        WING_A1_4AIL_2FLAP,
+        WING_A1_4AIL_4FLAP,
+        WING_A1_EXT_2AIL_4FLAP,
+        WING_A1_EXT_4AIL_4FLAP,
+        WingType_4Servo,
+        WingType_6Servo
     }
 }

@@ -10,7 +10,7 @@ namespace Shared
     /// </summary>
     public static class JUtils
     {
-        public static bool GetBoolean(JToken tok, bool defValue)
+        public static bool GetBoolean(this JToken tok, bool defValue)
         {
             if (tok == null) return defValue;
             bool val = defValue;
@@ -20,7 +20,7 @@ namespace Shared
             return val;
         }
 
-        public static uint GetUIntVal(JToken tok, uint defValue)
+        public static uint GetUIntVal(this JToken tok, uint defValue)
         {
             if (tok == null) return defValue;
             uint val = defValue;
@@ -30,7 +30,7 @@ namespace Shared
             return val;
         }
 
-        public static ulong GetUInt64Val(JToken tok, ulong defValue)
+        public static ulong GetUInt64Val(this JToken tok, ulong defValue)
         {
             if (tok == null) return defValue;
             ulong val = defValue;
@@ -39,7 +39,7 @@ namespace Shared
             return val;
         }
 
-        public static int GetIntVal(JToken tok, int defValue)
+        public static int GetIntVal(this JToken tok, int defValue)
         {
             if (tok == null) return defValue;
             int val = defValue;
@@ -48,7 +48,7 @@ namespace Shared
             return val;
         }
 
-        public static long GetLongVal(JToken tok, long defValue)
+        public static long GetLongVal(this JToken tok, long defValue)
         {
             if (tok == null) return defValue;
             long val = defValue;
@@ -57,7 +57,7 @@ namespace Shared
             return val;
         }
 
-        public static double GetDoubleVal(JToken tok, double defValue)
+        public static double GetDoubleVal(this JToken tok, double defValue)
         {
             if (tok == null) return defValue;
             double val = defValue;
@@ -70,7 +70,7 @@ namespace Shared
         /// Accepts only integers that name a defined ModelType; any other number keeps the default,
         /// so an unknown stored value never becomes an undefined enum.
         /// </summary>
-        public static ModelType GetModelType(JToken tok, ModelType defValue)
+        public static ModelType GetModelType(this JToken tok, ModelType defValue)
         {
             if (tok == null) return defValue;
             ModelType val = defValue;
@@ -86,7 +86,7 @@ namespace Shared
             return val;
         }
 
-        public static DEVID GetDevId(JToken tok, DEVID defValue = DEVID.DEVID_A)
+        public static DEVID GetDevId(this JToken tok, DEVID defValue = DEVID.DEVID_A)
         {
             if (tok == null) return defValue;
             DEVID val = defValue;
@@ -107,7 +107,7 @@ namespace Shared
         /// Same rule as GetDevId: only defined ChName values are accepted, otherwise the default is
         /// returned.
         /// </summary>
-        public static ChName GetChName(JToken tok, ChName defValue = ChName.ChannelA)
+        public static ChName GetChName(this JToken tok, ChName defValue = ChName.ChannelA)
         {
             if (tok == null) return defValue;
             ChName val = defValue;
@@ -126,7 +126,7 @@ namespace Shared
         /// <summary>
         /// Only defined VSourceId values are accepted; anything else returns the default.
         /// </summary>
-        public static VSourceId GetVSourceId(JToken tok, VSourceId defValue = VSourceId.V_Battery)
+        public static VSourceId GetVSourceId(this JToken tok, VSourceId defValue = VSourceId.V_Battery)
         {
             if (tok == null) return defValue;
             VSourceId val = defValue;
@@ -142,7 +142,7 @@ namespace Shared
             return val;
         }
 
-        public static string GetString(JToken tok, string defValue)
+        public static string GetString(this JToken tok, string defValue)
         {
             if (tok == null) return defValue;
             string val = defValue;

@@ -13,8 +13,16 @@ namespace Shared
         [Description("4423-31004")]
         VTailB,
         [Description("4424-31005")]
-        DualEle
+        DualEle,
 
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        Conventional = 4,
+        TwoElevator,
+        TwoServo,
+        TwoServoRh,
+        Unset
     }
 
     /// <summary>
@@ -31,7 +39,45 @@ namespace Shared
         [Description("2159-18057")]
         TwoAilTwoFlap = 6,
         [Description("2160-18056")]
-        FourAilTwoFlap = 7
+        FourAilTwoFlap = 7,
+
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        Camber_4Ail = 8,
+        Camber_Flaperon,
+        Camber_Tiperon,
+        Conventional,
+        Dual,
+        DualFlapAilMix,
+        DualFlapDual,
+        DualFlapFourAileron,
+        DualSplit,
+        FIVE_PLUS_AILRON,
+        Flap,
+        Flaperon,
+        FourAileron,
+        HStabWing,
+        One_Servo_Aileron,
+        Quad,
+        QuadFlap,
+        SailPlaneEightPlusAil,
+        SailPlaneFourPlusAil,
+        SailPlaneSixPlusAil,
+        SailPlaneTwoPlusAil,
+        SEVEN_PLUS_AILRON,
+        Seven_Servo_Aileron,
+        SIX_PLUS_AILRON,
+        Standard,
+        Two_Aileron_One_Flap,
+        TWO_PLUS_AILRON,
+        Two_Servo_Aileron,
+        TwoAileron,
+        TwoPlusAileron,
+        TwoPlusAileronWithFlaperons,
+        TwoPlusFlaperons,
+        TwoPlusFlaps,
+        Unset
     }
 
     /// <summary>

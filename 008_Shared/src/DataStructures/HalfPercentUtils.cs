@@ -20,7 +20,13 @@ namespace Shared.DataStructures
         {
             TenthPercent,
             HalfPercent,
-            FullPercent
+            FullPercent,
+
+            /// <summary>
+            /// Names the rest of the program uses; one for a member above has its value,
+            /// the others are numbered on.
+            /// </summary>
+            Whole = FullPercent
         }
 
         /// <summary>

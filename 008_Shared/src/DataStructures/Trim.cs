@@ -49,6 +49,43 @@ namespace Shared.DataStructures
         RightHor = 12,
         SxNamePit = 13,
         SxNameThr = 14,
+
+        /// <summary>
+        /// The names the channel processors and the screens use. TrimN is trim number N of the list above
+        /// (the four stick trims, then Left, Right, ...); Aux1 to Aux4 are the side trims Left, Right,
+        /// LeftHor and RightHor.
+        /// </summary>
+        RevE_TRA_TRIM_L = 15,
+        RevE_TRA_TRIM_L_A,
+        RevE_TRA_TRIM_L_H,
+        RevE_TRA_TRIM_L_V,
+        RevE_TRA_TRIM_R,
+        RevE_TRA_TRIM_R_A,
+        RevE_TRA_TRIM_R_H,
+        RevE_TRA_TRIM_R_V,
+        Trim_Pitch,
+        Trim_Pitch_tw,
+        Trim_Roll,
+        Trim_Roll_tw,
+        Aile = Aileron,
+        Aux1 = Left,
+        Aux2 = Right,
+        Aux3 = LeftHor,
+        Aux4 = RightHor,
+        None = Undefined,
+        Trim1 = Throttle,
+        Trim2 = Aileron,
+        Trim3 = Elevator,
+        Trim4 = Rudder,
+        Trim5 = Left,
+        Trim6 = Right,
+        Trim7 = Flap,
+        Trim8 = Pitch,
+        Trim9 = Gyro,
+        Trim10 = Governor,
+        Trim11 = LeftHor,
+        Trim12 = RightHor,
+        TrimInvalid = Undefined
     }
 
     /// <summary>
@@ -77,5 +114,14 @@ namespace Shared.DataStructures
         /// 0xFFFF sets every defined bit, so a bitwise test against it matches every trim.
         /// </summary>
         SxNamePit       = 0xFFFF, // Invalid in masking. Valid trim types only
+
+        /// <summary>
+        /// The names the trim setup screen uses for the same bits; AuxThr and AuxPit are the top levers.
+        /// </summary>
+        Aile = Aileron,
+        AuxPit = RightTop,
+        AuxThr = LeftTop,
+        Elev = Elevator,
+        Rudd = Rudder
     }
 }

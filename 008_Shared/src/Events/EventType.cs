@@ -20,6 +20,33 @@ namespace Shared.Events
         PowerDoubleClick,
         Touch,
         OtfInfo,
-        PowerButton
+        PowerButton,
+
+        /// <summary>
+        /// The IX12 and IX20 channel processors and their listeners name the same events
+        /// differently; each name below is the same value as the member it stands for.
+        /// </summary>
+        TrimClick = TrimInfo,
+        CpTrimClickInfo = TrimInfo,
+        CpThrottleCut = ThrottleCut,
+        ButtonClick = SwitchToggle,
+        CpButtonClick = SwitchToggle,
+        CenterTone = CenterReport,
+        CpCenterReport = CenterReport,
+        CpFlightModeChanged = FlightModeChanged,
+        RunTimeData = AirRuntime,
+        CpRunTimeData = AirRuntime,
+        CommandModeOutputs = AirRuntime,
+        UpdateFirmware = CpUpdateProgress,
+        UpdateProgress = CpUpdateProgress,
+        CPUpdateProgress = CpUpdateProgress,
+        CpCustomMonitorData = CustomMonitor,
+        ExportModel = ExportProgress,
+        CpExportProgress = ExportProgress,
+        TouchEvent = Touch,
+        TouchPosition = Touch,
+        OtfDialEvent = OtfInfo,
+        OtfValueAdjust = OtfInfo,
+        PowerTap = PowerButton
     }
 }

@@ -30,5 +30,30 @@ namespace Shared.Sounds
         /// AlertSound plays a beep.
         /// </summary>
         None                = 30,
+
+        /// <summary>
+        /// Names the rest of the program uses; one for a member above has its value,
+        /// the others are numbered on.
+        /// </summary>
+        AlertCallEntry = 31,
+        AssiACTTeleRevC,
+        AssiACTTeleRevE,
+        AssiACTTeleRevJ,
+        InterferenceAlert,
+        LostRFLink,
+        MixerMode,
+        NotDefined,
+        OutOfRange,
+        Processing1,
+        ResetToFactoryAlert,
+        Simple,
+        SpaceInspireTeleRevA,
+        SpaceInspireTeleRevE,
+        SpeedCut,
+        ThrottleCut,
+        ThrottleHigh,
+        TrimClick,
+        WarningTones,
+        StartUp = Startup
     }
 }

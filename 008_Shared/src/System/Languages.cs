@@ -1,4 +1,4 @@
-namespace Shared.System
+namespace Shared.SystemSettings
 {
     /// <summary>
     /// Languages are numbered from zero by position.

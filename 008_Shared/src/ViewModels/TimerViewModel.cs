@@ -9,6 +9,13 @@ namespace Shared.ViewModels
         {
             Timer,
             Telem,
+
+            /// <summary>
+            /// Names the rest of the program uses; one for a member above has its value,
+            /// the others are numbered on.
+            /// </summary>
+            Always = 2,
+            Telemetry = Telem
         }
 
         /// <summary>
@@ -27,7 +34,15 @@ namespace Shared.ViewModels
         {
             Disabled,
             Up,
-            Down
+            Down,
+
+            /// <summary>
+            /// Names the rest of the program uses; one for a member above has its value,
+            /// the others are numbered on.
+            /// </summary>
+            Countdown = Down,
+            ElapsedTimerFull = Up,
+            Off = Disabled
         }
 
         /// <summary>

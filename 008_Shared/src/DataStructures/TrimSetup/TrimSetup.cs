@@ -43,5 +43,17 @@ namespace Shared.DataStructures.TrimSetup
         Inhibit         = 0x8,
         LeftTrimDigital = 0x9,
         RightTrimDigital= 0xA,
+
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        AnalogAuxPit = 11,
+        AnalogAuxRud,
+        AnalogAuxThr,
+        Flight,
+        None,
+        Normal,
+        NumPosDown,
+        NumPosUp
     }
 }

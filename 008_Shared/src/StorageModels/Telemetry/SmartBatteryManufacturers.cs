@@ -7,5 +7,10 @@ namespace Shared.StorageModels.Telemetry
         /// </summary>
         BattGo    = 0,    // BattGo
         FBT,              // FBT
+
+        /// <summary>
+        /// Names the rest of the program uses, numbered on from the members above.
+        /// </summary>
+        Futaba = 2
     }
 }

@@ -8,5 +8,17 @@ namespace Shared.StorageModels.Telemetry.Configuration
         SolidFill,
         MajorGrid,
         MinorGrid,
+
+        /// <summary>
+        /// Names the rest of the program uses; one for a member above has its value,
+        /// the others are numbered on.
+        /// </summary>
+        Digital = 3,
+        Metered,
+        None,
+        VerticalSegment,
+        MajorGridsOnly = MajorGrid,
+        MinorGridsOnly = MinorGrid,
+        SolidFillArc = SolidFill
     };
 }

@@ -1,8 +1,164 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Obderex.Toolbox;
+using Obderex.Toolbox.StorageInterfaces;
+using Shared.ViewModels;
 
 namespace Shared.StorageModels.Telemetry.Configuration
 {
+    /// <summary>
+    /// Per-model telemetry settings: sensor slots, file logging, a gauge panel and a dashboard.
+    /// </summary>
+    public class TelemetryConfiguration : IStorable
+    {
+        /// <summary>
+        /// Slot count for a new configuration. An array loaded from JSON takes the length of the
+        /// JSON instead.
+        /// </summary>
+        public const int NumberOfTelemetrySlots = 12;
+
+        public string Id { get; set; }
+
+        public bool IsDeleted { get; set; }
+
+        public string ModelId { get; set; }
+
+        public TelemetryFileLoggingConfiguration FileLoggingConfiguration { get; set; }
+
+        public List<SensorConfigurationModel> TelemetrySensorConfigurations = new List<SensorConfigurationModel>();
+        public TelemetryPanelGroup<SensorGaugeModel> GaugePanel { get; set; }
+
+        public TelemetryPanelGroup<SensorConfigurationModel> TelemetryDashboard { get; set; }
+
+        /// <summary>
+        /// [JsonProperty] lets the deserializer use the private setter, so loading replaces the
+        /// whole array and each item goes through the converter below.
+        /// </summary>
+        [JsonProperty(ItemConverterType = typeof(TelemetrySensorConfigurationConverter))]
+        public TelemetrySensorConfiguration[] SensorConfigurations { get; private set; } = new TelemetrySensorConfiguration[NumberOfTelemetrySlots];
+
+        public class TelemetrySensorConfigurationConverter : JsonConverter
+        {
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                // Writing uses the serializer's normal handling; only reading is customised.
+                serializer.Serialize(writer, value);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                // A null slot becomes an empty sensor, so no slot is null after loading. Copy
+                // depends on this.
+                if (reader.TokenType == JsonToken.Null)
+                    return new TelemetrySensorConfiguration(new EmptySensorConfiguration());
+
+                var jObject = JObject.Load(reader);
+                // SensorType selects the concrete configuration class. A missing SensorType or
+                // Configuration property makes this throw.
+                var type = TelemetrySensor.GetConfigurationTypeForSensorType((TelemetrySensor.SensorType)(int)jObject["SensorType"]);
+                return new TelemetrySensorConfiguration((ITelemetrySensorConfiguration)jObject["Configuration"].ToObject(type));
+            }
+
+            public override bool CanConvert(Type objectType)
+            {
+                return objectType == typeof(TelemetrySensorConfiguration);
+            }
+        }
+
+        public TelemetryConfiguration()
+        {
+            // Slots 0 to 9 start empty, and the last two hold the receiver voltage and flight log
+            // sensors.
+            for (var i = 0; i < SensorConfigurations.Length - 2; i++)
+            {
+                SensorConfigurations[i] = new TelemetrySensorConfiguration(new EmptySensorConfiguration());
+            }
+
+            SensorConfigurations[SensorConfigurations.Length - 2] = new TelemetrySensorConfiguration(new ReceiverVoltageSensorConfiguration());
+            SensorConfigurations[SensorConfigurations.Length - 1] = new TelemetrySensorConfiguration(new FlightLogSensorConfiguration());
+            FileLoggingConfiguration = new TelemetryFileLoggingConfiguration();
+            AddGaugePanelConfig();
+            AddTelemetryDashboardConfig();
+        }
+        /// <summary>
+        /// Creates a copy
+        /// </summary>
+        public TelemetryConfiguration Copy()
+        {
+            // The initializer runs the constructor, so the default slots and panels are built
+            // first and then replaced below.
+            var configuration = new TelemetryConfiguration
+            {
+                Id = Id,
+                IsDeleted = IsDeleted,
+                ModelId = ModelId,
+            };
+
+            // Uses the actual length, so a loaded array of a different size is copied in full.
+            int slotCount = SensorConfigurations.Length;
+            configuration.SensorConfigurations = new TelemetrySensorConfiguration[slotCount];
+
+            for (var i = 0; i < slotCount; i++)
+            {
+                // Every slot must be non-null here, or this throws.
+                configuration.SensorConfigurations[i] = new TelemetrySensorConfiguration((ITelemetrySensorConfiguration)SensorConfigurations[i].Configuration);
+            }
+            configuration.FileLoggingConfiguration = FileLoggingConfiguration.Copy();
+            configuration.GaugePanel = (TelemetryPanelGroup<SensorGaugeModel>)GaugePanel.Clone();
+            configuration.TelemetryDashboard = (TelemetryPanelGroup<SensorConfigurationModel>)TelemetryDashboard.Clone();
+            return configuration;
+
+        }
+        /// <summary>
+        /// Replaces any existing dashboard with a new one.
+        /// </summary>
+        public void AddTelemetryDashboardConfig()
+        {
+            TelemetryDashboard = new TelemetryPanelGroup<SensorConfigurationModel>(2, 3);
+        }
+        /// <summary>
+        /// Replaces any existing gauge panel with a new one.
+        /// </summary>
+        public void AddGaugePanelConfig()
+        {
+            GaugePanel = new TelemetryPanelGroup<SensorGaugeModel>(1, 2);
+        }
+        /// <summary>
+        /// Equality compares Id, the slots in order, and ModelId. IsDeleted, file logging and the
+        /// panels are not compared.
+        /// </summary>
+        protected bool Equals(TelemetryConfiguration other)
+        {
+            return string.Equals(Id, other.Id)
+                    && SensorConfigurations.SequenceEqual(other.SensorConfigurations)
+                    && string.Equals(ModelId, other.ModelId);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null) return false;
+            if (ReferenceEquals(this, obj)) return true;
+            // Requires the exact type, so a derived instance never equals a base one.
+            if (obj.GetType() != GetType()) return false;
+            return Equals((TelemetryConfiguration)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            // unchecked lets the multiplication wrap instead of throwing under checked arithmetic.
+            unchecked
+            {
+                var hashCode = (Id != null ? Id.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (SensorConfigurations != null ? SensorConfigurations.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (ModelId != null ? ModelId.GetHashCode() : 0);
+                return hashCode;
+            }
+        }
+    }
+
     /// <summary>
     /// Builds a binary log header byte by byte in write order. ToArray pads the result with zeros
     /// to at least 32 bytes.
@@ -22,12 +178,12 @@ namespace Shared.StorageModels.Telemetry.Configuration
         }
 
         /// <summary>
-        /// Writes only the low 8 bits of datum times scalar, so one byte per call. For example, 300
+        /// Writes only the low 8 bits of datum times adjust, so one byte per call. For example, 300
         /// is written as 0x2C.
         /// </summary>
-        public void AddWord(int datum, int scalar = 1)
+        public void AddWord(int datum, int adjust = 1)
         {
-            datum *= scalar;
+            datum *= adjust;
             _queue.Enqueue((byte)(datum & 0xFF));
         }
 
@@ -35,25 +191,25 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// The float is scaled, then cast to int, which truncates toward zero before the low byte
         /// is taken. For example, 2.9f is written as 2.
         /// </summary>
-        public void AddWord(float datum, float scalar = 1.0f)
+        public void AddWord(float datum, float adjust = 1.0f)
         {
-            datum *= scalar;
+            datum *= adjust;
             AddWord((int)datum);
         }
 
         /// <summary>
         /// Writes two bytes, low byte first. For example, 0x1234 is written as 34 12.
         /// </summary>
-        public void AddDWord(int datum, int scalar = 1)
+        public void AddDWord(int datum, int adjust = 1)
         {
-            datum *= scalar;
+            datum *= adjust;
             _queue.Enqueue((byte)((datum) & 0xFF));
             _queue.Enqueue((byte)((datum & 0xFF00) >> 8));
         }
 
-        public void AddDWord(float datum, float scalar = 1.0f)
+        public void AddDWord(float datum, float adjust = 1.0f)
         {
-            datum *= scalar;
+            datum *= adjust;
             AddDWord((int)datum);
         }
 
@@ -61,9 +217,9 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// Writes four bytes, least significant first. For example, 10 is written as 0A 00 00 00,
         /// and -10 as F6 FF FF FF.
         /// </summary>
-        public void AddQWord(int datum, int scalar = 1)
+        public void AddQWord(int datum, int adjust = 1)
         {
-            datum *= scalar;
+            datum *= adjust;
             _queue.Enqueue((byte)((datum) & 0xFF));
             _queue.Enqueue((byte)((datum & 0xFF00) >> 8));
             _queue.Enqueue((byte)((datum & 0xFF0000) >> 16));
@@ -74,9 +230,9 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// The scaled float is truncated to int before its four bytes are written, so any fraction
         /// is lost. For example, 10.0f gives 0A 00 00 00.
         /// </summary>
-        public void AddQWord(float datum, float scalar = 1.0f)
+        public void AddQWord(float datum, float adjust = 1.0f)
         {
-            datum *= scalar;
+            datum *= adjust;
             AddQWord((int)datum);
         }
 
@@ -344,6 +500,30 @@ namespace Shared.StorageModels.Telemetry.Configuration
         }
 
         /// <summary>
+        /// Deep copy: the arrays are new and each cell is cloned; an empty cell stays empty.
+        /// </summary>
+        public object Clone()
+        {
+            var clone = new TelemetryPanel<DataType>(RowCount, ColumnCount) { Name = Name };
+            clone.ColumnWeightList = (float[])ColumnWeightList.Clone();
+            clone.ColumnHeightArray = (float[,])ColumnHeightArray.Clone();
+            clone.CellMap = new DataType[CellMap.GetLength(0), CellMap.GetLength(1)];
+
+            for (int x = 0; x < CellMap.GetLength(0); x++)
+            {
+                for (int y = 0; y < CellMap.GetLength(1); y++)
+                {
+                    if (CellMap[x, y] != null)
+                    {
+                        clone.CellMap[x, y] = (DataType)CellMap[x, y].Clone();
+                    }
+                }
+            }
+
+            return clone;
+        }
+
+        /// <summary>
         /// PrepareArrays replaces every array, so weights and heights go back to equal shares and
         /// all cells become default values before the queue is placed. Cells are filled row by row
         /// until the queue runs out.
@@ -419,6 +599,15 @@ namespace Shared.StorageModels.Telemetry.Configuration
 
     public static class UnitConversion
     {
+        /// <summary>
+        /// Values of the telemetry unit system setting (the unit option index plus one): 1 is US,
+        /// 2 and above metric.
+        /// </summary>
+        public static class UnitTypes
+        {
+            public const byte Metric = 2;
+        }
+
         /// <summary>
         /// All conversions round to one decimal place. For example, 100 °C gives 212.0, and 10 m
         /// gives 32.8 ft.

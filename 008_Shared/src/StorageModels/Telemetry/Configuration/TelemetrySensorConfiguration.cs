@@ -1,6 +1,5 @@
 using IXInterface.Constants;
 using Newtonsoft.Json;
-using ToolBox.Serialization;
 
 namespace Shared.StorageModels.Telemetry.Configuration
 {

@@ -1,0 +1,7 @@
+namespace Shared.Events
+{
+    public class CustomMonitorEvent : GenericCPEvent
+    {
+        public int OutputValue { get; set; }
+    }
+}

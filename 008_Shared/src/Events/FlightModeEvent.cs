@@ -1,0 +1,7 @@
+namespace Shared.Events
+{
+    public class FlightModeEvent : GenericCPEvent
+    {
+        public int FlightMode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Shared.Events
+{
+    public class PowerButtonEvent : GenericCPEvent
+    {
+        public PwrClickType ClickType { get; set; }
+    }
+}
