@@ -36,7 +36,7 @@ namespace IXInterface.CPComms
         void SetByteNoResponse(uint fieldId, byte value);
         int SetByteWithResponse(uint fieldId, byte value);
 
-        int ReadBytesWithRetry(IFieldData fieldData, byte[] bytes, uint timeoutMs);
+        int ReadBytesWithRetry(IFieldData fieldData, byte[] bytes, uint timeoutMs = 0);
         int ReadBytesWithRetry(uint fieldId, byte[] bytes, uint timeoutMs);
         int ReadWordsWithRetry(IFieldData fieldData, short[] bytes, uint timeoutMs = 0);
 
