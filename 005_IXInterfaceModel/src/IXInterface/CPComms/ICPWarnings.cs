@@ -23,9 +23,18 @@ namespace IXInterface.CPComms
     {
         public STRU_ANALOG_WARNING[] Items = new STRU_ANALOG_WARNING[12];
 
+        public StickWarningArray()
+        {
+            for (int i = 0; i < Items.Length; i++)
+                Items[i] = new STRU_ANALOG_WARNING();
+        }
+
         public StickWarningArray Copy()
         {
-            return new StickWarningArray() { Items = (STRU_ANALOG_WARNING[])Items.Clone() };
+            StickWarningArray copy = new StickWarningArray();
+            for (int i = 0; i < Items.Length && i < copy.Items.Length; i++)
+                copy.Items[i] = Items[i].Copy();
+            return copy;
         }
     }
 
@@ -36,9 +45,18 @@ namespace IXInterface.CPComms
     {
         public STRU_ANALOG_WARNING[] Items = new STRU_ANALOG_WARNING[32];
 
+        public ServoWarningArray()
+        {
+            for (int i = 0; i < Items.Length; i++)
+                Items[i] = new STRU_ANALOG_WARNING();
+        }
+
         public ServoWarningArray Copy()
         {
-            return new ServoWarningArray() { Items = (STRU_ANALOG_WARNING[])Items.Clone() };
+            ServoWarningArray copy = new ServoWarningArray();
+            for (int i = 0; i < Items.Length && i < copy.Items.Length; i++)
+                copy.Items[i] = Items[i].Copy();
+            return copy;
         }
     }
 
@@ -49,9 +67,18 @@ namespace IXInterface.CPComms
     {
         public STRU_SWITCH_WARNING[] Items = new STRU_SWITCH_WARNING[32];
 
+        public SwitchWarningArray()
+        {
+            for (int i = 0; i < Items.Length; i++)
+                Items[i] = new STRU_SWITCH_WARNING();
+        }
+
         public SwitchWarningArray Copy()
         {
-            return new SwitchWarningArray() { Items = (STRU_SWITCH_WARNING[])Items.Clone() };
+            SwitchWarningArray copy = new SwitchWarningArray();
+            for (int i = 0; i < Items.Length && i < copy.Items.Length; i++)
+                copy.Items[i] = Items[i].Copy();
+            return copy;
         }
     }
 }

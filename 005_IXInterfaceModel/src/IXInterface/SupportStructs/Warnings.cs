@@ -7,25 +7,31 @@ namespace IXInterface.SupportStructs
     /// A stick or servo warning: the device, how its value is compared (WarningType) and the
     /// threshold.
     /// </summary>
-    public struct STRU_ANALOG_WARNING
+    public class STRU_ANALOG_WARNING
     {
         public DEVID conditionID;
         public byte warningType;
         public short setpoint;
 
-        public STRU_ANALOG_WARNING Copy() { return this; }
+        public STRU_ANALOG_WARNING Copy()
+        {
+            return (STRU_ANALOG_WARNING)MemberwiseClone();
+        }
     }
 
     /// <summary>
     /// A switch warning: the switch and a mask of the positions that raise it.
     /// </summary>
-    public struct STRU_SWITCH_WARNING
+    public class STRU_SWITCH_WARNING
     {
         public DEVID conditionID;
         public byte spare;
         public ushort positionMask;
 
-        public STRU_SWITCH_WARNING Copy() { return this; }
+        public STRU_SWITCH_WARNING Copy()
+        {
+            return (STRU_SWITCH_WARNING)MemberwiseClone();
+        }
     }
 
     /// <summary>
@@ -36,5 +42,10 @@ namespace IXInterface.SupportStructs
         public StickWarningArray sticks = new StickWarningArray();
         public ServoWarningArray servos = new ServoWarningArray();
         public SwitchWarningArray switches = new SwitchWarningArray();
+
+        public STRU_WARNINGS Copy()
+        {
+            return new STRU_WARNINGS() { sticks = sticks.Copy(), servos = servos.Copy(), switches = switches.Copy() };
+        }
     }
 }
