@@ -1183,13 +1183,13 @@ namespace IXInterface.Constants
     }
 
     /// <summary>
-    /// The sail motor (dual tail channel) condition: Off is the switch selector's off.
+    /// The sail motor (dual tail channel) condition: Off is no switch (DEVID.NoDevice).
     /// </summary>
     public static class DualTailCh
     {
         public enum ConditionTypes
         {
-            Off = DEVID.DEV_OFF,
+            Off = DEVID.NoDevice,
         }
     }
 

@@ -678,6 +678,7 @@ namespace IXInterface.Constants
         NONE = ID_INHIBIT,
         DevNone = ID_INHIBIT,
         DEVNONE = ID_INHIBIT,
+        NoDevice = ID_INHIBIT,
 
         /// <summary>
         /// First ids of the device blocks that the channel processors count from (the same as the
@@ -1981,8 +1982,7 @@ namespace IXInterface.Constants
         DEVID_LTHR,
         DEVID_DIN1,
         T18,
-        NoDevice,
-        DEVID_INVALID,
+        DEVID_INVALID = 1219,
         DEVID_GEN1,
         DEVID_GENOUT1,
         DEVID_MOTOR,

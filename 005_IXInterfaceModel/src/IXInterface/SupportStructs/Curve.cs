@@ -16,5 +16,13 @@ namespace IXInterface.SupportStructs
         public bool ShowCurved { get; set; }
         public short[] X { get; set; } = new short[7];
         public short[] Y { get; set; } = new short[7];
+
+        public Curve Copy()
+        {
+            Curve copy = (Curve)MemberwiseClone();
+            copy.X = (short[])X.Clone();
+            copy.Y = (short[])Y.Clone();
+            return copy;
+        }
     }
 }
