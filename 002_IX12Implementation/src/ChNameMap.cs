@@ -53,6 +53,8 @@ namespace IX12Implementation
             return num;
         }
 
+        public static ChName Int2ChName(int val) { return Int2ChName((uint)val); }
+
         /// <summary>
         /// Reverse lookup by a linear scan of the table. Codes with no entry, such as 24, 40 or
         /// anything above 103, give CHNAME_INH.

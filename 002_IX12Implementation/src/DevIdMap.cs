@@ -54,6 +54,8 @@ namespace IX12Implementation
             return retVal;
         }
 
+        public static DEVID Int2DevId(int id) { return Int2DevId((uint)id); }
+
         /// <summary>
         /// This is a reverse lookup, so it scans the whole table twice (ContainsValue and then
         /// First) and is linear in the table size, unlike the keyed lookup in DevId2Int.

@@ -22,6 +22,8 @@ namespace IX12Implementation
             return id;
         }
 
+        public static VSourceId ItoV(int id) { return ItoV((UInt32)id); }
+
         public static VSourceId ItoV(UInt32 id)
         {
             VSourceId devid = VSourceId.VuD_ANLG_NONE;

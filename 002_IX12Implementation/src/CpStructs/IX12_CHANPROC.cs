@@ -5,6 +5,7 @@ using Shared;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Constants = IXInterface.Constants;
 
 namespace IX12Implementation.CpStructs
 {

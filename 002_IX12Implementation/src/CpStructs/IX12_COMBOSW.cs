@@ -1,4 +1,3 @@
-using IX12Implementation.Devices;
 using IXInterface;
 using IXInterface.CPComms;
 using IXInterface.Constants;

@@ -141,7 +141,7 @@ namespace IX12Implementation.CpStructs
                 }
                 else
                 {
-                    points &= (byte)~Curve.CURVE_SPLINE_ACTIVE;
+                    points &= unchecked((byte)~Curve.CURVE_SPLINE_ACTIVE);
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace IX12Implementation.CpStructs
                 }
                 else
                 {
-                    points &= (byte)~Curve.CURVE_SHOW_CURVED;
+                    points &= unchecked((byte)~Curve.CURVE_SHOW_CURVED);
                 }
             }
         }

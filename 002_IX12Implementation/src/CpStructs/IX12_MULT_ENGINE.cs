@@ -1,6 +1,5 @@
 using IXInterface.CPComms;
 using IXInterface.Constants;
-using IXInterface.Data;
 using IXInterface.Model;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,7 +1,6 @@
 using IXInterface;
 using IXInterface.CPComms;
 using IXInterface.Constants;
-using IXInterface.Data;
 using IXInterface.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

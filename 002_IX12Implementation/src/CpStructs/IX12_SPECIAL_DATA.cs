@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXInterface.CPComms;
 using IXInterface.Constants;
-using IXInterface.Data;
 using IXInterface.Model;
 using Newtonsoft.Json.Linq;
 using Shared;

@@ -170,7 +170,7 @@ namespace IX12Implementation.Model
         {
             bool createnew = false;
             var o = JObject.Parse(value);
-            var mType = JUtils.GetModelType(o["AircraftType"]);
+            var mType = JUtils.GetModelType(o["AircraftType"], ModelType.ACRO);
 
             if (null == _Config)
             {

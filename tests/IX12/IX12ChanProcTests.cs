@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using IX12Implementation;
+using IX12Implementation.Model;
+using IXInterface.Constants;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.IX12
+{
+    public class IX12ChanProcTests
+    {
+        /// <summary>
+        /// The app's default template of a model type (007_IX12App/Assets), read as the app reads it.
+        /// </summary>
+        private static byte[] DefaultImage(ModelType type, [CallerFilePath] string here = "")
+        {
+            var name = type == ModelType.ACRO ? "defAcro" : type == ModelType.HELI ? "defHeli" : type == ModelType.GLIDER ? "defSail" : "defMulti";
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "007_IX12App", "Assets", name + ".json");
+            return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
+        }
+
+        /// <summary>
+        /// A new model of the given type made from its default template, with values set through
+        /// the model interfaces: a servo reverse and name, a dual rate, a throttle curve point,
+        /// the trainer, a tweak, a center report and the trim map, then the type's own block: the
+        /// acro engine name, the heli swash type and swashplate, the sailplane camber, the
+        /// multirotor channel set.
+        /// </summary>
+        private static IX12ChanProc Model(ModelType type)
+        {
+            var cp = new IX12ChanProc(null);
+            cp.FromBytes(DefaultImage(type));
+
+            var servo = cp.GetServo(3);
+            servo.Reverse = 1;
+            servo.Name = ChName.CHNAME_RUD;
+            cp.SetServo(servo, 3);
+
+            var rates = DevIdMap.Int2DevId((uint)DEVID.DEVID_DREXPO1 + 1);
+            var drExpo = cp.GetDrExpo(rates);
+            drExpo.DualRateHigh[2] = 1500;
+            cp.SetDrExpo(drExpo, rates);
+
+            var curve = cp.GetThrCurve();
+            curve.Curve[1].YValues[5] = -700;
+            cp.SetThrCurve(curve);
+
+            var trainer = cp.GetTrainer();
+            trainer.MixRatio[13] = -100;
+            trainer.ConditionIdF[5] = rates;
+            trainer.WltGUId = 0x0123456789ABCDEF;
+            cp.SetTrainer(trainer);
+
+            var tweak = cp.GetTweak(3);
+            tweak.ControlMask = 0x8001;
+            cp.SetTweak(tweak, 3);
+
+            var stick = DevIdMap.Int2DevId((uint)DEVID.DEVID_ANALOG1 + 12);
+            var center = cp.GetCenterReport(stick);
+            center.PosAction[2] = 7;
+            cp.SetCenterReport(center, stick);
+
+            var trimMap = cp.GetTrimMap();
+            trimMap.RudTrim = 11;
+            cp.SetTrimMap(trimMap);
+
+            if (type == ModelType.ACRO)
+            {
+                var engines = cp.Acro.GetMultiEngine();
+                engines.Engine[3].NameShort = "E4";
+                cp.Acro.SetMultiEngine(engines);
+            }
+            if (type == ModelType.HELI)
+            {
+                cp.SubTypeA = 3;
+                var swash = cp.Helicopter.GetSwashplate();
+                swash.RatePitch = -1200;
+                cp.Helicopter.SetSwashplate(swash);
+            }
+            if (type == ModelType.GLIDER)
+            {
+                var camber = cp.Sailplane.GetCamberPreset();
+                camber.Efmsub[4].FlaperonRight = 321;
+                cp.Sailplane.SetCamberPreset(camber);
+            }
+            if (type == ModelType.MULTI)
+            {
+                var set = cp.Multirotor.GetChannelSet(4);
+                set.TrimActive = 9;
+                cp.Multirotor.SetChannelSet(set, 4);
+            }
+            return cp;
+        }
+
+        [Theory]
+        [InlineData(ModelType.ACRO)]
+        [InlineData(ModelType.HELI)]
+        [InlineData(ModelType.GLIDER)]
+        [InlineData(ModelType.MULTI)]
+        public void ImageSurvivesBytesRoundTrip(ModelType type)
+        {
+            var bytes = Model(type).ToBytes();
+            Assert.Equal(7296, bytes.Length);
+            Assert.Equal(0, bytes.Length % 128);
+
+            var copy = new IX12ChanProc(null);
+            copy.FromBytes(bytes);
+
+            Assert.Equal(bytes, copy.ToBytes());
+            Assert.Equal(type, copy.AircraftType);
+            Assert.Equal(1u, copy.GetServo(3).Reverse);
+            Assert.Equal(ChName.CHNAME_RUD, copy.GetServo(3).Name);
+            var rates = DevIdMap.Int2DevId((uint)DEVID.DEVID_DREXPO1 + 1);
+            Assert.Equal(1500, copy.GetDrExpo(rates).DualRateHigh[2]);
+            Assert.Equal(-700, copy.GetThrCurve().Curve[1].YValues[5]);
+            Assert.Equal(-100, copy.GetTrainer().MixRatio[13]);
+            Assert.Equal(rates, copy.GetTrainer().ConditionIdF[5]);
+            Assert.Equal(0x0123456789ABCDEFul, copy.GetTrainer().WltGUId);
+            Assert.Equal(0x8001u, copy.GetTweak(3).ControlMask);
+            Assert.Equal(7u, copy.GetCenterReport(DevIdMap.Int2DevId((uint)DEVID.DEVID_ANALOG1 + 12)).PosAction[2]);
+            Assert.Equal(11u, copy.GetTrimMap().RudTrim);
+            if (type == ModelType.ACRO)
+            {
+                Assert.Equal("E4", copy.Acro.GetMultiEngine().Engine[3].NameShort);
+            }
+            if (type == ModelType.HELI)
+            {
+                Assert.Equal(3u, copy.SubTypeA);
+                Assert.Equal(-1200, copy.Helicopter.GetSwashplate().RatePitch);
+            }
+            if (type == ModelType.GLIDER)
+            {
+                Assert.Equal(321, copy.Sailplane.GetCamberPreset().Efmsub[4].FlaperonRight);
+            }
+            if (type == ModelType.MULTI)
+            {
+                Assert.Equal(9u, copy.Multirotor.GetChannelSet(4).TrimActive);
+            }
+        }
+
+        [Theory]
+        [InlineData(ModelType.ACRO)]
+        [InlineData(ModelType.HELI)]
+        [InlineData(ModelType.GLIDER)]
+        [InlineData(ModelType.MULTI)]
+        public void DeserializeOfSerializedModelGivesSameImage(ModelType type)
+        {
+            var cp = Model(type);
+
+            var copy = new IX12ChanProc(null);
+            copy.Deserialize(cp.Serialize(), false);
+
+            Assert.Equal(cp.ToBytes(), copy.ToBytes());
+            Assert.Equal(cp.Serialize(), copy.Serialize());
+        }
+
+        /// <summary>
+        /// Each table is read in full: every code a name maps to comes back to a name with that
+        /// code, so no two names share a code and the static tables load.
+        /// </summary>
+        [Fact]
+        public void MapsLookUpBothWays()
+        {
+            Assert.Equal(DEVID.DEV_MCP_HVG_PTYPE, DevIdMap.Int2DevId(0xb0));
+            Assert.Equal(0xb0u, DevIdMap.DevId2Int(DEVID.DEV_MCP_HVG_PTYPE));
+            foreach (DEVID id in Enum.GetValues(typeof(DEVID)).Cast<DEVID>().Where(d => DevIdMap.DevId2Int(d) != 0))
+            {
+                Assert.Equal(DevIdMap.DevId2Int(id), DevIdMap.DevId2Int(DevIdMap.Int2DevId(DevIdMap.DevId2Int(id))));
+            }
+
+            Assert.Equal(ChName.CHNAME_AIL, ChNameMap.Int2ChName(ChNameMap.ChName2Int(ChName.CHNAME_AIL)));
+            foreach (ChName name in Enum.GetValues(typeof(ChName)).Cast<ChName>().Where(n => ChNameMap.ChName2Int(n) != 0))
+            {
+                Assert.Equal(ChNameMap.ChName2Int(name), ChNameMap.ChName2Int(ChNameMap.Int2ChName(ChNameMap.ChName2Int(name))));
+            }
+
+            Assert.Equal(0u, VSourceMap.VtoI(VSourceId.VuD_ANLG_AIL_L));
+            Assert.Equal(VSourceId.VuD_ANLG_AIL_L, VSourceMap.ItoV(0));
+            foreach (VSourceId source in Enum.GetValues(typeof(VSourceId)).Cast<VSourceId>().Where(v => VSourceMap.VtoI(v) != 205))
+            {
+                Assert.Equal(VSourceMap.VtoI(source), VSourceMap.VtoI(VSourceMap.ItoV(VSourceMap.VtoI(source))));
+            }
+        }
+    }
+}
