@@ -1,5 +1,3 @@
-using Extensions;
-using Obderex.Toolbox.fs;
 using Obderex.Toolbox.StorageInterfaces;
 using System.Collections.Generic;
 

@@ -15,7 +15,7 @@ namespace ModelLib
             _builder = builder;
         }
 
-        public static IChanProc NewChanProc(ICPComms cp)
+        public static IChanProc NewChanProc(ICPComms cp = null)
         {
             // Returns null until SetBuilder has supplied a builder, so callers must handle that.
             return _builder?.NewInstance(cp);

@@ -1,7 +1,6 @@
 namespace ModelLib
 {
     using System;
-    using IX12Implementation;
     using IXInterface.Constants;
     using ModelLib.Audio_Events;
     using ModelLib.GenericModel;
@@ -17,12 +16,12 @@ namespace ModelLib
     public class IspmV1Importer
     {
         /// <summary>
-        /// Routes every old device id through DevIdMap. A signed EventId is cast to DEVID and then
-        /// to uint, so the lookup always sees the raw bit pattern.
+        /// Routes every old device id through the transmitter's device map. A signed EventId is
+        /// cast to DEVID and then to uint, so the lookup always sees the raw bit pattern.
         /// </summary>
         private static DEVID MapDevId(DEVID oldId)
         {
-            return DevIdMap.Int2DevId((uint)oldId);
+            return DevIdMapper.ItoD((uint)oldId);
         }
 
         /// <summary>
@@ -407,7 +406,7 @@ namespace ModelLib
         /// written below are changed, with no Generator change, no audio-event patch and no
         /// clear-switch remap.
         /// </summary>
-        public static void UpdateTemplate(TemplateModel newTemplate)
+        public static void UpdateTemplate(Model newTemplate)
         {
             if (newTemplate == null)
                 return;
@@ -419,7 +418,7 @@ namespace ModelLib
             newTemplate.Category = newTemplate.Type;
 
             // make sure all Menu Item are enabled
-            newTemplate.MenuModelSetUp = new MenuModelSetup();
+            newTemplate.MenuModelSetup = new MenuModelSetup();
 
             // the OTFMapping UI was added in V2, models created with V1 use internal equivalences
             newTemplate.OtfMapping = new OtfMappingTable();

@@ -1,4 +1,3 @@
-using Extensions;
 using IXInterface.SupportStructs;
 using ModelLib.GenericModel;
 using ModelLib.NSPM;
@@ -61,7 +60,7 @@ namespace ModelLib
         /// <summary>
         /// Does the same rescaling as UpdateModel, for a template.
         /// </summary>
-        public static void UpdateTemplate(TemplateModel newTemplate)
+        public static void UpdateTemplate(Model newTemplate)
         {
             //Get sticks and servos from custom warnings
             if (newTemplate == null)

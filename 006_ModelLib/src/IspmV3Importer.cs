@@ -43,7 +43,7 @@ namespace ModelLib
 		/// <summary>
 		/// Does the same upgrade steps as UpdateModel, for a template. A null template is ignored.
 		/// </summary>
-		public static void UpdateTemplate(TemplateModel newTemplate)
+		public static void UpdateTemplate(Model newTemplate)
 		{
 			if (newTemplate == null) return;
 

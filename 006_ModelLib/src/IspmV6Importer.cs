@@ -1,5 +1,4 @@
 using IXInterface.Model;
-using IXInterface.TelemetryManager;
 using ModelLib.GenericModel;
 using Shared.StorageModels.Telemetry.Configuration;
 

@@ -1,5 +1,4 @@
 using System;
-using AirWare.ChannelProcessor.Commands;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -9,18 +8,12 @@ using AirWare.ChannelProcessor;
 using AirWare.ChannelProcessor.Telemetry;
 using Newtonsoft.Json;
 using Shared;
-using Shared.Configs;
 using Shared.Events;
-using Shared.Properties;
 using Shared.ViewModelConversionHelpers;
-using ModelLib.Models.AProperties;
-using ModelLib.Models.Bprop.Comms;
 using OutAttribute = System.Runtime.InteropServices.OutAttribute;
-using AirWare.ChannelProcessor.Telemetry.TelemtryItem;
-using ModelLib.Models;
 using Newtonsoft.Json.Linq;
 using IXInterface.Constants;
-using IXInterface.ViewTemplates;
+using Constants = IXInterface.Constants;
 
 namespace ModelLib.Audio_Events
 {

@@ -7,6 +7,17 @@ namespace ModelLib.Audio_Events
     /// </summary>
     public class ComboSW
     {
+        /// <summary>
+        /// How the two conditions combine; stored in Relation.
+        /// </summary>
+        public enum Contition
+        {
+            OR,
+            AND,
+            XOR,
+            XNOR
+        }
+
         public DEVID ConditionId1 { get; set; }
 
         public DEVID ConditionId2 { get; set; }

@@ -21,5 +21,9 @@ namespace ModelLib.Common
         LeftTrimMaxClicks,
         RightTrimSize,
         RightTrimMaxClicks,
+        ServoName,
+        MonitorSwitch,
+        ChName,
+        All,
     }
 }

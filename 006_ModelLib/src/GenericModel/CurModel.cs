@@ -10,6 +10,8 @@ using Shared.Events;
 using System;
 using System.Text;
 using System.Threading.Tasks;
+using Shared.DataStructures;
+using Constants = IXInterface.Constants;
 
 namespace ModelLib.GenericModel
 {
