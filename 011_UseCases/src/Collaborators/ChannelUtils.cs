@@ -1,4 +1,3 @@
-using ModelLib.Model;
 using UseCase.Boundary.Exceptions;
 using UseCases.Initialization;
 

@@ -1,7 +1,6 @@
 using AirWare.ChannelProcessor;
 using IXInterface.CPComms;
 using ModelLib.GenericModel;
-using ModelLib.Model;
 using Obderex.Toolbox.StorageInterfaces;
 
 namespace UseCases.Initialization

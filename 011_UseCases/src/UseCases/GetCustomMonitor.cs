@@ -1,19 +1,18 @@
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 using Obderex.Toolbox.Boundary;
 using Obderex.Toolbox.UseCases;
 using Shared;
 using Shared.DataStructures;
 using Shared.Events;
-using Shared.State;
 using UseCase.Boundary.Requests;
-using UseCase.Boundary.Responses;
 using UseCases.Collaborators;
 using UseCases.Initialization;
 
 namespace UseCases.UseCases
 {
-    internal class GetCustomMonitor : UseCase
+    internal class GetCustomMonitor : Obderex.Toolbox.UseCases.UseCase
     {
         protected override void TryExecuteRequest(IBoundaryRequest boundaryRequest)
         {

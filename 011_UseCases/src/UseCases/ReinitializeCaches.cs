@@ -14,7 +14,7 @@ namespace UseCases.UseCases
     /// loop on each implementation telling it to clear its cached data.
     /// Use this when an import file overwrites all information regaurding the Model list
     /// </summary>
-    public class ReinitializeCaches : UseCase
+    public class ReinitializeCaches : Obderex.Toolbox.UseCases.UseCase
     {
         protected override void TryExecuteRequest(IBoundaryRequest boundaryRequest)
         {
