@@ -35,7 +35,6 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using Android.Content.Res;
-using Android.Webkit;
 using Android.OS;
 using Java.Util;
 

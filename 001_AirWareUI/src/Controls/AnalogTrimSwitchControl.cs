@@ -9,7 +9,6 @@ using Shared;
 using Shared.Events;
 using System;
 using System.Threading;
-using AndroidX.AppCompat.App;
 
 namespace AirWare.UI.Controls
 {

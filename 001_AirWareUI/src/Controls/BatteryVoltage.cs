@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Java.Util.Functions;
 using AirWare.UI.Util;
 using AirWare.UI.Resources;
 using Shared;

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

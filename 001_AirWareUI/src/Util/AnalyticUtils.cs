@@ -2,17 +2,14 @@ using AirWare.UI.ChannelMenu;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
-using AndroidX.Core.View;
 using ChannelManager;
 using ChannelManager.Service;
 using Google.Android.Material.Tabs;
 using Microsoft.AppCenter.Analytics;
 using Obderex.Toolbox.StorageInterfaces;
-using PortableStorage.Model;
 using Shared;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Java.Beans;
 
 namespace AirWare.UI.Util
 {

@@ -2,12 +2,10 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using AndroidX.Lifecycle;
 using AirWare.UI.Controls;
 using ModelLib.Audio_Events;
 using Obderex.Toolbox.StorageInterfaces;
 using Shared;
-using static AndroidX.Lifecycle.ProcessLifecycleOwner;
 
 namespace AirWare.UI.Util
 {

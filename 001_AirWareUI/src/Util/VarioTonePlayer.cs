@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Media;
 using Android.Runtime;
-using Java.Interop;
 
 namespace AirWare.UI.Util
 {

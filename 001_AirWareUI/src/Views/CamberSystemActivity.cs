@@ -1,5 +1,4 @@
 using Android.App;
-using AndroidX.AppCompat.App;
 using Android.OS;
 using Android.Widget;
 using System;

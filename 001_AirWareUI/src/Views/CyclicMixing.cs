@@ -11,7 +11,6 @@ using Shared.ViewModelConversionHelpers;
 using IXInterface.Model;
 using System;
 using Android.Text;
-using Android.Text.Style;
 using Android.Graphics.Drawables;
 
 namespace AirWare.UI.Views

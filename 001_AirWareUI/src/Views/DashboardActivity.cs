@@ -46,7 +46,6 @@ using MenuItem = AirWare.UI.Controls.MenuItem;
 using Timer = System.Timers.Timer;
 using IXInterface.SupportStructs;
 using AirWare.UI.Views.Dialogs;
-using Android.Text.Format;
 using ModelLib.Trims;
 using AirWare.UI.Util.Bluetooth;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry;

@@ -1,7 +1,6 @@
 using AirWare.UI.BaseClass;
 using Android.App;
 using Android.OS;
-using Android.Webkit;
 using Android.Widget;
 
 namespace AirWare.UI.Views

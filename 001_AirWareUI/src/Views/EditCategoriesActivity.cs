@@ -2,7 +2,6 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using Android.App;
 using Android.OS;
-using Android.Webkit;
 using Android.Widget;
 using Microsoft.AppCenter.Analytics;
 using ModelLib;

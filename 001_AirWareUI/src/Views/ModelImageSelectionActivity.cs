@@ -15,7 +15,6 @@ using ModelLib;
 using ModelLib.GenericModel;
 using PortableStorage;
 using Shared;
-using Environment = PortableStorage.Environment;
 using static Shared.SollazaLogger;
 using AndroidUri = Android.Net.Uri;
 using AndroidEnvironment = Android.OS.Environment;

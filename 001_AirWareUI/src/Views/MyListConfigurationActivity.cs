@@ -13,7 +13,6 @@ using AirWare.UI.Controls.EventArgs;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using ModelLib.GenericModel;
-using Java.Interop;
 using Shared.ViewModels;
 using Shared;
 using AirWare.UI.Preferences;

@@ -1,7 +1,6 @@
 using System;
 
 using Android.App;
-using Android.Accounts;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.Accounts;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

@@ -4,7 +4,6 @@ using AirWare.UI;
 using AirWare.UI.Util;
 using Android.App;
 using Android.Content;
-using Android.Hardware;
 using Android.OS;
 using Java.Util;
 using Microsoft.AppCenter.Analytics;

@@ -11,7 +11,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Com.Evtedor.Airtelemetry.Library;
 using Shared.StorageModels.Telemetry.Configuration;
 using System.Timers;
 using static Shared.StorageModels.Telemetry.TelemetrySensor;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Util;
 using Android.Views;
-using Com.Evtedor.Airtelemetry.Library;
 using Shared.StorageModels.Telemetry.Configuration;
 using Shared.ViewModels;
 using Square.Picasso;

@@ -8,7 +8,6 @@ using Android.Content;
 using AirWare.UI.Util;
 using ModelLib.Audio_Events;
 using Android.OS;
-using Android.Views.Animations;
 using Microsoft.AppCenter.Analytics;
 
 namespace AirWare.UI.Views.Adapters

@@ -10,7 +10,6 @@ using ModelLib.Audio_Events;
 using Newtonsoft.Json;
 using SwitchSystem;
 using Android.OS;
-using Android.Views.Animations;
 using Shared.Definitions.AudioEvents;
 using Microsoft.AppCenter.Analytics;
 

@@ -14,7 +14,6 @@ using System.Reactive.Linq;
 using Newtonsoft.Json;
 using IXInterface.Constants;
 using IXInterface.SupportStructs;
-using Android.Views.Animations;
 using Android.OS;
 using AirWare.UI.Data;
 using Microsoft.AppCenter.Analytics;

@@ -17,7 +17,6 @@ using AirWare.UI.Controls;
 using AirWare.UI.Helpers;
 using AirWare.UI.Util;
 using Xamarin.Essentials;
-using Flags = Android.Content.PM.ActivityFlags;
 using ModelLib.Audio_Events;
 using ModelLib.Extensions;
 using ModelLib.GenericModel;

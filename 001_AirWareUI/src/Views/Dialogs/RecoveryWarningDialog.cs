@@ -8,7 +8,6 @@ using AirWare.UI.Util;
 using AirWare.Ui.Views.Fragments;
 using Shared;
 using System;
-using static Android.OS.MessageQueue;
 
 namespace AirWare.UI.Views.Dialogs
 {

@@ -9,7 +9,6 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Text.Format;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
