@@ -1279,6 +1279,19 @@ namespace IX20Implementation.Model
         }
 
         /// <summary>
+        /// The IX20 record has no trim map, as it has no tweaks.
+        /// </summary>
+        public ITrimMap GetTrimMap()
+        {
+            return null;
+        }
+
+        public int SetTrimMap(ITrimMap value)
+        {
+            return -1;
+        }
+
+        /// <summary>
         /// Gets an IPiroEgTrainer interface
         /// </summary>
         public ITrainer GetTrainer()
@@ -1557,6 +1570,45 @@ namespace IX20Implementation.Model
                 }, _Config.ComboSwitch[index]);
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Logical and combo switches addressed by their device ids, which run on from the first
+        /// one; an id below that gives an index past the end and so no switch.
+        /// </summary>
+        public ILogicalSwitch GetLogicalSwitch(DEVID devId)
+        {
+            return GetLogicalSwitch((uint)(devId - DEVID.LOGICAL_SWITCH_1));
+        }
+
+        public int SetLogicalSwitch(ILogicalSwitch value, DEVID devId)
+        {
+            return SetLogicalSwitch(value, (uint)(devId - DEVID.LOGICAL_SWITCH_1));
+        }
+
+        public IComboSwitch GetComboSwitch(DEVID devId)
+        {
+            return GetComboSwitch((uint)(devId - DEVID.COMBO_SWITCH_1));
+        }
+
+        public int SetComboSwitch(IComboSwitch value, DEVID devId)
+        {
+            return SetComboSwitch(value, (uint)(devId - DEVID.COMBO_SWITCH_1));
+        }
+
+        /// <summary>
+        /// A switch is configured once one of its inputs is something other than inhibit.
+        /// </summary>
+        public bool LogicalSwitchConfigured(DEVID devId)
+        {
+            var sw = GetLogicalSwitch(devId);
+            return sw != null && (DevIdMap.DevId2Int(sw.SwitchA) != CPSIDS_20.ID_INHIBIT || DevIdMap.DevId2Int(sw.SwitchB) != CPSIDS_20.ID_INHIBIT);
+        }
+
+        public bool ComboSwitchConfigured(DEVID comboId)
+        {
+            var sw = GetComboSwitch(comboId);
+            return sw != null && (DevIdMap.DevId2Int(sw.ConditionId1) != CPSIDS_20.ID_INHIBIT || DevIdMap.DevId2Int(sw.ConditionId2) != CPSIDS_20.ID_INHIBIT);
         }
 
         /// <summary>

@@ -1,0 +1,112 @@
+using IXInterface;
+using IXInterface.CPComms;
+using IXInterface.Constants;
+using IXInterface.Model;
+using Newtonsoft.Json.Linq;
+using Shared;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace IX20Implementation.CpStructs
+{
+    /// <summary>
+    /// Heli swashplate mix record, 52 bytes: four rates, the position mask and the condition id,
+    /// all 16-bit, a 16-byte mix name and the four OTF records.
+    /// </summary>
+    public class IX20_MIX_SWASHPLATE : ICPStruct, IMixSwashPlate
+    {
+        private short[] rate = new short[4];
+        private ushort activePositions;
+        private DEVID conditionID;
+        private string mixName = string.Empty;
+        private IX20_OTF[] otf = { new IX20_OTF(), new IX20_OTF(), new IX20_OTF(), new IX20_OTF() };
+
+        public int NumBytes()
+        {
+            return 52;
+        }
+
+        public ICPStruct Copy()
+        {
+            IX20_MIX_SWASHPLATE rval = new IX20_MIX_SWASHPLATE();
+            rval.FromBytes(ToBytes(), 0);
+            return rval;
+        }
+
+        public byte[] ToBytes()
+        {
+            List<byte> p = new List<byte>();
+            for (int i = 0; i < 4; i++)
+            {
+                p.AddRange(BitConverter.GetBytes(rate[i]));
+            }
+            p.AddRange(BitConverter.GetBytes(activePositions));
+            p.AddRange(BitConverter.GetBytes((ushort)DevIdMap.DevId2Int(conditionID)));
+            p.AddRange(CpSupportUtils.StringToBytes(mixName, 16));
+            for (int i = 0; i < 4; i++)
+            {
+                p.AddRange(otf[i].ToBytes());
+            }
+            return p.ToArray();
+        }
+
+        public int FromBytes(byte[] bytes, int start)
+        {
+            int idx = start;
+            for (int i = 0; i < 4; i++)
+            {
+                rate[i] = BitConverter.ToInt16(bytes, idx);
+                idx += 2;
+            }
+            activePositions = BitConverter.ToUInt16(bytes, idx); idx += 2;
+            conditionID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, idx)); idx += 2;
+            mixName = new string(bytes.Skip(idx).Take(16).Select(b => (char)b).Where(c => c > '\0').ToArray());
+            idx += 16;
+            for (int i = 0; i < 4; i++)
+            {
+                idx = otf[i].FromBytes(bytes, idx);
+            }
+            return idx;
+        }
+
+        public IMixSwashPlate Clone()
+        {
+            return (IMixSwashPlate)Copy();
+        }
+
+        public int RateHighAilEle { get { return rate[0]; } set { rate[0] = (short)value; } }
+        public int RateLowAilEle { get { return rate[1]; } set { rate[1] = (short)value; } }
+        public int RateHighEleAil { get { return rate[2]; } set { rate[2] = (short)value; } }
+        public int RateLowEleAil { get { return rate[3]; } set { rate[3] = (short)value; } }
+        public uint ActivePositions { get { return activePositions; } set { activePositions = (ushort)value; } }
+        public DEVID ConditionId { get { return conditionID; } set { conditionID = value; } }
+        public string MixName { get { return mixName; } set { mixName = value; } }
+        public IOtf OtfHighAilEleFuture { get { return otf[0]; } set { otf[0] = (IX20_OTF)value; } }
+        public IOtf OtfLowAilEleFuture { get { return otf[1]; } set { otf[1] = (IX20_OTF)value; } }
+        public IOtf OtfHighEleAilFuture { get { return otf[2]; } set { otf[2] = (IX20_OTF)value; } }
+        public IOtf OtfLowEleAilFuture { get { return otf[3]; } set { otf[3] = (IX20_OTF)value; } }
+
+        public void Deserialize(JToken obj, bool convert4096)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+            string[] rates = { "RateHighAilEle", "RateLowAilEle", "RateHighEleAil", "RateLowEleAil" };
+            for (int i = 0; i < 4; i++)
+            {
+                int temp = obj[rates[i]].GetIntVal(rate[i]);
+                rate[i] = convert4096 ? ServoRangeMap.To4096((short)temp) : (short)temp;
+            }
+            ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
+            ConditionId = obj["ConditionId"].GetDevId(ConditionId);
+            MixName = obj["MixName"].GetString(MixName);
+            string[] otfs = { "OtfHighAilEleFuture", "OtfLowAilEleFuture", "OtfHighEleAilFuture", "OtfLowEleAilFuture" };
+            for (int i = 0; i < 4; i++)
+            {
+                otf[i].Deserialize(obj[otfs[i]], convert4096);
+            }
+        }
+    }
+}

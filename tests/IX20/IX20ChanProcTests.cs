@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using IX20Implementation;
+using IX20Implementation.Model;
+using IXInterface.Constants;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.IX20
+{
+    public class IX20ChanProcTests
+    {
+        /// <summary>
+        /// The app's default template of a model type (003_IX20App/Assets), read as the app reads it.
+        /// </summary>
+        private static byte[] DefaultImage(ModelType type, [CallerFilePath] string here = "")
+        {
+            var name = type == ModelType.Airplane ? "defAcro" : type == ModelType.Helicopter ? "defHeli" : type == ModelType.Sailplane ? "defSail" : "defMulti";
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "003_IX20App", "Assets", name + ".json");
+            return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
+        }
+
+        /// <summary>
+        /// A new model of the given type made from its default template, with values set through
+        /// the model interfaces: a servo reverse and name, a dual rate, a throttle curve point,
+        /// then the heli swashplate and swash type or the sailplane camber.
+        /// </summary>
+        private static IX20ChanProc Model(ModelType type)
+        {
+            var cp = new IX20ChanProc(null);
+            cp.FromBytes(DefaultImage(type));
+
+            var servo = cp.GetServo(3);
+            servo.Reverse = 1;
+            servo.Name = ChName.DB_ChName_RUD;
+            servo.SourceId = DEVID.SYNCGEN4;
+            cp.SetServo(servo, 3);
+
+            var drExpo = cp.GetDrExpo(DEVID.DREXPO_0 + 1);
+            drExpo.DualRateHigh[2] = 1500;
+            cp.SetDrExpo(drExpo, DEVID.DREXPO_0 + 1);
+
+            var curve = cp.GetThrCurve();
+            curve.Curve[1].YValues[16] = -700;
+            cp.SetThrCurve(curve);
+
+            if (type == ModelType.Helicopter)
+            {
+                var swash = cp.Helicopter.GetSwashplate();
+                swash.RatePitch = -1200;
+                cp.Helicopter.SetSwashplate(swash);
+                // The swash type is SubTypeA (SwashPlateTypeActivity).
+                cp.SubTypeA = 3;
+            }
+            if (type == ModelType.Sailplane)
+            {
+                var camber = cp.Sailplane.GetCamberPreset();
+                camber.Efmsub[4].FlaperonRight = 321;
+                cp.Sailplane.SetCamberPreset(camber);
+            }
+            return cp;
+        }
+
+        [Theory]
+        [InlineData(ModelType.Airplane)]
+        [InlineData(ModelType.Helicopter)]
+        [InlineData(ModelType.Sailplane)]
+        [InlineData(ModelType.Multirotor)]
+        public void ImageSurvivesBytesRoundTrip(ModelType type)
+        {
+            var bytes = Model(type).ToBytes();
+            Assert.Equal(48640, bytes.Length);
+            Assert.Equal(0, bytes.Length % 512);
+
+            var copy = new IX20ChanProc(null);
+            copy.FromBytes(bytes);
+
+            Assert.Equal(bytes, copy.ToBytes());
+            Assert.Equal(type, copy.AircraftType);
+            Assert.Equal(1u, copy.GetServo(3).Reverse);
+            Assert.Equal(ChName.DB_ChName_RUD, copy.GetServo(3).Name);
+            Assert.Equal(DEVID.SYNCGEN4, copy.GetServo(3).SourceId);
+            Assert.Equal(1500, copy.GetDrExpo(DEVID.DREXPO_0 + 1).DualRateHigh[2]);
+            Assert.Equal(-700, copy.GetThrCurve().Curve[1].YValues[16]);
+            if (type == ModelType.Helicopter)
+            {
+                Assert.Equal(-1200, copy.Helicopter.GetSwashplate().RatePitch);
+                Assert.Equal(3u, copy.SubTypeA);
+            }
+            if (type == ModelType.Sailplane)
+            {
+                Assert.Equal(321, copy.Sailplane.GetCamberPreset().Efmsub[4].FlaperonRight);
+            }
+        }
+
+        [Fact]
+        public void DeserializeOfSerializedModelGivesSameImage()
+        {
+            var cp = Model(ModelType.Helicopter);
+
+            var copy = new IX20ChanProc(null);
+            copy.Deserialize(cp.Serialize(), false);
+
+            Assert.Equal(cp.ToBytes(), copy.ToBytes());
+            Assert.Equal(cp.Serialize(), copy.Serialize());
+        }
+
+        [Fact]
+        public void SwitchesAddressedByDeviceIdAreConfiguredOnceAssigned()
+        {
+            var cp = new IX20ChanProc(null);
+            var logical = cp.GetLogicalSwitch(DEVID.LOGICAL_SWITCH_1 + 2);
+            Assert.False(cp.LogicalSwitchConfigured(DEVID.LOGICAL_SWITCH_1 + 2));
+
+            logical.SwitchB = DEVID.CPS2;
+            Assert.Equal(0, cp.SetLogicalSwitch(logical, DEVID.LOGICAL_SWITCH_1 + 2));
+
+            Assert.True(cp.LogicalSwitchConfigured(DEVID.LOGICAL_SWITCH_1 + 2));
+            Assert.Equal(DEVID.CPS2, cp.GetLogicalSwitch(2).SwitchB);
+            Assert.False(cp.ComboSwitchConfigured(DEVID.COMBO_SWITCH_1));
+            Assert.Null(cp.GetComboSwitch(DEVID.COMBO_SWITCH_1 - 1));
+        }
+
+        /// <summary>
+        /// Each table is read in full: every code a name maps to comes back to a name with that
+        /// code, so no two names share a code and the static tables load.
+        /// </summary>
+        [Fact]
+        public void MapsLookUpBothWays()
+        {
+            Assert.Equal(96u, DevIdMap.DevId2Int(DEVID.SYNCGEN1));
+            Assert.Equal(DEVID.SYNCGEN1, DevIdMap.Int2DevId(96));
+            foreach (DEVID id in Enum.GetValues(typeof(DEVID)).Cast<DEVID>().Where(d => DevIdMap.DevId2Int(d) != 0))
+            {
+                Assert.Equal(DevIdMap.DevId2Int(id), DevIdMap.DevId2Int(DevIdMap.Int2DevId(DevIdMap.DevId2Int(id))));
+            }
+
+            Assert.Equal(ChName.DB_ChName_AIL, ChNameMap.Int2ChName(ChNameMap.ChName2Int(ChName.DB_ChName_AIL)));
+            foreach (ChName name in Enum.GetValues(typeof(ChName)).Cast<ChName>().Where(n => ChNameMap.ChName2Int(n) != 0))
+            {
+                Assert.Equal(ChNameMap.ChName2Int(name), ChNameMap.ChName2Int(ChNameMap.Int2ChName(ChNameMap.ChName2Int(name))));
+            }
+
+            Assert.Equal(0x0au, VSourceMap.VtoI(VSourceId.DevId10));
+            Assert.Equal(VSourceId.DevId10, VSourceMap.ItoV(0x0a));
+            for (uint code = 0; code <= 0xcd; code++)
+            {
+                Assert.Equal(code, VSourceMap.VtoI(VSourceMap.ItoV(code)));
+            }
+        }
+    }
+}
