@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using IX12Implementation;
 using IX12Implementation.Model;
 using IXInterface.Constants;
+using IXInterface.CPComms;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -155,6 +158,45 @@ namespace Tests.IX12
 
             Assert.Equal(cp.ToBytes(), copy.ToBytes());
             Assert.Equal(cp.Serialize(), copy.Serialize());
+        }
+
+        /// <summary>
+        /// Records the fields a model writes to the channel processor.
+        /// </summary>
+        public class FieldRecorder : DispatchProxy
+        {
+            public List<(uint FieldId, byte[] Bytes)> Sets = new List<(uint, byte[])>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == "SetField")
+                {
+                    Sets.Add((((IFieldData)args[0]).FieldId, ((ICPStruct)args[1]).ToBytes()));
+                }
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+        }
+
+        [Fact]
+        public void SettersWriteTheirRecordThroughUntilWriteThroughIsOff()
+        {
+            var comms = DispatchProxy.Create<ICPComms, FieldRecorder>();
+            var cp = new IX12ChanProc(comms);
+            cp.FromBytes(DefaultImage(ModelType.HELI));
+
+            var swash = cp.Helicopter.GetSwashplate();
+            swash.RatePitch = -1200;
+            cp.Helicopter.SetSwashplate(swash);
+            cp.SetTrainer(cp.GetTrainer());
+            cp.EnableWriteThrough = false;
+            cp.Helicopter.SetSwashplate(swash);
+
+            var sets = ((FieldRecorder)(object)comms).Sets;
+            Assert.Equal(2, sets.Count);
+            Assert.Equal((uint)GroupId.SG3_ID_HELI_SWASH_PLATE | (uint)CP_CmdCode.UPDATE << 16, sets[0].FieldId);
+            Assert.Equal(((ICPStruct)cp.Helicopter.GetSwashplate()).ToBytes(), sets[0].Bytes);
+            Assert.Equal((uint)GroupId.SG3_ID_TRAINER | (uint)CP_CmdCode.UPDATE << 16, sets[1].FieldId);
+            Assert.Equal(62, sets[1].Bytes.Length);
         }
 
         /// <summary>
