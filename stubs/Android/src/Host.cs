@@ -165,23 +165,30 @@ namespace AndroidStandIn
                 ? Activator.CreateInstance(t, true)
                 : Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer }, null);
 
-        /// <summary>Assemblies to search for resources and types: the app first, then every other loaded one.</summary>
-        internal static IEnumerable<Assembly> Assemblies()
+        /// <summary>Assemblies to search for resources and types: the app first, then the other loaded ones outside .NET itself.</summary>
+        internal static List<Assembly> Assemblies()
         {
-            var all = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic);
-            return AppAssembly == null ? all : new[] { AppAssembly }.Concat(all.Where(a => a != AppAssembly));
+            var all = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !IsFramework(a.GetName().Name));
+            return (AppAssembly == null ? all : new[] { AppAssembly }.Concat(all.Where(a => a != AppAssembly))).ToList();
         }
 
+        static bool IsFramework(string n) => n.StartsWith("System") || n.StartsWith("Microsoft") || n == "netstandard" || n == "mscorlib" || n.StartsWith("xunit");
+
         static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+        static int _typesFrom;
         /// <summary>A .NET type by its full name in any case, as layouts and manifests write it.</summary>
         internal static Type FindType(string fullName)
         {
             lock (_types)
             {
-                if (_types.TryGetValue(fullName, out var t)) return t;
-                t = Assemblies().SelectMany(SafeTypes).FirstOrDefault(x => string.Equals(x.FullName, fullName, StringComparison.OrdinalIgnoreCase));
-                if (t != null) _types[fullName] = t;
-                return t;
+                var asms = Assemblies();
+                if (asms.Count != _typesFrom)
+                {
+                    _types.Clear();
+                    foreach (var t in asms.SelectMany(SafeTypes).Where(t => t.FullName != null)) _types.TryAdd(t.FullName, t);
+                    _typesFrom = asms.Count;
+                }
+                return _types.TryGetValue(fullName, out var found) ? found : null;
             }
         }
 
