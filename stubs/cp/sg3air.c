@@ -1,0 +1,469 @@
+/*
+ * Stand-in for the channel processor (CP) device behind libsg3air (IX12) and libsg3v2air (IX20,
+ * built with -DSG3V2): the exports the P/Invoke wrappers LibSg3Protocol and LibSg3v2Protocol
+ * declare. There is no wire: the device is a field store that answers a read with what was last
+ * written (zero-filled otherwise), the model image fields, bind, RF, processing state and
+ * firmware commands, and a thread that sends runtime data while monitoring is on, telemetry while
+ * RF is on, and a receiver's reply to each forward programming message.
+ */
+#include <pthread.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <time.h>
+#include <unistd.h>
+#include "sg3air.h"
+
+typedef void (*event_cb)(uint8_t id, void *payload);
+typedef void (*fwdpgm_cb)(void *payload);
+typedef void (*update_cb)(float progress);
+typedef void (*export_cb)(float progress, int err, char *data, int length);
+
+#define FIELD(group, sub) ((uint32_t)(group) | (uint32_t)(sub) << 16)
+#define TICK_MS 100
+#define TELEMETRY_TICKS 10
+#define BIND_TICKS 10
+#define MONITOR_HOLD_S 2.0  /* the app renews the monitor field every second */
+#define FWD_QUEUE 8
+
+struct field { uint32_t id; uint32_t length; struct field *next; uint8_t data[]; };
+
+struct __attribute__((packed)) runtime_data {
+    uint16_t channels[RT_CHANNELS];
+    int16_t outputs[RT_OUTPUTS];
+    uint8_t switches[RT_SWITCHES];
+    uint8_t trims[RT_TRIMS];
+    int16_t custom;
+};
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static struct field *fields[256];
+static uint8_t live[IMAGE_SIZE], dump[IMAGE_SIZE], defaults[IMAGE_SIZE];
+static event_cb on_event, on_telemetry;
+static fwdpgm_cb on_fwdpgm;
+static pthread_t device;
+static volatile int running;
+static int initialized, fw_mode, bind_ticks;
+static double monitor_until;
+static uint8_t fwd_replies[FWD_QUEUE][PACKET_LENGTH];
+static unsigned fwd_head, fwd_tail;
+
+static double now(void)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_MONOTONIC, &t);
+    return t.tv_sec + t.tv_nsec / 1e9;
+}
+
+/* CRC-32 as IXInterface.CrcUtils.CalculateCRC (005) computes it */
+static uint32_t crc32(const uint8_t *data, uint32_t length)
+{
+    uint32_t crc = 0xFFFFFFFF;
+    for (uint32_t i = 0; i < length; i++) {
+        crc ^= data[i];
+        for (int bit = 0; bit < 8; bit++)
+            crc = (crc & 1) ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+    }
+    return ~crc;
+}
+
+uint32_t makeFieldId(uint8_t id, uint8_t idIndex, uint8_t subId, uint8_t subIdIndex)
+{
+    return id | idIndex << 8 | subId << 16 | (uint32_t)subIdIndex << 24;
+}
+
+static struct field *find(uint32_t id)
+{
+    struct field *f = fields[(id ^ id >> 16) & 0xFF];
+    while (f && f->id != id)
+        f = f->next;
+    return f;
+}
+
+static void put(uint32_t id, const void *data, uint32_t length)
+{
+    struct field **slot = &fields[(id ^ id >> 16) & 0xFF], *f = find(id);
+    if (f && f->length != length) {
+        while (*slot != f)
+            slot = &(*slot)->next;
+        *slot = f->next;
+        free(f);
+        f = NULL;
+    }
+    if (!f) {
+        f = malloc(sizeof *f + length);
+        f->id = id;
+        f->length = length;
+        f->next = *slot;
+        *slot = f;
+    }
+    memcpy(f->data, data, length);
+}
+
+static uint8_t get_byte(uint32_t id)
+{
+    struct field *f = find(id);
+    return f && f->length ? f->data[0] : 0;
+}
+
+/* The model image is moved in chunks of one length: chunk n sits at n times that length. */
+static uint8_t *chunk(uint8_t *image, uint32_t id, uint32_t length)
+{
+    uint32_t offset = (id >> 24) * length;
+    return offset + length <= IMAGE_SIZE ? image + offset : NULL;
+}
+
+int readField(uint32_t fieldID, void *data, uint32_t dataLen, uint32_t timeoutMs)
+{
+    const uint8_t *source = NULL;
+    uint32_t have = 0, crc;
+    struct field *f;
+    if (!initialized)
+        return SG3_NOT_INITIALIZED;
+    pthread_mutex_lock(&lock);
+    switch (fieldID & 0x00FFFFFF) {
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DUMP):
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DEFAULT_PULL):
+        source = chunk((fieldID >> 16 & 0xFF) == SUB_CPROC_DUMP ? live : defaults, fieldID, dataLen);
+        if (!source) {
+            pthread_mutex_unlock(&lock);
+            return SG3_UNKNOWN_FIELD;
+        }
+        have = dataLen;
+        break;
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_GET_DUMP_CRC):
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_GET_DEF_PULL_CRC):
+    case FIELD(GROUP_2CPU_GENERAL, SUB_CM2CPU_GEN_CP_CRC):
+        crc = crc32((fieldID & 0xFF) == GROUP_2CPU_GENERAL ? live
+                    : (fieldID >> 16 & 0xFF) == SUB_CPROC_GET_DUMP_CRC ? dump : defaults, IMAGE_SIZE);
+        source = (const uint8_t *)&crc;
+        have = sizeof crc;
+        break;
+    default:
+        if ((f = find(fieldID))) {
+            source = f->data;
+            have = f->length;
+        }
+    }
+    memset(data, 0, dataLen);
+    if (source)
+        memcpy(data, source, have < dataLen ? have : dataLen);
+    pthread_mutex_unlock(&lock);
+    return (int)dataLen;
+}
+
+static int write_field(uint32_t id, const void *data, uint32_t length)
+{
+    const uint8_t *bytes = data;
+    uint8_t *target;
+    if (!initialized)
+        return SG3_NOT_INITIALIZED;
+    pthread_mutex_lock(&lock);
+    switch (id & 0x00FFFFFF) {
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DUMP):
+        target = chunk(dump, id, length);
+        if (target)
+            memcpy(target, data, length);
+        pthread_mutex_unlock(&lock);
+        return target ? SG3_SUCCESS : SG3_UNKNOWN_FIELD;
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_APPLY_DUMP):
+        memcpy(live, dump, IMAGE_SIZE);
+        break;
+    case FIELD(GROUP_CP_UTILITY, SUB_CPROC_START_DEF_PULL):
+        /* an empty model of the type asked for: the type is the first byte (IX12) or word (IX20) */
+        memset(defaults, 0, IMAGE_SIZE);
+        defaults[0] = length ? bytes[0] : 0;
+        break;
+    case FIELD(GROUP_STATUS_INFO, SUB_STAT_RUNTIME_MONITOR):
+        monitor_until = length && bytes[0] != MONITOR_NONE ? now() + MONITOR_HOLD_S : 0;
+        break;
+    case FIELD(GROUP_FORWARD_PROGRAMMING, SUB_FWDPGM_SIMPLE_MESSAGE):
+        /* the receiver closes the session on TERM and acknowledges anything else */
+        if (length && fwd_tail - fwd_head < FWD_QUEUE) {
+            uint8_t *reply = fwd_replies[fwd_tail++ % FWD_QUEUE];
+            memset(reply, 0, PACKET_LENGTH);
+            reply[1] = bytes[0] == FWD_TX_TERM ? FWD_RX_TERM : FWD_RX_HEART;
+        }
+        break;
+    }
+    put(id, data, length);
+    pthread_mutex_unlock(&lock);
+    return SG3_SUCCESS;
+}
+
+static void *device_main(void *unused)
+{
+    struct runtime_data runtime;
+    uint8_t packet[PACKET_LENGTH], reply[PACKET_LENGTH];
+    unsigned tick = 0;
+    int monitoring, rf, has_reply;
+    memset(&runtime, 0, sizeof runtime);
+    for (int i = 0; i < RT_CHANNELS; i++)
+        runtime.channels[i] = CHANNEL_CENTRE;
+    while (running) {
+        usleep(TICK_MS * 1000);
+        tick++;
+        do {
+            pthread_mutex_lock(&lock);
+            has_reply = fwd_head != fwd_tail;
+            if (has_reply)
+                memcpy(reply, fwd_replies[fwd_head++ % FWD_QUEUE], PACKET_LENGTH);
+            pthread_mutex_unlock(&lock);
+            if (has_reply && on_fwdpgm)
+                on_fwdpgm(reply);
+        } while (has_reply);
+
+        pthread_mutex_lock(&lock);
+        if (bind_ticks && --bind_ticks == 0) {
+            uint8_t state = BIND_STATE_BOUND, type = BIND_TYPE_DSM3_2048_11;
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_STATUS), &state, 1);
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_TYPE), &type, 1);
+        }
+        monitoring = now() < monitor_until;
+        rf = get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE));
+        pthread_mutex_unlock(&lock);
+
+        /* sticks, switches and trims at rest */
+        if (monitoring && on_event)
+            on_event(RUNTIME_EVENT, &runtime);
+        /* link quality of a perfect link: no fades, lost frames or holds, no receiver voltage */
+        if (rf && tick % TELEMETRY_TICKS == 0 && on_telemetry) {
+            memset(packet, 0, PACKET_LENGTH);
+            packet[0] = PACKET_QOS;
+            packet[1] = NO_SECONDARY_ID;
+            packet[14] = packet[15] = 0xFF;
+            on_telemetry(PACKET_QOS, packet);
+        }
+    }
+    return unused;
+}
+
+static int start(event_cb events, event_cb telemetry)
+{
+    on_event = events;
+    on_telemetry = telemetry;
+    initialized = 1;
+    if (!running) {
+        running = 1;
+        pthread_create(&device, NULL, device_main, NULL);
+    }
+    return SG3_SUCCESS;
+}
+
+int initLibSG3(const char *portName, int baudrate, event_cb callback, event_cb telemetryCallback)
+{
+    return start(callback, telemetryCallback);
+}
+
+int initLibSG3_Ex(const char *uartPortName, int uartBaudRate, const char *usbPortName, int usbBaudRate,
+                  event_cb callback, event_cb telemetryCallback)
+{
+    return start(callback, telemetryCallback);
+}
+
+int initLibSG3_Ex2(const char *uartPortName, int uartBaudRate, const char *usbPortName, const char *usbPortName2,
+                   int usbBaudRate, event_cb callback, event_cb telemetryCallback)
+{
+    return start(callback, telemetryCallback);
+}
+
+int setForwardProgrammingCallback(fwdpgm_cb callback)
+{
+    on_fwdpgm = callback;
+    return SG3_SUCCESS;
+}
+
+void termLibSG3(void)
+{
+    if (running) {
+        running = 0;
+        if (pthread_equal(device, pthread_self()))
+            pthread_detach(device);
+        else
+            pthread_join(device, NULL);
+    }
+    initialized = 0;
+    on_event = on_telemetry = NULL;
+    on_fwdpgm = NULL;
+}
+
+void refreshLibSG3(void)
+{
+}
+
+int getSG3LibraryVersion(uint8_t *major, uint8_t *minor, uint8_t *build)
+{
+    *major = *minor = *build = 0;
+    return SG3_SUCCESS;
+}
+
+int getSG3AirLibraryVersion(uint8_t *major, uint8_t *minor, uint8_t *build)
+{
+    return getSG3LibraryVersion(major, minor, build);
+}
+
+int getSG3ProtocolVersion(uint8_t *version, int32_t *local)
+{
+    *version = 0;
+    *local = 0;
+    return SG3_SUCCESS;
+}
+
+int startBind(void)
+{
+    uint8_t state = BIND_STATE_BINDING;
+    int result = write_field(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_STATUS), &state, 1);
+    pthread_mutex_lock(&lock);
+    bind_ticks = BIND_TICKS;
+    pthread_mutex_unlock(&lock);
+    return result;
+}
+
+int enableRFCommunications(int32_t enabled)
+{
+    uint8_t mode = enabled != 0;
+    return write_field(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE), &mode, 1);
+}
+
+int setProcessingState(uint8_t newState)
+{
+    return write_field(FIELD(GROUP_STATUS_INFO, SUB_STAT_PROCESSING_STATE), &newState, 1);
+}
+
+int saveModelToFlash(void)
+{
+    return initialized ? SG3_SUCCESS : SG3_NOT_INITIALIZED;
+}
+
+int resetCP(void)
+{
+    fw_mode = FW_MODE_APPLICATION;
+    return SG3_SUCCESS;
+}
+
+int executeBootloader(void)
+{
+    fw_mode = FW_MODE_BOOTLOADER;
+    return SG3_SUCCESS;
+}
+
+int getFWMode(void)
+{
+    return fw_mode;
+}
+
+int checkForBootloader(void)
+{
+    return fw_mode == FW_MODE_BOOTLOADER ? SG3_SUCCESS : SG3_OPERATION_FAILED;
+}
+
+/* The new firmware is taken in ten steps, then runs. */
+int updateUsingSaxFile(const uint8_t *fileContents, uint32_t fileSize, update_cb progressCallback)
+{
+    for (int step = 1; step <= 10; step++)
+        if (progressCallback)
+            progressCallback(step / 10.0f);
+    fw_mode = FW_MODE_APPLICATION;
+    return SG3_SUCCESS;
+}
+
+#ifdef SG3V2
+int writeFieldMulti(uint32_t fieldID, const void *data, uint32_t dataLen, uint32_t timeoutMs)
+#else
+int writeFieldMulti(uint32_t fieldID, const void *data, uint8_t dataLen, uint32_t timeoutMs)
+#endif
+{
+    return write_field(fieldID, data, dataLen);
+}
+
+int writeFieldMultiNoResponse(uint32_t fieldID, const void *data, uint8_t dataLen)
+{
+    return write_field(fieldID, data, dataLen);
+}
+
+#define SCALAR(name, type) \
+    int writeField##name(uint32_t fieldID, type inData, uint32_t timeoutMs) \
+    { return write_field(fieldID, &inData, sizeof inData); } \
+    int readField##name(uint32_t fieldID, type *value, uint32_t timeoutMs) \
+    { return readField(fieldID, value, sizeof *value, timeoutMs); }
+SCALAR(Byte, uint8_t)
+SCALAR(SByte, int8_t)
+SCALAR(Word, uint16_t)
+SCALAR(SWord, int16_t)
+SCALAR(DWord, uint32_t)
+SCALAR(SDWord, int32_t)
+
+int writeFieldByteNoResponse(uint32_t fieldID, uint8_t inData, uint32_t timeoutMs)
+{
+    return write_field(fieldID, &inData, 1);
+}
+
+/*
+ * Legacy model files, in the stand-in's own text form: an 11-character first line, a blank
+ * 17-character image name (the exporter cuts both to its own layout), the name, then the IX12
+ * image and the trims in hex.
+ */
+int exportLegacyModelFile(const uint8_t *cpStruct, const uint8_t *trimClicks, const char *pModelName,
+                          const char *pTmpDir, export_cb progressCallback)
+{
+    size_t size = 64 + strlen(pModelName) + 2 * (LEGACY_CP_SIZE + LEGACY_TRIM_SIZE);
+    char *text = malloc(size), *end;
+    end = text + sprintf(text, "SG3 MODEL\r\n%17s\r\nName=\"%s\"\r\nCP=", "", pModelName);
+    for (int i = 0; i < LEGACY_CP_SIZE; i++)
+        end += sprintf(end, "%02X", cpStruct[i]);
+    end += sprintf(end, "\r\nTrims=");
+    for (int i = 0; i < LEGACY_TRIM_SIZE; i++)
+        end += sprintf(end, "%02X", trimClicks[i]);
+    end += sprintf(end, "\r\n");
+    if (progressCallback) {
+        progressCallback(0.5f, SG3_SUCCESS, NULL, 0);
+        progressCallback(1.0f, SG3_SUCCESS, text, (int)(end - text));
+    }
+    free(text);
+    return SG3_SUCCESS;
+}
+
+static int unhex(const uint8_t *file, int fileLength, const char *key, uint8_t *out, int length)
+{
+    int keyLength = strlen(key);
+    for (int at = 0; at + keyLength <= fileLength; at++) {
+        if (memcmp(file + at, key, keyLength))
+            continue;
+        at += keyLength;
+        for (int i = 0; i < length; i++, at += 2) {
+            unsigned value;
+            if (at + 2 > fileLength || sscanf((const char *)file + at, "%2x", &value) != 1)
+                return 0;
+            out[i] = value;
+        }
+        return 1;
+    }
+    return 0;
+}
+
+static int import_legacy(const uint8_t *file, int fileLength, uint8_t *cpStruct, int cpStructLength,
+                         uint8_t *trimData, int trimDataLength)
+{
+    int cpLength = cpStructLength < LEGACY_CP_SIZE ? cpStructLength : LEGACY_CP_SIZE;
+    int trimLength = trimDataLength < LEGACY_TRIM_SIZE ? trimDataLength : LEGACY_TRIM_SIZE;
+    memset(cpStruct, 0, cpStructLength);
+    memset(trimData, 0, trimDataLength);
+    return unhex(file, fileLength, "\nCP=", cpStruct, cpLength)
+        && unhex(file, fileLength, "\nTrims=", trimData, trimLength) ? SG3_SUCCESS : SG3_OPERATION_FAILED;
+}
+
+#ifdef SG3V2
+int importLegacyModelFile(const uint8_t *file, int fileLength, const char *pTmpDir, uint8_t *cpStruct,
+                          int cpStructLength, uint8_t *trimData, int trimDataLength, uint8_t *xplusEnabled)
+{
+    *xplusEnabled = 0;
+    return import_legacy(file, fileLength, cpStruct, cpStructLength, trimData, trimDataLength);
+}
+#else
+int importLegacyModelFile(const uint8_t *file, int fileLength, const char *pTmpDir, uint8_t *cpStruct,
+                          int cpStructLength, uint8_t *trimData, int trimDataLength)
+{
+    return import_legacy(file, fileLength, cpStruct, cpStructLength, trimData, trimDataLength);
+}
+#endif

@@ -1,0 +1,92 @@
+/*
+ * Stand-in for the channel processor (CP) device: the numbers it shares with the C# code.
+ * Each block follows the C# enum or layout named above it; change them there first.
+ */
+#ifndef SG3AIR_H
+#define SG3AIR_H
+
+/* IXInterface.Constants.SG3Error (005) */
+#define SG3_SUCCESS                 0
+#define SG3_NOT_INITIALIZED         (-2)
+#define SG3_UNKNOWN_FIELD           (-7)
+#define SG3_OPERATION_FAILED        (-9)
+
+/* IXInterface.Constants.GroupId (005) */
+#define GROUP_STATUS_INFO           0xD1
+#define GROUP_CP_UTILITY            0xD5
+#define GROUP_2CPU_GENERAL          0x99
+#define GROUP_FORWARD_PROGRAMMING   0xB4
+
+/* IXInterface.Constants.SubGroupId (005); CpPullSubGroupId (005) and CPGROUPSFG (004) take the
+ * same values for the model image fields */
+#define SUB_STAT_BIND_STATUS        0x01
+#define SUB_STAT_BIND_TYPE          0x02
+#define SUB_STAT_RUNTIME_MONITOR    0x0B
+#define SUB_STAT_RF_MODE            0x12
+#define SUB_STAT_PROCESSING_STATE   0x13
+#define SUB_CPROC_DUMP              0x02    /* BLOCKINFO/BLOCKSTORE: chunk n at SubGroupIndex n */
+#define SUB_CPROC_APPLY_DUMP        0x03    /* PUSH_COMPLETE, BLOCKSTOREFINISH */
+#define SUB_CPROC_GET_DUMP_CRC      0x04    /* CALCULATE_CRC, BLOCKCRCSTORE */
+#define SUB_CPROC_START_DEF_PULL    0x05    /* BLOCKLOAD: the model type of the default */
+#define SUB_CPROC_DEFAULT_PULL      0x06    /* BLOCKDATA */
+#define SUB_CPROC_GET_DEF_PULL_CRC  0x07    /* CRCCHECK */
+#define SUB_CM2CPU_GEN_CP_CRC       0x05    /* BLOCKCRC: the model CRC */
+#define SUB_FWDPGM_SIMPLE_MESSAGE   0x02
+
+/* AirWare.ChannelProcessor.Protocol.Events.EventId (008) */
+#define EVENT_AIR_RUNTIME_DATA      6
+#define EVENT_AIR_G3_RUNTIME_DATA   9
+
+/* IXInterface.Constants.PacketId (005) */
+#define PACKET_QOS                  0x7F
+
+/* AirWare.ChannelProcessor.Protocol.FWMode (008) */
+#define FW_MODE_APPLICATION         0
+#define FW_MODE_BOOTLOADER          1
+
+/* AirWare.ChannelProcessor.Protocol.SensorMonitorModeType (008): any other value turns it on */
+#define MONITOR_NONE                0
+
+/* ModelLib.Bind.RawBindState and RawBindType (006) */
+#define BIND_STATE_BINDING          1
+#define BIND_STATE_BOUND            2
+#define BIND_TYPE_DSM3_2048_11      0xB2
+
+/* AirWare.ChannelProcessor.FwdPgm: FwdPgmTx.Cmd and FwdPgmRx.Cmd (008) */
+#define FWD_TX_TERM                 13
+#define FWD_RX_HEART                0
+#define FWD_RX_TERM                 7
+
+/* Model image: IX12_CHANPROC (002, CpUtilities.GetCpSize) and IX20_CHANPROC (004,
+ * IX20Utilities.GetCpSize); a legacy model file carries the IX12 image
+ * (IX20ChannelProcessor.DEFAULT_OLD_CP_DATA_SIZE) and the trims ModelImportActivity reads (001) */
+#ifdef SG3V2
+#define IMAGE_SIZE                  48640
+#else
+#define IMAGE_SIZE                  7296
+#endif
+#define LEGACY_CP_SIZE              7296
+#define LEGACY_TRIM_SIZE            200
+
+/* AirRuntimeDataArgs and AirG3RuntimeDataArgs (008, packed): channel values, outputs, switch
+ * positions, trim positions, custom output. IX12 takes the G3 event (pulses on the 2048 scale,
+ * the only one it keeps for positions), IX20 the plain one (4096 scale); ServoRangeMap (005). */
+#define RT_CHANNELS                 20
+#define RT_OUTPUTS                  32
+#define RT_SWITCHES                 32
+#define RT_TRIMS                    16
+#ifdef SG3V2
+#define RUNTIME_EVENT               EVENT_AIR_RUNTIME_DATA
+#define CHANNEL_CENTRE              2048
+#else
+#define RUNTIME_EVENT               EVENT_AIR_G3_RUNTIME_DATA
+#define CHANNEL_CENTRE              1024
+#endif
+
+/* TelemetryPacket, QosPacket (008) and RawFwdPgmReturn (008): 16 bytes, byte 0 the packet id,
+ * byte 1 the secondary id (none) or the forward programming command; a field of all ones holds
+ * no reading */
+#define PACKET_LENGTH               16
+#define NO_SECONDARY_ID             0xFF
+
+#endif
