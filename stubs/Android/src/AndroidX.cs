@@ -48,8 +48,8 @@ namespace AndroidStandIn
             else
             {
                 lock (_receivers) targets = _receivers.Where(r => r.filter.Actions.Contains(intent.Action)).Select(r => r.receiver).ToList();
-                if (this == Global && Host.AppAssembly != null)
-                    targets.AddRange(Host.SafeTypes(Host.AppAssembly)
+                if (this == Global)
+                    targets.AddRange(Host.Assemblies().SelectMany(Host.SafeTypes)
                         .Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttributes(typeof(IntentFilterAttribute), false)
                             .OfType<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)))
                         .Select(t => (BroadcastReceiver)Host.Create(t)));
@@ -129,6 +129,8 @@ namespace AndroidX.Fragment.App
         protected override void OnPause() { FragmentManager.MoveAll(FragmentManager.State.Started); base.OnPause(); }
         protected override void OnStop() { FragmentManager.MoveAll(FragmentManager.State.Created); base.OnStop(); }
         protected override void OnDestroy() { FragmentManager.MoveAll(FragmentManager.State.None); base.OnDestroy(); }
+        /// <summary>Back pops the fragment back stack first.</summary>
+        public override void OnBackPressed() { if (FragmentManager.BackStackEntryCount > 0) FragmentManager.PopBackStack(); else base.OnBackPressed(); }
     }
 
     /// <summary>The AndroidX fragment: the same fragment, with its activity as a FragmentActivity.</summary>

@@ -85,14 +85,25 @@ namespace AndroidStandIn
         /// <summary>The root of what the user sees: the top dialog shown, else the top activity's window.</summary>
         public static View Screen => ShownDialogs.LastOrDefault()?.Window.DecorView ?? Top?.Window.DecorView;
 
+        /// <summary>The view with this id name on the screen (a shown one first).</summary>
         public static View Find(string idName, View root = null)
         {
             int id = Android.Content.Res.ResourceTable.IdOf("id", idName);
-            return id == 0 ? null : (root ?? Screen)?.FindViewById(id);
+            var all = id == 0 ? new List<View>() : (root ?? Screen)?.Walk().Where(v => v.Id == id).ToList() ?? new List<View>();
+            return all.FirstOrDefault(v => v.Shown) ?? all.FirstOrDefault();
         }
 
-        public static bool Click(string idName) { var v = Find(idName); bool r = v?.PerformClick() ?? false; RunUntilIdle(); return r; }
-        public static bool LongClick(string idName) { var v = Find(idName); bool r = v?.PerformLongClick() ?? false; RunUntilIdle(); return r; }
+        /// <summary>Clicks a view the user can reach: shown and enabled. False if there is none or nothing handled it.</summary>
+        public static bool Click(string idName) { var v = Reachable(idName); bool r = v?.PerformClick() ?? false; RunUntilIdle(); return r; }
+        public static bool LongClick(string idName) { var v = Reachable(idName); bool r = v?.PerformLongClick() ?? false; RunUntilIdle(); return r; }
+
+        static View Reachable(string idName)
+        {
+            var v = Find(idName);
+            if (v != null && v.Shown && v.Enabled) return v;
+            Record("host: " + idName + (v == null ? " not on screen" : " not clickable"));
+            return null;
+        }
 
         /// <summary>Types a text into an edit field (replacing it), as the user would.</summary>
         public static void Text(string idName, string value) { if (Find(idName) is TextView t) t.Text = value; RunUntilIdle(); }
