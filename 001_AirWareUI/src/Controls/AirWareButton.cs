@@ -21,9 +21,9 @@ namespace AirWare.UI.Controls
 
             // Resources are picked once from the theme at construction; a later theme change does
             // not restyle an existing button.
-            _bkg = Globals.Theme == Themes.White ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
-            _enabledTxtColor = Globals.Theme == Themes.White ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
-            _disabledTxtColor = Globals.Theme == Themes.White ? Resource.Color.LightGrey : Resource.Color.LightGrey;
+            _bkg = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            _enabledTxtColor = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+            _disabledTxtColor = Globals.Theme == AppTheme.Light ? Resource.Color.LightGrey : Resource.Color.LightGrey;
 
             // Styled attributes must be recycled after reading; altTextColor defaults to false
             // when the attribute is absent.
@@ -36,7 +36,7 @@ namespace AirWare.UI.Controls
             // stays light grey.
             if (altTextColor)
             {
-                _enabledTxtColor = Globals.Theme == Themes.White ? Resource.Color.DarkGrey : Resource.Color.White;
+                _enabledTxtColor = Globals.Theme == AppTheme.Light ? Resource.Color.DarkGrey : Resource.Color.White;
             }
 
             this.SetBackgroundResource(_bkg);

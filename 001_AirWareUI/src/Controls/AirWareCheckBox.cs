@@ -19,7 +19,7 @@ namespace AirWare.UI.Controls
         {
             try
             {
-                int drawableToUse = Globals.Theme == Theme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+                int drawableToUse = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
                 Drawable drawable = this.ButtonDrawable;
                 drawable.SetTint(ContextCompat.GetColor(context, drawableToUse));
                 this.SetButtonDrawable(drawable);

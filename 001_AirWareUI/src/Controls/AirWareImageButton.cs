@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Util;
 using Android.Widget;
 using AndroidX.Core.Content;
-using AirWare.UI.Activity;
 
 namespace AirWare.UI.Controls
 {
@@ -19,7 +18,7 @@ namespace AirWare.UI.Controls
         public AirWareImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             _context = context;
-            _bkg = Globals.Theme == Theme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            _bkg = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
             this.SetBackgroundResource(_bkg);
         }
     }

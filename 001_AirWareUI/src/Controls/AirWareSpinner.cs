@@ -11,6 +11,7 @@ using AndroidX.LocalBroadcastManager.Content;
 using Newtonsoft.Json;
 using AirWare.UI.Views;
 using Android.OS;
+using AirWare.UI.Views.Dialogs;
 
 namespace AirWare.UI.Controls
 { 
@@ -167,11 +168,11 @@ public class AirWareSpinner : FrameLayout
         int bkg;
         if (enabled)
         {
-            bkg = (Globals.Theme == ThemeOption.LIGHT_THEME) ? Resource.Drawable.spinner_background : Resource.Drawable.spinner_background_dark;
+            bkg = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.spinner_background : Resource.Drawable.spinner_background_dark;
         }
         else
         {
-           bkg = (Globals.Theme == ThemeOption.LIGHT_THEME) ? Resource.Drawable.spinner_disabled_background : Resource.Drawable.spinner_disabled_background_dark;
+           bkg = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.spinner_disabled_background : Resource.Drawable.spinner_disabled_background_dark;
         }
 
         return bkg;

@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Content;
 using AirWare.UI.Controls;
-using ModelLib.Models;
 using Application = Android.App.Application;
 namespace AirWare.UI.Controls
 {

@@ -9,12 +9,12 @@ using Android.Widget;
 using AirWare.UI;
 using AirWare.UI.Util;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.Model;
 using ModelLib;
 using Shared;
 using Shared.DataStructures;
 using Shared.Events;
-using Shared.Stats;
 
 namespace AirWare.UI.Controls
 {

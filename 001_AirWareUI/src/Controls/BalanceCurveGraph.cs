@@ -152,7 +152,7 @@ namespace AirWare.UI.Controls
             {
                 Color = new Android.Graphics.Color(ContextCompat.GetColor(
                     Context,
-                    Globals.Theme == Shared.Preferences.Theme.Light ?
+                    Globals.Theme == AppTheme.Light ?
                         Resource.Color.White :
                         Resource.Color.themeDark
                 ))
@@ -173,7 +173,7 @@ namespace AirWare.UI.Controls
                 TextSize = 20f,
                 Color = new Android.Graphics.Color(ContextCompat.GetColor(
                     Context,
-                    Globals.Theme == Shared.Preferences.Theme.Light ?
+                    Globals.Theme == AppTheme.Light ?
                         Resource.Color.Black :
                         Resource.Color.White
                 )),
@@ -185,7 +185,7 @@ namespace AirWare.UI.Controls
                 StrokeWidth = 3f,
                 Color = new Android.Graphics.Color(ContextCompat.GetColor(
                     Context,
-                    Globals.Theme == Shared.Preferences.Theme.Light ?
+                    Globals.Theme == AppTheme.Light ?
                         Resource.Color.Black :
                         Resource.Color.White
                 ))
@@ -218,7 +218,7 @@ namespace AirWare.UI.Controls
                 StrokeWidth = 2f,
                 Color = new Android.Graphics.Color(ContextCompat.GetColor(
                     Context,
-                    Globals.Theme == Shared.Preferences.Theme.Light ?
+                    Globals.Theme == AppTheme.Light ?
                         Resource.Color.DarkGrey :
                         Resource.Color.White
                 )),

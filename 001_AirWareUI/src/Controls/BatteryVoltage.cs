@@ -6,7 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Util;
-using AirWare.UI.Resources;
 using Shared;
 using Timer = System.Timers.Timer;
 using AirWare.UI.Controls;

@@ -75,7 +75,7 @@ namespace AirWare.UI.Controls
             _container = FindViewById<LinearLayout>(Resource.Id.container);
             _subCatLayout = FindViewById<LinearLayout>(Resource.Id.SubCatLayout);
 
-            var drawableId = Globals.Theme == Shared.Preferences.Theme.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            var drawableId = Globals.Theme == AppTheme.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
             _btnAdd.SetImageResource(drawableId);
         }
 

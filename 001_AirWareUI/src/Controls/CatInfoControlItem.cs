@@ -52,7 +52,7 @@ namespace AirWare.UI.Controls
             _deleteBtn = view.FindViewById<ImageView>(Resource.Id.DeleteRow);
             SetPadding(0, 0, 0, 10);
 
-            var drawableId = Globals.Theme == Shared.Preferences.Theme.Light ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
+            var drawableId = Globals.Theme == AppTheme.Light ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
             _deleteBtn.SetImageResource(drawableId);
 
             // Events are re-raised with this row as sender so handlers can tell which row changed.

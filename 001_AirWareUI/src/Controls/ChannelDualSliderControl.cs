@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI;
-using AirWare.UI.Constants;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using IXInterface.Model;
@@ -143,7 +142,7 @@ namespace AirWare.UI.Controls
             var inflater = (LayoutInflater) context.GetSystemService(Context.LayoutInflaterService);
             inflater.Inflate(Resource.Layout.ChannelDualSliderControl, this);
             InitializeControls();
-            var selected = Globals.Theme == Theme.Light ? Resource.Color.White : Resource.Color.themeDark;
+            var selected = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.themeDark;
             SetBackgroundResource(selected);
             base.InitializeView(context);
         }
@@ -249,7 +248,7 @@ namespace AirWare.UI.Controls
 
             void InitializePlusMinusButtons()
             {
-                var backgroundId = Globals.Theme == Theme.Light
+                var backgroundId = Globals.Theme == AppTheme.Light
                     ? Resource.Drawable.button_box
                     : Resource.Drawable.button_box_dark;
 
@@ -492,8 +491,8 @@ namespace AirWare.UI.Controls
             _bothRadioButton = SetupRadioButton(Resource.Id.ChannelDualSliderBoth, true, true);
             _highValueRadioButton = SetupRadioButton(Resource.Id.ChannelDualSliderHighValue, false, true);
 
-            var radioButtonBackground = Globals.Theme == Theme.Light ? Resource.Drawable.radio_background_selector : Resource.Drawable.radio_background_selector_dark;
-            var radioButtonLockBackground = Globals.Theme == Theme.Light ? Resource.Drawable.radio_background_lock : Resource.Drawable.radio_background_lock_dark;
+            var radioButtonBackground = Globals.Theme == AppTheme.Light ? Resource.Drawable.radio_background_selector : Resource.Drawable.radio_background_selector_dark;
+            var radioButtonLockBackground = Globals.Theme == AppTheme.Light ? Resource.Drawable.radio_background_lock : Resource.Drawable.radio_background_lock_dark;
             _lowValueRadioButton.SetBackgroundResource(radioButtonBackground);
             _bothRadioButton.SetBackgroundResource(radioButtonLockBackground);
             _highValueRadioButton.SetBackgroundResource(radioButtonBackground);

@@ -8,13 +8,9 @@ using Android.Runtime;
 using Android.Views;
 using Android.Util;
 using Android.Widget;
-using AirWare.UI.Controls.DrawableCircularProgress;
 using AirWare.UI.Util;
 using AirWare.UI;
 using IXInterface.Constants;
-using ModelLib.Constants;
-using ModelLib.Controllers;
-using ModelLib.Models;
 using Application = Android.App.Application;
 
 namespace AirWare.UI.Controls

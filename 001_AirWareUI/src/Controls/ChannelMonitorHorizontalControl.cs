@@ -4,12 +4,9 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Java.Interop;
 using Java.IO;
 using AirWare.UI.Controls;
-using AirWare.UI.Resources;
 using AirWare.UI.Util;
-using IXInterface.View;
 using AirWare.UI.Views;
 using Application = Android.App.Application;
 using Java.Util;
@@ -52,7 +49,7 @@ namespace AirWare.UI.Controls
             _longNameView = FindViewById<TextView>(Resource.Id.ChannelNameTextView);
             _valueView = FindViewById<SimpleLabel>(Resource.Id.ChannelPositionTextView);
             _slider = FindViewById<CustomProgressBar>(Resource.Id.ChannelMonitorSlider);
-            var res = (Globals.Theme == GlobalTheme.LIGHT) ? Resource.Color.White : Resource.Color.themeDark;
+            var res = (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.themeDark;
             this.SetBackgroundResource(res);
         }
 

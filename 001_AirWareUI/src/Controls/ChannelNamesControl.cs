@@ -7,7 +7,6 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using AirWare.CPUI.Util;
 using AndroidX.ConstraintLayout.Widget;
 using IAServo = IXInterface.Model.IServo;
 

@@ -9,12 +9,8 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.LocalBroadcastManager.Content;
 using AirWare.UI.Controls;
-using AirWare.UI.Resources;
 using AirWare.UI.Util;
 using IXInterface.Constants;
-using IXInterface.Controller;
-using IXInterface.View;
-using IXInterface.Views;
 using ModelLib.GenericModel;
 using Shared.DataStructures;
 using Shared.ViewModels;
@@ -83,7 +79,7 @@ namespace AirWare.UI.Controls
                 WorkInBackground(_rightSwitch.Checked);
             };
 
-            var res = (Globals.Theme == GlobalTheme.LIGHT) ? Resource.Color.White : Resource.Color.themeDark;
+            var res = (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.themeDark;
             this.SetBackgroundResource(res);
             base.InitializeView(context);
         }

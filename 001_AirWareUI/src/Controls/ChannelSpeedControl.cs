@@ -2,10 +2,8 @@ using System;
 using Android.Content;
 using Android.Widget;
 using IXInterface.Model;
-using Org.Apache.Http.Util;
 using Shared;
 using System.Reactive.Linq;
-using AirWareDotNetGlue;
 using Android.Util;
 using Android.Views;
 using static Shared.DataStructures.TimeIds;
@@ -139,7 +137,7 @@ namespace AirWare.UI.Controls
                 _channelSpeedMaxLabel.Text = string.Empty;
             }
 
-            var buttonID = Globals.Theme == ThemeOption.LIGHT_THEME ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            var buttonID = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
             LongPressableButton minusButton = FindViewById<LongPressableButton>(Resource.Id.MinusButton);
             // A long press steps only the enabled sliders. Both move together when both are
             // enabled.
@@ -335,7 +333,7 @@ namespace AirWare.UI.Controls
             _lowValueRadioButton = SetupRadioButton(Resource.Id.ChannelSpeedDownValue, true, false);
             _highValueRadioButton = SetupRadioButton(Resource.Id.ChannelSpeedUpValue, false, true);
 
-            var buttonId = Globals.Theme == ThemeOption.LIGHT_THEME ? Resource.Drawable.radio_background_selector : Resource.Drawable.radio_background_selector_dark;
+            var buttonId = Globals.Theme == AppTheme.Light ? Resource.Drawable.radio_background_selector : Resource.Drawable.radio_background_selector_dark;
             _lowValueRadioButton.SetBackgroundResource(buttonId);
             _highValueRadioButton.SetBackgroundResource(buttonId);
         }

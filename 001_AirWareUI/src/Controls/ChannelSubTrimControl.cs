@@ -6,10 +6,8 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using IXInterface.Model;
-using IXInterface.Util;
 using Shared;
 using AirWare.UI.Util;
-using AirWare.UI.Interactors;
 using Application = Android.App.Application;
 using Utils = AirWare.UI.Util.Utils;
 

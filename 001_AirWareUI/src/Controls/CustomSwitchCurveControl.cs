@@ -7,6 +7,7 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Shared.ViewModels;
 using Shared.Events;
 using Shared;

@@ -8,6 +8,7 @@ using System;
 using Shared;
 using AirWare.UI.Util;
 using IXInterface;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Controls
 {

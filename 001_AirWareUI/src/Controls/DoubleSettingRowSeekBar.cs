@@ -9,7 +9,6 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Views;
 using AndroidX.Core.Content;
-using JetBrains.Annotations;
 using Object = Java.Lang.Object;
 using Space = Android.Widget.Space;
 
@@ -462,7 +461,7 @@ namespace AirWare.UI.Controls
 
         private void RegisterIncrementorHandlers()
         {
-            int buttonResource = Globals.Theme == Theme.Light
+            int buttonResource = Globals.Theme == AppTheme.Light
                 ? Resource.Drawable.button_box
                 : Resource.Drawable.button_box_dark;
             // The large buttons step by the drag interval and the small ones by 1. The small ones
@@ -539,7 +538,7 @@ namespace AirWare.UI.Controls
 
         private Color GetTextViewForegroundForSeekbar(bool bar)
         {
-            int normalColor = Globals.Theme == Theme.Light
+            int normalColor = Globals.Theme == AppTheme.Light
                 ? Resource.Color.BurntOrange
                 : Resource.Color.PumpkinOrange;
             // Disabled always shows grey. Only the selected bar in an expanded row gets white text
@@ -555,8 +554,8 @@ namespace AirWare.UI.Controls
         private void UpdateMainContainer()
         {
             int backgroundResource =
-                Globals.Theme == Theme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-            int borderResource = Globals.Theme == Theme.Light
+                Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+            int borderResource = Globals.Theme == AppTheme.Light
                 ? Resource.Drawable.border_box_grey
                 : Resource.Drawable.border_box_grey_dark;
             _mainContainer.SetBackgroundColor(_isExpanded

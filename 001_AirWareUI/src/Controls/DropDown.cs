@@ -11,6 +11,7 @@ using AirWare.UI.Views;
 using AndroidX.LocalBroadcastManager.Content;
 using Newtonsoft.Json;
 using Exception = System.Exception;
+using AirWare.UI.Views.Dialogs;
 
 namespace AirWare.UI.Controls
 {
@@ -135,13 +136,13 @@ namespace AirWare.UI.Controls
             int drawableResource;
             if (enabled)
             {
-                drawableResource = Globals.Theme == Theme.Light 
+                drawableResource = Globals.Theme == AppTheme.Light 
                     ? Resource.Drawable.spinner_background 
                     : Resource.Drawable.spinner_background_dark;
             }
             else
             {
-                drawableResource = Globals.Theme == Theme.Light
+                drawableResource = Globals.Theme == AppTheme.Light
                     ? Resource.Drawable.spinner_disabled_background
                     : Resource.Drawable.spinner_disabled_background_dark;
             }

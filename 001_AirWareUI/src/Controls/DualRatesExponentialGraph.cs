@@ -7,7 +7,7 @@ using Android.Views;
 using AndroidX.Core.Content;
 using Shared;
 using static Shared.MathUtils;
-using static Shared.DataStructures;
+using Shared.DataStructures;
 namespace AirWare.UI.Controls {
     /// <summary>
     /// Shows the stick-to-servo response. The left half (stick below zero) uses the low rate and
@@ -127,7 +127,7 @@ namespace AirWare.UI.Controls {
 
                 Color
                     = new Color(
-                    ContextCompat.GetColor(Context, Globals.Theme == AppThemeType.White ? Resource.Color.White : Resource.Color.themeDark))
+                    ContextCompat.GetColor(Context, Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.themeDark))
             };
 
             _borderPaint = new Paint {
@@ -141,7 +141,7 @@ namespace AirWare.UI.Controls {
                 TextSize = 20,
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White)),
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White)),
                 AntiAlias = true
             };
 
@@ -169,7 +169,7 @@ namespace AirWare.UI.Controls {
                 StrokeWidth = 3,
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White))
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White))
             };
             _curvePaint = new Paint {
                 StrokeWidth = 2,

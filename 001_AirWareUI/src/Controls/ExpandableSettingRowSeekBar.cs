@@ -483,7 +483,7 @@ namespace AirWare.UI.Controls
 
         private void RegisterIncrementorHandlers()
         {
-            var buttonBgDrawable = Globals.Theme == ThemeStrings.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            var buttonBgDrawable = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
 
             _minusButton.LongPressTick += (sender, args) =>
             {
@@ -605,7 +605,7 @@ namespace AirWare.UI.Controls
 
         private Color GetTextViewForegroundForSeekbar(bool bar)
         {
-            int orangeResourceId = Globals.Theme == ThemeStrings.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+            int orangeResourceId = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
             // Disabled rows are grey. The selected value text in an expanded row turns white on
             // its orange background; otherwise it is the theme orange.
             return new Color(Enabled ? ContextCompat.GetColor(Context, _isExpanded && bar ? Resource.Color.White : orangeResourceId) : ContextCompat.GetColor(Context, Resource.Color.WarmGrey));
@@ -613,8 +613,8 @@ namespace AirWare.UI.Controls
 
         private void UpdateMainContainer()
         {
-            int backgroundResourceId = Globals.Theme == ThemeStrings.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-            int borderDrawable = Globals.Theme == ThemeStrings.Light ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
+            int backgroundResourceId = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+            int borderDrawable = Globals.Theme == AppTheme.Light ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
 
             _mainContainer.SetBackgroundColor(_isExpanded ? new Color(ContextCompat.GetColor(Context, backgroundResourceId)) : Color.Transparent);
             _firstTextView.SetBackgroundResource(_isExpanded && OptionAEnabled ? Resource.Color.BurntOrange : borderDrawable);

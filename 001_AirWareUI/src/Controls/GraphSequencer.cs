@@ -6,7 +6,7 @@ using Android.Util;
 using Android.Views;
 using AndroidX.Core.Content;
 using Shared;
-using static Shared.DataStructures;
+using Shared.DataStructures;
 
 namespace AirWare.UI.Controls {
     /// <summary>
@@ -80,12 +80,12 @@ namespace AirWare.UI.Controls {
                 StrokeWidth = 3,
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White))
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White))
             };
             _backgroundPaint = new Paint {
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.White : Resource.Color.themeDark))
+                    Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.themeDark))
             };
 
             _borderPaint = new Paint {
@@ -99,7 +99,7 @@ namespace AirWare.UI.Controls {
                 TextSize = 20,
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White)),
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White)),
                 AntiAlias = true
             };
 
@@ -107,19 +107,19 @@ namespace AirWare.UI.Controls {
                 StrokeWidth = 4,
                 Color
                     = new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange)),
+                    Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange)),
                 AntiAlias = true
             };
             _curvePaint.SetStyle(Paint.Style.Stroke);
             _inOutArrowPaint = new Paint {
                 Color =
                     new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White))
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White))
             };
             _outLabelPaint = new Paint {
                 Color =
                     new Color(ContextCompat.GetColor(Context,
-                    Globals.Theme == AppThemeType.White ? Resource.Color.Black : Resource.Color.White))
+                    Globals.Theme == AppTheme.Light ? Resource.Color.Black : Resource.Color.White))
             };
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using AirWare.UI.BaseClass;
-using AirWare.UI.Main;
 using AirWare.UI.Util;
 using AirWare.UI.Views;
 using Android.Content;

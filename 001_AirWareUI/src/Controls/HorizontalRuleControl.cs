@@ -26,7 +26,7 @@ namespace AirWare.UI.Controls
             // RuleLayout can be found in the returned view.
             View view = inflater.Inflate(Resource.Layout.HorizontalRuleControl, this as ViewGroup);
 
-            int background = Globals.Theme == Themes.light ? Resource.Color.separatorMiddle : Resource.Color.separatorMiddle;
+            int background = Globals.Theme == AppTheme.Light ? Resource.Color.separatorMiddle : Resource.Color.separatorMiddle;
 
             FrameLayout ruleLayout = view.FindViewById<FrameLayout>(Resource.Id.RuleLayout);
             ruleLayout.SetBackgroundResource(background);

@@ -52,7 +52,7 @@ namespace AirWare.UI.Controls
                 return;
             }
 
-            var backgroundResource = Globals.Theme == Themes.light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+            var backgroundResource = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
 
             _cellKid.Visibility = ViewStates.Visible;
             _cellFlag.Visibility = ViewStates.Visible;

@@ -8,7 +8,6 @@ using AndroidX.Core.Content;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using Shared;
-using Shared.GlobalModelCache;
 using Shared.ViewModels;
 
 namespace AirWare.UI.Controls

@@ -13,8 +13,8 @@ namespace AirWare.UI.Controls
     {
         protected override void ApplySelectedStylingToView(View view)
         {
-            var lightlBackround = Globals.Theme == Themes.light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
-            var lightTextColor = Globals.Theme == Themes.light ? Resource.Color.TextDarkGrey : Resource.Color.PumpkinOrange;
+            var lightlBackround = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+            var lightTextColor = Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.PumpkinOrange;
 
             // Selected rows use a fixed colour pair in both themes. Unselected rows follow the
             // theme.

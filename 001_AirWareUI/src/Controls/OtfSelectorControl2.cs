@@ -12,6 +12,7 @@ using IXInterface.Constants;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Controls
 {
@@ -271,7 +272,7 @@ namespace AirWare.UI.Controls
             _rightOtfSwitchLayout = FindViewById<LinearLayout>(Resource.Id.rightOtfSwitchLayout);
 
             // The slot background follows the global light or dark theme when the views are found.
-            var backgroundId = Globals.Theme == Theme.Light ? Resource.Drawable.otf_background : Resource.Drawable.otf_background_dark;
+            var backgroundId = Globals.Theme == AppTheme.Light ? Resource.Drawable.otf_background : Resource.Drawable.otf_background_dark;
             _leftOtfSwitchLayout.SetBackgroundResource(backgroundId);
             _rightOtfSwitchLayout.SetBackgroundResource(backgroundId);
         }

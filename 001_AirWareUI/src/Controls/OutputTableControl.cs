@@ -20,6 +20,7 @@ using System.Linq;
 using AirWare.UI.Views;
 using Newtonsoft.Json;
 using AirWare.UI.BaseClass;
+using AirWare.UI.Views.Dialogs;
 
 #endregion //USING_DIRECTIVES
 
@@ -171,8 +172,8 @@ namespace AirWare.UI.Controls
 
             // Text and dash colours follow the app theme, read once when the control is built; a
             // later theme change does not update them.
-            _txtResId = (Globals.Theme == ThemeType.Light) ? Resource.Color.TextDarkGrey : Resource.Color.White;
-            _dashResId = (Globals.Theme == ThemeType.Light) ? Resource.Color.BorderGrey : Resource.Color.WarmGrey;
+            _txtResId = (Globals.Theme == AppTheme.Light) ? Resource.Color.TextDarkGrey : Resource.Color.White;
+            _dashResId = (Globals.Theme == AppTheme.Light) ? Resource.Color.BorderGrey : Resource.Color.WarmGrey;
 
             _txtColor = new Color(ContextCompat.GetColor(_context, _txtResId));
             _whiteColor = new Color(ContextCompat.GetColor(_context, Resource.Color.White));

@@ -14,7 +14,6 @@ using Android.Widget;
 using AirWare.UI.Util;
 using IXInterface.Constants;
 using IXInterface.Model;
-using ModelLib.Extensions;
 using Shared.Events;
 using Shared.ViewModels;
 

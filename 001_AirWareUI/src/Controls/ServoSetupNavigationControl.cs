@@ -67,8 +67,8 @@ namespace AirWare.UI.Controls
         {
             // These fields hold color resource ids, not color values. GetButtonTextColor resolves
             // them through ContextCompat when the tab is drawn.
-            _selColor = Globals.Theme == Themes.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
-            _normColor = Globals.Theme == Themes.Light ? Resource.Color.UnselectedTab : Resource.Color.White;
+            _selColor = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+            _normColor = Globals.Theme == AppTheme.Light ? Resource.Color.UnselectedTab : Resource.Color.White;
 
             _context = context;
             // Inflating here adds the child layout to this view. The children are looked up later,

@@ -246,7 +246,7 @@ namespace AirWare.UI.Controls
         {
             // Create the paint used for the background.
             _backgroundPaint = new Paint { Color = new Color(
-                ContextCompat.GetColor(Context, (Globals.Theme == Themes.Light) ? Resource.Color.White : Resource.Color.themeDark)) };
+                ContextCompat.GetColor(Context, (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.themeDark)) };
 
             // Create a paint object for the border
             _borderPaint = new Paint
@@ -260,7 +260,7 @@ namespace AirWare.UI.Controls
             _labelPaint = new TextPaint
             {
                 TextSize = 20,
-                Color = new Color(ContextCompat.GetColor(Context, (Globals.Theme == Themes.Light) ? Resource.Color.Black : Resource.Color.White)),
+                Color = new Color(ContextCompat.GetColor(Context, (Globals.Theme == AppTheme.Light) ? Resource.Color.Black : Resource.Color.White)),
                 AntiAlias = true
             };
 
@@ -291,7 +291,7 @@ namespace AirWare.UI.Controls
             _crosshairPaint = new Paint
             {
                 StrokeWidth = 3,
-                Color = new Color(ContextCompat.GetColor(Context, (Globals.Theme == Themes.Light) ? Resource.Color.Black : Resource.Color.White))
+                Color = new Color(ContextCompat.GetColor(Context, (Globals.Theme == AppTheme.Light) ? Resource.Color.Black : Resource.Color.White))
             };
 
             // Create a paint object for the control point graph

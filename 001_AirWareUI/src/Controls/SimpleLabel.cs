@@ -57,7 +57,7 @@ namespace AirWare.UI.Controls
             _valuePoint = new Android.Graphics.Point(_padding, 0);
 
             _valuePaint = new Paint(PaintFlags.AntiAlias) {
-                Color = Util.Utils.GetColor(context, (Globals.Theme == Themes.Light) ? Resource.Color.DarkGrey : Resource.Color.White),
+                Color = Util.Utils.GetColor(context, (Globals.Theme == AppTheme.Light) ? Resource.Color.DarkGrey : Resource.Color.White),
                 TextSize = _textSize
             };
 

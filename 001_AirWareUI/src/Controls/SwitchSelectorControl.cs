@@ -11,10 +11,9 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using IXInterface.Model;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 using AirWare.UI.Util;
 using Shared.Events;
-using AirWare.UI.Extensions;
 
 namespace AirWare.UI.Controls
 {

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using ToolBox.Bluetooth.Android;
 
 namespace AirWare.UI.Controls
 {

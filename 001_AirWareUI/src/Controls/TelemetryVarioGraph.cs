@@ -84,7 +84,7 @@ namespace AirWare.UI.Controls
 
 			this._crosshairPaint = new Paint ();
 			this._crosshairPaint.StrokeWidth = 3.0f;
-			if(Globals.Theme == Globals.Themes.Light)
+			if(Globals.Theme == AppTheme.Light)
 				this._crosshairPaint.Color = new Android.Graphics.Color (ContextCompat.GetColor (Context, Resource.Color.Black));
 			else 
 				this._crosshairPaint.Color = new Android.Graphics.Color (ContextCompat.GetColor (Context, Resource.Color.White));

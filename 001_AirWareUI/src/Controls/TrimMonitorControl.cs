@@ -165,7 +165,7 @@ namespace AirWare.UI.Controls
                 inflater.Inflate(Resource.Layout.TrimMonitorControl, this);
 
 			//Theme engine
-			int backgroundGray = Globals.Theme == Globals.Themes.Light
+			int backgroundGray = Globals.Theme == AppTheme.Light
 				? Resource.Color.BackgroundGrey
 				: Resource.Color.themeDark;
 

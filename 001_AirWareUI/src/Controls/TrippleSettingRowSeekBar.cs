@@ -461,7 +461,7 @@ namespace AirWare.UI.Controls
 		{
 			// The theme is read once, here. Later changes to Globals.Theme do not restyle these
 			// buttons.
-			var buttonBackgroundColor = Globals.Theme == Themes.Original
+			var buttonBackgroundColor = Globals.Theme == AppTheme.Light
 				? Resource.Drawable.button_box
 				: Resource.Drawable.button_box_dark;
 			
@@ -544,7 +544,7 @@ namespace AirWare.UI.Controls
 
 		private Color GetTextViewForegroundForSeekbar(bool bar)
 		{
-			var burntOrangeColorId = Globals.Theme == Themes.Original ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+			var burntOrangeColorId = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
 			var selectedColorId = 0;
 			
 			if (!Enabled)
@@ -563,8 +563,8 @@ namespace AirWare.UI.Controls
 
 		private void UpdateMainContainer()
 		{
-			int backgroundGreyColorId = Globals.Theme == Themes.Original ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-			var backGroundGreyResId = Globals.Theme == Themes.Original ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
+			int backgroundGreyColorId = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+			var backGroundGreyResId = Globals.Theme == AppTheme.Light ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
 			
 			_mainContainer.SetBackgroundColor(_isExpanded ? new Color(ContextCompat.GetColor(Context, backgroundGreyColorId)) : Color.Transparent);
 			

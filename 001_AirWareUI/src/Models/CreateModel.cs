@@ -10,15 +10,14 @@ using ModelLib.GenericModel;
 using Shared.StorageModels;
 using Shared.StorageModels.Telemetry.Configuration;
 using Shared.ViewModels;
-using ModelLib.Telemetry;
 using Shared.DataStructures;
 using Shared.StorageModels.Telemetry;
 using Android.Content.Res;
 using Android.Graphics;
 using UseCases.Exceptions;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.SupportStructs;
-using ActivityUtils = AirWare.UI.Util.ActivityUtils;
 
 namespace AirWare.UI.Models
 {

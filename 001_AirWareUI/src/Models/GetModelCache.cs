@@ -1,6 +1,6 @@
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.GenericModel;
-using ModelUseCaseInterface;
 using System.Collections.Generic;
 using UseCases;
 using System.IO;

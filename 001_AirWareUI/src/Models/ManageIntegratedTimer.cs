@@ -1,5 +1,4 @@
 using ModelLib.GenericModel;
-using ModelUseCaseInterface;
 using System;
 using System.Linq;
 

@@ -9,7 +9,6 @@ using System.IO;
 using AirWare.UI.Util;
 using System.Linq;
 using ModelLib.Common;
-using AirWare.Cp_Calculation_Module;
 using IXInterface.Model;
 using System.Collections.Generic;
 using Shared.ViewModels;

@@ -2,7 +2,6 @@ using UseCase.Boundary.Requests;
 using ModelLib.GenericModel;
 using UseCases.Exceptions;
 using UseCases.UseCases;
-using UseCase.Boundary.Responses;
 using System.Linq;
 using Newtonsoft.Json;
 using AirWare.UI.Util;
@@ -10,7 +9,6 @@ using IXInterface.Constants;
 using Newtonsoft.Json.Converters;
 using System.Collections.Concurrent;
 using Shared;
-using Shared.Toolbox;
 
 namespace AirWare.UI.Models
 {

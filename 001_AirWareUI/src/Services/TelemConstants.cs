@@ -5,7 +5,6 @@ using Android.OS;
 using AndroidX.LocalBroadcastManager.Content;
 using Android.Views;
 using Android.Widget;
-using Shared.Features;
 using AirWare.UI.Util;
 using Application = Android.App.Application;
 

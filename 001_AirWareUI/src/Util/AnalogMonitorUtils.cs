@@ -1,7 +1,5 @@
-using AirWare.Ui.Core.Database;
 using AirWare.UI.Views;
 using Shared;
-using Shared.StorageModels.Audio_Events;
 using UseCase.Boundary.RequestImplementations;
 
 namespace AirWare.UI.Util

@@ -1,9 +1,6 @@
-using AirWare.UI.ChannelMenu;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
-using ChannelManager;
-using ChannelManager.Service;
 using Google.Android.Material.Tabs;
 using Microsoft.AppCenter.Analytics;
 using Obderex.Toolbox.StorageInterfaces;

@@ -1,10 +1,8 @@
 using Android.OS;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Style;
 using AndroidX.LocalBroadcastManager.Content;
 using Java.Lang;
-using Java.Util.Concurrent;
 using AirWare.UI.BaseClass;
 using Newtonsoft.Json;
 using Shared;
@@ -12,18 +10,13 @@ using Shared.DataStructures;
 using Shared.ViewModels;
 using Xamarin.Essentials;
 using Log = Android.Util.Log;
-using Settings = Xamarin.Essentials.Preferences;
-using Android.Webkit;
 using AndroidX.Core.Content;
 using Android.Content.PM;
 using Android.App;
 using System.IO;
 using Output = System.IO.Stream;
 using Input = System.IO.Stream;
-using Notification = Android.App.Notification;
-using ToolBox;
-using Shared.Features;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 using System.Runtime.CompilerServices;
 
 namespace AirWare.UI.Util

@@ -7,8 +7,8 @@ using Android.App;
 using ModelLib;
 using ModelLib.GenericModel;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using AirWare.ChannelProcessor;
-using AirWare.ChannelProcessor.Protocol.CommonStreamingProtocol;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry;
 using Shared;
 using Shared.StorageModels.Telemetry;
@@ -16,7 +16,6 @@ using Shared.StorageModels.Telemetry.Configuration;
 
 using AirWare.UI.Views.Telemetry.Configuration;
 using AirWare.UI.Views.Telemetry;
-using Util;
 using Android.Content;
 
 namespace AirWare.UI.Util

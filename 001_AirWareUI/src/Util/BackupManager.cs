@@ -7,9 +7,8 @@ using ModelLib.GenericModel;
 using Android.Provider;
 using Android.Content;
 using Android.Database;
-using Android.Systems;
 using Android.OS;
-using ModelLib.GenericModel.ModelUtils;
+using Shared;
 
 namespace AirWare.UI.Util
 {

@@ -6,7 +6,7 @@ using Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 
 namespace AirWare.UI.Util
 {

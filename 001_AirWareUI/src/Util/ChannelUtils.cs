@@ -1,5 +1,6 @@
 using Android.Content.Res;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.Model;
 using System;
 using System.Text;

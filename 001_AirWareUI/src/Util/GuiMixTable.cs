@@ -1,6 +1,7 @@
 using System.Linq;
 
 using IXInterface;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Util
 {

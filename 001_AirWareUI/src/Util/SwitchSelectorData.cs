@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXInterface.Constants;
 using IXInterface;
-using ModelLib.ViewModels;
 using Shared.ViewModels;
 using Shared;
 

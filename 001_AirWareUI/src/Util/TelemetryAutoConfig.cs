@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content.Res;
 using Android.Widget;
-using ModelLib.Definitions;
 using Shared;
 using Shared.StorageModels.Telemetry;
 using Shared.StorageModels.Telemetry.Configuration;
@@ -14,7 +13,6 @@ using System.Timers;
 using static Shared.StorageModels.Telemetry.TelemetrySensor;
 using Timer = System.Timers.Timer;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry;
-using ModelLib.Telemetry.Definitions;
 using System.ComponentModel;
 
 namespace AirWare.UI.Util

@@ -252,6 +252,11 @@ namespace AirWare.UI.Util
         private static List<double> oRpmPacket;
         private static double oEscRpmValue;
         private static List<QosPacket> oQosPacket;
+
+        /// <summary>
+        /// The newest buffered QoS packet (lost frames, fades, holds), or null before the first.
+        /// </summary>
+        public QosPacket LatestQosPacket => oQosPacket?.LastOrDefault();
         private static List<double> oAltiAltitudePacket;
         private static List<double> oVarioAltitudePacket;
         private static List<double> oGPSAltitudePacket;

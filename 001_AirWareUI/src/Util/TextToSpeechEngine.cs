@@ -7,7 +7,6 @@ using ModelLib.Audio_Events;
 using System;
 using AirWare.UI.Views;
 using Obderex.Toolbox.StorageInterfaces;
-using Shared.StorageModels.Audio_Events;
 
 namespace AirWare.UI.Util
 {

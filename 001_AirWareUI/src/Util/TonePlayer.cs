@@ -8,7 +8,6 @@ using Android.Media;
 using Android.OS;
 using Android.Runtime;
 
-using AirWare.UI.Droid;
 
 using IXInterface;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Shared;
 using Shared.DataStructures;
 

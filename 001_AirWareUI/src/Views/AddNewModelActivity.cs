@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.GenericModel;
 using System;
 using System.Linq;

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AsyncLayoutInflater.View;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.Model;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;

@@ -38,7 +38,7 @@ namespace AirWare.UI.Views
         /// </summary>
         protected void UpdateBkgColorForTheme (Android.Views.View view, int resId)
         {
-            var color = Globals.Theme == AppTheme.Theme1 ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;  //create temp color variable
+            var color = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;  //create temp color variable
             LinearLayout layout = view.FindViewById<LinearLayout>(resId);   //find the UI component
             if (layout != null)
                 layout.SetBackgroundResource(color); //set the component background color                           

@@ -148,7 +148,7 @@ namespace AirWare.UI.Views
         protected void UpdateBkgColorForTheme(View view, int resId)
         {
             int lightOrDarkBkgResId;
-            if (Globals.Theme == Shared.Theme.Light)
+            if (Globals.Theme == AppTheme.Light)
                 lightOrDarkBkgResId = Resource.Color.BackgroundGrey;
             else
                 lightOrDarkBkgResId = Resource.Color.themeDark;

@@ -9,8 +9,6 @@ using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Fragments;
-using AirWare.UI.Validation;
 using IXInterface.Constants;
 using IXInterface.Model;
 using ModelLib.GenericModel;

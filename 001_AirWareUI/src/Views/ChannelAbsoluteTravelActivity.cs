@@ -1,5 +1,6 @@
 using System.Threading;
 using Android.App;
+using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using AirWare.ChannelProcessor;
@@ -47,7 +48,7 @@ namespace AirWare.UI.Views
             _gridLayout.Adapter = _adapter;
 
             // Theme1 gets a white top bar. Every other theme gets the dark button background.
-            int backgroundColorResource = (int)Globals.Theme == (int)Theme.Theme1 ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+            int backgroundColorResource = (int)Globals.Theme == (int)AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
             _topBarLayout = FindViewById<LinearLayout>(Resource.Id.TopBarLayout);
             _topBarLayout.SetBackgroundResource(backgroundColorResource);
         }
@@ -95,6 +96,49 @@ namespace AirWare.UI.Views
         {
             _gridLayout.ReloadViewsAsync(isAsync);
             _initialLayoutLoaded = true;
+        }
+    }
+
+    /// <summary>
+    /// Each subclass sets the control type its generic channel activity creates for a channel
+    /// number.
+    /// </summary>
+    [Activity(ScreenOrientation = ScreenOrientation.Landscape, Exported = false)]
+    internal class NewChannelTravelAdjust : ChannelTravelAdjustActivity<ChannelTravelAdjustControl>
+    {
+        public override ChannelTravelAdjustControl CreateControl(Android.Content.Context context, int channelNumber)
+        {
+            // Travel adjust is built with true as its third argument.
+            return new ChannelTravelAdjustControl(context, channelNumber, true);
+        }
+    }
+
+    [Activity(ScreenOrientation = ScreenOrientation.Landscape, Exported = false)]
+    public class NewChannelSubTrim : ChannelSubTrimActivity<ChannelSubTrimControl>
+    {
+        public override ChannelSubTrimControl CreateControl(Android.Content.Context context, int channelNumber)
+        {
+            return new ChannelSubTrimControl(context, channelNumber);
+        }
+
+    }
+
+    [Activity(ScreenOrientation = ScreenOrientation.Landscape, Exported = false)]
+    public class NewChannelSpeed : ChannelSpeedActivity<ChannelSpeedControl>
+    {
+        public override ChannelSpeedControl CreateControl(Android.Content.Context context, int channelNumber)
+        {
+            // Speed is built with false as its third argument.
+            return new ChannelSpeedControl(context, channelNumber, false);
+        }
+    }
+
+    [Activity(ScreenOrientation = ScreenOrientation.Landscape, Exported = false)]
+    public class NewChannelAbsoluteTravel : ChannelAbsoluteTravelActivity<ChannelAbsoluteTravelControl>
+    {
+        public override ChannelAbsoluteTravelControl CreateControl(Android.Content.Context context, int channelNumber)
+        {
+            return new ChannelAbsoluteTravelControl(context, channelNumber);
         }
     }
 }

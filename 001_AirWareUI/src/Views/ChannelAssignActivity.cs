@@ -44,7 +44,7 @@ namespace AirWare.UI.Views
 
             LinearLayout control = new LinearLayout(this)
             {
-                Orientation = Orientation.Horizontal,
+                Orientation = Android.Widget.Orientation.Horizontal,
                 LayoutParameters = parentLayout,
                 Background = border
             };

@@ -5,8 +5,6 @@ using Android.App;
 using Android.Widget;
 using ModelLib.GenericModel;
 using IXInterface.SupportStructs;
-using ModelLib.Constants;
-using ModelLib.Util;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using IXInterface;

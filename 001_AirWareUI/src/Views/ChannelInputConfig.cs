@@ -9,15 +9,9 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using IXInterface.Constants;
-using IXInterface.Constants.Category;
-using AirWare.UI.Adapters;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using ModelLib.Constants;
-using ModelLib.Util;
 using ModelLib.GenericModel;
-using UseCase.Domain.Model;
-using AirWare.UI.Views.Options;
 using AirWare.UI.Util;
 
 namespace AirWare.UI.Views
@@ -57,7 +51,7 @@ namespace AirWare.UI.Views
             linParams.RightMargin = (int)marginSize;
             linParams.BottomMargin = (int)marginSize;
             var linLayout = new LinearLayout(this) {
-                Orientation = Orientation.Horizontal,
+                Orientation = Android.Widget.Orientation.Horizontal,
                 LayoutParameters = linParams,
                 Background = drawable
             };

@@ -1,6 +1,4 @@
 using System;
-using IXInterface.Categories;
-using UseCases.LogAirFileCase;
 using Shared.DataStructures;
 using Android.App;
 using Android.OS;
@@ -9,7 +7,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Android.Content;
 using AirWare.UI.BaseClass;
-using AirWare.UI.Views.LogFileScrubbing;
 using AirWare.UI.Views.Adapters;
 using AirWare.UI.Controls;
 using System.Threading;

@@ -1,5 +1,3 @@
-using IXInterface.Categories;
-using UseCases.LogAirFileCase;
 using Shared.DataStructures;
 using Android.App;
 using Android.OS;
@@ -8,10 +6,8 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Android.Content;
 using IXInterface.Model;
-using UseCase.Domain.Model;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Views.LogFileScrubbing;
 using AirWare.UI.Views.Adapters;
 using AirWare.UI.Util;
 using System.Threading;

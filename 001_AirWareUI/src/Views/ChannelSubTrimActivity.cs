@@ -1,4 +1,3 @@
-using UseCases.LogAirFileCase;
 using Shared.DataStructures;
 using IXInterface.Constants;
 using Android.App;
@@ -7,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Content;
 using AirWare.UI.BaseClass;
-using AirWare.UI.Views.LogFileScrubbing;
 using AirWare.UI.Views.Adapters;
 using AirWare.UI.Controls;
 using System.Threading;

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Views;
 using Java.Util;
 using AirWare.UI.Util;
-using ToolBox;
 
 namespace AirWare.UI.Views
 {

@@ -5,7 +5,6 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Widget;
 using ModelLib.GenericModel;
-using Shared.Commands;
 using Shared.Events;
 using Shared.StorageModels;
 using Shared.ViewModels;

@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using Shared.Events;
-using Shared.Updaters;
 using AirWare.UI.Views.Dialogs;
 using AirWare.UI.BaseClass;
 using System;

@@ -10,9 +10,6 @@ using Android.Views;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using Android.Content.PM;
-using Shared.Utilities;
-using Support;
-using SamSetUp;
 
 using ModelLib.GenericModel;
 using Shared;

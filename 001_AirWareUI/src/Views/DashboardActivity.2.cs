@@ -19,7 +19,6 @@ using Google.Android.Material.Tabs;
 using IXInterface;
 using ModelLib.Audio_Events;
 using ModelLib.Common;
-using ModelLib.Enumerations;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.ViewModels;
@@ -29,27 +28,14 @@ using AirWare.UI.Controls;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Views.Dialogs;
 using AirWare.UI.Util;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry;
 using Shared.Models;
-using ModelLib.Audio_Events.LogData;
-using Shared.ModelStorage.OtfMapping;
-using Shared.Utils.Throttle;
 using System.Collections.Concurrent;
-using AirWare.UI.Views.Dialogs.LowBatteryAlarm;
-using ModelLib.Protocol.Information;
-using Google.Android.Material.AppBar;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry.Warnings;
 using Environment = System.Environment;
-using ModelLib.Encoding.MonitoredSetting;
-using AirWare.UI.Views.Dialogs.MyList;
-using static AirWare.UI.Views.ContactsActivity;
 using Xamarin.Essentials;
 using Debug = System.Diagnostics.Debug;
-using AirWare.UI.BaseClass.PermissionsHelper;
-using AirWare.UI.Views.Dialogs.OutOfSignalAlarm;
-using Shared.Utils.AudioManager;
-using Shared.Utils.SoundSwitcher;
 using Shared.DataStructures;
 using Shared.StorageModels.Telemetry.Configuration;
 using System.Linq.Expressions;
@@ -554,8 +540,8 @@ namespace AirWare.UI.Views
 
             if (_flightMode != null)
             {
-                int bkgrndColor = (Globals.Theme == ThemeOptions.Normal) ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-                int textColor = (Globals.Theme == ThemeOptions.Normal) ? Resource.Color.TextDarkGrey : Resource.Color.White;
+                int bkgrndColor = (Globals.Theme == AppTheme.Light) ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+                int textColor = (Globals.Theme == AppTheme.Light) ? Resource.Color.TextDarkGrey : Resource.Color.White;
                 _flightMode.SetBackgroundResource(bkgrndColor);
                 _flightMode.SetTextColor(new Android.Graphics.Color(ContextCompat.GetColor(this, textColor)));
             }
@@ -952,6 +938,18 @@ namespace AirWare.UI.Views
             _viewPager.OffscreenPageLimit = adapter._pagerItemList.Count;
             // The offscreen limit is refreshed after rebuilding because the page count can change;
             // visibility is then resynced to the current page.
+            CurTabSelected = _viewPager.CurrentItem;
+        }
+
+        void DisplayFragmentsSinceTabIsChanging()
+        {
+            int tempCurrentTabSelected = _viewPager.CurrentItem;
+            UpdateFragmentPager();
+            _viewPager.Invalidate();
+            // Reapplies the index read before the rebuild, so the pager stays on the same tab
+            // instead of whatever position the rebuild leaves it on.
+            _viewPager.CurrentItem = tempCurrentTabSelected;
+            // Read back from the pager, so the field holds the index the pager actually shows.
             CurTabSelected = _viewPager.CurrentItem;
         }
     }

@@ -17,8 +17,6 @@ using Shared;
 using ModelLib;
 using AirWare.UI.Util;
 using IXInterface;
-using UseCase.Boundary.Dtos;
-using UseCase.Output;
 using AirWare.UI.Views.Adapters;
 using Java.Lang;
 using Java.Util;
@@ -28,7 +26,6 @@ using System.Reactive.Linq;
 using Shared.Events;
 using Shared.StorageModels.Telemetry;
 using Android.Util;
-using Shared.DeviceManagment;
 using AirWare.UI.Views.Telemetry.Dashboard;
 
 namespace AirWare.UI.Views

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
-using Android.Annotation;
 using Android.App;
 using Android.App.Admin;
 using Android.Content;
@@ -11,43 +10,35 @@ using Android.OS;
 using Android.Runtime;
 using Android.Widget;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.Audio_Events;
 using System.ComponentModel;
-using IXInterface.Protocols.DSM;
 using Shared.Sounds;
 using Shared.StorageModels;
 using Shared.StorageModels.Telemetry;
 using Shared.StorageModels.Telemetry.Configuration;
-using Shared.StorageModels.Telemetry.Functions;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
-using Android.Media.Session;
 using AirWare.Ui.Services;
-using AirWare.UI.UI.Fragments;
 using AirWare.UI.Util;
 using ModelLib.GenericModel;
 using Shared;
 using AirWare.UI;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Util.CustomAdapters;
-using static IXInterface.CP;
 using Android.Views;
 using AirWare.ChannelProcessor.Protocol.RawTelemetry;
-using AirWare.UI.Interfaces;
 using PortableStorage;
 using AirWare.ChannelProcessor;
 using AirWare.ChannelProcessor.Telemetry;
-using AirWare.UI.Util.LogFileModels;
 using System.Threading;
 using Shared.DataStructures;
 using System.Reactive.Linq;
 using Shared.Events;
 using System.Reactive.Concurrency;
 using System.Reactive.Subjects;
-using AudioEvent = Shared.Events.AudioEvent;
 using EventType = Shared.StorageModels.Telemetry.TelemetrySensor.SensorType;
 
 namespace AirWare.UI.Views
@@ -231,6 +222,38 @@ namespace AirWare.UI.Views
                     SetMenuItems();
                 });
             }
+        }
+
+        private void TelemetryTextGenFragment_TextGenPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // The first TextGen packet adds the TextGen page; its title line (0) names the page
+            // once. After both, the dashboard stops listening and the page updates itself.
+            TextGenPacket pkt = sender as TextGenPacket;
+            if (pkt == null)
+            {
+                return;
+            }
+            bool titleLine = pkt.lineNumber == 0 && !string.IsNullOrEmpty(pkt.Text);
+            if (_isRecievedTextGenFirstTime && (_isTextGenTitleUpdated || !titleLine))
+            {
+                if (_isTextGenTitleUpdated)
+                {
+                    TelemetryHandler.GetInstance().TextGenPropertyChanged -= TelemetryTextGenFragment_TextGenPropertyChanged;
+                }
+                return;
+            }
+            _isRecievedTextGenFirstTime = true;
+            if (titleLine)
+            {
+                _textGenLabel = pkt.Text;
+                _isTextGenTitleUpdated = true;
+            }
+            RunOnUiThread(() =>
+            {
+                var curItem = _viewPager.CurrentItem;
+                UpdateFragmentPager();
+                _viewPager.CurrentItem = curItem;
+            });
         }
 
         private void UpdateFlightModeFromCp()
@@ -969,7 +992,7 @@ namespace AirWare.UI.Views
 
         struct TrimStateContent
         {
-            public ModelLib.Audio_Events.TrimReport iContent;
+            public ModelLib.Audio_Events.IContent iContent;
             public int trimState;
         };
 

@@ -1,13 +1,11 @@
 using System.Threading.Tasks;
 using ModelLib.GenericModel;
-using AirWare.UI.Common;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Media;
 using Android.Runtime;
 using AirWare.UI.Controls;
-using AirWare.UI.Helpers;
 using Shared;
 using Shared.ViewModels;
 using MenuItem = AirWare.UI.Controls.MenuItem;
@@ -27,6 +25,14 @@ namespace AirWare.UI.Views
         /// sits decides where its entry shows up. Nothing in the body is awaited, so the work runs
         /// synchronously up to the end.
         /// </summary>
+        /// <summary>
+        /// Rebuilds the menus now; the builder awaits nothing, so they are ready on return.
+        /// </summary>
+        private void SetMenuItems()
+        {
+            setMenuItemsDictAsynk().GetAwaiter().GetResult();
+        }
+
         private async Completable setMenuItemsDictAsynk()
         {
             Model Model = Globals.GlobalModelCache.getSelectedModel();

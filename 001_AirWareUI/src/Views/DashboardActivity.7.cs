@@ -1,5 +1,6 @@
 using Android.App;
 using AirWare.UI.Util;
+using AirWare.ChannelProcessor.Telemetry;
 using ModelLib.Audio_Events;
 using Shared.StorageModels.Telemetry.Configuration;
 using System;
@@ -10,6 +11,26 @@ namespace AirWare.UI.Views
     public partial class DashboardActivity : TimerContentActivity, Application.IActivityLifecycleCallbacks, AM.MediaPlayer.IOnPreparedListener
     {
         public enum Page { Dashboard = 1, Monitor }
+
+        /// <summary>
+        /// Once a second: pushes the newest lost-frame total to the processor and, when the link
+        /// warning level changes, produces the warning for the new level.
+        /// </summary>
+        private void FlightLogTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            QosPacket qos = TelemetryHandler.GetInstance().LatestQosPacket;
+            if (qos == null)
+            {
+                return;
+            }
+            FlightLogWarnLevel oldLevel = _flightLogProcessor.WarningLevel;
+            _flightLogProcessor.PushFrameLostValue(qos.IsValidFrame ? qos.F : -1);
+            FlightLogWarnLevel newLevel = _flightLogProcessor.WarningLevel;
+            if (newLevel != oldLevel)
+            {
+                RunOnUiThread(() => ProduceWarning(newLevel));
+            }
+        }
 
         /// <summary>
         /// Either updates the open warning dialog or raises the flight-log space warning once, and

@@ -13,6 +13,7 @@ using Java.Util;
 using Android.Content;
 using Android.Graphics;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Shared.Events;
 
 namespace AirWare.UI.Views

@@ -102,7 +102,7 @@ namespace AirWare.UI.Views
             _editTimerButton = FindViewById<ImageButton>(Resource.Id.TimerEdit);
             _textViewTimer = FindViewById<TextView>(Resource.Id.TimerTitle);
 
-            var color = Globals.Theme == AppTheme.Theme1 ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;  //create temp color variable
+            var color = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;  //create temp color variable
             LinearLayout layout = FindViewById<LinearLayout>(Resource.Id.MainLayout);   //find the UI component
             layout.SetBackgroundResource(color); //set the component background color                           
 
@@ -227,9 +227,9 @@ namespace AirWare.UI.Views
 
         private void UpdateTimerOutputTextColor()
         {
-            var color = Globals.Theme == AppTheme.Theme1 ? Resource.Color.TextDarkGrey : Resource.Color.White;
+            var color = Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White;
             // Negative time is red under both themes.
-            var neg_color = Globals.Theme == AppTheme.Theme1 ? Resource.Color.FullRed : Resource.Color.FullRed;
+            var neg_color = Globals.Theme == AppTheme.Light ? Resource.Color.FullRed : Resource.Color.FullRed;
             if (Timer.TotalSeconds >= 0)
                 _timerOutput.SetTextColor(new Color(ContextCompat.GetColor(Context, color)));
             else

@@ -7,7 +7,6 @@ using AirWare.UI.Util;
 using IXInterface.Constants;
 using IXInterface.Model;
 using ModelLib;
-using ModelLib.Android.ModelUtility;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.Events;

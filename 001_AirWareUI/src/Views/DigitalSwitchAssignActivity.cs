@@ -10,8 +10,6 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using IXInterface.Constants;
 using IXInterface.Model;
-using ModelLib.Control_Surfaces;
-using ModelLib.Outputs;
 using Shared.DataStructures;
 
 namespace AirWare.UI.Views

@@ -10,7 +10,6 @@ using IXInterface;
 using IXInterface.Constants;
 using ModelLib.Common;
 using IXInterface.CPComms;
-using ModelLib.Common.Converters;
 
 using AirWare;
 using AirWare.ChannelProcessor;

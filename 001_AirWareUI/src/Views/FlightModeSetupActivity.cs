@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using AndroidX.AppCompat.App;
 using AirWare;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
@@ -1263,8 +1262,8 @@ namespace AirWare.UI.Views
         /// </summary>
         private void UpdateFlightModeTable()
         {
-            var tableFGColor = (Globals.Theme == AirWareTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White);
-            var unusedCellTextColor = (Globals.Theme == AirWareTheme.Light ? Resource.Color.BorderGrey : Resource.Color.WarmGrey);
+            var tableFGColor = (Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White);
+            var unusedCellTextColor = (Globals.Theme == AppTheme.Light ? Resource.Color.BorderGrey : Resource.Color.WarmGrey);
 
             var color = new Android.Graphics.Color(ContextCompat.GetColor(this.ApplicationContext, tableFGColor));
             var highlightColor = new Android.Graphics.Color(ContextCompat.GetColor(this.ApplicationContext, Resource.Color.White));

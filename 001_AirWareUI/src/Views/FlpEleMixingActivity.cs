@@ -12,15 +12,13 @@ using ModelLib.GenericModel;
 using Android.App;
 using Android.Widget;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Shared;
 using Android.Content.PM;
 using AirWare.UI.Util;
-using ToolBox;
 using Shared.Events;
 using AirWare.UI.Controls;
 using Shared.DataStructures;
-using AndroidX.AppCompat.View.Menu;
-using Android.Opengl;
 using AirWare.UI.BaseClass;
 using IXInterface.Model;
 

@@ -4,11 +4,9 @@ using Android.OS;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using AirWare.UI.Controls;
-using AirWare.UI.UIComponents;
 using Google.Android.Material.Tabs;
 using System;
 using ModelLib;
-using UseCases.Boundary;
 
 namespace AirWare.UI.Views
 {

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 using IXInterface.Constants;
-using Settings = IXInterface.Settings;
 using Shared;
 using AndroidX.Fragment.App;
 using System.Reactive.Linq;

@@ -17,9 +17,9 @@ using AirWare.UI.Controls;
 using AirWare.UI.Util;
 
 using IXInterface;
+using Constants = IXInterface.Constants;
 
 using ModelLib;
-using ModelLib.CP;
 
 using System.Reactive;
 using System.Reactive.Linq;

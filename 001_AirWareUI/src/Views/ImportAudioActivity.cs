@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Widget;
 using Android.Views;
 using AirWare.UI.BaseClass;
-using Globals = AirWare.UI.Util.Globals;
+using Globals = AirWare.UI.Globals;
 using ModelLib.GenericModel;
 using AirWare.UI.Controls;
 using AirWare.UI.Views.Adapters;

@@ -14,7 +14,6 @@ using AirWare.UI.Util;
 using Shared;
 using Shared.ViewModels;
 using Xamarin.Essentials;
-using AirWare.UI.Services;
 
 
 namespace AirWare.UI.Views

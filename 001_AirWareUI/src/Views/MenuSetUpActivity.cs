@@ -11,7 +11,6 @@ using ModelLib.GenericModel;
 using Shared;
 using Android.App;
 using AirWare.UI.BaseClass;
-using static Shared.BaseClasses.IAppCache;
 
 namespace AirWare.UI.Views
 {

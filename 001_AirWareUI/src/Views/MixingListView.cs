@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AirWare.AircraftConfig;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;

@@ -1,16 +1,13 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using static AirWare.UI.Views.Audio_Events.AudioEventsSiren;
 using Android.Widget;
 using AirWare.UI.Controls;
 using System;
 using System.Collections.Generic;
 using static ModelLib.GenericModel.LapTimer;
 using IXInterface;
-using static IXInterface.Constants;
-using IX.Telemetry;
-using IX.StandardDataTypes;
+using IXInterface.Constants;
 using Android.Views.InputMethods;
 using ModelLib.GenericModel;
 using AirWare.UI.Views.Telemetry;

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Annotations;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Models;

@@ -17,8 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AirWare.UI.Views.Adapters;
 using UseCases;
-using UseCases.BoundaryInterfaces;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 
 namespace AirWare.UI.Views
 {

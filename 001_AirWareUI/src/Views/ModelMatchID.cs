@@ -5,12 +5,11 @@ using Android.Widget;
 using Android.Util;
 using System.Collections.Generic;
 using System.Linq;
-using UI;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using ModelLib.Common;
 using AirWare.UI.Views.Dialogs;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 using AirWare.UI.Util;
 
 namespace AirWare.UI.Views

@@ -163,11 +163,11 @@ namespace AirWare.UI.Views
 
             _headerBarControl = FindViewById<HeaderBarControl>(Resource.Id.HeaderBarControl);
 
-            int buttonResourceId = Globals.Theme == UIThemeKeys.SDCaverns
+            int buttonResourceId = Globals.Theme == AppTheme.Light
                 ? Resource.Drawable.button_box
                 : Resource.Drawable.button_box_dark;
 
-            int textColor = Globals.Theme == UIThemeKeys.SDCaverns
+            int textColor = Globals.Theme == AppTheme.Light
                 ? Resource.Color.BurntOrange
                 : Resource.Color.PumpkinOrange;
 

@@ -11,7 +11,6 @@ using Android.Widget;
 using AndroidX.LocalBroadcastManager.Content;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Keyboards;
 using AirWare.UI.Util;
 using IXInterface.Constants;
 using IXInterface.Model;

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.HelperClasses;
 using IXInterface;
 using IXInterface.Constants;
 using IXInterface.Model;

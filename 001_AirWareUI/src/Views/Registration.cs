@@ -8,16 +8,13 @@ using System.Text;
 using Android.Content;
 using System.Xml;
 using Android.Net;
-using UI;
 using System.Threading.Tasks;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using Xamarin.Android.Net;
 using AirWare.UI.Util;
 using Microsoft.AppCenter.Analytics;
-using static AirWare.UI.Util.Constants;
-using static IXInterface.Constants;
-using static Shared.SharedConstants;
+using IXInterface.Constants;
 
 namespace AirWare.UI.Views
 {

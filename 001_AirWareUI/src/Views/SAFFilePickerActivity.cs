@@ -7,11 +7,9 @@ using Android.Provider;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using ToolBox;
 using AirWare.UI.BaseClass;
 using static Android.Provider.DocumentsContract;
 using AndroidApp = Android.App.Application;
-using AirWareFile = ToolBox.AirWareFile;
 
 namespace AirWare.UI.Views
 {

@@ -42,7 +42,7 @@ namespace AirWare.UI.Views
 
         protected override int DesiredBkgColor()
         {
-            if (Globals.Theme == Globals.AppTheme.Theme_Gray)
+            if (Globals.Theme == AppTheme.Light)
                 return Resource.Drawable.dialog_border_gray;
             else
                 return Resource.Drawable.dialog_border_gray_dark;

@@ -13,12 +13,7 @@ using IXInterface.Constants;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.DataStructures;
-using Shared.Enums.Rx;
 using Shared.Events;
-using Shared.Logger.Types;
-using Shared.Util;
-using ToolBox;
-using static IXInterface.Constants.Constants;
 
 namespace AirWare.UI.Views
 {

@@ -10,7 +10,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using Shared;
 using Shared.Events;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 
 namespace AirWare.UI.Views
 {

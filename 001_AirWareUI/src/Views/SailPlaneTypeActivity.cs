@@ -6,9 +6,8 @@ using System;
 using Shared;
 using System.Collections.Generic;
 using Android.Widget;
-using static IXInterface.Constants;
+using IXInterface.Constants;
 using ModelLib.Common;
-using UI;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
@@ -16,7 +15,6 @@ using System.Linq;
 using static IXInterface.Constants.DualTailCh;
 using Android.Util;
 using IXInterface.Model;
-using IXInterface.Model.Setup;
 
 namespace AirWare.UI.Views
 {

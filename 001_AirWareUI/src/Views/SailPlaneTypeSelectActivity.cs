@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
-using UI;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Views.Adapters;

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Controls;
-using AirWare.UI.Utilities;
 using AirWare.UI.Views.Dialogs;
 using ModelLib.Audio_Events;
 

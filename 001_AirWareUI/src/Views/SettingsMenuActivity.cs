@@ -8,7 +8,6 @@ using AirWare.UI.Views.Adapters;
 using AirWare.UI.Util;
 using System.Collections.Generic;
 using AirWare.UI.Controls;
-using AirWare.UI.Server;
 
 namespace AirWare.UI.Views
 {

@@ -13,9 +13,8 @@ using AirWare.UI.Util;
 using AirWare.UI.Controls;
 using AirWare.UI.Views;
 using Shared.Records;
-using Obderex.QueuedCPComms;
 using Obderex;
-using static ModelLib.Audio_Events;
+using ModelLib.Audio_Events;
 using ModelLib;
 using static Android.Views.View;
 using static AirWare.UI.Controls.AirWareSpinner;
@@ -24,7 +23,6 @@ using Shared.ViewModels;
 using AirWare.UI.Views.Dialogs;
 using Android.App;
 using Newtonsoft.Json.Linq;
-using UseCases.AppCenter;
 
 
 namespace AirWare.UI.Views

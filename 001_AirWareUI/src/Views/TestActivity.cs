@@ -8,7 +8,6 @@ using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 
 using AirWare.UI.Controls;
-using AirWare.UI.Helpers;
 using AirWare.UI.BaseClass;
 
 using System;

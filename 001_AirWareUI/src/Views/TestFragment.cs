@@ -17,15 +17,11 @@ using IXInterface;
 
 using IXInterface.Constants;
 using IXInterface.CPComms;
-using IXInterface.General;
-using IXInterface.Hardware;
 using IXInterface.Model;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Data;
 using AirWare.UI.Util;
 using AirWare.UI.Util.BNF;
-using AirWare.UI.Util.Converter;
 using ModelLib;
 using ModelLib.Common;
 using ModelLib.GenericModel;

@@ -12,7 +12,6 @@ using AirWare.UI.Util;
 using AirWare.UI.Views.FwdPgm;
 using Shared;
 
-using AirWare.UI.Data;
 
 namespace AirWare.UI.Views
 {

@@ -9,7 +9,6 @@ using Android.Widget;
 using AirWare.UI.Util;
 using Shared;
 
-using AirWare.UI.Data;
 
 namespace AirWare.UI.Views
 {

@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 
 using IXInterface;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Views
 {

@@ -12,6 +12,7 @@ using AirWare.UI.Controls;
 using AirWare.UI.Util;
 
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.Model;
 
 namespace AirWare.UI.Views

@@ -11,9 +11,7 @@ using IXInterface.Constants;
 using ModelLib.Common;
 using Shared.DataStructures;
 using Shared.DataStructures.TrimSetup;
-using Shared.Utilities;
 
-using AirWare.UI.Adapters;
 using AirWare.UI.Controls;
 using AirWare.UI.BaseClass;
 

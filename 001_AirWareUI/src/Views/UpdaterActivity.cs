@@ -3,7 +3,6 @@ using Android.Widget;
 using Android.OS;
 using System.Threading;
 using System.Threading.Tasks;
-using ModelLib.Factory;
 using System;
 using AndroidX.Core.Content;
 using Shared.Events;

@@ -3,10 +3,11 @@ using Android.OS;
 using Android.Widget;
 using AirWare.UI.Controls;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.CPComms;
 using Shared.StorageModels;
 using AirWare.UI.Util;
-using static ModelLib.GenericModel;
+using ModelLib.GenericModel;
 
 namespace AirWare.UI.Views
 {

@@ -47,7 +47,7 @@ namespace AirWare.UI.Views
 
             LinearLayout rowLayout = new LinearLayout(this)
             {
-                Orientation = Orientation.Horizontal,
+                Orientation = Android.Widget.Orientation.Horizontal,
                 LayoutParameters = layoutParams,
                 Background = drawable
             };

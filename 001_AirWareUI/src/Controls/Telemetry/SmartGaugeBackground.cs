@@ -5,16 +5,11 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.TelemetryForm;
 using AirWare.UI.Util;
-using AirWare.Util;
 using AndroidX.Core.Content;
 using Java.Lang;
-using Shared.Telemetry;
 using Shared.ViewModels;
-using Shared.Export;
 using Shared.StorageModels;
-using TelemetryToolbox.UIManager;
 
 namespace AirWare.UI.Controls.Telemetry
 {

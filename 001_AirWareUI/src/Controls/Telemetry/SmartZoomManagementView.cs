@@ -7,17 +7,11 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.TelemetryForm;
 using AirWare.UI.Util;
-using AirWare.Util;
 using AndroidX.Core.Content;
 using Java.Lang;
-using Shared.Telemetry;
 using Shared.ViewModels;
-using Shared.Export;
 using Shared.StorageModels;
-using TelemetryToolbox.UIManager;
-using ToolBox;
 
 namespace AirWare.UI.Controls.Telemetry
 {

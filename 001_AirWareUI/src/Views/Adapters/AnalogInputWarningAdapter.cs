@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Controls;
-using AirWare.UI.Helper;
 using AirWare.UI.Util;
 using Java.Util;
 using ModelLib.Audio_Events;

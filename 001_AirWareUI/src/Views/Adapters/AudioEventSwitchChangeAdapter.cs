@@ -8,9 +8,7 @@ using Android.Content;
 using AirWare.UI.Util;
 using ModelLib.Audio_Events;
 using Newtonsoft.Json;
-using SwitchSystem;
 using Android.OS;
-using Shared.Definitions.AudioEvents;
 using Microsoft.AppCenter.Analytics;
 
 namespace AirWare.UI.Views.Adapters

@@ -113,7 +113,7 @@ namespace AirWare.UI.Views.Adapters
                 NotifyDataSetChanged();
             };
 
-            var nightModeSwitch = Globals.Theme == Globals.ThemeEnum.Light ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
+            var nightModeSwitch = Globals.Theme == AppTheme.Light ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
             DeleteRow.SetImageResource(nightModeSwitch);
 
             return row;

@@ -15,7 +15,6 @@ using Newtonsoft.Json;
 using IXInterface.Constants;
 using IXInterface.SupportStructs;
 using Android.OS;
-using AirWare.UI.Data;
 using Microsoft.AppCenter.Analytics;
 
 namespace AirWare.UI.Views.Adapters

@@ -14,12 +14,12 @@ using AndroidX.Core.Content;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using IXInterface.SupportStructs;
 using ModelLib;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
 using Shared;
-using Shared.Extentions;
 
 namespace AirWare.UI.Views.Adapters
 {

@@ -85,8 +85,8 @@ namespace AirWare.UI.Views.Adapters
             else
             {
                 // Unselected rows follow the current light or dark theme.
-                int background = Globals.Theme == Globals.ThemeEnum.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-                int textColor = Globals.Theme == Globals.ThemeEnum.Light ? Resource.Color.TextDarkGrey : Resource.Color.White;
+                int background = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+                int textColor = Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White;
                 holder.StringLayout.SetBackgroundResource(background);
                 holder.StringTextView.SetTextColor(new Color(AndroidX.Core.Content.ContextCompat.GetColor(row.Context, textColor)));
             }

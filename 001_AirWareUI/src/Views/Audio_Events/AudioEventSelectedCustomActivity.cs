@@ -9,9 +9,9 @@ using System;
 using Shared.ViewModelConversionHelpers;
 using System.Reactive.Linq;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Shared.Events;
 using ModelLib.Audio_Events;
-using ModelLib.RawData;
 
 namespace AirWare.UI.Views.Audio_Events
 {

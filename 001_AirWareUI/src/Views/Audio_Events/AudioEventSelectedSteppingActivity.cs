@@ -16,7 +16,6 @@ using Shared;
 using Newtonsoft.Json;
 using IXInterface.Constants;
 using ModelLib.GenericModel;
-using ModelLib.Page_Setup;
 using Shared.Events;
 using AirWare.UI.Util;
 using System.Reactive.Linq;
@@ -133,7 +132,7 @@ namespace AirWare.UI.Views.Audio_Events
             _container = (LinearLayout)FindViewById(Resource.Id.container);
             ImageView imgButtonAdd = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
 
-            if (Globals.Theme == Globals.ThemeColor.Dark)
+            if (Globals.Theme == AppTheme.Dark)
                 imgButtonAdd.SetImageResource(Resource.Drawable.add);
 
             else
@@ -315,7 +314,7 @@ namespace AirWare.UI.Views.Audio_Events
                         }
                     }
                 };
-                if (Globals.Theme == Globals.ThemeColor.Dark)
+                if (Globals.Theme == AppTheme.Dark)
                     img.SetImageResource(Resource.Drawable.delete);
 
                 else

@@ -14,15 +14,11 @@ using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Helpers;
 using AirWare.UI.Util;
 using Xamarin.Essentials;
 using ModelLib.Audio_Events;
-using ModelLib.Extensions;
 using ModelLib.GenericModel;
-using Shared.Constants;
 using Shared.Events;
-using Shared.Enum;
 using Shared.ViewModels;
 using static ModelLib.Audio_Events.AudioEvents;
 

@@ -109,7 +109,7 @@ namespace AirWare.UI.Views.Audio_Events
             LinearLayout imageButtonPlus = FindViewById<LinearLayout>(Resource.Id.imageButtonPlusLayout);
             ImageView imageButtonPlusImage = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
             ListView listView = FindViewById<ListView>(Resource.Id.ListView);
-            int addcolorKey = (Globals.Theme == Globals.AirWareTheme.DARK) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int addcolorKey = (Globals.Theme == AppTheme.Dark) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             imageButtonPlusImage.SetImageResource(addcolorKey);
             SoundButton = FindViewById<ImageButton>(Resource.Id.SoundButton);
             SoundButton.Visibility = Android.Views.ViewStates.Visible;

@@ -7,6 +7,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib;
 using Shared;
 using Shared.StorageModels;
@@ -96,7 +97,7 @@ namespace AirWare.UI.Views.Audio_Events
             ImageView imageButtonPlusImage = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
             SoundButton = FindViewById<ImageButton>(Resource.Id.SoundButton);
 
-            int addcolorKey = (Globals.Theme == Globals.AirWareTheme.DARK) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int addcolorKey = (Globals.Theme == AppTheme.Dark) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             imageButtonPlusImage.SetImageResource(addcolorKey);
             SoundButton.Visibility = Android.Views.ViewStates.Visible;
             ListView listView = FindViewById<ListView>(Resource.Id.ListView);

@@ -7,6 +7,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.Audio_Events;
 using Shared;
 using Shared.StorageModels;
@@ -93,7 +94,7 @@ namespace AirWare.UI.Views.Audio_Events
             LinearLayout imageButtonPlus = FindViewById<LinearLayout>(Resource.Id.imageButtonPlusLayout);
             ImageView imageButtonPlusImage = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
             SoundButton = FindViewById<ImageButton>(Resource.Id.SoundButton);
-            int addcolorKey = (Globals.Theme == Globals.AirWareTheme.DARK) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int addcolorKey = (Globals.Theme == AppTheme.Dark) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             imageButtonPlusImage.SetImageResource(addcolorKey);
             _adapter = new AudioEventTouchAdapter(this, list);
             lstView.Adapter = _adapter;

@@ -125,7 +125,7 @@ namespace AirWare.UI.Views.Audio_Events
             ImageView addButton = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
             ListView listView = FindViewById<ListView>(Resource.Id.ListView);
             SoundButton = FindViewById<ImageButton>(Resource.Id.SoundButton);
-            int iconResource = (Globals.Theme == ThemeType.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int iconResource = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             addButton.SetImageResource(iconResource);
 
             // Audio icon visibility

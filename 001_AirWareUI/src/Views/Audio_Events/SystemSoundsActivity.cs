@@ -10,6 +10,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.Audio_Events;
 using Obderex.Toolbox.StorageInterfaces;
 using Shared;

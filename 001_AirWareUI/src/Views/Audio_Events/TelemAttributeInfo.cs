@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using Shared;
 using Shared.StorageModels.Telemetry.Configuration;
-using ModelLib.GenericAttributeHelper;
 
 namespace AirWare.UI.Views.Audio_Events
 {

@@ -15,10 +15,8 @@ using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using ModelLib.Audio_Events;
-using ModelLib.GenericAttributeHelper;
 using Shared.StorageModels;
 using Shared.StorageModels.Telemetry;
-using UseCases.Audio_Events;
 
 namespace AirWare.UI.Views.Audio_Events
 {

@@ -14,7 +14,6 @@ using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
-using UseCases.ApplicationData;
 
 namespace AirWare.UI.Views.Audio_Events
 {

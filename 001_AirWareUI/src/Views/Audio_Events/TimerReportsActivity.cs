@@ -1,14 +1,9 @@
 using Android.App;
 using Android.Content.PM;
 using AirWare.UI.Controls;
-using AirWare.UI.Views.Activities;
 using AirWare.UI.Views.Adapters;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
-using ModelLib.Interfaces;
-using ModelLib.ModelVersions._2._0;
-using ModelLib.ModelVersions._3._0._30;
-using ModelLib.SensorProperty;
 using Shared.StorageModels;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
-using AirWare.UI.Views.Activities;
 using Microsoft.AppCenter.Analytics;
 using ModelLib.Audio_Events;
 using IXInterface.Constants;

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using IXInterface;
 using ModelLib.Audio_Events;
-using ModelLib.Enum;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.StorageModels;

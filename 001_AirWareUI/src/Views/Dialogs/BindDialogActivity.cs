@@ -72,7 +72,7 @@ namespace AirWare.UI.Views.Dialogs
 
         protected override int DesiredBkgColor()
         {
-            if (Globals.Theme == ETheme.Dark)
+            if (Globals.Theme == AppTheme.Dark)
                 return Resource.Drawable.dialog_border_gray_dark;
             else
                 return Resource.Drawable.dialog_border_gray;

@@ -9,6 +9,7 @@ using Android.Widget;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
 using IXInterface;
+using Constants = IXInterface.Constants;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UseCase.Boundary.Requests;

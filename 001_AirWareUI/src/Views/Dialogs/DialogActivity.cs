@@ -35,7 +35,7 @@ namespace AirWare.UI.Views.Dialogs
 
 		protected override int DesiredBkgColor()
 		{
-			return Globals.Theme != ThemeMode.LIGHT ? Resource.Drawable.dialog_border_gray_dark : Resource.Drawable.dialog_border_gray;
+			return Globals.Theme != AppTheme.Light ? Resource.Drawable.dialog_border_gray_dark : Resource.Drawable.dialog_border_gray;
 		}
 
 		protected override void OnCreate(Bundle savedInstanceState)
@@ -134,8 +134,8 @@ namespace AirWare.UI.Views.Dialogs
 			// An empty or null label hides the button, so a ButtonConfig with no Text removes it
 			// from the dialog.
 			rightButton.Visibility = string.IsNullOrEmpty(rightButtonTextView.Text) ? ViewStates.Gone : ViewStates.Visible;
-			int buttonBackgroundColor = Globals.Theme == ThemeMode.LIGHT ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
-			int buttonTextColor = Globals.Theme == ThemeMode.LIGHT ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+			int buttonBackgroundColor = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+			int buttonTextColor = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
 			rightButton.SetBackgroundResource(buttonBackgroundColor);
 			rightButtonTextView.SetTextColor(new Color(ContextCompat.GetColor(this, buttonTextColor)));
 		}
@@ -159,7 +159,7 @@ namespace AirWare.UI.Views.Dialogs
 			button.Click += ButtonClickHandlers[buttonResourceId];
 
 			button.Visibility = string.IsNullOrEmpty(button.Text) ? ViewStates.Gone : ViewStates.Visible;
-			int buttonBackgroundColor = Globals.Theme == ThemeMode.LIGHT ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+			int buttonBackgroundColor = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
 			button.SetBackgroundResource(buttonBackgroundColor);
 		}
 
@@ -182,8 +182,8 @@ namespace AirWare.UI.Views.Dialogs
 			button.Click += ButtonClickHandlers[buttonResourceId];
 
 			button.Visibility = string.IsNullOrEmpty(textView.Text) ? ViewStates.Gone : ViewStates.Visible;
-			int buttonBackgroundColor = Globals.Theme == ThemeMode.LIGHT ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
-			int buttonTextColor = Globals.Theme == ThemeMode.LIGHT ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+			int buttonBackgroundColor = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+			int buttonTextColor = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
 			button.SetBackgroundResource(buttonBackgroundColor);
 			textView.SetTextColor(new Color(ContextCompat.GetColor(this, buttonTextColor)));
 		}

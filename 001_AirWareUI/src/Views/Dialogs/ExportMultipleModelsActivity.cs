@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using AirWare.UI.BaseClass;
-using AirWare.UI.Common;
 using AirWare.UI.Controls;
 using AirWare.UI.Models;
 using ModelLib.GenericModel;
@@ -23,7 +22,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static AirWare.UI.Models.ModelUseCaseBase;
 using static Android.OS.Bundle;
 using static ModelLib.GenericModel.ModelUtils;
 using Android.Net;
@@ -90,7 +88,7 @@ namespace AirWare.UI.Views.Dialogs
         protected override int DesiredBkgColor()
         {
             {
-                if (Globals.Theme != AirWare.UI.Manager.Theme.Standard)
+                if (Globals.Theme != AppTheme.Light)
                 {
                     return Resource.Drawable.dialog_border_gray_dark;
                 }
@@ -249,7 +247,7 @@ namespace AirWare.UI.Views.Dialogs
         #region Checkbox Title Color
         protected int ChkBoxStyle()
         {
-            if (Globals.Theme != AirWare.UI.Manager.Theme.Standard)
+            if (Globals.Theme != AppTheme.Light)
             {
                 return Resource.Style.AirWareCheckBox_dark;
             }
@@ -264,7 +262,7 @@ namespace AirWare.UI.Views.Dialogs
         #region Checkbox Text Color
         protected int ChkBoxTxtColor()
         {
-            if (Globals.Theme != AirWare.UI.Manager.Theme.Standard)
+            if (Globals.Theme != AppTheme.Light)
             {
                 return Resource.Color.White;
             }

@@ -40,7 +40,7 @@ namespace AirWare.UI.Views.Dialogs
 
         protected override int DesiredBkgColor()
         {
-            return Globals.Theme == Theme.BASE ?
+            return Globals.Theme == AppTheme.Light ?
                 Resource.Drawable.dialog_border_gray :
                 Resource.Drawable.dialog_border_gray_dark;
         }

@@ -18,7 +18,6 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Models;
 using Java.IO;
 using ModelLib.GenericModel;
-using ModelLib.IspmReader;
 using ModelLib.NSPM;
 using Shared;
 using Shared.DataStructures;
@@ -26,6 +25,7 @@ using Shared.ViewModels;
 using PortableStorage.Droid;
 using Xamarin.Essentials;
 using AirWare.UI.Util;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Views.Dialogs
 {
@@ -57,7 +57,7 @@ namespace AirWare.UI.Views.Dialogs
 
         protected override int DesiredBkgColor()
         {
-            if (Globals.Theme == ModelLib.GenericModel.Constants.ThemeColor.Light)
+            if (Globals.Theme == AppTheme.Light)
             {
                 return Resource.Drawable.dialog_border_gray_dark;
             }

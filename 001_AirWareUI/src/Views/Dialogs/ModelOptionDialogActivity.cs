@@ -44,7 +44,7 @@ namespace AirWare.UI.Views.Dialogs
 
         protected override int DesiredBkgColor()
         {
-            if (Globals.Theme == ModelLib.GenericModel.Constants.ThemeColor.Light)
+            if (Globals.Theme == AppTheme.Light)
             {
                 return Resource.Drawable.dialog_border_gray_dark;
             }

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using AirWare.UI.Models;
 using AirWare.UI.Util;
+using ModelLib.GenericModel;
 
 namespace AirWare.UI.Views.Dialogs
 {

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Util;
-using AirWare.Ui.Views.Fragments;
 using Shared;
 using System;
 

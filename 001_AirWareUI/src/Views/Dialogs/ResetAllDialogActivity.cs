@@ -7,7 +7,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using AirWare.Ui.Services;
-using AirWare.Ui.Views.Fragments;
 using AirWare.UI.Util;
 using Shared;
 using Shared.StorageModels;

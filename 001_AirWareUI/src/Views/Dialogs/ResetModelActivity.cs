@@ -10,9 +10,9 @@ using Android.Views;
 
 using AirWare.UI.Util;
 
-using Global = ModelLib.Common.Global;
 
 using IXInterface;
+using Constants = IXInterface.Constants;
 using ModelLib.GenericModel;
 using Java.Lang;
 
@@ -24,7 +24,6 @@ using static Xamarin.Essentials.Platform;
 using Application = Android.App.Application;
 using AirWare.ChannelProcessor;
 using IXInterface.SupportStructs;
-using AirWare.Ui.Fragments;
 using Android.Runtime;
 using Shared;
 using Object = Java.Lang.Object;

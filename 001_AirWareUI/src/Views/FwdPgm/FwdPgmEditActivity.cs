@@ -16,8 +16,6 @@ namespace AirWare.UI.Views.FwdPgm
     using IXInterface.Model;
     using IXInterface.Constants;
     using System.Linq;
-    using IXInterface.Core;
-    using Shared.Exceptions;
     using Shared;
     using AirWare.UI.Controls;
     using AirWare.UI.Util;
@@ -481,7 +479,7 @@ namespace AirWare.UI.Views.FwdPgm
                 LastSelected = 0;
 
                 // Divider color depends on the theme
-                int divRes = (Globals.Theme == AirWareTheme.Light) ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+                int divRes = (Globals.Theme == AppTheme.Light) ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
                 _lineList.Divider = new ColorDrawable(new Color(ContextCompat.GetColor(this, divRes)));
                 _lineList.DividerHeight = 3;
 
@@ -630,7 +628,7 @@ namespace AirWare.UI.Views.FwdPgm
             _inputLineSwitch = FindViewById<SwitchSelectorLightControl>(Resource.Id.inputLineSwitch);
 
             TextView spinnerText = _inputLineSwitch.FindViewById<TextView>(Resource.Id.AirWareSpinnerText);
-            int spinnerRes = (Globals.Theme == AirWareTheme.Light) ? Resource.Drawable.spinner_background_orange : Resource.Drawable.spinner_background_orange_dark;
+            int spinnerRes = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.spinner_background_orange : Resource.Drawable.spinner_background_orange_dark;
             spinnerText?.SetBackgroundResource(spinnerRes);
 
             _StatusLayout = FindViewById<RelativeLayout>(Resource.Id.StatusLayout);

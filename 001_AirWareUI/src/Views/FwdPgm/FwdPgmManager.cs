@@ -1,6 +1,5 @@
 using AirWare.ChannelProcessor;
 using AirWare.ChannelProcessor.FwdPgm;
-using AirWare.UI.Model;
 using AirWare.UI.Util;
 using Android;
 using Android.App;

@@ -8,17 +8,13 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
-using AirWare.UI.Views.Interfaces;
-using AirWare.UI.Views.Widgets;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.Events;
-using Shared.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static AirWare.UI.MainActivity;
 using static Android.Content.Res.Resources;
 using Debug = System.Diagnostics.Debug;
 
@@ -85,7 +81,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             {
                 ShowAlertDialog();
             };
-            int AddImageSource = (Globals.Theme == AirWareTheme.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int AddImageSource = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             _btnAdd.SetImageResource(AddImageSource);
 
             // Index into the protocol stick warnings. It starts at 1 and advances only for

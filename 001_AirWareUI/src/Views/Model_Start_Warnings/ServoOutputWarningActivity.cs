@@ -8,12 +8,12 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
-using AirWare.UI.Views.ModuleSetting;
 using ModelLib.Audio_Events;
 using Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Views.Model_Start_Warnings
 {
@@ -54,7 +54,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             // The transmitter's servo warnings are read by index and paired with the model's list
             // entries in the same order.
             var _lstServos = Globals.GetGenericModel().GetAllServoWarnings(true);
-            var _tmp = Globals.Theme == Constants.CURRENT_THEME.LIGHT_THEME ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            var _tmp = Globals.Theme == AppTheme.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
             btnAddServo.SetImageResource(_tmp);
             var lst = Globals.GlobalModelCache.getSelectedModel().AudioEvent.ModelStartWarningList.ServoOutputList;
             int tempInt = _lstServos.Items.Where(e => e.warningType != 0).Count();

@@ -5,15 +5,13 @@ using Android.OS;
 using Android.Provider;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Fragment;
 using AirWare.UI.Views.Adapters;
-using AirWare.UI.Views.ModuleSetting;
 using ModelLib;
 using ModelLib.Audio_Events;
-using Shared.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Constants = IXInterface.Constants;
 
 namespace AirWare.UI.Views.Model_Start_Warnings
 {
@@ -41,7 +39,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             lstViewSwitch = FindViewById<ListView>(Resource.Id.lstSwitchWarning);
             lstSwitch = new List<ModelStartSwitch>();
             btnAdd.Click += BtnAdd_Click;
-            int tmp = Globals.Theme == Constants.CURRENT_THEME.LIGHT_THEME ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int tmp = Globals.Theme == AppTheme.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
             btnAdd.SetImageResource(tmp);
             var _lstWarnings = Globals.GetGenericModel().GetAllSwitchWarnings(true);
             var filteredWarnings = _lstWarnings.Items.Where(wr => wr.conditionID != 0);

@@ -63,7 +63,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             ImageView arrowImage = convertView.FindViewById<ImageView>(Resource.Id.imgviewArrow);
 
             // Theme value 0 uses the light delete icon; any other value uses the dark one.
-            int imageSource = (int)AirWare.Globals.Theme == 0 ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
+            int imageSource = (int)AirWare.UI.Globals.Theme == 0 ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
             delete.SetImageResource(imageSource);
 
             switchlabel.Text = _lstSwitch[position].SwitchName;
@@ -83,7 +83,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             // the view refreshed.
             delete.Click += (object sender, EventArgs e) =>
             {
-                var currentModel = AirWare.Globals.GlobalModelCache.getSelectedModel();
+                var currentModel = AirWare.UI.Globals.GlobalModelCache.getSelectedModel();
                 currentModel.AudioEvent.ModelStartWarningList.SwitchList.Remove(_lstSwitch[position]);
                 int ReconcileWarningPos = ReconcileWarnings(position);
                 _lstSwitch.Remove(_lstSwitch[position]);
@@ -111,8 +111,8 @@ namespace AirWare.UI.Views.Model_Start_Warnings
         /// </summary>
         private int ReconcileWarnings(int Pos)
         {
-            int arraySize = AirWare.Globals.GetGenericModel().GetAllSwitchWarnings(false).Items.Length;
-            SwitchWarningArray _arr = AirWare.Globals.GetGenericModel().GetAllSwitchWarnings(false);
+            int arraySize = AirWare.UI.Globals.GetGenericModel().GetAllSwitchWarnings(false).Items.Length;
+            SwitchWarningArray _arr = AirWare.UI.Globals.GetGenericModel().GetAllSwitchWarnings(false);
             int reconcileWarningPos = 0;
             if (arraySize > _arr.Items.Length)   // should not exceed already allocated array dimension.
                 arraySize = _arr.Items.Length;
@@ -129,11 +129,11 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             }
             // The compacted array is copied into the model's warnings cache so that the cache
             // matches the device array.
-            Array.Copy(_arr.Items, AirWare.Globals.GetGenericModel()._warningsCache.switches.Items, _arr.Items.Length);        //Copying to the generic model's warnings cache
+            Array.Copy(_arr.Items, AirWare.UI.Globals.GetGenericModel()._warningsCache.switches.Items, _arr.Items.Length);        //Copying to the generic model's warnings cache
 
             // The slot at the final position is cleared to default/0, so the last shifted entry is
             // not left duplicated.
-            AirWare.Globals.GetGenericModel().SetSwitchWarning(new STRU_SWITCH_WARNING() { conditionID = default(IXInterface.Constants.DEVID), positionMask = 0 }, (uint)reconcileWarningPos);
+            AirWare.UI.Globals.GetGenericModel().SetSwitchWarning(new STRU_SWITCH_WARNING() { conditionID = default(IXInterface.Constants.DEVID), positionMask = 0 }, (uint)reconcileWarningPos);
             return reconcileWarningPos;
         }
     }

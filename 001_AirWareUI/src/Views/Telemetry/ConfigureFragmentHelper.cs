@@ -7,10 +7,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
-using AirWare.UI.BaseClass.Configuration;
 using AirWare.UI.Controls;
-using AirWare.UI.Controls.ColorPicker;
-using AirWare.UI.Controls.Layouts;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Audio_Events;
 using AirWare.UI.Views.Telemetry.Configuration;
@@ -21,7 +18,6 @@ using Newtonsoft.Json;
 using Shared;
 using Shared.StorageModels.Telemetry;
 using Shared.StorageModels.Telemetry.Configuration;
-using Shared.StorageModels.Telemetry.Configuration.Attributes;
 using Shared.ViewModels;
 
 namespace AirWare.UI.Views.Telemetry

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
-using AirWare.UI.Controls.ColorPicker;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Telemetry.Configuration;
 using Shared;
@@ -86,7 +85,7 @@ namespace AirWare.UI.Views.Telemetry
             _addButton = FindViewById<ImageView>(Resource.Id.addButton);
             _addBtnLayout = FindViewById<RelativeLayout>(Resource.Id.addItemLayout);
 
-            var addID = Globals.Theme == ThemeType.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            var addID = Globals.Theme == AppTheme.Light ? Resource.Drawable.add : Resource.Drawable.add_dark;
             _addButton.SetImageResource(addID);
 
             // Exactly three items, so a gauge holds at most three colours and Colors beyond the

@@ -176,7 +176,7 @@ namespace AirWare.UI.Views.Telemetry
             _colorButton = FindViewById<RelativeLayout>(Resource.Id.colorButton);
 
             // The color button background follows the day or dark theme.
-            int backgroundColor = (Globals.Theme == ThemeColor.Day) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+            int backgroundColor = (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
             _colorButton.SetBackgroundResource(backgroundColor);
         }
 

@@ -73,7 +73,7 @@ namespace AirWare.UI.Views.Telemetry
             ListView listView = FindViewById<ListView>(Resource.Id.ListView);
             LinearLayout imageButtonPlusLayout = FindViewById<LinearLayout>(Resource.Id.imageButtonPlusLayout);
             ImageView imageButtonPlus = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
-            int imageRecoure = (Globals.Theme == ThemeColor.Day) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int imageRecoure = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             imageButtonPlus.SetImageResource(imageRecoure);
 
             headerMsg.Title = Resources.GetString(Resource.String.GaugePanelSetup);
@@ -173,7 +173,7 @@ namespace AirWare.UI.Views.Telemetry
                     _panels.Remove(itemToRemove);
                     NotifyDataSetChanged();
                 };
-                int deleteColor = (Globals.Theme == ThemeColor.Day) ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
+                int deleteColor = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
                 deleteButton.SetImageResource(deleteColor);
 
                 //Start Panel Configure Activity for selected panel
@@ -188,7 +188,7 @@ namespace AirWare.UI.Views.Telemetry
                 };
 
                 //Set here for background changes
-                int back = (Globals.Theme == ThemeColor.Day) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+                int back = (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
                 panelLayout.SetBackgroundResource(back);
 
                 //Start Panel Configure Activity for selected panel

@@ -87,7 +87,7 @@ namespace AirWare.UI.Views.Telemetry
             var imgbuttonPlus = FindViewById<ImageView>(Resource.Id.imageButtonPlus);
 
             // Theme - Add Button
-            int drawableId = (Globals.Theme == Globals.Themes.Default) ? Resource.Drawable.add : Resource.Drawable.add_dark;
+            int drawableId = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.add : Resource.Drawable.add_dark;
             imgbuttonPlus.SetImageResource(drawableId);
 
             _adapter = new PanelAdapter(this, _panels, _defaultTitle);
@@ -174,7 +174,7 @@ namespace AirWare.UI.Views.Telemetry
                 };
 
                 // Theme - Trash Icon
-                int trashDrawableId = (Globals.Theme == Globals.Themes.Default) ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
+                int trashDrawableId = (Globals.Theme == AppTheme.Light) ? Resource.Drawable.delete : Resource.Drawable.delete_dark;
                 imageButtonDelete.SetImageResource(trashDrawableId);
 
                 // Modify Panel Click
@@ -189,7 +189,7 @@ namespace AirWare.UI.Views.Telemetry
                 };
 
                 // Theme - Background Color
-                int bkgColor = (Globals.Theme == Globals.Themes.Default) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+                int bkgColor = (Globals.Theme == AppTheme.Light) ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
                 constaintLayout.SetBackgroundResource(bkgColor);
 
                 // Modify Panel Arrow Click

@@ -16,7 +16,6 @@ using Newtonsoft.Json;
 using ModelLib.GenericModel;
 using Shared.StorageModels.Telemetry;
 using Shared.StorageModels.Telemetry.Configuration;
-using static AirWare.UI.Util.IXMLFileParser;
 using AirWare.UI.BaseClass;
 using Java.IO;
 using Microsoft.AppCenter.Analytics;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Activities;
 using AirWare.UI.Controls;
 using ModelLib.GenericModel;
 using ModelLib.Audio_Events;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using AirWare.UI.Controls;
-using IXInterface.UIConversions;
 using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AirWare;
-using AirWare.UI.Utilities;
 using ModelLib.Audio_Events;
 using Shared.StorageModels.Telemetry.Configuration;
 using Android.Content;

@@ -6,7 +6,6 @@ using AirWare.UI.Controls;
 using Android.Views;
 using Android.Widget;
 using AirWare;
-using AirWare.UI.Utilities;       
 using ModelLib.Audio_Events;
 using Shared.StorageModels.Telemetry.Configuration;
 using Android.Content;

@@ -5,14 +5,12 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Controls;
-using AirWare.UI.RecyclerAdapter;
 using Shared.StorageModels.Telemetry.Configuration;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Telemetry;
 using ModelLib.Audio_Events;
 using System.Linq;
 using AirWare.UI.Views.Audio_Events;
-using MasterVoiceContent = Shared.StorageModels.Telemetry.Configuration.MasterVoiceContent;
 
 namespace AirWare.UI.Views.Telemetry.Configuration
 {

@@ -1,7 +1,6 @@
 using Android.OS;
 using Android.Views;
 using AirWare.UI.Controls;
-using AirWare.UI.Views.Telemetry.Discovery;
 using ModelLib;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;

@@ -6,14 +6,10 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Activities;
 using AirWare.UI.Controls;
-using AirWare.UI.Events;
 using ModelLib.Audio_Events;
-using ModelLib.Constants;
 using ModelLib.GenericModel;
 using Newtonsoft.Json;
-using Shared.Extensions;
 using Shared.StorageModels.Telemetry.Configuration;
 using View = Android.Views.View;
 

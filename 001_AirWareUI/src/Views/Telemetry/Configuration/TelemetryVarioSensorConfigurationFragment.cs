@@ -7,18 +7,14 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.Controls;
-using AirWare.UI.RecyclerAdapter;
 using Shared.StorageModels.Telemetry.Configuration;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Telemetry;
 using IXInterface.Constants;
 using ModelLib.Audio_Events;
-using AirWare.UI.Views.Telemetry.Dialogs;
 using System.Linq;
 using AirWare.UI.Views.Audio_Events;
 using UseCases;
-using MasterVoiceContent = Shared.StorageModels.Telemetry.Configuration.MasterVoiceContent;
-using AirWare.UI.Views.Timers.Dialogs;
 
 namespace AirWare.UI.Views.Telemetry.Configuration
 {

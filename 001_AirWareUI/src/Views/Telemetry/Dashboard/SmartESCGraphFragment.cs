@@ -25,7 +25,6 @@ using ModelLib.GenericModel;
 using AirWare.UI.Util;
 using static AirWare.UI.Util.TelemetryUtils;
 
-using static AirWare.UI.Util.TelemetryConstants;
 
 namespace AirWare.UI.Views.Telemetry.Dashboard
 {
@@ -41,7 +40,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             BATTERY,
         }
 
-        private Dictionary<GaugeInputType, Range> _sensorRanges;
+        private Dictionary<GaugeInputType, TelemetryUtils.Range> _sensorRanges;
         private Dictionary<string, int> _sensorTypeOptions;
 
         private System.Timers.Timer gaugeUpdate;
@@ -230,7 +229,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                 // Picking a sensor resets min and max to that sensor's calibrated range, replacing
                 // any values typed earlier.
                 var option = _sensorTypeOptions.GetValueOrDefault<string, int>(_key);
-                var calDefaults = _sensorRanges.GetValueOrDefault<GaugeInputType, Range>((GaugeInputType)option);
+                var calDefaults = _sensorRanges.GetValueOrDefault<GaugeInputType, TelemetryUtils.Range>((GaugeInputType)option);
 
                 minVal.Value = calDefaults.Min;
                 maxVal.Value = calDefaults.Max;

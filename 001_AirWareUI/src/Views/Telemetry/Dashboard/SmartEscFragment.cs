@@ -175,7 +175,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             _batteryUninhibitedColor = Utils.GetColor(_thisView.Context, Resource.Color.SmartTextNormal);
             _batteryInhibitedColor = Utils.GetColor(_thisView.Context, Resource.Color.SmartTextInhibited);
             _escInhibitedColor = Utils.GetColor(_thisView.Context, Resource.Color.TextInhibited);
-            int resId = Globals.Theme == AirWareTheme.Day ? Resource.Color.TextDarkGrey : Resource.Color.White;
+            int resId = Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White;
             _escUninhibitedColor = Utils.GetColor(_thisView.Context, resId);
 
             InitializeViews(_thisView);
@@ -416,9 +416,9 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                 _motorElement.SetTextColor(_escUninhibitedColor);
                 _tempElement.SetTextColor(_escUninhibitedColor);
 
-                int rpmIconId = Globals.Theme == AirWareTheme.Day ? Resource.Drawable.smart_rpm_uninhibited : Resource.Drawable.smart_rpm_uninhibited_dark;
-                int motorCurrentIconId = Globals.Theme == AirWareTheme.Day ? Resource.Drawable.smart_current_uninhibited : Resource.Drawable.smart_current_uninhibited_dark;
-                int tempIconId = Globals.Theme == AirWareTheme.Day ? Resource.Drawable.smart_thermometer_uninhibited : Resource.Drawable.smart_thermometer_uninhibited_dark;
+                int rpmIconId = Globals.Theme == AppTheme.Light ? Resource.Drawable.smart_rpm_uninhibited : Resource.Drawable.smart_rpm_uninhibited_dark;
+                int motorCurrentIconId = Globals.Theme == AppTheme.Light ? Resource.Drawable.smart_current_uninhibited : Resource.Drawable.smart_current_uninhibited_dark;
+                int tempIconId = Globals.Theme == AppTheme.Light ? Resource.Drawable.smart_thermometer_uninhibited : Resource.Drawable.smart_thermometer_uninhibited_dark;
                 _rpmElement.SetImage(rpmIconId);
                 _motorElement.SetImage(motorCurrentIconId);
                 _tempElement.SetImage(tempIconId);

@@ -9,7 +9,6 @@ using IXInterface.Constants;
 using ModelLib.GenericModel;
 using Shared;
 using Shared.Events;
-using Shared.Extensions;
 
 namespace AirWare.UI.Views.Telemetry.Dashboard
 {

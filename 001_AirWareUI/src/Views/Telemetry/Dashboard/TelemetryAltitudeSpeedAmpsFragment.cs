@@ -8,8 +8,6 @@ using Android.Widget;
 using Android.App;
 using AirWare.UI.Controls;
 using IXInterface.Constants;
-using AirWare.UI.Converters;
-using AirWare.UI.Views.Settings.Menus;
 using Shared.Events;
 using static Android.Views.View;
 using Shared.StorageModels.Telemetry.Configuration;

@@ -7,7 +7,7 @@ using Android.Widget;
 using Xamarin.Essentials;
 using ModelLib;
 using Shared.StorageModels.Telemetry.Configuration;
-using Globals = AirWare.Globals;
+using Globals = AirWare.UI.Globals;
 
 namespace AirWare.UI.Views.Telemetry.Dashboard
 {
@@ -21,8 +21,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         /// Shades are chosen from the theme when the fragment is constructed, so a theme change
         /// applies only to fragments created afterwards.
         /// </summary>
-        int _lightShade = Globals.Theme == Shared.Constants.Constants.BaseTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
-        int _darkShade = Globals.Theme == Shared.Constants.Constants.BaseTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+        int _lightShade = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+        int _darkShade = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
 
         protected TelemetryConfiguration GetTelemetryConfiguration()
         {

@@ -2,7 +2,6 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Resources.Localization;
 using AirWare.UI.Util;
 using System.ComponentModel;
 using System.Threading;

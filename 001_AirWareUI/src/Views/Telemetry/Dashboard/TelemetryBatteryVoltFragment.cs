@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using AirWare.UI.Resources.Localization;
 using AirWare.UI.Util;
 using System;
 using System.ComponentModel;
@@ -87,8 +86,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             // Day theme uses dark grey for active and light grey for inactive cells; any other
             // theme uses white and warm grey.
-            int activeId = Globals.Theme == Globals.ThemeStyle.DayTheme ? Resource.Color.TextDarkGrey : Resource.Color.White;
-            int inactiveId = Globals.Theme == Globals.ThemeStyle.DayTheme ? Resource.Color.LightGrey : Resource.Color.WarmGrey;
+            int activeId = Globals.Theme == AppTheme.Light ? Resource.Color.TextDarkGrey : Resource.Color.White;
+            int inactiveId = Globals.Theme == AppTheme.Light ? Resource.Color.LightGrey : Resource.Color.WarmGrey;
             _activeColor = AirWare.UI.Util.Utils.GetColor(_view.Context, activeId);
             _inactiveColor = AirWare.UI.Util.Utils.GetColor(_view.Context, inactiveId);
         }

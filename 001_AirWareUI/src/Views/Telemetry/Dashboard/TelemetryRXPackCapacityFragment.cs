@@ -7,7 +7,7 @@ using Android.App;
 using ModelLib.Audio_Events;
 using Shared;
 using Shared.StorageModels.Telemetry.Configuration;
-using Shared.StorageModels.Telemetry.TelemetrySensor;
+using static Shared.StorageModels.Telemetry.TelemetrySensor;
 using AirWare.UI.Util;
 using System.Threading;
 

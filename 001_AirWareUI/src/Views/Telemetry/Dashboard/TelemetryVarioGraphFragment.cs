@@ -12,7 +12,6 @@ using Shared;
 using Shared.StorageModels.Telemetry;
 using Shared.StorageModels.Telemetry.Configuration;
 using ModelLib.GenericModel;
-using Shared.Global;
 
 namespace AirWare.UI.Views.Telemetry.Dashboard
 {

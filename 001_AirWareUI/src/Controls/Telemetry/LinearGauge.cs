@@ -3,7 +3,7 @@ using Android.Content;
 using Android.Graphics;
 using Shared.StorageModels.Telemetry.Configuration;
 
-namespace BrisaVex.UI.Controls.Telemetry
+namespace AirWare.UI.Controls.Telemetry
 {
     /// <summary>
     /// Horizontal bar gauge drawn by compositing cached full-size bitmaps. OnSizeChanged builds the

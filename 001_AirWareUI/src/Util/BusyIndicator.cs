@@ -3,9 +3,9 @@ using Android.App;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using BrisaVex.UI.BaseClass;
+using AirWare.UI.BaseClass;
 
-namespace BrisaVex.UI.Util
+namespace AirWare.UI.Util
 {
   public class BusyIndicator
   {

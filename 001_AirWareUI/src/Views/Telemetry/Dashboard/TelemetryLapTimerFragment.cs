@@ -10,21 +10,18 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using Shared.Events;
 using Shared.Records;
-using static BrisaVex.Ui.Services.ScreenOnOffReciever;
-using BrisaVex.Ui.Services;
+using AirWare.Ui.Services;
 using System.Threading;
-using BrisaVex.ChannelProcessor.Telemetry;
-using BrisaVex.UI.Util;
-using BrisaVex.UI.Views.Adapters;
-using BrisaVex.UI.Adapters;
+using AirWare.ChannelProcessor.Telemetry;
+using AirWare.UI.Util;
+using AirWare.UI.Views.Adapters;
 using System.IO;
 using Android.OS;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
-using BrisaVex.Ui.Globals;
 using Application = Android.App.Application;
 
-namespace BrisaVex.UI.Views.Telemetry.Dashboard
+namespace AirWare.UI.Views.Telemetry.Dashboard
 {
     internal partial class TelemetryLapTimerFragment : TelemetryBaseFragment
     {
@@ -218,7 +215,7 @@ namespace BrisaVex.UI.Views.Telemetry.Dashboard
             // The subscription and handlers are static or singleton-held, so they are detached
             // here to stop callbacks into a destroyed view.
             _lapTimerSwitchObservable?.Dispose();
-            LapTimerUtils.LapTimerEvent -= BrisaVexApplication_LapTimerEvent;
+            LapTimerUtils.LapTimerEvent -= AirWareApplication_LapTimerEvent;
             TelemetryHandler.GetInstance().RpmPropertyChanged -= TelemetryLapTimerFragment_RpmPropertyChanged;
             TelemetryHandler.GetInstance().LapTimerPropertyChanged -= TelemetryLapTimerFragment_LapTimerPropertyChanged;
             ScreenOnOffReciever._screenonOff -= ScreenOnOffReciever__screenonOff;
@@ -232,7 +229,7 @@ namespace BrisaVex.UI.Views.Telemetry.Dashboard
             LapTimerUtils.IsLapTimerVisible = true;
             InitializeLapTimer();
             LapTimerUtils.InitializeLapTimer();
-            LapTimerUtils.LapTimerEvent += BrisaVexApplication_LapTimerEvent;
+            LapTimerUtils.LapTimerEvent += AirWareApplication_LapTimerEvent;
             ScreenOnOffReciever._screenonOff += ScreenOnOffReciever__screenonOff;
             // Returning while the review screen was open rebuilds it on top. Old back-stack
             // entries are popped first, so review screens do not pile up.
@@ -1091,7 +1088,7 @@ namespace BrisaVex.UI.Views.Telemetry.Dashboard
                 string a = e.Message;
             }
         }
-        private void BrisaVexApplication_LapTimerEvent(object sender, EventArgs e)
+        private void AirWareApplication_LapTimerEvent(object sender, EventArgs e)
         {
             try
             {

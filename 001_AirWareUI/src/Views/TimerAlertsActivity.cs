@@ -4,19 +4,19 @@ using Android.App;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using BrisaVex.UI.BaseClass;
-using BrisaVex.UI.Controls;
-using BrisaVex.UI.Util;
+using AirWare.UI.BaseClass;
+using AirWare.UI.Controls;
+using AirWare.UI.Util;
 using Java.Util;
 using ModelLib.GenericModel;
 
-namespace BrisaVex.UI.Views
+namespace AirWare.UI.Views
 {
     /// <summary>
     /// Locked to landscape and not exported, so only this app can open the screen.
     /// </summary>
     [Activity(Exported = false, ScreenOrientation = ScreenOrientation.Landscape)]
-    public class TimerAlertsActivity : BrisaVexActivity
+    public class TimerAlertsActivity : AirWareActivity
     {
         /// <summary>
         /// Timer reports are looked up by the NULL alert type both when loading and when saving, so
@@ -260,7 +260,7 @@ namespace BrisaVex.UI.Views
             // The volume is shared across screens; -1 means it has not been set yet. When it is
             // set, every stage takes that volume. When it is not, it is seeded from the start
             // stage so later saves apply it to all stages.
-            if (BrisaVex.UI.Views.Audio_Events.TimerReportsActivity.volume != -1)
+            if (AirWare.UI.Views.Audio_Events.TimerReportsActivity.volume != -1)
             {
                 timerReport.TimerStart._IContent.Volume = Audio_Events.TimerReportsActivity.volume;
                 timerReport.TimerStop._IContent.Volume = Audio_Events.TimerReportsActivity.volume;

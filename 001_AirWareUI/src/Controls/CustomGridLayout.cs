@@ -3,10 +3,10 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using BrisaVex.UI.Util;
+using AirWare.UI.Util;
 using Shared;
 
-namespace BrisaVex.UI.Controls
+namespace AirWare.UI.Controls
 {
     /// <summary>
     /// Scrolling grid that places adapter views into one column, or alternates them between a left

@@ -15,7 +15,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Text;
 
-namespace BrisaVex.UI.Controls
+namespace AirWare.UI.Controls
 {
     internal class SingleSettingRowSeekBar : ExpandableLayout
     {
@@ -344,7 +344,7 @@ namespace BrisaVex.UI.Controls
         {
             // The theme is read once, when the handlers are registered, so a later theme change
             // does not restyle these buttons.
-            int incrementorBackground = Globals.Theme == Theme.LightTheme ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
+            int incrementorBackground = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
             _minusButton.LongPressTick += (sender, args) =>
             {
                 IncrementValues(-_dragInterval);
@@ -407,7 +407,7 @@ namespace BrisaVex.UI.Controls
 
         private Color GetTextViewForegroundForSeekbar(bool bar)
         {
-            int unselected = Globals.Theme == Theme.LightTheme ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+            int unselected = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
             // Grey when disabled. White only when the row is open and the thumb is selected, to
             // stand out on the orange background that UpdateMainContainer sets in that same state;
             // otherwise the theme's orange.
@@ -421,8 +421,8 @@ namespace BrisaVex.UI.Controls
 
         private void UpdateMainContainer()
         {
-            int backgroundId = Globals.Theme == Theme.LightTheme ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
-            int backgroundTextId = Globals.Theme == Theme.LightTheme ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
+            int backgroundId = Globals.Theme == AppTheme.Light ? Resource.Color.BackgroundGrey : Resource.Color.themeDark;
+            int backgroundTextId = Globals.Theme == AppTheme.Light ? Resource.Drawable.border_box_grey : Resource.Drawable.border_box_grey_dark;
             _mainContainer.SetBackgroundColor(_isExpanded ? new Color(ContextCompat.GetColor(Context, backgroundId)) : Color.Transparent); 
             _firstTextView.SetBackgroundResource((_isExpanded && _optionAEnabled) ? Resource.Color.BurntOrange : backgroundTextId);
             _firstTextView.SetTextColor(GetTextViewForegroundForSeekbar(_optionAEnabled));

@@ -1,7 +1,7 @@
 using IXInterface.Constants;
 using Shared;
 
-namespace BrisaVex.UI.Views;
+namespace AirWare.UI.Views;
 
 /// <summary>
 /// Internally used to switch between UI and NanoVNA id sets

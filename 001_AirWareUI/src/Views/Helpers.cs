@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 
-namespace BrisaVex.UI.Views
+namespace AirWare.UI.Views
 {
     public static class Helpers
     {

@@ -1,10 +1,10 @@
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
-using BrisaVex.UI.Util;
+using AirWare.UI.Util;
 using Shared.ViewModels;
 
-namespace BrisaVex.UI.Controls.Telemetry
+namespace AirWare.UI.Controls.Telemetry
 {
     /// <summary>
     /// Quarter-circle dial sweeping from 180° to 270°. The arc bulges toward the top-left and is

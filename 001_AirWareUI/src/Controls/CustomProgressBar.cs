@@ -8,7 +8,7 @@ using AndroidX.Core.Content;
 using System.Reactive.Subjects;
 using Shared;
 
-namespace BrisaVex.UI.Controls
+namespace AirWare.UI.Controls
 {
 	/// <summary>
 	/// Draws a track, a thumb at Progress and tick marks, laid out horizontally or vertically.
@@ -76,7 +76,7 @@ namespace BrisaVex.UI.Controls
 		/// </summary>
 		protected virtual int DefaultThumb() {
 			return Globals.Theme switch {
-				ValidTheme.Standard => Resource.Drawable.seekbar_thumb_default,
+				AppTheme.Light => Resource.Drawable.seekbar_thumb_default,
 				_ => Resource.Drawable.seekbar_thumb_dark,
 			};
 		}

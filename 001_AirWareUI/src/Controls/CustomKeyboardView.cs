@@ -3,7 +3,7 @@ using Android.Graphics;
 using Android.InputMethodServices;
 using Android.Util;
 
-namespace BrisaVex.UI.Controls
+namespace AirWare.UI.Controls
 {
     class CustomKeyboardView : KeyboardView
 

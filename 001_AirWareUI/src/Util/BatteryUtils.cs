@@ -8,7 +8,7 @@ using Obderex.Toolbox;
 using Obderex.Toolbox.StorageInterfaces;
 using Shared;
 
-namespace BrisaVex.UI.Util
+namespace AirWare.UI.Util
 {
   internal class BatteryUtils
   {
@@ -118,7 +118,7 @@ namespace BrisaVex.UI.Util
 
     private static void WriteDebugLineAtomic(string input)
     {
-      var dir = Globals.BrisaVexDataPath;
+      var dir = Globals.AirWareDataPath;
       var fullName = System.IO.Path.Combine(dir, "battDebug.csv");
       if (_firstTime) SollazaLogger.WriteLine("BATT: Path = " + fullName);
       _firstTime = false;

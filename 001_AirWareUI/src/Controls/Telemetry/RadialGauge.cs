@@ -2,7 +2,7 @@ using Android.Content;
 using Android.Graphics;
 using Shared.StorageModels.Telemetry.Configuration;
 
-namespace BrisaVex.UI.Controls.Telemetry
+namespace AirWare.UI.Controls.Telemetry
 {
     /// <summary>
     /// Base class for dial gauges. Subclasses call SetAngles and set _arcRectangle and
