@@ -124,9 +124,14 @@ namespace Android.App
             foreach (var a in Host.Stack.Take(i + 1).Reverse().ToList()) a.Finish();
         }
 
-        /// <summary>Every permission is granted here; the answer comes back on the looper.</summary>
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            Looper.MainLooper.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
+        /// <summary>The user answers on the looper: grants unless the host says the user denies.</summary>
+        public void RequestPermissions(string[] permissions, int requestCode) => Looper.MainLooper.Post(() =>
+        {
+            bool grant = !Host.DenyPermissions;
+            lock (Host.Granted) foreach (var p in permissions) if (grant) Host.Granted.Add(p);
+            Host.Record("permission: " + string.Join(",", permissions) + (grant ? " granted" : " denied"));
+            OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => CheckSelfPermission(p)).ToArray());
+        });
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Each(c => c.OnActivityCreated(this, savedInstanceState));
         protected virtual void OnStart() => Each(c => c.OnActivityStarted(this));
@@ -166,6 +171,10 @@ namespace Android.App
                 // Another app's screen (viewer, share, settings, file picker): recorded, nothing opens.
                 // A screen started for a result answers with the host's pick (as a file URI), else cancelled.
                 Host.Record("activity: external " + intent.Action + (intent.Data != null ? " " + intent.Data : ""));
+                // The system pages for overlay and write-settings access: the user allows unless the host denies.
+                var special = intent.Action == "android.settings.action.MANAGE_OVERLAY_PERMISSION" ? Android.Provider.Settings.OverlayPermission
+                    : intent.Action == Android.Provider.Settings.ActionManageWriteSettings ? Android.Provider.Settings.WriteSettingsPermission : null;
+                if (special != null && !Host.DenyPermissions) lock (Host.Granted) Host.Granted.Add(special);
                 if (caller != null && requestCode >= 0)
                     Looper.MainLooper.Post(() =>
                     {

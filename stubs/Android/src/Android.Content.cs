@@ -45,8 +45,8 @@ namespace Android.Content
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(set, attrs);
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
-        /// <summary>Every permission the app asks for is granted on this device.</summary>
-        public Permission CheckSelfPermission(string permission) => Permission.Granted;
+        /// <summary>Granted once the user granted it (Activity.RequestPermissions asks the host's user).</summary>
+        public Permission CheckSelfPermission(string permission) { lock (Host.Granted) return Host.Granted.Contains(permission) ? Permission.Granted : Permission.Denied; }
 
         static readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
         public Java.Lang.Object GetSystemService(string name)

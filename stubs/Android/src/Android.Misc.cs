@@ -317,14 +317,16 @@ namespace Android.Provider
     {
         public const string ActionManageWriteSettings = "android.settings.action.MANAGE_WRITE_SETTINGS";
         public const string ActionLocaleSettings = "android.settings.LOCALE_SETTINGS";
-        public static bool CanDrawOverlays(Context context) => true;
+        internal const string OverlayPermission = "android.permission.SYSTEM_ALERT_WINDOW", WriteSettingsPermission = "android.permission.WRITE_SETTINGS";
+        /// <summary>Granted once the user allowed it on the system page (see Host.DenyPermissions).</summary>
+        public static bool CanDrawOverlays(Context context) => context.CheckSelfPermission(OverlayPermission) == Android.Content.PM.Permission.Granted;
 
-        /// <summary>System settings kept for the run (screen brightness and the like).</summary>
+        /// <summary>System settings kept for the run; the device starts at AOSP's default brightness (102 of 255).</summary>
         public static class System
         {
             public const string ScreenBrightness = "screen_brightness";
-            static readonly Dictionary<string, int> _values = new Dictionary<string, int>();
-            public static bool CanWrite(Context context) => true;
+            static readonly Dictionary<string, int> _values = new Dictionary<string, int> { [ScreenBrightness] = 102 };
+            public static bool CanWrite(Context context) => context.CheckSelfPermission(WriteSettingsPermission) == Android.Content.PM.Permission.Granted;
             public static bool PutInt(ContentResolver cr, string name, int value) { lock (_values) _values[name] = value; Host.Record("setting: " + name + "=" + value); return true; }
             public static int GetInt(ContentResolver cr, string name)
             {

@@ -124,6 +124,10 @@ namespace AndroidStandIn
         /// <summary>Sends a broadcast as the system would (e.g. BOOT_COMPLETED, or a sticky BATTERY_CHANGED).</summary>
         public static void Broadcast(Intent intent, bool sticky = false) { BroadcastRegistry.Global.Send(Application.Context, intent, sticky); RunUntilIdle(); }
 
+        /// <summary>Permissions the user has granted; when DenyPermissions is set the user denies the next requests.</summary>
+        internal static readonly HashSet<string> Granted = new HashSet<string>();
+        public static bool DenyPermissions { get; set; }
+
         static readonly Queue<string> _picks = new Queue<string>();
         /// <summary>The files (or the folder) the user picks in the next file or folder picker; without any, pickers are cancelled.</summary>
         public static void Pick(params string[] paths) { lock (_picks) foreach (var p in paths) _picks.Enqueue(p); }
@@ -157,6 +161,8 @@ namespace AndroidStandIn
             Stack.Clear(); Services.Clear(); ShownDialogs.Clear(); Popups.Clear(); BroadcastRegistry.Clear();
             lock (_log) _log.Clear();
             lock (_picks) _picks.Clear();
+            lock (Granted) Granted.Clear();
+            DenyPermissions = false;
             App = null; AppAssembly = null;
             Looper.MainLooper.Clear();
             Looper.MainLooper.UiThread = System.Threading.Thread.CurrentThread;
