@@ -189,12 +189,22 @@ namespace Android.App
 
         static void Launch(Type type, Intent intent, Activity caller, int requestCode)
         {
+            bool singleTop = intent.Flags.HasFlag(ActivityFlags.SingleTop) ||
+                type.GetCustomAttributes(typeof(ActivityAttribute), true).OfType<ActivityAttribute>().Any(x => x.LaunchMode == LaunchMode.SingleTop);
             if (intent.Flags.HasFlag(ActivityFlags.ClearTask))
                 foreach (var a in Host.Stack.ToList()) Remove(a, false);
             else if (intent.Flags.HasFlag(ActivityFlags.ClearTop))
             {
+                // The activities above an instance of the class go; a single-top instance stays, others are made anew.
                 int i = Host.Stack.FindLastIndex(a => a.GetType() == type && !a.IsFinishing);
-                if (i >= 0) foreach (var a in Host.Stack.Skip(i).Reverse().ToList()) Remove(a, false);
+                if (i >= 0) foreach (var a in Host.Stack.Skip(singleTop ? i + 1 : i).Reverse().ToList()) Remove(a, false);
+            }
+            if (singleTop && Host.Top?.GetType() == type && !Host.Top.IsFinishing)
+            {
+                var top = Host.Top;
+                if (!top.Started) top.PerformRestart();
+                if (!top.Resumed) top.PerformResume();
+                return;
             }
             var prev = Host.Top;
             var act = (Activity)Host.Create(type);
@@ -211,9 +221,14 @@ namespace Android.App
                 act.PerformStart();
                 act.PerformResume();
             }
-            if (prev != null && !prev.IsDestroyed && prev.Started) prev.PerformStop();
-            if (prev != null && (intent.Flags.HasFlag(ActivityFlags.NoHistory) || NoHistory(prev))) prev.Finish();
+            // A dialog-themed activity leaves the one below it visible: paused, not stopped.
+            if (!IsDialog(act)) foreach (var below in Host.Stack.Where(b => b != act && b.Started && !b.IsDestroyed).Reverse().ToList()) below.PerformStop();
+            if (prev != null && NoHistory(prev)) prev.Finish();
         }
+
+        static bool IsDialog(Activity a) =>
+            a.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).OfType<ActivityAttribute>().Any(x => x.Theme?.Contains("Dialog") == true) ||
+            Android.Content.Res.ResourceTable.NameOf(a.Theme.Id).name?.Contains("Dialog") == true;
 
         static bool NoHistory(Activity a) =>
             a.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).OfType<ActivityAttribute>().Any(x => x.NoHistory) ||
