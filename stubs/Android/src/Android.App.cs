@@ -156,7 +156,14 @@ namespace Android.App
         internal void PerformResume() { Resumed = true; OnResume(); Window.DecorView.AttachToWindow(); }
         internal void PerformPause() { Resumed = false; OnPause(); }
         internal void PerformStop() { Started = false; OnStop(); }
-        internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); Window.DecorView.Detach(); }
+        /// <summary>A dialog still shown by a destroyed activity goes with its window (Android logs it as leaked).</summary>
+        internal void PerformDestroy()
+        {
+            IsDestroyed = true;
+            OnDestroy();
+            Window.DecorView.Detach();
+            if (Host.ShownDialogs.RemoveAll(d => d.Context == this) > 0) Host.Record("dialog: leaked by " + GetType().FullName);
+        }
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 

@@ -392,15 +392,17 @@ namespace Android.App
             Dialog = OnCreateDialog(null);
             Dialog.SetCancelable(Cancelable);
             Dialog.CancelEvent += (s, e) => OnCancel(Dialog);
-            Dialog.DismissEvent += (s, e) => { OnDismiss(Dialog); if (Manager != null && Manager.Fragments.Contains(this)) Dismiss(); };
+            Dialog.DismissEvent += (s, e) => { OnDismiss(Dialog); if (!_removing) Dismiss(); };
             View = OnCreateView(new LayoutInflater(Activity), null, null);
             if (View != null) Dialog.SetContentView(View);
             Dialog.Show();
         }
 
+        bool _removing;
         internal override void DestroyView()
         {
             OnDestroyView();
+            _removing = true;
             if (Dialog?.IsShowing == true) Dialog.Dismiss();
             View = null;
         }
