@@ -242,7 +242,8 @@ namespace AndroidX.Fragment.App
         /// <summary>A &lt;fragment android:name="..."/&gt; element: the fragment is created at once and its view takes the element's place.</summary>
         internal static Android.Views.View InflateFragment(Context context, XmlAttributeSet set, ViewGroup parent)
         {
-            var type = Host.FindType(set.Get("name") ?? set.Get("class"));
+            var name = set.Get("name") ?? set.Get("class");
+            var type = Host.FindType(name) ?? throw new InvalidOperationException("Binary XML: fragment class not found: " + name);
             var f = (Android.App.Fragment)Activator.CreateInstance(type);
             var holder = new FrameLayout(context) { Id = ResourceTable.IdOfRef(set.Get("id")) };
             var activity = context as Activity;
