@@ -25,7 +25,14 @@ namespace AndroidStandIn
         readonly List<(BroadcastReceiver receiver, IntentFilter filter)> _receivers = new List<(BroadcastReceiver, IntentFilter)>();
         readonly Dictionary<string, Intent> _sticky = new Dictionary<string, Intent>();
 
-        internal static void Clear() { foreach (var r in new[] { Global, Local }) { r._receivers.Clear(); r._sticky.Clear(); } }
+        /// <summary>The device always has a battery broadcast; it carries no readings until the host sends one.</summary>
+        BroadcastRegistry() { _sticky[Intent.ActionBatteryChanged] = new Intent(Intent.ActionBatteryChanged); }
+
+        internal static void Clear()
+        {
+            foreach (var r in new[] { Global, Local }) { r._receivers.Clear(); r._sticky.Clear(); }
+            Global._sticky[Intent.ActionBatteryChanged] = new Intent(Intent.ActionBatteryChanged);
+        }
 
         internal Intent Register(BroadcastReceiver receiver, IntentFilter filter)
         {
