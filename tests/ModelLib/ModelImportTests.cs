@@ -75,5 +75,27 @@ namespace Tests.ModelLib
             Assert.NotNull(model.AudioEvent.TrimReportList);
             Assert.Equal(image, model.RawCache);
         }
+
+        [Fact]
+        public void ModelFileCarriesTheModelAndItsPictureAndUpgradesAnOlderVersion()
+        {
+            var model = new Model { Name = "Cub/2", Type = ModelType.Airplane, SubCategory = 4, telemetryConfiguration = new TelemetryConfiguration() };
+            var json = JObject.Parse(ModelUtils.ToISPM(model, new ModelUtils.ImgFileContents { Data = new byte[] { 1, 2, 3 } }, "IX20"));
+            json["Version"] = 6;
+            var file = json.ToString();
+
+            var desc = ModelUtils.GetDescFromISPM(file);
+            var imported = new Model();
+            var image = new ModelUtils.ImgFileContents();
+            ModelUtils.FromISPM(imported, ref image, file);
+
+            Assert.Equal(6, desc.Version);
+            Assert.Equal("Cub/2", desc.Name);
+            Assert.NotEqual(model.Id, imported.Id);
+            Assert.Equal("IX20", imported.Generator);
+            Assert.Equal(new byte[] { 1, 2, 3 }, image.Data);
+            Assert.Equal(-1, imported.SubCategory);
+            Assert.Equal("Cub_2", imported.GetCleanExportFilename());
+        }
     }
 }
