@@ -9,6 +9,7 @@ using Android.Widget;
 using AirWare.UI.BaseClass;
 using AirWare.UI.Views;
 using AndroidX.Core.Content;
+using JetBrains.Annotations;
 using Object = Java.Lang.Object;
 using Space = Android.Widget.Space;
 

@@ -99,7 +99,7 @@ namespace AirWare.UI.Views
         protected bool IsCustomSetup { get; set; }
 
         public ModelType AircraftType;
-        private GenericModel.Model _selectedModel;
+        private ModelLib.GenericModel.Model _selectedModel;
         private IObservable<FlightModeEvent> _flightModeChangedObservable;
         private IDisposable _fmChangeSubscription;
         private int _modeEventKey;

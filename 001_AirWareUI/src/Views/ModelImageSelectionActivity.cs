@@ -6,6 +6,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AirWare.UI.BaseClass;
+using JetBrains.Annotations;
 using AirWare.UI.Controls;
 using AirWare.UI.Models;
 using AirWare.UI.Util;

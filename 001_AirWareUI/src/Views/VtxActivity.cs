@@ -34,7 +34,7 @@ namespace AirWare.UI.Views
         private TextView _powerTextView;
         private TextView _modeTextView;
         
-        private GenericModel.VtxModel _vtxModel;
+        private ModelLib.GenericModel.VtxModel _vtxModel;
         /// <summary>
         /// Not read in the code shown here.
         /// </summary>
@@ -59,7 +59,7 @@ namespace AirWare.UI.Views
             // _vtxModel is not null.
             if (model.VtxModel == null)
             {
-                model.VtxModel = new GenericModel.VtxModel();
+                model.VtxModel = new ModelLib.GenericModel.VtxModel();
             }
             _vtxModel = model.VtxModel;
 

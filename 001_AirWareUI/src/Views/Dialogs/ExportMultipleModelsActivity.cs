@@ -569,7 +569,7 @@ namespace AirWare.UI.Views.Dialogs
                         // is not missed. It is disposed once this model is done, so events from
                         // one model do not reach the next.
                         var subscription = Globals.cpEvents.GetExportProgressObservable().Subscribe((OnProgressEvent));
-                        ApplyCenterTonesToCP(currentModel);
+                        ModelUseCaseBase.ApplyCenterTonesToCP(currentModel);
                         int retVal = Globals.ixCp.ExportLegacyModelFile(currentModel.RawCache, currentModel.alternativeTrimCache, currentModel.Name);
                         System.Threading.Tasks.Task.Delay(100);
                         // Both conditions must hold: the native call returned 0, and a progress
