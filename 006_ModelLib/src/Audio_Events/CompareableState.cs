@@ -5,6 +5,41 @@ namespace ModelLib.Audio_Events
     /// </summary>
     public enum CompareableState
     {
-        INHIBIT = 0, Under, OVER, EQUAL
+        INHIBIT = 0, Under, OVER, EQUAL,
+
+        // Names the screens use: below a threshold (or a minimum) is Under, above one (or a
+        // maximum) is OVER, a matching switch state is EQUAL.
+        kInhibit = INHIBIT,
+        kActiveWhenSignalIsUnder = Under,
+        UnderCondition = Under,
+        BelowThresh = Under,
+        BELOW_EQUALS = Under,
+        InputLessThanThreshold = Under,
+        StateLessthan = Under,
+        LessThan = Under,
+        Less_Than = Under,
+        less_than = Under,
+        LessThen = Under,
+        LESS_THAN = Under,
+        Min = Under,
+        MIN = Under,
+        MinState = Under,
+        kActiveWhenSignalIsOver = OVER,
+        OverCondition = OVER,
+        AboveThresh = OVER,
+        ABOVE_EQUALS = OVER,
+        InputGreaterthanThrashold = OVER,
+        StateMorethan = OVER,
+        GreaterThan = OVER,
+        Greater_Than = OVER,
+        Greater_than = OVER,
+        GreaterThen = OVER,
+        GREATER_THAN = OVER,
+        Max = OVER,
+        MAX = OVER,
+        MaxState = OVER,
+        InputIsEqualtoThreshold = EQUAL,
+        StateEqualto = EQUAL,
+        Switch = EQUAL
     }
 }

@@ -7,6 +7,13 @@ namespace ModelLib.Audio_Events
     {
         TIMER1,
         TIMER2,
-        LAPTIMER
+        LAPTIMER,
+
+        Timer1 = TIMER1,
+        Timer2 = TIMER2,
+        LapTimer = LAPTIMER,
+        NULL,
+        Timer_Alerts,
+        AIRBORNE
     }
 }

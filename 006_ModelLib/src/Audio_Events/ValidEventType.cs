@@ -15,6 +15,20 @@ namespace ModelLib.Audio_Events
         CHANNELMONITOREVENT,
         THROTTLECUTEVENT,
         SERVOOUTPUTEVENT,
-        TOUCHEVENT
+        TOUCHEVENT,
+
+        // Names the screens use for the streams above.
+        Center_Tone = CENTERTONEEVENT,
+        Flight_Mode = FLIGHTMODEEVENT,
+        State = FLIGHTMODEEVENT,
+        Trim = TRIMCLICKEVENT,
+        Telemetry = TELEMETRYEVENT,
+        Analog_Input = AIRRUNTIMEDATAEVENT,
+
+        // Alerts with no stream of their own, which get the button stream.
+        Neither = TOUCHEVENT + 1,
+        NO_EVENT,
+        LINEAR,
+        AudioOutputNone
     }
 }

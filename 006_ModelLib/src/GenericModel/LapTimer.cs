@@ -21,14 +21,26 @@ namespace ModelLib.GenericModel
             Inhibit = 1,
             RPM,
             Lap_Counter,
-            Manual
+            Manual,
+            Rpm = RPM,
+            Button = Manual,
+            Pulse,
+            Beacon,
+            GPS,
+            LowAltitude,
+            Glider,
+            NoTelemetry
         }
 
         public enum ModeData
         {
             Inhibit = 1,
             Countdown,
-            Stopwatch
+            Stopwatch,
+            DEFUALT = Inhibit,
+            Down = Countdown,
+            Up = Stopwatch,
+            Bit
         }
 
         public IEvent AssociatedSwitch { get; set; }
