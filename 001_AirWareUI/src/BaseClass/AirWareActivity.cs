@@ -319,6 +319,14 @@ namespace AirWare.UI.BaseClass
         }
 
         /// <summary>
+        /// A button action that closes this screen, for the dialog screens' cancel buttons.
+        /// </summary>
+        protected Action CloseAction()
+        {
+            return () => Finish();
+        }
+
+        /// <summary>
         /// Essentials' own permission requests only complete if their results are forwarded here.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)

@@ -2,6 +2,7 @@ using System;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
 using Shared.StorageModels.Telemetry;
+using Configuration = Shared.StorageModels.Telemetry.Configuration;
 
 namespace AirWare.UI.Util
 {

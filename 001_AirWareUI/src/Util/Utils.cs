@@ -38,7 +38,7 @@ using Shared.DataStructures;
 
 namespace AirWare.UI.Util
 {
-    public class Utils
+    public static class Utils
     {
         private const int MODEL_IMAGE_WIDTH = 532;
         private const int MODEL_IMAGE_HEIGHT = 328;
@@ -52,7 +52,7 @@ namespace AirWare.UI.Util
         /// This is the external-power flag in CP field group 1, subgroup 16. It holds a single byte
         /// where 0x01 means on.
         /// </summary>
-        protected static IFieldData _extPwrFieldData = new FieldDataX { GroupId = 1, SubGroupId = 16 };
+        private static IFieldData _extPwrFieldData = new FieldDataX { GroupId = 1, SubGroupId = 16 };
 
         /// <summary>
         /// Both dictionaries are filled using the locale at first use. They are refilled later only
@@ -1249,7 +1249,7 @@ namespace AirWare.UI.Util
         /// </summary>
         /// <param name="v">The View to set the Clickable property on</param>
         /// <param name="enable">Whether to enable or disable clickability on the view</param>
-        public static void MakeViewClickable(View v, bool enable)
+        public static void MakeViewClickable(this View v, bool enable)
         {
             // Clickability is applied recursively, so every descendant takes the same state as the
             // parent.

@@ -62,11 +62,11 @@ namespace AirWare.UI.Views
 
             // The seekbars hold indices into this dictionary, not percentages. The range 0 to
             // Count-1 covers every entry.
-            _ailSeekbar.ValueDictionary = FracPctIds.GetFracPctValueDictionary();
+            _ailSeekbar.ValueDictionary = HalfPercentUtils.GetValueDictionary();
             _ailSeekbar.SetFirstRange(0, _ailSeekbar.ValueDictionary.Count - 1);
             _ailSeekbar.SetSecondRange(0, _ailSeekbar.ValueDictionary.Count - 1);
 
-            _eleSeekBar.ValueDictionary = FracPctIds.GetFracPctValueDictionary();
+            _eleSeekBar.ValueDictionary = HalfPercentUtils.GetValueDictionary();
             _eleSeekBar.SetFirstRange(0, _eleSeekBar.ValueDictionary.Count - 1);
             _eleSeekBar.SetSecondRange(0, _eleSeekBar.ValueDictionary.Count - 1);
         }
@@ -80,10 +80,10 @@ namespace AirWare.UI.Views
             var didChange = false;
 
             // Set all seekbars
-            _ailSeekbar.FirstValue = FracPctIds.GetIndexForFracPct(_viewModel.FpPercentAileron);
-            _ailSeekbar.SecondValue = FracPctIds.GetIndexForFracPct(_viewModel.FpPercentAileronRight);
-            _eleSeekBar.FirstValue = FracPctIds.GetIndexForFracPct(_viewModel.FpPercentElevator);
-            _eleSeekBar.SecondValue = FracPctIds.GetIndexForFracPct(_viewModel.FpPercentElevatorRight);
+            _ailSeekbar.FirstValue = HalfPercentUtils.GetIndexForAnalog(_viewModel.FpPercentAileron);
+            _ailSeekbar.SecondValue = HalfPercentUtils.GetIndexForAnalog(_viewModel.FpPercentAileronRight);
+            _eleSeekBar.FirstValue = HalfPercentUtils.GetIndexForAnalog(_viewModel.FpPercentElevator);
+            _eleSeekBar.SecondValue = HalfPercentUtils.GetIndexForAnalog(_viewModel.FpPercentElevatorRight);
             
 
             // Initialize Switch selector and force a 'Channel Changed' update if needed based on validation 
@@ -135,8 +135,8 @@ namespace AirWare.UI.Views
             // Reset puts both sides back to the index for 0%. No direct save happens here.
             _ailSeekbar.ResetClicked += (sender, args) =>
             {
-                _ailSeekbar.FirstValue = FracPctIds.GetIndexForFracPct(0);
-                _ailSeekbar.SecondValue = FracPctIds.GetIndexForFracPct(0);
+                _ailSeekbar.FirstValue = HalfPercentUtils.GetIndexForAnalog(0);
+                _ailSeekbar.SecondValue = HalfPercentUtils.GetIndexForAnalog(0);
             };
             ailFirstValueObservable = _ailSeekbar.GetFirstThrottledObservable(UserLetGoOfSliderTimeout).Subscribe( _ => HandleControlDataChange());
             ailSecondValueObservable = _ailSeekbar.GetSecondThrottledObservable(UserLetGoOfSliderTimeout).Subscribe(_ => HandleControlDataChange());
@@ -144,8 +144,8 @@ namespace AirWare.UI.Views
             _eleSeekBar.OkClicked += (sender, args) => HandleControlDataChange();
             _eleSeekBar.ResetClicked += (sender, args) =>
             {
-                _eleSeekBar.FirstValue = FracPctIds.GetIndexForFracPct(0);
-                _eleSeekBar.SecondValue = FracPctIds.GetIndexForFracPct(0);
+                _eleSeekBar.FirstValue = HalfPercentUtils.GetIndexForAnalog(0);
+                _eleSeekBar.SecondValue = HalfPercentUtils.GetIndexForAnalog(0);
             };
             eleFirstValueObservable = _eleSeekBar.GetFirstThrottledObservable(UserLetGoOfSliderTimeout).Subscribe(_ => HandleControlDataChange());
             eleSecondValueObservable = _eleSeekBar.GetSecondThrottledObservable(UserLetGoOfSliderTimeout).Subscribe(_ => HandleControlDataChange());
@@ -163,10 +163,10 @@ namespace AirWare.UI.Views
             _viewModel.ActivePositions = ActivePositionConverter.ConvertStringArrayToBitFlags(_switchSelector.ActivePositions);
 
             // Set all seekbars
-            _viewModel.FpPercentAileron = (int)FracPctIds.GetFracPctForIndex(_ailSeekbar.FirstValue);
-            _viewModel.FpPercentAileronRight = (int)FracPctIds.GetFracPctForIndex(_ailSeekbar.SecondValue);
-            _viewModel.FpPercentElevator = (int)FracPctIds.GetFracPctForIndex(_eleSeekBar.FirstValue);
-            _viewModel.FpPercentElevatorRight = (int)FracPctIds.GetFracPctForIndex(_eleSeekBar.SecondValue);
+            _viewModel.FpPercentAileron = (int)HalfPercentUtils.GetAnalogForIndex(_ailSeekbar.FirstValue);
+            _viewModel.FpPercentAileronRight = (int)HalfPercentUtils.GetAnalogForIndex(_ailSeekbar.SecondValue);
+            _viewModel.FpPercentElevator = (int)HalfPercentUtils.GetAnalogForIndex(_eleSeekBar.FirstValue);
+            _viewModel.FpPercentElevatorRight = (int)HalfPercentUtils.GetAnalogForIndex(_eleSeekBar.SecondValue);
 
             Globals.CPCache.Acro.SetRaeMix(_viewModel);
         }

@@ -84,6 +84,23 @@ namespace AirWare.UI.Views
 			});
 		}
 
+		/// <summary>
+		/// One update at a time is posted to the UI thread; packets that come while it waits are
+		/// dropped.
+		/// </summary>
+		private void RangeTestActivity_QosPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (isInEvent)
+				return;
+			isInEvent = true;
+			var packet = (QosPacket)sender;
+			RunOnUiThread(() =>
+			{
+				isInEvent = false;
+				UpdateUiValues(packet);
+			});
+		}
+
 		private void UpdateUiValues(QosPacket packet)
 		{
 			if (packet.IsValidA) _Avalue.Text = packet.A.ToString();

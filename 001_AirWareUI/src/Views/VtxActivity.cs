@@ -8,6 +8,7 @@ using IXInterface;
 using IXInterface.CPComms;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using AirWare.ChannelProcessor.Telemetry;
 using AirWare.UI.Util;
@@ -97,6 +98,11 @@ namespace AirWare.UI.Views
             vtxHandler.VtxPropertyChanged -= HandleVtxPropertyChanged;
         }
 
+
+        private void HandleVtxPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            updateUI((VtxPacket)sender);
+        }
 
         private void updateUI(VtxPacket pkt)
         {

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System;
 using AirWare.UI.Util;
 using Android.App;
@@ -71,9 +72,18 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             _Subscription?.Dispose();
         }
 
+        private void TelemetryASThreeXFragment_AS3XPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((AS3XPacket)sender);
+        }
+
         /// <summary>
-        /// Every value is shown as a percent. isInEvent is cleared here, but no shown handler sets
-        /// it.
+        /// Every value is shown as a percent. isInEvent is cleared here, so the next packet is
+        /// shown.
         /// </summary>
         private void UpdateUI(AS3XPacket pkt)
         {

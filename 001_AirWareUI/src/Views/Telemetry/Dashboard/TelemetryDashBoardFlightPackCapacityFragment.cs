@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Android.App;
 using Android.OS;
 using Android.Views;
@@ -48,6 +49,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             base.OnPause();
             TelemetryHandler.GetInstance().FlightPackmAhPropertyChanged -= TelemetryFlightPackCapacityFragment_FlightPackmAhPropertyChanged;
 
+        }
+
+        private void TelemetryFlightPackCapacityFragment_FlightPackmAhPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((FlightPackmAhPacket)sender);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Android.App;
 using Android.OS;
 using Android.Views;
@@ -43,6 +44,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
             TelemetryHandler.GetInstance().LipoMon14PropertyChanged -= TelemetryDashboardForteenSLipoMonitorFragment_LipoMon14PropertyChanged;
 
+        }
+
+        private void TelemetryDashboardForteenSLipoMonitorFragment_LipoMon14PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((LipoMon14Packet)sender);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -48,6 +49,15 @@ internal partial class TelemetryDashboardSixSLipoMonitorFragment : TelemetryBase
         // Unsubscribing here as well covers the case where the app is paused while this page is
         // still visible.
         TelemetryHandler.GetInstance().LipoMonPropertyChanged -= TelemetryDashboardSixSLipoMonitorFragment_LipoMonPropertyChanged;
+    }
+
+    private void TelemetryDashboardSixSLipoMonitorFragment_LipoMonPropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+        if (this.Activity.IsFinishing) return;
+        if (isInEvent)
+            return;
+        isInEvent = true;
+        UpdateUI((LipoMonPacket)sender);
     }
 
     private void UpdateUI(LipoMonPacket pkt)

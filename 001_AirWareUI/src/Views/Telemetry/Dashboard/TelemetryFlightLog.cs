@@ -283,6 +283,20 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             UpdateUiValuesRssi();
         }
 
+
+        /// <summary>
+        /// As the RPM handler: the newest QoS packet is kept for the posted update.
+        /// </summary>
+        private void TelemetryFlightLog_QosPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (Activity.IsFinishing)
+                return;
+
+            _lastQosPacket = (QosPacket) sender;
+
+            UpdateUiValues();
+        }
+
         #endregion TelemetryFlightLog_RpmPropertyChanged()
 
         #region SetModelTimer()

@@ -176,6 +176,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().PowerBoxPropertyChanged -= TelemetryPowerBoxFragment_PowerBoxPropertyChanged;
         }
 
+        private void TelemetryPowerBoxFragment_PowerBoxPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            updateUI((PowerBoxPacket)sender);
+        }
+
         private void updateUI(PowerBoxPacket pkt)
         {
             Android.App.Application.SynchronizationContext.Post(_ =>
@@ -416,6 +425,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().UserDefined4PropertyChanged -= TelemetryUserDefinedFourFragment_UserDefined4PropertyChanged;
         }
 
+        private void TelemetryUserDefinedFourFragment_UserDefined4PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((UserDefined4Packet)sender);
+        }
+
         private void UpdateUI(UserDefined4Packet pkt)
         {
             Android.App.Application.SynchronizationContext.Post(_ =>
@@ -504,6 +522,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             return view;
         }
 
+        private void TelemetryUserDefinedOneFragment_UserDefined1PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((UserDefined1Packet)sender);
+        }
+
         private void UpdateUI(UserDefined1Packet pkt)
         {
             Android.App.Application.SynchronizationContext.Post(_ =>
@@ -575,6 +602,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             base.OnPause();
             // Stop following this packet type while paused.
             TelemetryHandler.GetInstance().UserDefined3PropertyChanged -= TelemetryUserDefinedThreeFragment_UserDefined3PropertyChanged;
+        }
+
+        private void TelemetryUserDefinedThreeFragment_UserDefined3PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((UserDefined3Packet)sender);
         }
 
         private void UpdateUI(UserDefined3Packet pkt)

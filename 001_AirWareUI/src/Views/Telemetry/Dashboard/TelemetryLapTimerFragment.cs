@@ -570,6 +570,32 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             }
         }
 
+        private void TelemetryLapTimerFragment_LapTimerPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            try
+            {
+                if (Activity.IsFinishing)
+                {
+                    return;
+                }
+                // As for RPM packets, a lap packet that arrives while one is handled is dropped.
+                if (IsInEventLapTimer)
+                {
+                    return;
+                }
+                IsInEventLapTimer = true;
+                OnLapTimerTelemetryPacket((LapTimerPacket)sender);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            finally
+            {
+                IsInEventLapTimer = false;
+            }
+        }
+
         private void SetupEventHandlers()
         {
             _newHeat.Click += (object sender, EventArgs args) =>

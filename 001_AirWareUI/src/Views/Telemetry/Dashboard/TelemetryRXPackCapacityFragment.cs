@@ -140,6 +140,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().RxBatteryPropertyChanged -= new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxBatteryPropertyChanged);
         }
 
+        private void TelemetryRXPackCapacityFragment_RxPackmAhPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((ChannelProcessor.Telemetry.RxPackmAhPacket)sender);
+        }
+
         /// <summary>
         /// Telemetry arrives off the UI thread; all view changes are posted to the application's
         /// synchronization context.

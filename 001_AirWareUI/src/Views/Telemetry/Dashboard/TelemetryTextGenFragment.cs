@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -45,6 +46,15 @@ internal partial class TelemetryTextGenFragment : TelemetryBaseFragment
     {
         base.OnPause();
         TelemetryHandler.GetInstance().TextGenPropertyChanged -= TelemetryTextGenFragment_TextGenPropertyChanged;
+    }
+
+    private void TelemetryTextGenFragment_TextGenPropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+        if (this.Activity.IsFinishing) return;
+        if (isInEvent)
+            return;
+        isInEvent = true;
+        updateUI((TextGenPacket)sender);
     }
 
     private void updateUI(TextGenPacket pkt)

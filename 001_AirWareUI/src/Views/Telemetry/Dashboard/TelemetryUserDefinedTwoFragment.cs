@@ -79,6 +79,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             return view;
         }
         
+        private void TelemetryUserDefinedTwoFragment_UserDefined2PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (this.Activity.IsFinishing) return;
+            if (isInEvent)
+                return;
+            isInEvent = true;
+            UpdateUI((UserDefined2Packet)sender);
+        }
+
         private void UpdateUI(UserDefined2Packet pkt)
         {
             // Packets arrive on a non-UI thread, so text changes are posted to the main thread's
