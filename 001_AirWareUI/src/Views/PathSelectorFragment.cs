@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.App;
@@ -47,7 +48,7 @@ namespace AirWare.UI.Views
             var view = inflater.Inflate(Resource.Layout.PathSelectorFragment, container, false);
             _pathLabel = view.FindViewById<TextView>(Resource.Id.pathSelectorPath);
             var listView = view.FindViewById<ListView>(Resource.Id.pathSelectorList);
-            _adapter = new FileListAdapter(Activity, new FileSystemInfo[0]);
+            _adapter = new FileListAdapter(Activity, new List<FileSystemInfo>());
             listView.Adapter = _adapter;
             listView.ItemClick += (sender, args) =>
             {
