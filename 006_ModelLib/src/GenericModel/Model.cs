@@ -130,6 +130,14 @@ namespace ModelLib.GenericModel
 
         public bool DBG_ServoModeCheckPerformed { get; set; }
 
+        /// <summary>
+        /// The model's name made fit for a file name.
+        /// </summary>
+        public string GetCleanExportFilename()
+        {
+            return ModelUtils.GetCleanExportFilename(this);
+        }
+
         public long GetCurrentRunningTimeInSeconds()
         {
             return (CurrentTime);

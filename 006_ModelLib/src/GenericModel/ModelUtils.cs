@@ -105,7 +105,7 @@ namespace ModelLib.GenericModel
         /// <summary>
         /// The model's name made fit for a file name.
         /// </summary>
-        public static string GetCleanExportFilename(this Model model)
+        public static string GetCleanExportFilename(Model model)
         {
             var invalid = Path.GetInvalidFileNameChars();
             return new string((model.Name ?? string.Empty).Select(c => invalid.Contains(c) ? '_' : c).ToArray());
