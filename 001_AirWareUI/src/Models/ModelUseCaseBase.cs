@@ -8,6 +8,7 @@ using IXInterface;
 using IXInterface.Constants;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;
+using ModelLib.NSPM;
 using Newtonsoft.Json;
 using Obderex.Toolbox;
 using Shared.DataStructures;
@@ -349,11 +350,43 @@ namespace AirWare.UI.Models
         }
 
         /// <summary>
+        /// Takes over an imported NSPM model into a new model of its type: the channel processor
+        /// image and trims, X-Plus access, bind info, the note and the named flight modes; the
+        /// centre tones are then read from the image.
+        /// </summary>
+        public static void ApplyNspmToModel(NspmModel nspmModel, Model model, Resources res)
+        {
+            if (nspmModel.RawCache != null)
+            {
+                model.RawCache = (byte[])nspmModel.RawCache.Clone();
+            }
+            if (nspmModel.alternativeTrimCache != null)
+            {
+                model.alternativeTrimCache = (byte[])nspmModel.alternativeTrimCache.Clone();
+            }
+            model.EnableXPlusAccess = nspmModel.EnableXPlusAccess;
+            model.ModelInfoCache.bindInfo = nspmModel.BindInfo;
+            if (!string.IsNullOrEmpty(nspmModel.Gui.Comment))
+            {
+                model.ModelNoteText = nspmModel.Gui.Comment;
+            }
+            var names = nspmModel.Gui.FMode_Names.fmName;
+            for (int i = 0; i < names.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(names[i]))
+                {
+                    model.FlightModeDisplayName[i] = names[i];
+                }
+            }
+            ExtractCenterTones(model, res);
+        }
+
+        /// <summary>
         /// The reverse of ApplyCenterTonesToCP for a model made from an imported image. A model
         /// without centre tones first gets the seven the centre tone screen starts with; then each
         /// stick whose centre report alarm is set gets a tone and the others are silent.
         /// </summary>
-        protected void ExtractCenterTones(Model model, Resources res)
+        protected static void ExtractCenterTones(Model model, Resources res)
         {
             var tones = model.AudioEvent.CenterTones;
             if (tones.Count == 0)
