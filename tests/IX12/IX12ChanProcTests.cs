@@ -42,7 +42,7 @@ namespace Tests.IX12
             servo.Name = ChName.CHNAME_RUD;
             cp.SetServo(servo, 3);
 
-            var rates = DevIdMap.Int2DevId((uint)DEVID.DEVID_DREXPO1 + 1);
+            var rates = DEVID.DEV_ELEV;
             var drExpo = cp.GetDrExpo(rates);
             drExpo.DualRateHigh[2] = 1500;
             cp.SetDrExpo(drExpo, rates);
@@ -61,7 +61,7 @@ namespace Tests.IX12
             tweak.ControlMask = 0x8001;
             cp.SetTweak(tweak, 3);
 
-            var stick = DevIdMap.Int2DevId((uint)DEVID.DEVID_ANALOG1 + 12);
+            var stick = DEVID.DEV_EXT_CENTER;
             var center = cp.GetCenterReport(stick);
             center.PosAction[2] = 7;
             cp.SetCenterReport(center, stick);
@@ -116,14 +116,14 @@ namespace Tests.IX12
             Assert.Equal(type, copy.AircraftType);
             Assert.Equal(1u, copy.GetServo(3).Reverse);
             Assert.Equal(ChName.CHNAME_RUD, copy.GetServo(3).Name);
-            var rates = DevIdMap.Int2DevId((uint)DEVID.DEVID_DREXPO1 + 1);
+            var rates = DEVID.DEV_ELEV;
             Assert.Equal(1500, copy.GetDrExpo(rates).DualRateHigh[2]);
             Assert.Equal(-700, copy.GetThrCurve().Curve[1].YValues[5]);
             Assert.Equal(-100, copy.GetTrainer().MixRatio[13]);
             Assert.Equal(rates, copy.GetTrainer().ConditionIdF[5]);
             Assert.Equal(0x0123456789ABCDEFul, copy.GetTrainer().WltGUId);
             Assert.Equal(0x8001u, copy.GetTweak(3).ControlMask);
-            Assert.Equal(7u, copy.GetCenterReport(DevIdMap.Int2DevId((uint)DEVID.DEVID_ANALOG1 + 12)).PosAction[2]);
+            Assert.Equal(7u, copy.GetCenterReport(DEVID.DEV_EXT_CENTER).PosAction[2]);
             Assert.Equal(11u, copy.GetTrimMap().RudTrim);
             if (type == ModelType.ACRO)
             {
@@ -197,6 +197,28 @@ namespace Tests.IX12
             Assert.Equal(((ICPStruct)cp.Helicopter.GetSwashplate()).ToBytes(), sets[0].Bytes);
             Assert.Equal((uint)GroupId.SG3_ID_TRAINER | (uint)CP_CmdCode.UPDATE << 16, sets[1].FieldId);
             Assert.Equal(62, sets[1].Bytes.Length);
+        }
+
+        /// <summary>
+        /// The screens address records by their own device names (DEV_AIL + i on the dual rate
+        /// screen, DEV_PILOT... on the center tone screen, DEVID_TRIM_THR + i, MIX1 + i): each
+        /// reaches its record, which goes out under the transmitter's own number for it.
+        /// </summary>
+        [Fact]
+        public void ScreenDeviceNamesReachTheirRecordUnderTheTransmitterNumber()
+        {
+            var comms = DispatchProxy.Create<ICPComms, FieldRecorder>();
+            var cp = new IX12ChanProc(comms);
+            cp.FromBytes(DefaultImage(ModelType.ACRO));
+
+            Assert.Equal(0, cp.SetDrExpo(cp.GetDrExpo(DEVID.DEV_AIL + 2), DEVID.DEV_RUDD));
+            Assert.Equal(0, cp.SetCenterReport(cp.GetCenterReport(DEVID.DEV_WINGMAN), DEVID.DEV_WINGMAN));
+            Assert.Equal(0, cp.SetTrim(cp.GetTrim(DEVID.DEVID_TRIM_THR + 3), DEVID.DEVID_TRIM_RUD));
+            Assert.Equal(0, cp.SetPMix(cp.GetPMix(DEVID.MIX1 + 23), DEVID.PMIX_A + 23));
+
+            // Rudder dual rate 0x82, rudder stick 0x43, rudder trim 0x6F, the 24th mix 0xA9.
+            var sets = ((FieldRecorder)(object)comms).Sets;
+            Assert.Equal(new uint[] { 0x82, 0x43, 0x6F, 0xA9 }, sets.Select(s => (s.FieldId >> 8) & 0xFF));
         }
 
         /// <summary>

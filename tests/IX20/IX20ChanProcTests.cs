@@ -84,6 +84,7 @@ namespace Tests.IX20
             Assert.Equal(DEVID.SYNCGEN4, copy.GetServo(3).SourceId);
             Assert.Equal(1500, copy.GetDrExpo(DEVID.DREXPO_0 + 1).DualRateHigh[2]);
             Assert.Equal(-700, copy.GetThrCurve().Curve[1].YValues[16]);
+            Assert.Equal(-700, copy.GetThrCurve().Curve[1].ToSupportCurve().Y[16]);
             if (type == ModelType.Helicopter)
             {
                 Assert.Equal(-1200, copy.Helicopter.GetSwashplate().RatePitch);
@@ -107,6 +108,10 @@ namespace Tests.IX20
             Assert.Equal(cp.Serialize(), copy.Serialize());
         }
 
+        /// <summary>
+        /// The setup screens name the first logical and combo switch differently and count 16 on
+        /// from it; every name reaches the same record, and the two blocks do not overlap.
+        /// </summary>
         [Fact]
         public void SwitchesAddressedByDeviceIdAreConfiguredOnceAssigned()
         {
@@ -119,7 +124,21 @@ namespace Tests.IX20
 
             Assert.True(cp.LogicalSwitchConfigured(DEVID.LOGICAL_SWITCH_1 + 2));
             Assert.Equal(DEVID.CPS2, cp.GetLogicalSwitch(2).SwitchB);
+            foreach (var first in new[] { DEVID.DEVID_LOGIC_SW0, DEVID.DEV_LOGIC_SW1, DEVID.LOGICAL0, DEVID.DEVID_LOGICAL_SWITCH1 })
+            {
+                Assert.True(cp.LogicalSwitchConfigured(first + 2));
+            }
             Assert.False(cp.ComboSwitchConfigured(DEVID.COMBO_SWITCH_1));
+
+            var combo = cp.GetComboSwitch(DEVID.DEVID_CS_SW0);
+            combo.ConditionId1 = DEVID.CPS2;
+            Assert.Equal(0, cp.SetComboSwitch(combo, DEVID.DEV_COMBO_SW1));
+            foreach (var first in new[] { DEVID.COMBO_SWITCH_1, DEVID.COMBO0, DEVID.DEVID_COMBO_SWITCH1 })
+            {
+                Assert.True(cp.ComboSwitchConfigured(first));
+            }
+            Assert.False(cp.LogicalSwitchConfigured(DEVID.DEVID_LOGIC_SW15));
+            Assert.NotNull(cp.GetComboSwitch(DEVID.DEVID_CS_SW15));
             Assert.Null(cp.GetComboSwitch(DEVID.COMBO_SWITCH_1 - 1));
         }
 

@@ -595,10 +595,10 @@ namespace IX12Implementation.Model
         #region Data for IChanProc InputGroup
         public IInputData GetAnalog(DEVID devId)
         {
-            // DevId2Int maps the device id to its index. Analog inputs are numbered from
-            // DEVID_ANALOG1, so the first analog maps to slot 0, and ids outside the array give
-            // null instead of an exception.
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_ANALOG1;
+            // DevId2Int maps the device id to the transmitter's number. Analog inputs are numbered
+            // from the number of DEVID_ANALOG1, so the first analog maps to slot 0, and ids outside
+            // the array give null instead of an exception.
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_ANALOG1);
             if (idx < 0 || idx >= _Config.Analog.Length)
             {
                 return null;
@@ -609,7 +609,7 @@ namespace IX12Implementation.Model
         public int SetAnalog(IInputData value, DEVID devId)
         {
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_ANALOG1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_ANALOG1);
             if (idx < 0 || idx >= _Config.Analog.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -632,7 +632,7 @@ namespace IX12Implementation.Model
         }
         public ISpecialData GetSpecial(DEVID devId)
         {
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_SPECIAL1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_SPECIAL1);
             if (idx < 0 || idx >= _Config.Special.Length)
             {
                 return null;
@@ -642,7 +642,7 @@ namespace IX12Implementation.Model
         public int SetSpecial(ISpecialData value, DEVID devId)
         {
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_SPECIAL1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_SPECIAL1);
             if (idx < 0 || idx >= _Config.Special.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -708,7 +708,7 @@ namespace IX12Implementation.Model
         }
         public IInputData GetDigital(DEVID devId)
         {
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_DIGITAL1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_DIGITAL1);
             if (idx < 0 || idx >= _Config.Digital.Length)
             {
                 return null;
@@ -719,7 +719,7 @@ namespace IX12Implementation.Model
         {
 
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_DIGITAL1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_DIGITAL1);
             if (idx < 0 || idx >= _Config.Digital.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -740,7 +740,7 @@ namespace IX12Implementation.Model
         }
         public IInputTrim GetTrim(DEVID devId)
         {
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_TRIM1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_TRIM1);
             if (idx < 0 || idx >= _Config.Trim.Length)
             {
                 return null;
@@ -750,7 +750,7 @@ namespace IX12Implementation.Model
         public int SetTrim(IInputTrim value, DEVID devId)
         {
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_TRIM1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_TRIM1);
             if (idx < 0 || idx >= _Config.Trim.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -849,7 +849,7 @@ namespace IX12Implementation.Model
         }
         public IDualRateExpo GetDrExpo(DEVID devId)
         {
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_DREXPO1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_DREXPO1);
             if (idx < 0 || idx >= _Config.DrExpo.Length)
             {
                 return null;
@@ -860,7 +860,7 @@ namespace IX12Implementation.Model
         {
 
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_DREXPO1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_DREXPO1);
             if (idx < 0 || idx >= _Config.DrExpo.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -881,7 +881,7 @@ namespace IX12Implementation.Model
         }
         public IPMix GetPMix(DEVID devId)
         {
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_PMIX1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_PMIX1);
             if (idx < 0 || idx >= _Config.PMix.Length)
             {
                 return null;
@@ -891,7 +891,7 @@ namespace IX12Implementation.Model
         public int SetPMix(IPMix value, DEVID devId)
         {
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_PMIX1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_PMIX1);
             if (idx < 0 || idx >= _Config.PMix.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;
@@ -1154,7 +1154,7 @@ namespace IX12Implementation.Model
         public ICenterReport GetCenterReport(DEVID devId)
         {
             // Center reports share the analog numbering, starting at DEVID_ANALOG1.
-            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DEVID.DEVID_ANALOG1;
+            var idx = (int)DevIdMap.DevId2Int(devId) - (int)DevIdMap.DevId2Int(DEVID.DEVID_ANALOG1);
             if (idx < 0 || idx >= _Config.CenterReport.Length)
             {
                 return null;
@@ -1164,7 +1164,7 @@ namespace IX12Implementation.Model
         public int SetCenterReport(ICenterReport value, DEVID devId)
         {
             var uid = DevIdMap.DevId2Int(devId);
-            var idx = (int)uid - (int)DEVID.DEVID_ANALOG1;
+            var idx = (int)uid - (int)DevIdMap.DevId2Int(DEVID.DEVID_ANALOG1);
             if (idx < 0 || idx >= _Config.CenterReport.Length)
             {
                 return (int)Errors.LOCAL_E_INVALIDARG;

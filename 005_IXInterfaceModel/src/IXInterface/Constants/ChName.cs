@@ -448,11 +448,14 @@ namespace IXInterface.Constants
         GEAR_AUX2,
         THR_CUT,
         CH_FLMDE,
-        CH1,
+        /// <summary>
+        /// Channel n's default name, as (ChName)n.
+        /// </summary>
+        CH1 = CHNAME_THR,
         CH10 = CH1 + 9,
         CH11,
         CH12,
-        ZzzSystemNotused_Pitch,
+        ZzzSystemNotused_Pitch = 444,
         NONAME,
         LEFT_AILERON,
         LEFT_AILERON_RD,

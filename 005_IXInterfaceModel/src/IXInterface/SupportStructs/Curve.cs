@@ -1,8 +1,9 @@
 namespace IXInterface.SupportStructs
 {
     /// <summary>
-    /// A curve of up to 7 points. On the link the point count and the mode flags share one byte:
-    /// the low bits hold the count and the high bits the flags.
+    /// A curve of up to 17 points, the most either transmitter holds (IX12 7, IX20 17). On the link
+    /// the point count and the mode flags share one byte: the low bits hold the count and the high
+    /// bits the flags.
     /// </summary>
     public class Curve
     {
@@ -14,8 +15,8 @@ namespace IXInterface.SupportStructs
         public byte Points { get; set; }
         public bool SplineActive { get; set; }
         public bool ShowCurved { get; set; }
-        public short[] X { get; set; } = new short[7];
-        public short[] Y { get; set; } = new short[7];
+        public short[] X { get; set; } = new short[17];
+        public short[] Y { get; set; } = new short[17];
 
         public Curve Copy()
         {
