@@ -151,7 +151,7 @@ namespace AirWare.UI.Controls
 
 			// Curve choices are 0 to 9, keyed by their text label.
 			var spinnerItems = Enumerable.Range(0, 10).ToDictionary(value => value.ToString(), value => value);
-			_curveSelector.SetOptions(spinnerItems, initial: true);
+			_curveSelector.SetOptions(spinnerItems, true);
 		}
 
 		private void RegisterEventHandlers()
@@ -267,7 +267,7 @@ namespace AirWare.UI.Controls
 
 			// The selector may swap the requested switch for a valid one; that substitution is
 			// reported as a new switch so the caller can save it back to the mix.
-			var switchId = _switchSelector.SetSelectedSwitch(_viewModel.ConditionId, initial: true);
+			var switchId = _switchSelector.SetSelectedSwitch(_viewModel.ConditionId, true);
 			if (switchId != _viewModel.ConditionId)
 			{
 				_viewModel.ConditionId = switchId;
@@ -320,7 +320,7 @@ namespace AirWare.UI.Controls
 			if (_viewModel.ConditionId == DEVID.DEVID_IS_POS)
 			{
 				// IS_POS is treated as active at position 1 only, with curve 1 assigned there.
-				_viewModel.SetActivePosition(position: 1);
+				_viewModel.SetActivePosition(1);
 				_viewModel.AssignedCurve[1] = 1;
 			}
 
@@ -505,7 +505,7 @@ namespace AirWare.UI.Controls
 				// pos is used straight as an index into AssignedCurve, so the value from
 				// GetDevicePosition (or a button event) must fall inside the array or this throws.
 				var curve = (int)_viewModel.AssignedCurve[pos];
-				_curveSelector.SetSelectedItem(curve, initial: true);
+				_curveSelector.SetSelectedItem(curve, true);
 
 				// PositionChanged is held back during ApplyViewModel so loading a mix does not
 				// look like a user edit.
@@ -516,7 +516,7 @@ namespace AirWare.UI.Controls
 			}
 			else
 			{
-				_curveSelector.SetSelectedItem(0, initial: true);
+				_curveSelector.SetSelectedItem(0, true);
 			}
 		}
 

@@ -214,7 +214,7 @@ namespace AirWare.UI.Controls
         public void AddSwitch(DEVID id, string text)
         {
             _options.Add(text, (int)id);
-            _spinner.SetOptions(_options, reloadSelection: true);
+            _spinner.SetOptions(_options, true);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace AirWare.UI.Controls
                 _options.Remove(itemToRemove.Key);
                 // reloadSelection is false so the spinner does not reapply a selection while its
                 // item list is being shrunk.
-                _spinner.SetOptions(_options, reloadSelection: false);
+                _spinner.SetOptions(_options, false);
                 removed = true;
                 UpdateUiToReflectSelectedSwitch();
             }
@@ -319,7 +319,7 @@ namespace AirWare.UI.Controls
                 }
             }
 
-            _spinner.SetOptions(_options, reloadSelection: true);
+            _spinner.SetOptions(_options, true);
             UpdateUiToReflectSelectedSwitch();
         }
 

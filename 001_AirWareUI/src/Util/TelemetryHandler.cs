@@ -445,6 +445,216 @@ namespace AirWare.UI.Util
         }
 
         /// <summary>
+        /// Takes each packet the collection receives. It keeps what the readings are computed
+        /// from (RPM periods, QoS and vario samples, the RPM sensor's volts, temperature and dBm,
+        /// altitude, speed and current, the smart batteries) and tells the listeners of that
+        /// sensor, with the packet as sender; the RPM, altitude/speed/current and battery
+        /// listeners get the combined readings.
+        /// </summary>
+        private void TelemetryHandler_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (!(sender is RawTelemetryPacket raw))
+                return;
+
+            foreach (var pkt in raw.ToTelemetryPackets())
+            {
+                if (pkt == null)
+                    continue;
+                try
+                {
+                    Dispatch(pkt);
+                }
+                catch (Exception ex)
+                {
+                    Shared.SollazaLogger.WriteLine("Telemetry " + pkt.GetType().Name + ": " + ex.Message);
+                }
+            }
+        }
+
+        private void Dispatch(TelemetryPacket pkt)
+        {
+            bool us = Unit_System == (byte)ProtocolUnitSystems.US;
+            switch (pkt)
+            {
+                case QosPacket qos:
+                    AddSample(oQosPacket, qos, QOS_SAMPLE_KOUNT);
+                    _useQosFallback = !oRpmVoltsTemp.ValidDBm;
+                    OnQosPropertyChanged(qos);
+                    CheckSignalStrength();
+                    break;
+                case RpmPacket rpm:
+                    if (rpm.IsValid_RPM_RAW)
+                        AddSample(oRpmPacket, (double)rpm.RPM_RAW, RPM_SAMPLE_KOUNT);
+                    oRpmVoltsTemp.ValidRpm = rpm.IsValid_RPM_RAW;
+                    oRpmVoltsTemp.Rpm = Get_RPM();
+                    oRpmVoltsTemp.ValidVoltage = rpm.IsValid_volts;
+                    oRpmVoltsTemp.Voltage = rpm.volts;
+                    oRpmVoltsTemp.ValidTemperature = rpm.IsValid_temperature;
+                    oRpmVoltsTemp.Temperature = us ? rpm.temperature_US : rpm.temperature_Metric;
+                    oRpmVoltsTemp.ValidDBm = rpm.dBm != 0;
+                    oRpmVoltsTemp.DBm = rpm.dBm;
+                    OnRpmPropertyChanged(oRpmVoltsTemp);
+                    CheckSignalStrength();
+                    break;
+                case ESCPacket esc:
+                    oEscRpmValue = esc.RPM_RAW;
+                    OnESCPropertyChanged(esc);
+                    break;
+                case VarioPacket vario:
+                    AddSample(oVarioPacket, vario, VARIO_SAMPLE_KOUNT);
+                    AddSample(oVarioAltitudePacket, vario.altitude_METRIC, ALTI_SAMPLE_KOUNT);
+                    OnVarioPropertyChanged(vario);
+                    break;
+                case GPSPacket gps:
+                    AddSample(oGPSAltitudePacket, gps.altitude_Metric, ALTI_SAMPLE_KOUNT);
+                    OnGpsPropertyChanged(gps);
+                    break;
+                case SmartBatteryPacket battery:
+                    ProcessSmartBattery(battery);
+                    break;
+                case SingleValueTelemetryPacket single:
+                    ProcessSingleValue(single);
+                    break;
+                case FlightPackmAhPacket flightPack:
+                    OnFlightPackmAhPropertyChanged(flightPack);
+                    break;
+                case RxPackmAhPacket rxPack:
+                    OnRxPackmAhPropertyChanged(rxPack);
+                    break;
+                case LipoMon14Packet lipo14:
+                    OnLipoMon14PropertyChanged(lipo14);
+                    break;
+                case LipoMonPacket lipo:
+                    OnLipoMonPropertyChanged(lipo);
+                    break;
+                case PowerBoxPacket powerBox:
+                    OnPowerBoxPropertyChanged(powerBox);
+                    break;
+                case GForcePacket gForce:
+                    oMinMaxGForce.pkt = gForce;
+                    OnGForcePropertyChanged(gForce);
+                    break;
+                case AS3XPacket as3x:
+                    OnAS3XPropertyChanged(as3x);
+                    break;
+                case LapTimerPacket lapTimer:
+                    OnLapTimerPropertyChanged(lapTimer);
+                    break;
+                case TextGenPacket textGen:
+                    OnTextGenPropertyChanged(textGen);
+                    break;
+                case VtxPacket vtx:
+                    OnVtxPropertyChanged(vtx);
+                    break;
+                case UserDefined1Packet user1:
+                    OnUserDefined1PropertyChanged(user1);
+                    break;
+                case UserDefined2Packet user2:
+                    OnUserDefined2PropertyChanged(user2);
+                    break;
+                case UserDefined3Packet user3:
+                    OnUserDefined3PropertyChanged(user3);
+                    break;
+                case UserDefined4Packet user4:
+                    OnUserDefined4PropertyChanged(user4);
+                    break;
+            }
+        }
+
+        private static void AddSample<T>(List<T> buffer, T sample, int count)
+        {
+            lock (buffer)
+            {
+                buffer.Add(sample);
+                if (buffer.Count > count)
+                    buffer.RemoveAt(0);
+            }
+        }
+
+        /// <summary>
+        /// Altitude, airspeed and current go to the combined altitude/speed/current readings;
+        /// volts and temperature to the RPM sensor's readings.
+        /// </summary>
+        private void ProcessSingleValue(SingleValueTelemetryPacket pkt)
+        {
+            switch (pkt.Type)
+            {
+                case TelemetrySensor.SensorType.Altitude:
+                    _lastRawAltitude_ft = pkt.Value;
+                    AddSample(oAltiAltitudePacket, pkt.Value, ALTI_SAMPLE_KOUNT);
+                    oAltSpeedCurrent.Altitude = pkt.Value;
+                    oAltSpeedCurrent.AltitudeFound = true;
+                    OnAltitudeSpeedCurrentPropertyChanged(oAltSpeedCurrent);
+                    break;
+                case TelemetrySensor.SensorType.Airspeed:
+                    oAltSpeedCurrent.Speed = pkt.Value;
+                    oAltSpeedCurrent.SpeedFound = true;
+                    OnAltitudeSpeedCurrentPropertyChanged(oAltSpeedCurrent);
+                    break;
+                case TelemetrySensor.SensorType.Amps:
+                    oAltSpeedCurrent.Current = pkt.Value;
+                    oAltSpeedCurrent.CurrentFound = true;
+                    OnAltitudeSpeedCurrentPropertyChanged(oAltSpeedCurrent);
+                    break;
+                case TelemetrySensor.SensorType.Voltage:
+                    oRpmVoltsTemp.Voltage = pkt.Value;
+                    oRpmVoltsTemp.ValidVoltage = true;
+                    OnRpmPropertyChanged(oRpmVoltsTemp);
+                    break;
+                case TelemetrySensor.SensorType.Temperature:
+                    oRpmVoltsTemp.Temperature = pkt.Value;
+                    oRpmVoltsTemp.ValidTemperature = true;
+                    OnRpmPropertyChanged(oRpmVoltsTemp);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Byte 1 of a smart battery packet is the pack (0 or 1); flight and receiver packs are
+        /// kept apart.
+        /// </summary>
+        private void ProcessSmartBattery(SmartBatteryPacket pkt)
+        {
+            bool rx = pkt.Type.ToString().StartsWith("RXBattery");
+            Battery[] packs = rx ? oRxBattery : oBattery;
+            if (pkt.DeviceType >= packs.Length)
+                return;
+
+            Battery pack = packs[pkt.DeviceType];
+            switch (pkt)
+            {
+                case SmartBatteryIdPacket id: pack.Process(id); break;
+                case SmartBatteryLimitsPacket limits: pack.Process(limits); break;
+                case SmartBatteryCellPacket cells: pack.Process(cells); break;
+                case SmartBatteryRealtimePacket realtime: pack.Process(realtime); break;
+            }
+
+            if (rx)
+            {
+                IsSmartRxBatt = true;
+                OnRxBatteryPropertyChanged(pack);
+            }
+            else
+            {
+                IsSmartBatt = true;
+                OnBatteryPropertyChanged(pack);
+            }
+        }
+
+        /// <summary>
+        /// The bar is recomputed as packets come; listeners hear only when it changes.
+        /// </summary>
+        private void CheckSignalStrength()
+        {
+            double bar = Get_Signal_Strength_Bar();
+            if (bar != _LAST_QOS_SIGNAL_STRENGTH_BAR)
+            {
+                _LAST_QOS_SIGNAL_STRENGTH_BAR = bar;
+                OnSignalStrengthPropertyChanged(Get_Signal_Strength_DBm());
+            }
+        }
+
+        /// <summary>
         /// Converts stored values in place, and only for objects whose recorded unit differs from
         /// the current one. Each object's UnitSystem is then updated so a second call does nothing.
         /// Values not flagged as found are left alone because they hold no reading yet.

@@ -204,10 +204,10 @@ namespace AirWare.UI.Views
             _throttleCurveLinearLayout3 = FindViewById<LinearLayout>(Resource.Id.throttleCurveLinearLayout3);
 
             _curveAirWareSpinner = FindViewById<AirWareSpinner>(Resource.Id.curveAirWareSpinner);
-            _curveAirWareSpinner.SetOptions(curveOptions, enableLongClickToast: true);
+            _curveAirWareSpinner.SetOptions(curveOptions, true);
 
             _switchSelector = FindViewById<SwitchSelectorControl>(Resource.Id.switchSelector);
-            Utils.MakeViewClickable(_switchSelector, setClickable: false);
+            Utils.MakeViewClickable(_switchSelector, false);
 
 
             _posSeekBars = GetSeekbars();
@@ -600,7 +600,7 @@ namespace AirWare.UI.Views
             // Selecting this switch group forces the curve option with index 1.
             if ((int)selectedSwitch == (int)Constants.DEVID.DEVID_SWITCHGRP_AIRPLANE_STANDARD_NORMAL_POSITIVE)
             {
-                _curveAirWareSpinner.SetSelectedItem(1, IsPersistent: true);
+                _curveAirWareSpinner.SetSelectedItem(1, true);
             }
             UpdatePosLabelForSwitch();
             UpdateRowVisibilty();

@@ -106,14 +106,14 @@ namespace AirWare.UI.Views
                     {Resources.GetString(Resource.String.AirWare_22467_29584), 10},
                     {Resources.GetString(Resource.String.AirWare_22468_29589), 11}
                 };
-            _spinnerOutputChannel.SetOptions(outputChannelSpinnerItems, invokeEvent: true);
+            _spinnerOutputChannel.SetOptions(outputChannelSpinnerItems, true);
 
             var modeSpinnerItems = new Dictionary<string, int>
                 {
                     {Resources.GetString(Resource.String.AirWare_23635_36345), 0},
                     {Resources.GetString(Resource.String.AirWare_23636_36105), 1},
                 };
-            _spinnerMode.SetOptions(modeSpinnerItems, invokeEvent: true);
+            _spinnerMode.SetOptions(modeSpinnerItems, true);
 
             var inputChannelSpinnerItems = new Dictionary<string, int>
                 {
@@ -138,7 +138,7 @@ namespace AirWare.UI.Views
                 inputChannelSpinnerItems.Add("20", 19);
             }
 
-            _spinnerInputChannel.SetOptions(inputChannelSpinnerItems, invokeEvent: true);
+            _spinnerInputChannel.SetOptions(inputChannelSpinnerItems, true);
 
 
             var directionSpinnerItems = new Dictionary<string, int>
@@ -146,7 +146,7 @@ namespace AirWare.UI.Views
                     {Resources.GetString(Resource.String.Normal), 0},
                     {Resources.GetString(Resource.String.Reversed), 1},
                 };
-            _spinnerDirection.SetOptions(directionSpinnerItems, invokeEvent: true);
+            _spinnerDirection.SetOptions(directionSpinnerItems, true);
         }
 
         void ChannelControlStateChanged(object sender, TrainerSwitchControl.StateEventArgs args)
@@ -331,11 +331,11 @@ namespace AirWare.UI.Views
             channel3Control.Checked = activity.trainer.MixRatio[2] == 0;
             channel4Control.Checked = activity.trainer.MixRatio[3] == 0;
 
-            _spinnerOutputChannel.SetSelectedItem(_selectedOutputChannel, invokeEvent: true);
+            _spinnerOutputChannel.SetSelectedItem(_selectedOutputChannel, true);
 
             // Inverse of the mode handler: a ratio of exactly 0 shows mode 1.
             var mode = (short) (activity.trainer.MixRatio[_selectedOutputChannel] == 0 ? 1 : 0);
-            _spinnerMode.SetSelectedItem(mode, invokeEvent: true);
+            _spinnerMode.SetSelectedItem(mode, true);
 
            
             // Scale, direction and source only apply while the instructor side controls the
@@ -354,7 +354,7 @@ namespace AirWare.UI.Views
             try
             {
                 var destSlotValue = (int) activity.trainer.DestSlot[_selectedOutputChannel];
-                _spinnerInputChannel.SetSelectedItem(destSlotValue, invokeEvent: true);
+                _spinnerInputChannel.SetSelectedItem(destSlotValue, true);
             }
             catch(Exception e)
             {
@@ -362,7 +362,7 @@ namespace AirWare.UI.Views
                 // wireless slot above 7 on a wired link, it is reset to the output channel index
                 // and the reset value stays in the model.
                 activity.trainer.DestSlot[_selectedOutputChannel] = (uint) _selectedOutputChannel;
-                _spinnerInputChannel.SetSelectedItem(_selectedOutputChannel, invokeEvent: true);
+                _spinnerInputChannel.SetSelectedItem(_selectedOutputChannel, true);
             }
             
             
@@ -371,7 +371,7 @@ namespace AirWare.UI.Views
             // Reversed.
             _scaleSeekBar.FirstValue = Math.Abs(direction);
             
-            _spinnerDirection.SetSelectedItem(direction < 0 ? 1 : 0, invokeEvent: true);
+            _spinnerDirection.SetSelectedItem(direction < 0 ? 1 : 0, true);
 
             ApplyLayout();
 

@@ -115,7 +115,7 @@ namespace AirWare.UI.Views
             // Saves to storage first, then has the dashboard reload the model and push it to the
             // device, so the device gets the value just saved.
             Globals.Storage.Update(_volumeModel);
-            DashboardActivity._dashboardActivity.ReloadVolumeModel(writeToDevice: true);
+            DashboardActivity._dashboardActivity.ReloadVolumeModel(true);
 
         }
 

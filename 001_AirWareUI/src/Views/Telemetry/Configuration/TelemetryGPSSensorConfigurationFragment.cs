@@ -140,7 +140,7 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                 {this.Resources.GetString(Resource.String.AGL), (int)AltitudeType.AGL },
                 {this.Resources.GetString(Resource.String.MSL), (int)AltitudeType.MSL }
             };
-            _altTypeControl.SetOptions(altitudeOptions, isFixedWidth: true);
+            _altTypeControl.SetOptions(altitudeOptions, true);
         }
 
         /// <summary>
