@@ -198,6 +198,14 @@ namespace AirWare.UI
         public static double TimerInterval = 10;
 
         public static bool IsReviewLapTimerListFragmentVisible = false;
+
+        /// <summary>
+        /// Request codes of the screens started for a result.
+        /// </summary>
+        public enum REQUEST_CODE
+        {
+            DEVICE_SETTINGS
+        }
         public static bool IsRFStateSelectionDisabled = false;
         public static bool IsRFScreenAlreadyOpened = false;
 

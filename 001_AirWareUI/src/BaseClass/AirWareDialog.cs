@@ -12,5 +12,12 @@ namespace AirWare.UI.BaseClass
         public AirWareDialog(Context context) : base(context)
         {
         }
+
+        /// <summary>
+        /// The current theme's dialog background and text colour, for dialogs that colour
+        /// themselves.
+        /// </summary>
+        protected int _themeBkgRes => Globals.Theme == AppTheme.Dark ? Resource.Drawable.dialog_border_gray_dark : Resource.Drawable.dialog_border_gray;
+        protected int _themeTxtColor => Globals.Theme == AppTheme.Dark ? Resource.Color.White : Resource.Color.TextDarkGrey;
     }
 }

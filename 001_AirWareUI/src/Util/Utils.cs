@@ -698,7 +698,7 @@ namespace AirWare.UI.Util
         /// </summary>
         /// <param name="context">The device's current context.</param>
         /// <param name="model">The indicated model to update.</param>
-        public static void HandleUpdateModelFile(Context context, Model model)
+        public static void HandleUpdateModelFile(this Context context, Model model)
         {
             // Model saves are ignored until the splash screen has started.
             if (!Globals.IsSplashStarted || model == null)

@@ -79,7 +79,7 @@ namespace AirWare.UI.Util
 		}
 
 		/// <summary>
-		/// Values here are SailWingType, so a Value from this list must not be read as a WingType
+		/// Values here are SailPlaneWingType, so a Value from this list must not be read as a WingType
 		/// even where the label matches.
 		/// </summary>
 		public static ImageGridMenuItem[] GetSailWingTypes( Android.Content.Res.Resources resources )
@@ -89,33 +89,33 @@ namespace AirWare.UI.Util
 				new ImageGridMenuItem()
 				{
 					Name = resources.GetString( AirWare_30550_78990 ), ImageResourceId = Resource.Drawable.wing_1_servo,
-					Value = (byte)SailWingType.OneServo
+					Value = (byte)SailPlaneWingType.Servo
 				},
 				new ImageGridMenuItem()
 				{
 					Name = resources.GetString( AirWare_3699_12255 ), ImageResourceId = Resource.Drawable.sail_wing_2_aileron,
-					Value = (byte)SailWingType.DualAileron
+					Value = (byte)SailPlaneWingType.DualAil
 				},
 				new ImageGridMenuItem()
 				{
 					Name = resources.GetString( AirWare_3703_12259 ), ImageResourceId = Resource.Drawable.sail_wing_2_ail_1_flap,
-					Value = (byte)SailWingType.TwoAileronOneFlap
+					Value = (byte)SailPlaneWingType.TwoAilOneFlap
 				},
 				new ImageGridMenuItem()
 				{
 					Name = resources.GetString( AirWare_17438_15479 ), ImageResourceId = Resource.Drawable.sail_wing_2_ail_2_flap,
-					Value = (byte)SailWingType.TwoAileronTwoFlaps
+					Value = (byte)SailPlaneWingType.TwoAilTwoFlap
 				},
 				new ImageGridMenuItem()
 				{
 					Name = resources.GetString( AirWare_17439_15484 ), ImageResourceId = Resource.Drawable.sail_wing_4_ail_2_flap,
-					Value = (byte)SailWingType.FourAilerons
+					Value = (byte)SailPlaneWingType.FourAilTwoFlap
 				},
 			};
 		}
 
 		/// <summary>
-		/// Values are SailTailType, not TailType, although the labels for normal, both V-tails and
+		/// Values are SailPlaneTailType, not TailType, although the labels for normal, both V-tails and
 		/// dual elevator match GetTailTypes.
 		/// </summary>
 		public static ImageGridMenuItem[] GetSailTailTypes( Android.Content.Res.Resources Resources )
@@ -125,22 +125,22 @@ namespace AirWare.UI.Util
 				new ImageGridMenuItem()
 				{
 					Name = Resources.GetString( AirWare_18406_19113 ), ImageResourceId = Resource.Drawable.sail_tail_normal,
-					Value = (byte)SailTailType.Normal
+					Value = (byte)SailPlaneTailType.Normal
 				},
 				new ImageGridMenuItem()
 				{
 					Name = Resources.GetString( AirWare_3705_12261 ), ImageResourceId = Resource.Drawable.sail_tail_vtail_a,
-					Value = (byte)SailTailType.VTailOne
+					Value = (byte)SailPlaneTailType.VTail
 				},
 				new ImageGridMenuItem()
 				{
 					Name = Resources.GetString( AirWare_20919_26534 ), ImageResourceId = Resource.Drawable.sail_tail_vtail_b,
-					Value = (byte)SailTailType.VTailTwo
+					Value = (byte)SailPlaneTailType.VTailB
 				},
 				new ImageGridMenuItem()
 				{
 					Name = Resources.GetString( AirWare_3706_12262 ), ImageResourceId = Resource.Drawable.sail_tail_dualelevator,
-					Value = (byte)SailTailType.DualElevator
+					Value = (byte)SailPlaneTailType.DualEle
 				},
 			};
 		}

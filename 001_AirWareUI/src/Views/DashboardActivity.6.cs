@@ -50,8 +50,8 @@ namespace AirWare.UI.Views
             TailType = (TailType)Globals.CPCache.SubTypeB;
             // The sailplane wing and tail fields are always filled from the same sub-types as the
             // plane ones, whatever the aircraft type is.
-            SailWingType = WingType;
-            SailTailType = TailType;
+            SailWingType = (SailPlaneWingType)WingType;
+            SailTailType = (SailPlaneTailType)TailType;
 
             //Model Adjust
             List<MenuItem> ModelAjst = new List<MenuItem>()

@@ -54,7 +54,7 @@ namespace AirWare.UI.Controls.Telemetry
         private void Initialize(Context context)
         {
             _batPercentLabel = Resources.GetString(Resource.String.BATTERY_TITLE);
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             LayoutParams layoutParams = new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             this.LayoutParameters = layoutParams;
 
@@ -359,7 +359,7 @@ namespace AirWare.UI.Controls.Telemetry
             layoutParam.Gravity = GravityFlags.CenterHorizontal;
             layout.LayoutParameters = layoutParam;
 
-            layout.Orientation = Orientation.Vertical;
+            layout.Orientation = Android.Widget.Orientation.Vertical;
 
             TextView label = new TextView(context);
             label.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, 80);

@@ -318,7 +318,7 @@ namespace AirWare.UI.Views.Dialogs
         {
             Model model = Globals.GlobalModelCache.getSelectedModel();
 
-            GenericModel cleanModel = Globals.GetGenericModel();
+            CurModel cleanModel = Globals.GetGenericModel();
 
             ModelUtils.CopyCacheToModel(model, cleanModel, true);
 
