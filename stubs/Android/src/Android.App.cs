@@ -1,7 +1,8 @@
 // Stand-in for Android.App of Mono.Android (and AndroidX FragmentActivity): Application, Activity
 // with its lifecycle on the UI looper and the activity stack, Service started and bound, Dialog and
-// AlertDialog with their own view trees, the attributes the manifest is made from, and inert
-// activity-manager and device-policy services.
+// AlertDialog with their own view trees, the attributes the manifest is made from, alarms on the
+// looper's clock, the device policy that locks the screen for an active device admin, and the inert
+// activity-manager service.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -178,13 +179,18 @@ namespace Android.App
                 // Another app's screen (viewer, share, settings, file picker): recorded, nothing opens.
                 // A screen started for a result answers with the host's pick (as a file URI), else cancelled.
                 Host.Record("activity: external " + intent.Action + (intent.Data != null ? " " + intent.Data : ""));
-                // The system pages for overlay and write-settings access: the user allows unless the host denies.
+                // The system pages for overlay and write-settings access and the device-admin page: the user allows
+                // unless the host denies. The device-admin page answers Ok when the admin is made active.
+                bool admin = intent.Action == Android.App.Admin.DevicePolicyManager.ActionAddDeviceAdmin;
                 var special = intent.Action == "android.settings.action.MANAGE_OVERLAY_PERMISSION" ? Android.Provider.Settings.OverlayPermission
-                    : intent.Action == Android.Provider.Settings.ActionManageWriteSettings ? Android.Provider.Settings.WriteSettingsPermission : null;
-                if (special != null && !Host.DenyPermissions) lock (Host.Granted) Host.Granted.Add(special);
+                    : intent.Action == Android.Provider.Settings.ActionManageWriteSettings ? Android.Provider.Settings.WriteSettingsPermission
+                    : admin && Android.App.Admin.DevicePolicyManager.Declared(intent) ? intent.Action : null;
+                bool allowed = special != null && !Host.DenyPermissions;
+                if (allowed) lock (Host.Granted) Host.Granted.Add(special);
                 if (caller != null && requestCode >= 0)
                     Looper.MainLooper.Post(() =>
                     {
+                        if (admin) { caller.PerformActivityResult(requestCode, allowed ? Result.Ok : Result.Canceled, null); return; }
                         var pick = Host.TakePicks(1);
                         var data = pick.Count == 0 ? null : new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(pick[0])));
                         caller.PerformActivityResult(requestCode, data == null ? Result.Canceled : Result.Ok, data);
@@ -347,6 +353,45 @@ namespace Android.App
         }
     }
 
+    public enum AlarmType { RtcWakeup = 0 }
+    [Flags] public enum PendingIntentFlags { Immutable = 0x04000000, UpdateCurrent = 0x08000000 }
+
+    /// <summary>A broadcast sent later for the app. Asking again with the same request code, action and
+    /// receiver gives the same one; UpdateCurrent puts the new intent's extras in it.</summary>
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        static readonly List<PendingIntent> _all = new List<PendingIntent>();
+        readonly int _requestCode;
+        Intent _intent;
+        PendingIntent(int requestCode, Intent intent) { _requestCode = requestCode; _intent = intent; }
+
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (_all)
+            {
+                var p = _all.FirstOrDefault(x => x._requestCode == requestCode && x._intent.Action == intent.Action && x._intent.Component?.ClassName == intent.Component?.ClassName);
+                if (p == null) _all.Add(p = new PendingIntent(requestCode, intent));
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent)) p._intent = intent;
+                return p;
+            }
+        }
+
+        internal void Send() => BroadcastRegistry.Global.Send(Application.Context, _intent);
+    }
+
+    /// <summary>Alarms fall due on the UI looper's virtual clock: the wall-clock time of an RTC alarm is
+    /// taken as a delay from now. Setting an alarm again for the same PendingIntent replaces it.</summary>
+    public class AlarmManager : Java.Lang.Object
+    {
+        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
+        {
+            Cancel(operation);
+            Looper.MainLooper.Post(operation.Send, triggerAtMillis - DateTimeOffset.Now.ToUnixTimeMilliseconds(), operation);
+        }
+
+        public void Cancel(PendingIntent operation) => Looper.MainLooper.Remove(operation);
+    }
+
     /// <summary>A dialog window with its own view tree; shown dialogs are listed by the host.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface
     {
@@ -457,12 +502,31 @@ namespace Android.App
 
 namespace Android.App.Admin
 {
-    /// <summary>Device policy: locking the screen is recorded.</summary>
+    /// <summary>Device policy: only an active device admin may lock the screen (recorded). The user makes the
+    /// app's admin active on the ADD_DEVICE_ADMIN page, for a receiver that the manifest declares with the
+    /// BIND_DEVICE_ADMIN permission.</summary>
     public class DevicePolicyManager : Java.Lang.Object
     {
         public const string ActionAddDeviceAdmin = "android.app.action.ADD_DEVICE_ADMIN";
         public const string ExtraDeviceAdmin = "android.app.extra.DEVICE_ADMIN";
-        public void LockNow() => Host.Record("device: lock now");
-        public bool IsAdminActive(ComponentName admin) => false;
+
+        public void LockNow()
+        {
+            if (!IsAdminActive(null)) throw new Java.Lang.SecurityException();
+            Host.Record("device: lock now");
+        }
+
+        public bool IsAdminActive(ComponentName admin) { lock (Host.Granted) return Host.Granted.Contains(ActionAddDeviceAdmin); }
+
+        internal static bool Declared(Intent page) =>
+            page.Extras.Get(ExtraDeviceAdmin) is ComponentName admin && Host.Manifest()?.Descendants("receiver").Any(r =>
+                (string)r.Attribute(Host.AndroidName("name")) == admin.ClassName &&
+                (string)r.Attribute(Host.AndroidName("permission")) == "android.permission.BIND_DEVICE_ADMIN") == true;
+    }
+
+    /// <summary>The base of the app's device-admin receiver; the admin events are not sent here.</summary>
+    public class DeviceAdminReceiver : BroadcastReceiver
+    {
+        public override void OnReceive(Context context, Intent intent) { }
     }
 }

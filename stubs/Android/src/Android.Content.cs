@@ -24,6 +24,7 @@ namespace Android.Content
         public const string AudioService = "audio";
         public const string VibratorService = "vibrator";
         public const string DevicePolicyService = "device_policy";
+        public const string AlarmService = "alarm";
 
         protected Context() { }
         protected Context(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -64,6 +65,7 @@ namespace Android.Content
                         AudioService => new Android.Media.AudioManager(),
                         VibratorService => new Vibrator(),
                         DevicePolicyService => new Android.App.Admin.DevicePolicyManager(),
+                        AlarmService => new AlarmManager(),
                         _ => null,
                     };
                 return s;

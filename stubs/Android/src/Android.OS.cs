@@ -258,6 +258,9 @@ namespace Android.OS
         public static void KillProcess(int pid) => Host.Record("kill process " + pid);
     }
 
+    /// <summary>The "status" extra of the battery broadcast.</summary>
+    public enum BatteryStatus { Unknown = 1, Charging = 2, Discharging = 3, NotCharging = 4, Full = 5 }
+
     public enum WakeLockFlags { Partial = 1 }
 
     public class PowerManager : Java.Lang.Object

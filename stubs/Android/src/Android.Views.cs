@@ -117,6 +117,7 @@ namespace Android.Views
         public bool HapticFeedbackEnabled { get; set; }
         public bool Selected { get; set; }
         public float Alpha { get; set; } = 1f;
+        public float Rotation { get; set; }
         public IViewParent Parent => ParentGroup;
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public Drawable Background { get; set; }

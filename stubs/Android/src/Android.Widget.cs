@@ -387,6 +387,7 @@ namespace Android.Widget
         /// <summary>Kept within 0..Max.</summary>
         public int Progress { get => _progress; set => SetProgress(value, false); }
         public Drawable ProgressDrawable { get; set; } = new Drawable();
+        public void SetProgressDrawableTiled(Drawable d) => ProgressDrawable = d;
 
         internal void SetProgress(int value, bool fromUser)
         {

@@ -42,7 +42,11 @@ namespace Xamarin.Essentials
             get
             {
                 var i = Application.Context.RegisterReceiver(null, new IntentFilter(Intent.ActionBatteryChanged));
-                return i?.GetIntExtra("status", -1) switch { 2 => BatteryState.Charging, 3 => BatteryState.Discharging, 4 => BatteryState.NotCharging, 5 => BatteryState.Full, _ => BatteryState.Unknown };
+                return (BatteryStatus)(i?.GetIntExtra("status", -1) ?? -1) switch
+                {
+                    BatteryStatus.Charging => BatteryState.Charging, BatteryStatus.Discharging => BatteryState.Discharging,
+                    BatteryStatus.NotCharging => BatteryState.NotCharging, BatteryStatus.Full => BatteryState.Full, _ => BatteryState.Unknown,
+                };
             }
         }
         public static event EventHandler<BatteryInfoChangedEventArgs> BatteryInfoChanged;
