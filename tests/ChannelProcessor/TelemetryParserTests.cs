@@ -73,10 +73,44 @@ namespace Tests.ChannelProcessor
         }
 
         [Fact]
+        public void TurbinePacketsGiveWhatTheTurbinePageShows()
+        {
+            var turbine = (JetcatPacket)Parse(PacketId.Jetcat, (2, new byte[] { 4, 75 }), (4, BitConverter.GetBytes((ushort)1240)),
+                (6, BitConverter.GetBytes((ushort)350)), (8, BitConverter.GetBytes(112000u)), (12, BitConverter.GetBytes((short)6505)),
+                (14, new byte[] { 2 })).ToTelemetryPacket();
+            var fuel = (Jetcat2Packet)Parse(PacketId.Jetcat_2, (2, BitConverter.GetBytes(ushort.MaxValue)),
+                (4, BitConverter.GetBytes(1800u))).ToTelemetryPacket();
+
+            Assert.Equal(4, turbine.Status);
+            Assert.Equal(75, turbine.Throttle);
+            Assert.Equal(12.4, turbine.PackVoltage, 6);
+            Assert.Equal(3.5, turbine.PumpVoltage, 6);
+            Assert.Equal(112000u, turbine.RPM);
+            Assert.Equal(650.5, turbine.EGT_Metric, 6);
+            Assert.Equal(2, turbine.offCondition);
+            Assert.Equal(-1, fuel.FuelFlowRateMLMin);
+            Assert.Equal(1800, fuel.RestFuelVolumeInTankML);
+        }
+
+        [Fact]
+        public void Alpha6MarksHeadingHoldPerAxis()
+        {
+            var alpha6 = (Alpha6Packet)Parse(PacketId.Alpha6, (2, BitConverter.GetBytes((ushort)740)), (4, new byte[] { 1, 30, 40, 50, 0x06 }),
+                (9, BitConverter.GetBytes((short)-125))).ToTelemetryPacket();
+
+            Assert.Equal(7.4, alpha6.volts, 6);
+            Assert.Equal(40, alpha6.gainPitch);
+            Assert.False(alpha6.headingHoldRoll);
+            Assert.True(alpha6.headingHoldPitch);
+            Assert.True(alpha6.headingHoldYaw);
+            Assert.Equal(-12.5, alpha6.attRoll, 6);
+        }
+
+        [Fact]
         public void PacketWithoutParserIsNull()
         {
-            Assert.Null(Parse(PacketId.Jetcat));
-            Assert.Equal(typeof(RawTelemetryPacket), TelemetryParser.GetDataStructureTypeFromId(PacketId.Jetcat));
+            Assert.Null(Parse(PacketId.Fuel));
+            Assert.Equal(typeof(RawTelemetryPacket), TelemetryParser.GetDataStructureTypeFromId(PacketId.Fuel));
         }
     }
 }

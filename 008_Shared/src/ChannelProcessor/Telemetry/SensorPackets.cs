@@ -153,4 +153,107 @@ namespace AirWare.ChannelProcessor.Telemetry
             PowerDec = U16(data, 6);
         }
     }
+
+    /// <summary>
+    /// Turbine, first packet. Byte 2 status, 3 throttle (u8, %), 4-5 pack voltage (u16, 0.01 V),
+    /// 6-7 pump voltage (u16, 0.01 V), 8-11 RPM (u32), 12-13 exhaust gas temperature (s16, 0.1
+    /// °C), 14 off condition.
+    /// </summary>
+    public class JetcatPacket : TelemetryPacket
+    {
+        public byte Status { get; set; }
+        public byte Throttle { get; set; }
+        public double PackVoltage { get; set; }
+        public double PumpVoltage { get; set; }
+        public uint RPM { get; set; }
+        public double EGT_Metric { get; set; }
+        public double EGT_US => UnitConversion.CelciusToFarhrenheit(EGT_Metric);
+        public byte offCondition { get; set; }
+
+        public JetcatPacket(byte[] data) : base(TelemetrySensor.SensorType.Jetcat, data)
+        {
+            Status = data[2];
+            Throttle = data[3];
+            PackVoltage = U16(data, 4) / 100.0;
+            PumpVoltage = U16(data, 6) / 100.0;
+            RPM = U32(data, 8);
+            EGT_Metric = S16(data, 12) / 10.0;
+            offCondition = data[14];
+        }
+    }
+
+    /// <summary>
+    /// Turbine, second packet. Bytes 2-3 fuel flow (u16, mL/min), 4-7 fuel left in the tank (u32,
+    /// mL); -1 where the field holds no reading.
+    /// </summary>
+    public class Jetcat2Packet : TelemetryPacket
+    {
+        public int FuelFlowRateMLMin { get; set; }
+        public long RestFuelVolumeInTankML { get; set; }
+
+        public Jetcat2Packet(byte[] data) : base(TelemetrySensor.SensorType.Jetcat_2, data)
+        {
+            FuelFlowRateMLMin = U16(data, 2) == ushort.MaxValue ? -1 : U16(data, 2);
+            RestFuelVolumeInTankML = U32(data, 4) == uint.MaxValue ? -1 : U32(data, 4);
+        }
+    }
+
+    /// <summary>
+    /// Alpha-6 stabilizer. Bytes 2-3 voltage (u16, 0.01 V), 4 flight state, 5-7 gain for roll,
+    /// pitch, yaw (u8, %), 8 heading hold (bit 0 roll, 1 pitch, 2 yaw), 9-14 attitude roll, pitch,
+    /// yaw (s16 each, 0.1 °).
+    /// </summary>
+    public class Alpha6Packet : TelemetryPacket
+    {
+        public double volts { get; set; }
+        public byte state_FM { get; set; }
+        public byte gainRoll { get; set; }
+        public byte gainPitch { get; set; }
+        public byte gainYaw { get; set; }
+        public bool headingHoldRoll { get; set; }
+        public bool headingHoldPitch { get; set; }
+        public bool headingHoldYaw { get; set; }
+        public double attRoll { get; set; }
+        public double attPitch { get; set; }
+        public double attYaw { get; set; }
+
+        public Alpha6Packet(byte[] data) : base(TelemetrySensor.SensorType.Alpha6, data)
+        {
+            volts = U16(data, 2) / 100.0;
+            state_FM = data[4];
+            gainRoll = data[5];
+            gainPitch = data[6];
+            gainYaw = data[7];
+            headingHoldRoll = (data[8] & 0x01) != 0;
+            headingHoldPitch = (data[8] & 0x02) != 0;
+            headingHoldYaw = (data[8] & 0x04) != 0;
+            attRoll = S16(data, 9) / 10.0;
+            attPitch = S16(data, 11) / 10.0;
+            attYaw = S16(data, 13) / 10.0;
+        }
+    }
+
+    /// <summary>
+    /// Gyroscope. Bytes 2-3, 4-5, 6-7 rate on X, Y, Z (s16, °/s); 8-9, 10-11, 12-13 the largest
+    /// rate on each (s16, °/s).
+    /// </summary>
+    public class GyroPacket : TelemetryPacket
+    {
+        public int gyroX { get; set; }
+        public int gyroY { get; set; }
+        public int gyroZ { get; set; }
+        public int maxGyroX { get; set; }
+        public int maxGyroY { get; set; }
+        public int maxGyroZ { get; set; }
+
+        public GyroPacket(byte[] data) : base(TelemetrySensor.SensorType.Gyro, data)
+        {
+            gyroX = S16(data, 2);
+            gyroY = S16(data, 4);
+            gyroZ = S16(data, 6);
+            maxGyroX = S16(data, 8);
+            maxGyroY = S16(data, 10);
+            maxGyroZ = S16(data, 12);
+        }
+    }
 }

@@ -122,4 +122,24 @@ namespace AirWare.ChannelProcessor.Protocol.RawTelemetry
     {
         public RawUserDefined4Packet(byte[] data) : base(data, d => new UserDefined4Packet(d)) { }
     }
+
+    public class RawJetcatPacket : RawTelemetryPacket
+    {
+        public RawJetcatPacket(byte[] data) : base(data, d => new JetcatPacket(d)) { }
+    }
+
+    public class RawJetcat2Packet : RawTelemetryPacket
+    {
+        public RawJetcat2Packet(byte[] data) : base(data, d => new Jetcat2Packet(d)) { }
+    }
+
+    public class RawAlpha6Packet : RawTelemetryPacket
+    {
+        public RawAlpha6Packet(byte[] data) : base(data, d => new Alpha6Packet(d)) { }
+    }
+
+    public class RawGyroPacket : RawTelemetryPacket
+    {
+        public RawGyroPacket(byte[] data) : base(data, d => new GyroPacket(d)) { }
+    }
 }
