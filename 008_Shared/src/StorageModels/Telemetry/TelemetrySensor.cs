@@ -288,7 +288,6 @@ namespace Shared.StorageModels.Telemetry
             VIOBATT,
             VOLTAGE_MINI_BATT,
             VOLTAGE_SERVO,
-            VoltagePower,
             VoltsAmpsMah,
             XG14SENSORFRAMELOSS,
             XG14SENSORNVOLTAGESENSOR,
@@ -341,6 +340,7 @@ namespace Shared.StorageModels.Telemetry
             VARIO = Vario_s,
             Vario = Vario_s,
             Volt = Voltage,
+            VoltagePower = Voltage,
             VOLTAGE = Voltage
         };
 
