@@ -110,7 +110,8 @@ namespace ModelLib.GenericModel
         /// </summary>
         void StopTrainerBinding();
         /// <summary>
-        /// Resets TX to a default empty model.
+        /// Forgets what was read for the previous model; the screens call it once another model
+        /// is loaded on the TX, which keeps that model.
         /// </summary>
         void Reset();
 
