@@ -222,6 +222,32 @@ namespace Tests.IX12
         }
 
         /// <summary>
+        /// The switch selectors' choices reach the IX12 record under the IX12 number and read back
+        /// as the same value; the screens' other names for the flight mode and for no device are
+        /// that same value.
+        /// </summary>
+        [Fact]
+        public void SelectorChoicesSurviveTheImage()
+        {
+            var picks = new[] { DEVID.DEVID_E, DEVID.DEVID_ON, DEVID.DEVID_FMODE, DEVID.DEVID_SEQ1_B, DEVID.DEVID_TE, DEVID.DEVID_KNOB, DEVID.DEVID_OO };
+            var cp = new IX12ChanProc(null);
+            cp.FromBytes(DefaultImage(ModelType.ACRO));
+            for (uint i = 0; i < picks.Length; i++)
+            {
+                var servo = cp.GetServo(i);
+                servo.ConditionId = picks[i];
+                cp.SetServo(servo, i);
+            }
+
+            var copy = new IX12ChanProc(null);
+            copy.FromBytes(cp.ToBytes());
+
+            Assert.Equal(picks, Enumerable.Range(0, picks.Length).Select(i => copy.GetServo((uint)i).ConditionId));
+            Assert.All(new[] { DEVID.TC_FMODE, DEVID.DEV_FMODE, DEVID.FLIGHT_MODE, DEVID.FLIGHT }, name => Assert.Equal(copy.GetServo(2).ConditionId, name));
+            Assert.All(new[] { DEVID.DEV_NULL, DEVID.DEVID_NULL, DEVID.Null, DEVID.NULL, DEVID.ID_NULL }, name => Assert.Equal(copy.GetServo(6).ConditionId, name));
+        }
+
+        /// <summary>
         /// Each table is read in full: every code a name maps to comes back to a name with that
         /// code, so no two names share a code and the static tables load.
         /// </summary>

@@ -143,6 +143,35 @@ namespace Tests.IX20
         }
 
         /// <summary>
+        /// The switch selectors' choices (a switch, a touch switch, always on, the flight mode, a
+        /// sequencer, a side trim, inhibit) and the default channel names (ChName)n reach the image
+        /// and read back as the same value, so the screens' comparisons and ServoExists hold.
+        /// </summary>
+        [Fact]
+        public void SelectorChoicesAndDefaultChannelNamesSurviveTheImage()
+        {
+            var picks = new[] { DEVID.DEVID_E, DEVID.DEVID_TCH_A1, DEVID.DEVID_ON, DEVID.DEVID_FMODE, DEVID.DEVID_SEQ1_B, DEVID.DEVID_TE, DEVID.DEVID_OO };
+            var cp = new IX20ChanProc(null);
+            cp.FromBytes(DefaultImage(ModelType.Airplane));
+            for (uint i = 0; i < cp.NumServos; i++)
+            {
+                var servo = cp.GetServo(i);
+                servo.Name = (ChName)(i + 1);
+                servo.ConditionId = picks[i % picks.Length];
+                cp.SetServo(servo, i);
+            }
+
+            var copy = new IX20ChanProc(null);
+            copy.FromBytes(cp.ToBytes());
+
+            Assert.True(copy.ServoExists(ChName.CH10));
+            Assert.Equal(ChName.CH12, copy.GetServo(11).Name);
+            Assert.Equal(picks, Enumerable.Range(0, picks.Length).Select(i => copy.GetServo((uint)i).ConditionId));
+            Assert.Equal(DEVID.TC_FMODE, copy.GetServo(3).ConditionId);
+            Assert.Equal(DEVID.DEVID_NULL, copy.GetServo(6).ConditionId);
+        }
+
+        /// <summary>
         /// Each table is read in full: every code a name maps to comes back to a name with that
         /// code, so no two names share a code and the static tables load.
         /// </summary>

@@ -4,7 +4,9 @@ namespace IXInterface.Constants
     /// Channel function names. Values are stored with the model (as int), so members keep their
     /// place: new names are appended. CHNAME_INH to CHNAME_TH4 take the IX12 channel code as their
     /// value (so (ChName)(i + 1) is the i-th standard channel); NONE, None and DB_ChName_INH are
-    /// the same value as CHNAME_INH, the default of an unassigned servo.
+    /// the same value as CHNAME_INH, the default of an unassigned servo. The IX20 names
+    /// DB_ChName_THR to DB_ChName_AX27 take their IX20 code, 1 to 32, which is also the channel
+    /// number, so (ChName)n names channel n on either transmitter.
     /// </summary>
     public enum ChName
     {
@@ -146,7 +148,7 @@ namespace IXInterface.Constants
         /// <summary>
         /// The IX20 names, in the order of the IX20 ChNameMap table.
         /// </summary>
-        DB_ChName_THR,
+        DB_ChName_THR = CHNAME_THR,
         DB_ChName_AIL,
         DB_ChName_ELE,
         DB_ChName_RUD,
@@ -178,7 +180,7 @@ namespace IXInterface.Constants
         DB_ChName_AX25,
         DB_ChName_AX26,
         DB_ChName_AX27,
-        DB_ChName_GY1,
+        DB_ChName_GY1 = 160,
         DB_ChName_GY2,
         DB_ChName_GY3,
         DB_ChName_FloatGyro,
