@@ -49,7 +49,7 @@ namespace Shared
             return Math.Max(Math.Min(max, input), min);
         }
 
-        public static int PositionToPercent(int position)
+        public static int PositionToPercent(this int position)
         {
             // 20.47 is 2047/100, so ±2047 maps to ±100. For example, 1024/20.47 = 50.02, which
             // rounds to 50.

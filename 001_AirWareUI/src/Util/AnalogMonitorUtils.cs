@@ -16,7 +16,7 @@ namespace AirWare.UI.Util
             // Create an object of type IUseCase.  Here we use the use case factory to create it based on the
             // use case's name.  Don't new up use cases explicitely in our code as the Use Case Factory
             // facilitates creation of mock use cases for testing.
-            Obderex.Toolbox.Boundary.IUseCase uc = Obderex.Toolbox.Boundary.UseCaseFactory.GetUseCase(UseCase.Boundary.AirWareUseCase.ANALOGMONITOR.ToString());
+            Obderex.Toolbox.Boundary.IUseCase uc = Obderex.Toolbox.Boundary.UseCaseFactory.GetUseCase(UseCase.Boundary.AirWareUseCase.GetAnalogMonitor.ToString());
 
              AnalogMonitorRequest request = new AnalogMonitorRequest()
             {
@@ -33,7 +33,7 @@ namespace AirWare.UI.Util
         /// </summary>
         public static CustomMonitor GetCustomMonitor()
         {
-            Obderex.Toolbox.Boundary.IUseCase uc = Obderex.Toolbox.Boundary.UseCaseFactory.GetUseCase(UseCase.Boundary.AirWareUseCase.CUSTOMONITOR.ToString());
+            Obderex.Toolbox.Boundary.IUseCase uc = Obderex.Toolbox.Boundary.UseCaseFactory.GetUseCase(UseCase.Boundary.AirWareUseCase.GetCustomMonitor.ToString());
 
             CustomMonitorRequest request = new CustomMonitorRequest();
 

@@ -26,7 +26,7 @@ namespace AirWare.UI.Util
             // Volumes outside 0..1 are ignored, and the system volume is used as it stands.
             if (ReportContent.Volume >= 0 && ReportContent.Volume <= 1)
             {
-                updatedVolume *= ReportContent.Volume;
+                updatedVolume *= (float)ReportContent.Volume;
             }
             // The player volume is set before the switch, so tones and vibration use the scaled
             // level.

@@ -735,7 +735,7 @@ namespace AirWare.UI.Util
         {
             // The defaults are deep-cloned so the overrides and additions below never change
             // DefaultDeviceVSourceMap, which is itself rebuilt on every access.
-            var vsourceMap = original.DeepClone();
+            var vsourceMap = new Dictionary<VSourceId, ChName>(original);
             foreach (var ovr in overrides)
             {
                 vsourceMap[ovr.Item1] = ovr.Item2;

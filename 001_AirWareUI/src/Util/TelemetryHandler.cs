@@ -615,7 +615,7 @@ namespace AirWare.UI.Util
         /// </summary>
         private void ProcessSmartBattery(SmartBatteryPacket pkt)
         {
-            bool rx = pkt.Type.ToString().StartsWith("RXBattery");
+            bool rx = pkt.Type >= TelemetrySensor.SensorType.RXBattery_Cells && pkt.Type <= TelemetrySensor.SensorType.RXBattery_Realtime;
             Battery[] packs = rx ? oRxBattery : oBattery;
             if (pkt.DeviceType >= packs.Length)
                 return;

@@ -3420,7 +3420,7 @@ namespace Shared.DataStructures
         /// position 350. Readings between two entries go to the closer one; exact ties go to the
         /// lower entry.
         /// </summary>
-        public static int GetIndexForAnalog(int fracPct)
+        public static int GetIndexForAnalog(this int fracPct)
         {
             // The table and position map must exist before either is searched.
             InitValueDict();
@@ -3510,7 +3510,7 @@ namespace Shared.DataStructures
         /// Feeding a reading through GetIndexForAnalog and then this method yields the reading
         /// snapped to the nearest step.
         /// </summary>
-        public static short GetAnalogForIndex(int index)
+        public static short GetAnalogForIndex(this int index)
         {
             // The table and position map must exist before the position is looked up.
             InitValueDict();

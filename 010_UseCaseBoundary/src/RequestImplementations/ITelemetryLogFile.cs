@@ -9,6 +9,6 @@ namespace UseCase.Boundary.RequestImplementations
     /// <summary>
     /// A session is started so that the packets written afterwards are grouped under it.
     /// </summary>
-    void StartSession();
+    bool StartSession();
   }
 }

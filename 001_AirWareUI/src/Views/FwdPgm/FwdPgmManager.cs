@@ -340,7 +340,7 @@ namespace AirWare.UI.Views.FwdPgm
         /// Every send except TERM pushes the heartbeat back by HEART_TIMEOUT, so heartbeats only go
         /// out while the link is otherwise quiet.
         /// </summary>
-        public void FwdSimple(byte reply, byte bytesUsed, UInt16 field1, UInt16 field2)
+        public void FwdSimple(UInt16 reply, byte bytesUsed, UInt16 field1, UInt16 field2 = 0)
         {
             if (reply == FwdPgmTx.TERM) {
                 CancelHeartTimer();
@@ -349,7 +349,7 @@ namespace AirWare.UI.Views.FwdPgm
                 UpdateHeartTimer(HEART_TIMEOUT);
             }
             STRU_QUEMSG stru_msg = new STRU_QUEMSG();
-            stru_msg.reply = reply;
+            stru_msg.reply = (byte)reply;
             stru_msg.bytesUsed = bytesUsed;
             stru_msg.field1 = field1;
             stru_msg.field2 = field2;

@@ -177,7 +177,7 @@ namespace AirWare.UI.Views.Telemetry
             {
                 if (i< _gaugeModel.Colors.Length)
                 {
-                    _colorItems[i].Color = _gaugeModel.Colors[i].GetColor();
+                    _colorItems[i].Color = new Color(_gaugeModel.Colors[i]);
                     // Only the last loaded colour is deletable, and never when it is the only one.
                     _colorItems[i].IsDeletable = i + 1== _gaugeModel.Colors.Length && i != 0;
                     _colorItems[i].Visibility = ViewStates.Visible;

@@ -133,7 +133,7 @@ namespace AirWare.UI.Views.Telemetry
 			{
 				// Saves the selected model when the screen closes, so that name and layout edits
 				// made on the shared panel object are written out.
-				HandleUpdateModelFile( this, Globals.GlobalModelCache.getSelectedModel() );
+				Utils.HandleUpdateModelFile( this, Globals.GlobalModelCache.getSelectedModel() );
 			}
 		}
 
@@ -533,7 +533,7 @@ namespace AirWare.UI.Views.Telemetry
 							_telemPanel.CellMap[col, row] = null;
 							// Only the dashboard branch saves at once. Gauge removals are written
 							// when the screen is destroyed.
-							HandleUpdateModelFile( this, _selectedModel );
+							Utils.HandleUpdateModelFile( this, _selectedModel );
 						}
 						InsertAddItemView( row, col );
 					}
@@ -570,7 +570,7 @@ namespace AirWare.UI.Views.Telemetry
 					// from the list built in OnCreate.
 					var selection   = _availableSensor[eventArgs.Position];
 					_telemPanel.CellMap[col, row] = selection;
-					HandleUpdateModelFile( this, _selectedModel );
+					Utils.HandleUpdateModelFile( this, _selectedModel );
 					dialog.Dismiss();
 					InsertConfiguredItemView( row, col );
 

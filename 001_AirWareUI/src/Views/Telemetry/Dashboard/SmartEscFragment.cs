@@ -162,7 +162,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
             // Only the exact Xhigh density gets its own layout; every other density uses the High
             // layout.
-            if (Resources.DisplayMetrics.DensityDpi == (int) DisplayMetricsDensity.Xhigh)
+            if (Resources.DisplayMetrics.DensityDpi == Android.Util.DisplayMetricsDensity.Xhigh)
             {
                 _thisView = inflater.Inflate(Resource.Layout.SmartEscFragment_Xhigh, null);
             }

@@ -472,8 +472,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
                     _IContent_VoltageA  = new IContent();
                     _IContent_VoltageA.data = _RxConfig.PowerSafeAlertsVoltageAAlarmFileName;
-                    _IContent_VoltageA.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageAAlarmType;
-                    _VoltageA_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageAAlarmFrequency;
+                    _IContent_VoltageA.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageAAlarmType.Value;
+                    _VoltageA_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageAAlarmFrequency.Value;
                     // Beep alarms need a positive repeat interval; without one they fall back to 5
                     // seconds. Other alarm types keep the configured value, even zero, which lets
                     // them play on every qualifying packet.
@@ -484,8 +484,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
                     _IContent_VoltageB = new IContent();
                     _IContent_VoltageB.data = _RxConfig.PowerSafeAlertsVoltageBAlarmFileName;
-                    _IContent_VoltageB.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageBAlarmType;
-                    _VoltageB_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageBAlarmFrequency;
+                    _IContent_VoltageB.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageBAlarmType.Value;
+                    _VoltageB_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageBAlarmFrequency.Value;
                     if (_IContent_VoltageB.type == WarningReportTypes.animal_noise_beep || _IContent_VoltageB.type == WarningReportTypes.animal_noise_beep_3) 
                     { 
                         if (_VoltageB_Frequency <= 0) _VoltageB_Frequency = 5; 
@@ -493,8 +493,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
                     _IContent_RxVoltage = new IContent();
                     _IContent_RxVoltage.data = _RxConfig.PowerSafeAlertsRxVoltageAlarmFileName;
-                    _IContent_RxVoltage.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsRxVoltageAlarmType;
-                    _RxVoltage_Frequency     = (int)_RxConfig.PowerSafeAlertsRxVoltageAlarmFrequency;
+                    _IContent_RxVoltage.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsRxVoltageAlarmType.Value;
+                    _RxVoltage_Frequency     = (int)_RxConfig.PowerSafeAlertsRxVoltageAlarmFrequency.Value;
                     if (_IContent_RxVoltage.type  == WarningReportTypes.animal_noise_beep || 
                         _IContent_RxVoltage.type  == WarningReportTypes.animal_noise_beep_3) 
                     { 

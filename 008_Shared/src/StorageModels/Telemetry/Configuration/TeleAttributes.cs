@@ -716,6 +716,22 @@ namespace Shared.StorageModels.Telemetry.Configuration
         VoltsPerCellMin,
         VS_SPEED,
         VS_SPEED_PEAK,
-        VS_SPEED_PEAK_NEGATIVE
+        VS_SPEED_PEAK_NEGATIVE,
+        ALT = Vario_altitude,
+        AirspeedInKmh = AirSpeed,
+        AltitudeInM = Altitude,
+        Capacity1 = PowerBoxCapacity1,
+        Capacity2 = PowerBoxCapacity2,
+        Current = Amperage,
+        ESCRPM = ESC_RPM,
+        FP_CAPACITY = intCapacity,
+        GpsDistanceMax = GPS_distance,
+        ImbalanceMax = Battery_imbalance,
+        RPM1 = RPM,
+        RxPack_CAPACITY_A = RBATTA_CAPACITY,
+        RxPack_CAPACITY_B = RBATTB_CAPACITY,
+        Temperature = Temp,
+        Voltage1 = PowerBoxVolt1,
+        Voltage2 = PowerBoxVolt2
     };
 }

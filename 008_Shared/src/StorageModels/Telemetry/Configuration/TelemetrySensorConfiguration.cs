@@ -22,7 +22,7 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// Deserializes on every read, so each access returns a new object. Changes made to that
         /// object are not stored back.
         /// </summary>
-        public object Configuration => DeserializeConfiguration();
+        public ITelemetrySensorConfiguration Configuration => (ITelemetrySensorConfiguration)DeserializeConfiguration();
 
         public TelemetrySensorConfiguration(ITelemetrySensorConfiguration configuration)
         {

@@ -101,6 +101,10 @@ namespace Shared.StorageModels.Telemetry.Configuration
         Percentage = Percent,
         Speed = Velocity_hour,
         Volt = Voltage,
-        VSpeed = VoltagePerCell
+        VSpeed = VoltagePerCell,
+        ALTITUDE = Distance,
+        CapacityMax = Capacity,
+        m_Distance = Distance,
+        VoltageMin = Voltage
     };
 }
