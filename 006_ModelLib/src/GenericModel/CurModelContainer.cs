@@ -311,12 +311,11 @@ namespace ModelLib.GenericModel
         }
 
         /// <summary>
-        /// Starts the bind through the channel processor (its StartBind, which ICPComms does not
-        /// declare) and reports each bind state change until bound or a minute has passed.
+        /// Starts the bind through the channel processor and reports each bind state change until bound or a minute has passed.
         /// </summary>
         public void StartBinding(Action<BindState> callback)
         {
-            ((dynamic)_cp).StartBind();
+            _cp.StartBind();
             WatchBind(_curModel.GetBindStatus, callback);
         }
 

@@ -46,6 +46,8 @@ namespace IXInterface.CPComms
         bool IsRFEnabled();
         int EnableRFCommunications(bool enabled);
         int SetProcessingState(ProcessingState newState);
+
+        int StartBind();
         void SetRangeTest(byte enable);
         bool IsRecievingTelemetryData();
 
