@@ -11,11 +11,8 @@ using Newtonsoft.Json;
 using UseCases;
 using UseCases.Initialization;
 using IX12App;
-using IXInterface.FactoryTest;
-using ToolBox.Resource;
 using IX20Implementation.Model;
 using AirWare.UI.Util;
-using AirWare.Ui.FactoryTest;
 using AirWare.Ui.Services;
 using IXInterface;
 using Android.Content;
@@ -80,7 +77,7 @@ namespace IX20App
 			Globals.Features = new IX20AppFeatures();
             
 			Globals.Theme = AppTheme.Light;
-			Globals.FactoryTestActivityType = typeof(IX20FactoryTestActivity);
+			Globals.FactoryTestActivityType = typeof(AirWare.UI.Views.FactoryTestActivity);
 			Globals.ComplianceActivityType = typeof(IX20ComplianceActivity);
 			Globals.ArchImage = sm.Syvania.AirwareCP.Redev.Resource.Drawable.base_icon;
 			Globals.ELabelResourceId = sm.Syvania.AirwareCP.Redev.Resource.Raw.rio_rx_software_disclaimer;

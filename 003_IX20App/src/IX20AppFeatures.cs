@@ -59,6 +59,15 @@ namespace IX20App
 		public bool UseSAFForImportExport { get; set; }
 		public bool SmartRxBatterySupported { get; set; }
 		public bool HelpFeatureSupported { get; set; }
+		public bool CustomCategoriesSupported { get; set; }
+		public bool ColorQoSSupported { get; set; }
+		public bool ShowWifiOnQuickSleep { get; set; }
+		public bool ToggleFullScreenSupported { get; set; }
+		public bool BluetoothTelemetrySupported { get; set; }
+		public bool ComboSwitchesSupported { get; set; }
+		public bool BatteryAlarmUsesTimers { get; set; }
+		public bool LogicalSwitchesSupported { get; set; }
+		public bool PreferUIBatteryPercentage { get; set; }
 
 
 		/// <summary>

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using IX20Implementation;
+using Shared;
 using Shared.Events;
 using Shared.DataStructures;
 using System.Linq;
@@ -51,6 +52,9 @@ namespace IX20App
         private const int USBBaudRate = 115200;
         private const int NumChannels = 12;
         private GCHandle _exportDelegateHandle;
+        private static LibSg3v2Protocol.EventCallback _eventCallback;
+        private static LibSg3v2Protocol.TelemetryCallback _telemetryCallback;
+        private static LibSg3v2Protocol.FwdPgmCallback _fwdPgmCallback;
         private bool _hibernateActive;
         private bool _isTransmitLocked;
         private static AirRuntimeDataEvent _curRuntimeData;
@@ -103,8 +107,11 @@ namespace IX20App
             // The flag is static, so only one protocol instance can be live per process. A second
             // initialization throws until TerminateProtocol clears the flag.
             if (_isInitialized) throw new MultipleProtocolPortsAttemptedException();
-            // The native side calls these function pointers. Only the export callback is kept
-            // referenced through a GCHandle, which TerminateProtocol frees.
+            // The native side calls these function pointers, so the delegates stay referenced in
+            // static fields for as long as the library may call them.
+            _eventCallback = eventCallback;
+            _telemetryCallback = telemetryCallback;
+            _fwdPgmCallback = fwdPgmCallback;
             var eventCallbackPointer = Marshal.GetFunctionPointerForDelegate(eventCallback);
             var telemetryCallbackPointer = Marshal.GetFunctionPointerForDelegate(telemetryCallback);
             var fwdPgmCallbackPointer = Marshal.GetFunctionPointerForDelegate(fwdPgmCallback);
@@ -327,6 +334,14 @@ namespace IX20App
             }
         }
 
+        /// <summary>
+        /// Positions are already on the 4096 scale here, so none is converted as on the IX12.
+        /// </summary>
+        public int PositionToPercent(short analog)
+        {
+            return MathUtils.PositionToPercent(analog);
+        }
+
         public short GetOutputValue(DevId globalDeviceId)
         {
             outputValFieldData.SubGroupIndex = (byte) DevIdMap.DevId2Int(globalDeviceId);
@@ -395,7 +410,10 @@ namespace IX20App
         private int UpdateUsingSaxFile(byte[] fileContents, uint fileSize, LibSg3v2Protocol.UpdateProgressCallback progressCallback)
         {
             var pCallback = Marshal.GetFunctionPointerForDelegate(progressCallback);
-            return LibSg3v2Protocol.updateUsingSaxFile(fileContents, fileSize, pCallback);
+            var retVal = LibSg3v2Protocol.updateUsingSaxFile(fileContents, fileSize, pCallback);
+            // The library reports progress through the pointer until it returns.
+            GC.KeepAlive(progressCallback);
+            return retVal;
         }
 
         public void SetField<T>(IFieldData fieldData, T value, uint timeout = 0)
@@ -682,14 +700,26 @@ namespace IX20App
             return retVal;
         }
 
-        public int SetProcessingState(byte newState)
+        public int SetProcessingState(Constants.ProcessingState newState)
         {
             // Returns -1 when the protocol is not initialized.
             var retVal = -1;
             if (IsInitialized())
-                retVal = (int) LibSg3v2Protocol.setProcessingState(newState);
+                retVal = (int) LibSg3v2Protocol.setProcessingState((byte) newState);
             return retVal;
         }
+
+        /// <summary>
+        /// RF mode of the status group, the field IX20Service reads before hibernating: 1 is on. A
+        /// failed read counts as off.
+        /// </summary>
+        public bool IsRFEnabled()
+        {
+            var rfMode = new byte[1];
+            return ReadBytesWithRetry(_rfModeFieldId, rfMode, DEFAULT_TIMEOUT) >= 0 && rfMode[0] == 1;
+        }
+
+        private const uint _rfModeFieldId = 0x1200D1;
 
         public int ExportLegacyModelFile(byte[] cpStruct, byte[] trimClicks, string pModelName)
         {

@@ -9,7 +9,6 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using IXInterface.CPComms;
-using ToolBox.Utils;
 
 namespace IX20App
 {
@@ -238,6 +237,47 @@ namespace IX20App
         private void ResetRf(byte numSeconds)
         {
             Globals.ixCp.SetField(_resetRfFieldId, numSeconds);
+        }
+
+        /// <summary>
+        /// The test modes the command field takes, in the order the mode spinner lists them.
+        /// </summary>
+        private enum Mode : byte
+        {
+            RfOff,
+            LowChDSM2_22,
+            MidChDSM2_22,
+            HighChDSM2_22,
+            LowChDSM2_11,
+            MidChDSM2_11,
+            HighChDSM2_11,
+            LowChDSMX_22,
+            MidChDSMX_22,
+            HighChDSMX_22,
+            LowChDSMX_11,
+            MidChDSMX_11,
+            HighChDSMX_11,
+            HoppingDSMX_22,
+            HoppingDSMX_11,
+            MacDSM2_22,
+            MacDSM2_11,
+            LowChRx,
+            MidChRx,
+            HighChRx
+        }
+
+        private enum Protocol : byte
+        {
+            OnAir,
+            OnSurface
+        }
+
+        /// <summary>
+        /// Codes of the RF reset timeout.
+        /// </summary>
+        private enum RestRFTimeout : byte
+        {
+            Min_5
         }
 
     }

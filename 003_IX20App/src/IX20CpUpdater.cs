@@ -170,5 +170,13 @@ namespace IX20App
             contents.AddRange(new ArraySegment<byte>(buffer, 0, count).ToArray());
             return count;
         }
+
+        /// <summary>
+        /// Result of the native update: 0 is success, as the protocol library's errors are.
+        /// </summary>
+        private enum IXCP_Result_
+        {
+            IXCP_RESULT_OK = 0
+        }
     }
 }

@@ -26,20 +26,14 @@ using AirWare.UI.Util;
 using AirWare.UI.BaseClass;
 using IX12Implementation;
 using IXInterface;
-using AirWare.UI.Models.Persistence;
 using ModelLib;
-using AirWare.UI.Features;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using System.Text;
 using System.Timers;
-using IX12App.Usecases;
 using FirmwareVersionInfo = Shared.DataStructures.FirmwareVersionInfo;
 using UseCases.Initialization;
-using AirWare.UI.Photos.Services;
-using AceOfficeMode.Services;
 using IXInterface.CPComms;
-using ToolBox;
 using XamarinEssentials = Xamarin.Essentials;
 
 namespace IX12App

@@ -49,6 +49,9 @@ namespace IX12App
 
         private nint _ptrToExportProgressCallback = IntPtr.Zero;
         private GCHandle _exportDelegateHandle;
+        private static LibSg3Protocol.EventCallback _eventCallback;
+        private static LibSg3Protocol.TelemetryCallback _telemetryCallback;
+        private static LibSg3Protocol.FwdPgmCallback _fwdPgmCallback;
         private bool _hibernateActive;
         private bool _isTransmitLocked;
 
@@ -130,8 +133,11 @@ namespace IX12App
                 throw new MultipleProtocolPortsAttemptedException();
             }
 
-            // The native side keeps these function pointers. The delegates are static-method
-            // delegates passed in per call, and only the export callback is pinned by a GCHandle.
+            // The native side keeps these function pointers, so the delegates stay referenced in
+            // static fields for as long as the library may call them.
+            _eventCallback = eventCallback;
+            _telemetryCallback = telemetryCallback;
+            _fwdPgmCallback = fwdPgmCallback;
             nint funcPtrCallback = Marshal.GetFunctionPointerForDelegate(eventCallback);
             nint telemCallback = Marshal.GetFunctionPointerForDelegate(telemetryCallback);
             nint fwdPgmCb = Marshal.GetFunctionPointerForDelegate(fwdPgmCallback);
@@ -415,7 +421,10 @@ namespace IX12App
         {
             nint progressCallbackPtr = Marshal.GetFunctionPointerForDelegate(progressCallback);
 
-            return LibSg3Protocol.updateUsingSaxFile(fileContents, fileSize, progressCallbackPtr);
+            int result = LibSg3Protocol.updateUsingSaxFile(fileContents, fileSize, progressCallbackPtr);
+            // The library reports progress through the pointer until it returns.
+            GC.KeepAlive(progressCallback);
+            return result;
         }
 
         /// <summary>

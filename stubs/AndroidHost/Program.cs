@@ -1,0 +1,41 @@
+// Stand-in for the device an app runs on, the host's part only: starts one app the way Android
+// does (its Application's OnCreate, then the launcher activity its manifest names), then takes
+// the user's input as commands on stdin, one a line, and prints the screen as a view tree and
+// each toast, dialog and activity change.
+// usage: AndroidHost IX12|IX20 [device folder]
+using System;
+using System.Linq;
+using System.Reflection;
+using AndroidStandIn;
+
+string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:" };
+Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
+if (args.Length > 1) Host.Root = args[1];
+
+Host.StartApplication(Assembly.Load((args.Length > 0 ? args[0] : "IX12") + "App"));
+Host.StartActivity(Host.LauncherActivity());
+
+string input;
+while ((input = Console.ReadLine()) != null)
+{
+    var words = input.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+    string id = words.Length > 1 ? words[1] : null, value = words.Length > 2 ? words[2] : null;
+    switch (words.FirstOrDefault())
+    {
+        case null: break;
+        case "screen": Console.Write("screen: " + Host.Top?.GetType().FullName + "\n" + Host.Dump()); break;
+        case "click": Host.Click(id); break;
+        case "longclick": Host.LongClick(id); break;
+        case "text": Host.Text(id, value ?? ""); break;
+        case "check": Host.Check(id, value != "off"); break;
+        case "progress": Host.Progress(id, int.Parse(value)); break;
+        case "item": Host.Item(id, int.Parse(value)); break;
+        case "tab": Host.Tab(id, int.Parse(value)); break;
+        case "menu": Host.Menu(id); break;
+        case "back": Host.Back(); break;
+        case "wait": Host.Wait(int.Parse(id)); break;
+        case "quit": Environment.Exit(0); break;
+        default: Console.WriteLine("unknown command: " + input); break;
+    }
+}
+Environment.Exit(0);
