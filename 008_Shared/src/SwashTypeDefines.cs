@@ -26,6 +26,14 @@ namespace Shared
     }
 
     /// <summary>
+    /// A sailplane's SubTypeC: 0 is a glider with no motor; a motor glider holds its motor switch.
+    /// </summary>
+    public enum SailPlaneSubType
+    {
+        Glider = 0
+    }
+
+    /// <summary>
     /// Values are fixed and skip 2 to 4, so members cannot be renumbered.
     /// </summary>
     public enum SailPlaneWingType

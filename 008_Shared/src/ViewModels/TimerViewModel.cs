@@ -15,6 +15,7 @@ namespace Shared.ViewModels
             /// the others are numbered on.
             /// </summary>
             Always = 2,
+            Countup,
             Telemetry = Telem
         }
 

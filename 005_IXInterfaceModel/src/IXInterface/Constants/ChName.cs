@@ -489,5 +489,39 @@ namespace IXInterface.Constants
         ELEVON1,
         SWITCH_OR_PROP,
         ChannelA,
+        /// <summary>
+        /// The sequencer screen's names: the channel a side drives, and the name its output
+        /// channel takes (A and B side of each sequencer).
+        /// </summary>
+        ChThrottle,
+        ChThrottleA,
+        ChAileron,
+        ChAileronA,
+        ChElevator,
+        ChElevatorA,
+        ChRudder,
+        ChRudderA,
+        ChFlap,
+        ChFlapA,
+        ChTailPitchRev,
+        ChTailPitchRevA,
+        ChMixerS,
+        ChMixerSA,
+        ChCamberA,
+        ChCamberAA,
+        ChThrottleB,
+        ChAileronB,
+        ChElevatorB,
+        ChRudderB,
+        ChFlapB,
+        ChTailPitchRevB,
+        ChMixerSR,
+        ChMixerSB,
+        ChCamberBA,
+        ChCamberBB,
+        /// <summary>
+        /// The first channel's servo index, where loops over the servos start.
+        /// </summary>
+        ChCh1 = CHNAME_INH,
     }
 }

@@ -1152,6 +1152,39 @@ namespace IXInterface.Constants
         Y2 = 2,
     }
 
+    /// <summary>
+    /// How a mix's combo switch joins its two switches (IComboSwitch.Relation): the first switch
+    /// alone, either switch, or both.
+    /// </summary>
+    public enum PMIX_COMBO_RELATION
+    {
+        Match_None = 0,
+        Match_Or,
+        Match_And,
+    }
+
+    /// <summary>
+    /// A mix's output (IPMix.OutChan): none, or the first channel's output, which the others follow.
+    /// </summary>
+    public static class OutId
+    {
+        public const DEVID NO_OUT = DEVID.NO_OUTPUT;
+        public const DEVID CH_1 = DEVID.CH_1ST_OUT;
+    }
+
+    /// <summary>
+    /// Curves by index in a curve assignment (AssignedCurve): the four curves a switch position
+    /// can take, and the fifth, the expo curve, that unassigned positions take.
+    /// </summary>
+    public enum CurveIdx
+    {
+        IDX_0 = 0,
+        IDX_1,
+        IDX_2,
+        IDX_3,
+        IDX_5_EXPO,
+    }
+
     public static class OtfSelector
     {
         /// <summary>
