@@ -559,6 +559,98 @@ namespace AirWare.UI.Util
                     OnUserDefined4PropertyChanged(user4);
                     break;
             }
+            TrackMinMax(pkt, us);
+        }
+
+        private static (double, double) Fold(double min, double max, double value)
+        {
+            return (Math.Min(min, value), Math.Max(max, value));
+        }
+
+        /// <summary>
+        /// Folds each reading into the lowest and highest seen since the last reset (oMinMax in
+        /// the current unit system, oMinMaxGForce per axis), then tells the min/max listeners.
+        /// </summary>
+        private void TrackMinMax(TelemetryPacket pkt, bool us)
+        {
+            var m = oMinMax;
+            switch (pkt)
+            {
+                case RpmPacket rpm:
+                    if (oRpmVoltsTemp.ValidRpm && oRpmVoltsTemp.Rpm > 0)
+                    {
+                        (m.RPM_RpmMin, m.RPM_RpmMax) = Fold(m.RPM_RpmMin, m.RPM_RpmMax, oRpmVoltsTemp.Rpm);
+                        m.RPM_RpmFound = true;
+                    }
+                    if (rpm.IsValid_volts)
+                    {
+                        (m.RPM_VoltageMin, m.RPM_VoltageMax) = Fold(m.RPM_VoltageMin, m.RPM_VoltageMax, rpm.volts);
+                        m.RPM_VoltageFound = true;
+                    }
+                    if (rpm.IsValid_temperature)
+                    {
+                        (m.RPM_TemperatureMin, m.RPM_TemperatureMax) = Fold(m.RPM_TemperatureMin, m.RPM_TemperatureMax, oRpmVoltsTemp.Temperature);
+                        m.RPM_TemperatureFound = true;
+                    }
+                    break;
+                case ESCPacket esc:
+                    if (esc.IsValid_RPM_RAW)
+                    {
+                        (m.ESC_RpmMin, m.ESC_RpmMax) = Fold(m.ESC_RpmMin, m.ESC_RpmMax, Get_RPM_ESC());
+                        m.ESC_RpmFound = true;
+                    }
+                    if (esc.IsValid_voltsInput_RAW)
+                    {
+                        (m.ESC_VoltageMin, m.ESC_VoltageMax) = Fold(m.ESC_VoltageMin, m.ESC_VoltageMax, esc.voltsInput);
+                        m.ESC_VoltageFound = true;
+                    }
+                    if (esc.IsValid_tempFET_RAW)
+                    {
+                        (m.ESC_TemperatureMin, m.ESC_TemperatureMax) = Fold(m.ESC_TemperatureMin, m.ESC_TemperatureMax, us ? esc.tempFET_US : esc.tempFET_Metric);
+                        m.ESC_TemperatureFound = true;
+                    }
+                    if (esc.IsValid_currentMotor_RAW)
+                    {
+                        (m.ESC_CurrentMin, m.ESC_CurrentMax) = Fold(m.ESC_CurrentMin, m.ESC_CurrentMax, esc.currentMotor);
+                        m.ESC_CurrentFound = true;
+                    }
+                    if (esc.IsValid_voltsBEC_RAW)
+                    {
+                        (m.ESC_BECVoltageMin, m.ESC_BECVoltageMax) = Fold(m.ESC_BECVoltageMin, m.ESC_BECVoltageMax, esc.voltsBEC);
+                        m.ESC_BECVoltageFound = true;
+                    }
+                    if (esc.IsValid_tempBEC_RAW)
+                    {
+                        (m.ESC_BECTempMin, m.ESC_BECTempMax) = Fold(m.ESC_BECTempMin, m.ESC_BECTempMax, us ? esc.tempBEC_US : esc.tempBEC_Metric);
+                        m.ESC_BECTempFound = true;
+                    }
+                    break;
+                case SingleValueTelemetryPacket single when single.Type == TelemetrySensor.SensorType.Altitude:
+                    (m.AltitudeMin, m.AltitudeMax) = Fold(m.AltitudeMin, m.AltitudeMax, us ? UnitConversion.MeterToFeets(single.Value) : single.Value);
+                    m.AltitudeFound = true;
+                    break;
+                case SingleValueTelemetryPacket single when single.Type == TelemetrySensor.SensorType.Airspeed:
+                    (m.SpeedMin, m.SpeedMax) = Fold(m.SpeedMin, m.SpeedMax, us ? UnitConversion.KmToMiles(single.Value) : single.Value);
+                    m.SpeedFound = true;
+                    break;
+                case SingleValueTelemetryPacket single when single.Type == TelemetrySensor.SensorType.Amps:
+                    (m.AMPS_CurrentMin, m.AMPS_CurrentMax) = Fold(m.AMPS_CurrentMin, m.AMPS_CurrentMax, single.Value);
+                    m.AMPS_CurrentFound = true;
+                    break;
+                case QosPacket qos when qos.IsValidVoltage:
+                    (m.RxVoltageMin, m.RxVoltageMax) = Fold(m.RxVoltageMin, m.RxVoltageMax, qos.RxVoltage);
+                    m.RxVoltageFound = true;
+                    break;
+                case GForcePacket g:
+                    var gf = oMinMaxGForce;
+                    (gf.Min_X, gf.Max_X) = Fold(gf.Min_X, gf.Max_X, g.GForceX);
+                    (gf.Min_Y, gf.Max_Y) = Fold(gf.Min_Y, gf.Max_Y, g.GForceY);
+                    (gf.Min_Z, gf.Max_Z) = Fold(gf.Min_Z, gf.Max_Z, g.GForceZ);
+                    break;
+                default:
+                    return;
+            }
+            OnMinMaxPropertyChanged(pkt);
         }
 
         private static void AddSample<T>(List<T> buffer, T sample, int count)
