@@ -159,6 +159,8 @@ namespace AirWare.UI
 
         public static bool RFDisableEngaged { get; set; } = false;
 
+        public static ReceiverList ReceiverList { get; set; } = new ReceiverList();
+
         /// <summary>
         /// Lazily falls back to a default notification service when none was assigned; setting null
         /// makes the next read create a new default.
@@ -169,7 +171,7 @@ namespace AirWare.UI
             {
                 if (_notificationPlayer == null)
                 {
-                    _notificationPlayer = new DefaultNotificationService();
+                    _notificationPlayer = new TonePlayer(Application.Context);
                 }
                 return _notificationPlayer;
             }

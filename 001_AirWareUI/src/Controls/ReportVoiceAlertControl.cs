@@ -122,6 +122,8 @@ namespace AirWare.UI.Controls
             _dictionary = dictionary ?? new Dictionary<int, string>();
         }
 
+        public void SetDictionary(Dictionary<int, string> dictionary) => SetDictionary(ref dictionary);
+
         public void SetDictionaryfortelemetry(Dictionary<int, string> dictionary)
         {
             SetDictionary(ref dictionary);

@@ -329,7 +329,7 @@ namespace AirWare.UI.Controls
         private DEVID ValidateSwitch(DEVID devid)
         {
             DEVID device = devid;
-            if (!device.IsValidSwitch())
+            if (!SwitchNameUtils.IsValidSwitch(device))
             {
                 device = DEVID.NONE;
             }
@@ -375,8 +375,8 @@ namespace AirWare.UI.Controls
 
         private bool DoExtWittleSelect(DEVID id) {
             return _extWiggleSelect &&
-                   (id.IsSwitch() ||
-                   id.IsAnalog());
+                   (DEVID_Util.IsSwitch(id) ||
+                   DEVID_Util.IsAnalog(id));
         }
 
         private void SwitchEventChangedHelper(DEVID id, int position)

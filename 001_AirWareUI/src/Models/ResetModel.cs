@@ -10,6 +10,7 @@ using AirWare.UI.Util;
 using System.Linq;
 using ModelLib.Common;
 using IXInterface.Model;
+using IXInterface.SupportStructs;
 using System.Collections.Generic;
 using Shared.ViewModels;
 using Shared.StorageModels.Telemetry.Configuration;

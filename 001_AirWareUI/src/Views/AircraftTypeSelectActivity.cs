@@ -113,7 +113,7 @@ namespace AirWare.UI.Views
 
             // The selection is marked before filtering, so the selected item can be removed when
             // it is not valid for this wing, and then nothing is shown as selected.
-            var validTailTypes = Mappings.ValidTailTypes.GetValidTailTypes(Globals.Features.CanardTailTypeSupported)[WingType];
+            var validTailTypes = Shared.Mappings.ValidTailTypes.GetValidTailTypes(Globals.Features.CanardTailTypeSupported)[WingType];
             var filteredItems = menuItems.Where(r => validTailTypes.Contains((TailType)r.Value));
 
             return filteredItems.ToArray();

@@ -280,7 +280,7 @@ namespace AirWare.UI.Views
 
             if (_soundButton != null)
             {
-                _soundButton.Visibility = (_volumeModel.AnalogId == VolumeAssignments.None) ? ViewStates.Visible : ViewStates.Gone;
+                _soundButton.Visibility = (_volumeModel.AnalogId == (int)DEVID.NONE) ? ViewStates.Visible : ViewStates.Gone;
             }
 
             if (_logFile != null)
@@ -460,7 +460,7 @@ namespace AirWare.UI.Views
                 // Wait to read the state, in case of some kind of debounce or delay
                 Task.Delay(250).Wait();
 
-                opState = Globals.ixCp.GetCPField<byte>(OpsState.FieldData());
+                opState = Globals.ixCp.GetCPField<byte>(ModelLib.Common.OpsState.FieldData());
                 SollazaLogger.WriteLine($"Current State: state={opState}");
             }
             catch (Exception)
@@ -481,7 +481,7 @@ namespace AirWare.UI.Views
 
             try
             {
-                opState = Globals.ixCp.GetCPField<byte>(OpsState.FieldData());
+                opState = Globals.ixCp.GetCPField<byte>(ModelLib.Common.OpsState.FieldData());
             }
             catch (Exception)
             {

@@ -753,7 +753,7 @@ namespace AirWare.UI.Views
         {
             try
             {
-                var otfDevId = _otfMapping.GetTrimmerAssigned(evt.FuncType, (uint)evt.SubFuncType, evt.ItemIndex);
+                var otfDevId = _otfMapping.GetTrimmerAssigned(evt.FuncType, (uint)evt.SubFuncType, (byte)evt.ItemIndex);
                 if (otfDevId != Constants.DEVID.NONE)
                 {
                     if (_customTrimReportActive)

@@ -75,7 +75,7 @@ namespace AirWare.UI.Views
 
          // Read once on entry. The trim mapping in FindControls and the trim saving in OnResume
          // both depend on whether this equals OPS_FLIGHT.
-         _curCpState = Globals.ixCp.GetCPField<byte>(OpsState.FieldData());
+         _curCpState = Globals.ixCp.GetCPField<byte>(ModelLib.Common.OpsState.FieldData());
 
          // Must run before FindControls, because it fills _initialSwitchInfo, which
          // GetNumPositions reads while the switch controls are configured.

@@ -135,7 +135,7 @@ namespace AirWare.UI.Views
         {
             if (_selectedModel.FlightModeDisplayName.ContainsKey(_modeEventKey))
             {
-                _switchPositionLabel.Text = _selectedModel.FlightModeDisplayName[_modeEventKey].GetFlightModeLangValue(Java.Util.Locale.Default.Language);
+                _switchPositionLabel.Text = Utils.GetFlightModeLangValue(_selectedModel.FlightModeDisplayName[_modeEventKey], Java.Util.Locale.Default.Language);
             }
             else
             {

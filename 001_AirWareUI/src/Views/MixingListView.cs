@@ -196,14 +196,14 @@ namespace AirWare.UI.Views
 					if (entry != null)
 					{
 						// ChName.Input uses the table entry's own name instead of a channel name.
-						if (mix.OutChan == ChName.Input)
+						if ((ChName)mix.OutChan == ChName.Input)
 						{
 							outputName = ChannelNameUtils.GetDefaultShortName(Resources, entry.Name);
 						}
 						else
 						{
 							// Past the tb of fixed outputs, this must refer to some channel name
-							byte index = (byte)(mix.OutChan - ChName.CH1);
+							byte index = (byte)((ChName)mix.OutChan - ChName.CH1);
 							if (index >= 0 && index < defaultNames.Count())
 							{
 								var ch = defaultNames[index];

@@ -117,7 +117,7 @@ namespace AirWare.UI.Views
 
             // Max laps is numeric input, and the filter keeps entered values between 1 and 100.
             _maxLapEditText.Number();
-            (_maxLapEditText.EditText as TextView).SetFilters(new IInputFilter[] { new MinMaxInputFilter(1, 100) });
+            (_maxLapEditText.EditText as TextView).SetFilters(new IInputFilter[] { new NumberKeyboardActivity.RangeInputFilter(1, 100) });
             (_maxLapEditText.EditText as TextView).EditorAction += (sender, e) =>
             {
                 // Both branches leave Handled false, so the editor's default action, such as

@@ -529,7 +529,7 @@ namespace AirWare.UI.Views
         protected SystemConfigurationRequest _systemConfigurationRequest = default;
         private void GetSystemConfiguration()
         {
-            _systemConfigurationRequest = Globals.Storage.GetEntity<SystemConfigurationRequest>(c => c.Id == SystemConfigurationRequest.ID);
+            _systemConfigurationRequest = Globals.Storage.GetEntity<SystemConfigurationRequest>(c => c.Id == "XYZ");
 
             if (_systemConfigurationRequest == null)
             {

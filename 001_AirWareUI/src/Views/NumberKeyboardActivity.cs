@@ -289,7 +289,7 @@ namespace AirWare.UI.Views
         /// Accepts an edit only if the text it would produce parses as a number inside the range;
         /// otherwise the edit is dropped by returning an empty string.
         /// </summary>
-        private class RangeInputFilter : Java.Lang.Object, IInputFilter
+        internal class RangeInputFilter : Java.Lang.Object, IInputFilter
         {
             public RangeInputFilter(double minVal, double maxVal)
             {

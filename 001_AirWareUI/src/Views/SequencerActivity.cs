@@ -293,7 +293,7 @@ namespace AirWare.UI.Views
         {
             bool needSaveViewModel = false;
             _sequencerRecord = Globals.CPCache.GetSequencer(_passedSequencerIndex);
-            ViewModel = _sequencerRecord.ToViewModel();
+            ViewModel = SequencerUtils.ToViewModel(_sequencerRecord);
 
             int maxLength = 16;
             // If the name length can't be read, the field falls back to 16 characters.
@@ -349,7 +349,7 @@ namespace AirWare.UI.Views
 
         private void WriteViewModel()
         {
-            _sequencerRecord.ToRecord(ViewModel);
+            SequencerUtils.ToRecord(_sequencerRecord, ViewModel);
             Globals.CPCache.SetSequencer(_sequencerRecord, _passedSequencerIndex);
         }
 
@@ -948,7 +948,7 @@ namespace AirWare.UI.Views
                         {
                             servo.SourceId = _idMap[channelLetter][(int)_passedSequencerIndex].DevId;
                             servo.Name = _idMap[channelLetter][(int)_passedSequencerIndex].NameId;
-                            servo.VSource = _idMap[channelLetter][(int)_passedSequencerIndex].Vector;
+                            servo.VSource = (VSourceId)_idMap[channelLetter][(int)_passedSequencerIndex].Vector;
                             Globals.CPCache.SetServo(servo, i);
 
                             return;

@@ -12,7 +12,7 @@ readonly struct SequencerIdMap
     /// Fields are readonly; build a new map to change any id.
     /// </summary>
     public readonly VectorId Vector;
-    public readonly VSourceId Vsource;
+    public readonly ChName Vsource;
     public readonly DEVID DevId;
     public readonly ChName NameId;
         
@@ -20,7 +20,7 @@ readonly struct SequencerIdMap
     /// Stores the four ids together without validation, so a mismatched combination passes through
     /// unchanged.
     /// </summary>
-    public SequencerIdMap(VectorId vec, VSourceId vsource, DEVID dev, ChName nameid)
+    public SequencerIdMap(VectorId vec, ChName vsource, DEVID dev, ChName nameid)
     {
         Vector = vec;
         Vsource = vsource;

@@ -720,8 +720,8 @@ namespace AirWare.UI.Views
 
             // Clamps stick mode to 0 to 3 and language to 0 to 7 before sending, the same ranges
             // SanityCheckModel enforces.
-            _viewModel.StickMode = (byte)(Math.Min(Math.Max(_viewModel.StickMode, 0), 3));
-            _viewModel.Language = (byte)(Math.Min(Math.Max(_viewModel.Language, 0), 7));
+            _viewModel.StickMode = (byte)(Math.Min(Math.Max((int)_viewModel.StickMode, 0), 3));
+            _viewModel.Language = (byte)(Math.Min(Math.Max((int)_viewModel.Language, 0), 7));
 
             if (_viewModel.UserName != oldConfig.UserName)
             {
@@ -785,8 +785,8 @@ namespace AirWare.UI.Views
                 //Update the dictionary value first as soon as Edit Box is saved, so that even if user changes the warning type after that, new saved value would be retained
                 _systemConfigurationRequest.InactivityAlarmMessage.data = _rvaInActivityAlarm.GetEditTextValue;
                 _systemConfigurationRequest.BatteryAlarmMessages.data = _rvaBatteryAlarm.GetEditTextValue;
-                _systemConfigurationRequest.BatteryAlarmMessages.type = GetWarningReportType((int)_rvaBatteryAlarm.GetSpinnerValue);
-                _systemConfigurationRequest.InactivityAlarmMessage.type = GetWarningReportType((int)_rvaInActivityAlarm.GetSpinnerValue);
+                _systemConfigurationRequest.BatteryAlarmMessages.type = GetWarningReportType(_rvaBatteryAlarm.GetSpinnerValue.Value);
+                _systemConfigurationRequest.InactivityAlarmMessage.type = GetWarningReportType(_rvaInActivityAlarm.GetSpinnerValue.Value);
                 _systemConfigurationRequest.BatteryAlarmPercentageValue = _batteryAlarmMinSpinner.SelectedItem.Value;
 
                 _systemConfigurationRequest.InactiveAlarmMinutesValue = _inactivityAlarmMinSpinner.SelectedItem.Value;

@@ -103,8 +103,8 @@ namespace AirWare.UI.Views
         {
             ToMax = 100,
             ToMin = 0,
-            FromMax = Shared.Constants.MaxCtrlStickValue,
-            FromMin = -Shared.Constants.MaxCtrlStickValue
+            FromMax = 2047,
+            FromMin = -2047
         };
 
         protected override void OnCreate(Bundle savedInstanceState)

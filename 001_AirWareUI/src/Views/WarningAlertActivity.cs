@@ -155,7 +155,7 @@ namespace AirWare.UI.Views
 
         private bool PreflightChecklist_Exist()
         {
-            var cp_state = Globals.ixCp.GetCPField<byte>(OpsState.FieldData());
+            var cp_state = Globals.ixCp.GetCPField<byte>(ModelLib.Common.OpsState.FieldData());
             // State 5 is the only state that sends the pilot through the preflight decision tree;
             // otherwise the flags are reset and nothing is started.
             return cp_state == 5;
@@ -190,7 +190,7 @@ namespace AirWare.UI.Views
                 return;
             }
 
-            var cp_state = cp.GetCPField<byte>(OpsState.FieldData());
+            var cp_state = cp.GetCPField<byte>(ModelLib.Common.OpsState.FieldData());
 
             // State 3 is the start-up warning state; any other state ends the screen below.
             if (cp_state == 3)

@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using Android.OS;
 using IXInterface.SupportStructs;
+using IXInterface.CPComms;
 using IXInterface.Constants;
 
 namespace AirWare.UI.Views.Adapters

@@ -16,6 +16,7 @@ using AirWare.UI.Util;
 using IXInterface;
 using Constants = IXInterface.Constants;
 using IXInterface.SupportStructs;
+using IXInterface.CPComms;
 using ModelLib;
 using ModelLib.Audio_Events;
 using ModelLib.GenericModel;

@@ -76,7 +76,7 @@ namespace AirWare.UI.Views.Adapters
             }
             holder.titleView.Text = _modelList[position].Name;
             holder.subtitleTextView.Visibility = GetSubTitleVisibility(string.Empty);
-            Utils.LoadImage(context, holder.CellLeftDrawable, _modelList[position].Image);
+            Utils.LoadImage(context, holder.CellLeftDrawable, _modelList[position].Image, IXInterface.Constants.ModelType._NotSet);
             ApplySelectedStylingToView(row, holder.CellLeftDrawable);
             // The Tag is reset on every bind, and the click handler relies on it being an int.
             holder.CellDeleteIcon.Tag = position;

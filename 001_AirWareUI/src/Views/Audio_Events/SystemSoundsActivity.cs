@@ -263,7 +263,7 @@ namespace AirWare.UI.Views.Audio_Events
 
             VolumeStorageModel audioDevice = Utils.GetVolumeModel();
             if (audioDevice != null && SoundButton != null)
-                SoundButton.Visibility = audioDevice.AnalogId == Constants.DEVID.SWITCH_BOX ? ViewStates.Visible : ViewStates.Gone;
+                SoundButton.Visibility = audioDevice.AnalogId == (int)Constants.DEVID.SWITCH_BOX ? ViewStates.Visible : ViewStates.Gone;
         }
 
         private void SetWarningReportType(ReportVoiceAlertControl rva,

@@ -391,7 +391,7 @@ namespace AirWare.UI.Views.Dialogs
                 // by it and passed on.
                 int importRes = Globals.ixCp.ImportLegacyModelFile(importFileBytes, tmpcache, trimdata, out mtype, out pgmFileNameLength);
 
-                if (importRes == (int)Constants.ExitCode.EXIT_SUCCESS)
+                if (importRes == (int)AirWare.ChannelProcessor.Protocol.ErrorStatus.SUCCESS)
                 {
                     Globals.GlobalModelCache.CreateTailoredModel(modelName, mtype, tmpcache, trimdata, pgmFileNameLength, Resources);
                     ret = true;

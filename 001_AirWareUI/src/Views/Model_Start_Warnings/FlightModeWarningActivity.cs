@@ -73,7 +73,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             lstFlightModes.RemoveAll(p => p.FlightModeNumber > 0);
             // One slot per switch position 0 to 4. Flight mode numbers are the position plus one.
             var isSwitchFlightModeAssigned = new bool[5];
-            var lstSwitchFlightModeAssignment = Models.Switches.ProtocolSupportInfo.SwitchSelectors.SWITCH_ASSIGN_FLIGHT_MODES;
+            var lstSwitchFlightModeAssignment = IXInterface.Constants.DEVID.DEVID_FMODE;
             var resourceIdsForSwtich = SwitchSelectorData.GetToggleSwitchResourceIdsForSwitch(lstSwitchFlightModeAssignment);
 
             isSwitchFlightModeAssigned[0] = resourceIdsForSwtich.Contains(Resource.Id.SwitchValue0);

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AirWare.UI.Views.Audio_Events;
 using IXInterface.SupportStructs;
+using IXInterface.CPComms;
 using Android.App;
 
 namespace AirWare.UI.Views.Model_Start_Warnings
