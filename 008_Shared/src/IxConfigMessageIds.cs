@@ -65,24 +65,25 @@ namespace Shared
         FlightMode     = 0b10010100,
 
         /// <summary>
-        /// Names the rest of the program uses, numbered on from the members above.
+        /// The sequencer outputs, A and B side of sequencers 1 to 8 (the sequencer screen gives a
+        /// channel one as its source): each is the virtual source of the same output.
         /// </summary>
-        AileronA2Ch = 149,
-        AileronB2Ch,
-        CamberA2Ch,
-        CamberAB2Ch,
-        ElevatorA2Ch,
-        ElevatorB2Ch,
-        FlapA2Ch,
-        FlapB2Ch,
-        MixA2Ch,
-        MixB2Ch,
-        RudderA2Ch,
-        RudderB2Ch,
-        TailPitchA2Ch,
-        TailPitchB2Ch,
-        ThrottleA2Ch,
-        ThrottleB2Ch
+        ThrottleA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQA,
+        ThrottleB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQB,
+        AileronA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQC,
+        AileronB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQD,
+        ElevatorA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQE,
+        ElevatorB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQF,
+        RudderA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQG,
+        RudderB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQH,
+        FlapA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQI,
+        FlapB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQJ,
+        TailPitchA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQK,
+        TailPitchB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQL,
+        MixA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQM,
+        MixB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQN,
+        CamberA2Ch = (int)IXInterface.Constants.VSourceId.VRSEQO,
+        CamberAB2Ch = (int)IXInterface.Constants.VSourceId.VRSEQP
     }
 
     public enum VideoTxId : byte

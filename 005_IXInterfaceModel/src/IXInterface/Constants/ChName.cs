@@ -490,35 +490,36 @@ namespace IXInterface.Constants
         SWITCH_OR_PROP,
         ChannelA,
         /// <summary>
-        /// The sequencer screen's names: the channel a side drives, and the name its output
-        /// channel takes (A and B side of each sequencer).
+        /// The sequencer screen's names: the channel a side of sequencers 1 to 8 drives (numbered
+        /// on), and the name its output channel takes, which is the sequencer output's name
+        /// (SWITCHA is sequencer 1 side A, SWITCHB its side B, SWITCHC sequencer 2 side A, ...).
         /// </summary>
         ChThrottle,
-        ChThrottleA,
         ChAileron,
-        ChAileronA,
         ChElevator,
-        ChElevatorA,
         ChRudder,
-        ChRudderA,
         ChFlap,
-        ChFlapA,
         ChTailPitchRev,
-        ChTailPitchRevA,
         ChMixerS,
-        ChMixerSA,
         ChCamberA,
-        ChCamberAA,
-        ChThrottleB,
-        ChAileronB,
-        ChElevatorB,
-        ChRudderB,
-        ChFlapB,
-        ChTailPitchRevB,
         ChMixerSR,
-        ChMixerSB,
         ChCamberBA,
-        ChCamberBB,
+        ChThrottleA = SWITCHA,
+        ChThrottleB = SWITCHB,
+        ChAileronA = SWITCHC,
+        ChAileronB = SWITCHD,
+        ChElevatorA = SWITCHE,
+        ChElevatorB = SWITCHF,
+        ChRudderA = SWITCHG,
+        ChRudderB = SWITCHH,
+        ChFlapA = SWITCHI,
+        ChFlapB = SWITCHJ,
+        ChTailPitchRevA = SWITCHK,
+        ChTailPitchRevB = SWITCHL,
+        ChMixerSA = SWITCHM,
+        ChMixerSB = SWITCHN,
+        ChCamberAA = SWITCHO,
+        ChCamberBB = SWITCHP,
         /// <summary>
         /// The first channel's servo index, where loops over the servos start.
         /// </summary>
