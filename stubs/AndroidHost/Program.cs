@@ -2,17 +2,19 @@
 // does (its Application's OnCreate, then the launcher activity its manifest names), then takes
 // the user's input as commands on stdin, one a line, and prints the screen as a view tree and
 // each toast, dialog and activity change.
-// usage: AndroidHost IX12|IX20 [device folder]
+// usage: AndroidHost IX12|IX20 [device folder, by default android-standin/<app> in the temp folder]
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AndroidStandIn;
 
 string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:" };
 Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
-if (args.Length > 1) Host.Root = args[1];
+string app = args.Length > 0 ? args[0] : "IX12";
+Host.Root = args.Length > 1 ? args[1] : Path.Combine(Host.Root, app);
 
-Host.StartApplication(Assembly.Load((args.Length > 0 ? args[0] : "IX12") + "App"));
+Host.StartApplication(Assembly.Load(app + "App"));
 Host.StartActivity(Host.LauncherActivity());
 
 string input;
