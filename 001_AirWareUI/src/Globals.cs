@@ -270,9 +270,10 @@ namespace AirWare.UI
     public enum AppTheme { Light, Dark };
 
     /// <summary>
-    /// Invalid comes first, so an unset value reads as Invalid.
+    /// Invalid comes first, so an unset value reads as Invalid. ON and OFF (the IX20 service's
+    /// names) are Enabled and Disabled; Pending is a radio the IX12 service turns back on.
     /// </summary>
-    public enum HibernateRfState { Invalid, Enabled, Disabled };
+    public enum HibernateRfState { Invalid, Enabled, Disabled, ON = Enabled, OFF = Disabled, Pending };
 
     /// <summary>
     /// Capability set for the connected product. Screens query these flags and limits to decide
