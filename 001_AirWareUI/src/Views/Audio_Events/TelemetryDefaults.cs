@@ -382,8 +382,8 @@ namespace AirWare.UI.Views.Audio_Events
             AddMapEntry(TeleAttributes.Battery2_volts, "$BATTERY_2_volts", "Batt 2 Voltage");
 
             // Battery 1-2
-            AddMapEntry(TeleAttributes.Battery1_volts, "$BATTERY_1_voltsPerCell", "Battery 1 Startup Voltage");
-            AddMapEntry(TeleAttributes.Battery2_volts, "$BATTERY_2_voltsPerCell", "Battery 2 Startup Voltage");
+            AddMapEntryMacro(TeleAttributes.Battery1_volts, "$BATTERY_1_voltsPerCell");
+            AddMapEntryMacro(TeleAttributes.Battery2_volts, "$BATTERY_2_voltsPerCell");
 
             // Battery 1-2 percent
             AddMapEntry(TeleAttributes.Battery1_percent, "$BATTERY_1_percent", "Batt 1 Percent");
@@ -410,8 +410,8 @@ namespace AirWare.UI.Views.Audio_Events
             AddMapEntry(TeleAttributes.RxBattery2_volts, "$RXBATTERY_2_volts", "RX Batt 2 Voltage");
 
             // Receiver battery 1-2
-            AddMapEntry(TeleAttributes.RxBattery1_volts, "$RXBATTERY_1_voltsPerCell", "RX Battery 1 Startup Voltage");
-            AddMapEntry(TeleAttributes.RxBattery2_volts, "$RXBATTERY_2_voltsPerCell", "RX Battery 2 Startup Voltage");
+            AddMapEntryMacro(TeleAttributes.RxBattery1_volts, "$RXBATTERY_1_voltsPerCell");
+            AddMapEntryMacro(TeleAttributes.RxBattery2_volts, "$RXBATTERY_2_voltsPerCell");
 
             // Receiver battery 1-2 percent
             AddMapEntry(TeleAttributes.RxBattery1_percent, "$RXBATTERY_1_percent", "RX Batt 1 Percent");
