@@ -72,8 +72,11 @@ namespace AirWare.UI.Controls
 		/// </summary>
 		/// <param name="context"></param>
 		/// <param name="attrs"></param>
-		public TrimMonitorControl(Context context, IAttributeSet attrs) : this (context)
+		public TrimMonitorControl(Context context, IAttributeSet attrs) : base (context, attrs)
 		{
+			InitializeFlightModeObservable();
+			InitializeTrimEventObservable();
+			InitializeViews(context);
 		}
 
 		/// <summary>
