@@ -2,9 +2,10 @@
  * Stand-in for the channel processor (CP) device behind libsg3air (IX12) and libsg3v2air (IX20,
  * built with -DSG3V2): the exports the P/Invoke wrappers LibSg3Protocol and LibSg3v2Protocol
  * declare. There is no wire: the device is a field store that answers a read with what was last
- * written (zero-filled otherwise), the model image fields, bind, RF, processing state and
- * firmware commands, and a thread that sends runtime data while monitoring is on, telemetry while
- * RF is on, and a receiver's reply to each forward programming message.
+ * written (zero-filled otherwise), runs the firmware its app bundles, holds the model image fields,
+ * bind, RF, processing state and firmware commands, and has a thread that sends runtime data while
+ * monitoring is on, telemetry while RF is on, and a receiver's reply to each forward programming
+ * message.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -241,9 +242,14 @@ static void *device_main(void *unused)
 
 static int start(event_cb events, event_cb telemetry)
 {
+    uint8_t version[] = FW_VERSION;
     on_event = events;
     on_telemetry = telemetry;
     initialized = 1;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < 3; i++)
+        put(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR + i), &version[i], 1);
+    pthread_mutex_unlock(&lock);
     if (!running) {
         running = 1;
         pthread_create(&device, NULL, device_main, NULL);

@@ -12,6 +12,7 @@
 #define SG3_OPERATION_FAILED        (-9)
 
 /* IXInterface.Constants.GroupId (005) */
+#define GROUP_IDENTIFICATION        0xD0
 #define GROUP_STATUS_INFO           0xD1
 #define GROUP_CP_UTILITY            0xD5
 #define GROUP_2CPU_GENERAL          0x99
@@ -19,6 +20,7 @@
 
 /* IXInterface.Constants.SubGroupId (005); CpPullSubGroupId (005) and CPGROUPSFG (004) take the
  * same values for the model image fields */
+#define SUB_IDENT_FW_MAJOR          0x04    /* then minor 0x05, build 0x06 */
 #define SUB_STAT_BIND_STATUS        0x01
 #define SUB_STAT_BIND_TYPE          0x02
 #define SUB_STAT_RUNTIME_MONITOR    0x0B
@@ -67,6 +69,14 @@
 #endif
 #define LEGACY_CP_SIZE              7296
 #define LEGACY_TRIM_SIZE            200
+
+/* The firmware the device runs: that of the SPMTX.sax each app bundles (IX12CpUpdater in
+ * IX12App.cs, IX20CpUpdater) */
+#ifdef SG3V2
+#define FW_VERSION                  { 3, 2, 26 }
+#else
+#define FW_VERSION                  { 2, 0, 92 }
+#endif
 
 /* AirRuntimeDataArgs and AirG3RuntimeDataArgs (008, packed): channel values, outputs, switch
  * positions, trim positions, custom output. IX12 takes the G3 event (pulses on the 2048 scale,
