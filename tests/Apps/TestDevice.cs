@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.Apps
+{
+    /// <summary>
+    /// A new device for an app test: a folder of its own for the app's storage, on which the host
+    /// runner (stubs/AndroidHost, the README's start command) starts the app in a process of its
+    /// own as Android does (its Application, the launcher, the comms service over the CP stand-in)
+    /// and takes the runner's commands: screen, click ID, text ID VALUE, item ID POS, back, ...
+    /// The app keeps its state in statics and initialises the CP link once a process, so each
+    /// start takes a process, as on the device.
+    /// </summary>
+    public sealed class TestDevice
+    {
+        /// <summary>What the user does on a new device: the overlay permission's three pages.</summary>
+        public static readonly string[] GiveOverlayPermission = { "click NextButton", "click NextButton", "click NextButton" };
+
+        public string App { get; }
+        public string Folder { get; }
+
+        public TestDevice(string app)
+        {
+            App = app;
+            Folder = Directory.CreateTempSubdirectory("airware-" + app).FullName;
+        }
+
+        /// <summary>A path in the app's private files (data/files).</summary>
+        public string Files(params string[] path) => Path.Combine(new[] { Folder, "data", "files" }.Concat(path).ToArray());
+
+        /// <summary>
+        /// Starts the app, runs the commands, quits, and returns what the runner printed (each
+        /// screen command prints the top activity and its view tree). Fails unless the app ends
+        /// well: exit code 0 and no exception.
+        /// </summary>
+        public string Run(params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", App, Folder })
+            {
+                WorkingDirectory = AppContext.BaseDirectory,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            using var process = Process.Start(start);
+            process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.Equal(0, process.ExitCode);
+            Assert.DoesNotContain("Exception", output);
+            return output;
+        }
+    }
+}
