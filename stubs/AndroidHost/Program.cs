@@ -3,19 +3,21 @@
 // the user's input as commands on stdin, one a line, and prints the screen as a view tree and
 // each toast, dialog and activity change.
 // usage: AndroidHost IX12|IX20 [device folder, by default android-standin/<app> in the temp folder]
+//        [broadcast action that starts the app's process instead of the launcher, e.g. BOOT_COMPLETED]
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using AndroidStandIn;
 
-string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:" };
+string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:" };
 Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
 string app = args.Length > 0 ? args[0] : "IX12";
 Host.Root = args.Length > 1 ? args[1] : Path.Combine(Host.Root, app);
 
 Host.StartApplication(Assembly.Load(app + "App"));
-Host.StartActivity(Host.LauncherActivity());
+if (args.Length > 2) Host.Broadcast(new Android.Content.Intent(args[2]));
+else Host.StartActivity(Host.LauncherActivity());
 
 string input;
 while ((input = Console.ReadLine()) != null)
@@ -35,6 +37,9 @@ while ((input = Console.ReadLine()) != null)
         case "tab": Host.Tab(id, int.Parse(value)); break;
         case "menu": Host.Menu(id); break;
         case "back": Host.Back(); break;
+        case "broadcast": Host.Broadcast(new Android.Content.Intent(id)); break;
+        case "stopservice": Android.App.Application.Context.StopService(new Android.Content.Intent { Component = new Android.Content.ComponentName(null, id) }); Host.RunUntilIdle(); break;
+        case "pick": Host.Pick(id); break;
         case "wait": Host.Wait(int.Parse(id)); break;
         case "quit": Environment.Exit(0); break;
         default: Console.WriteLine("unknown command: " + input); break;

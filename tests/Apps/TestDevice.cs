@@ -21,6 +21,8 @@ namespace Tests.Apps
 
         public string App { get; }
         public string Folder { get; }
+        /// <summary>The broadcast that starts the app's process instead of the launcher (e.g. BOOT_COMPLETED), if any.</summary>
+        public string StartedBy { get; set; }
 
         public TestDevice(string app)
         {
@@ -38,7 +40,7 @@ namespace Tests.Apps
         /// </summary>
         public string Run(params string[] commands)
         {
-            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", App, Folder })
+            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", App, Folder, StartedBy }.Where(a => a != null))
             {
                 WorkingDirectory = AppContext.BaseDirectory,
                 RedirectStandardInput = true,
