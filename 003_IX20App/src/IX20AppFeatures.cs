@@ -1,5 +1,6 @@
 using ModelLib;
 using System.Collections.Generic;
+using System.Linq;
 using IXInterface.Constants;
 using AirWare.UI;
 using Shared;
@@ -71,9 +72,9 @@ namespace IX20App
 
 
 		/// <summary>
-		/// Null until assigned.
+		/// The inputs the screens may offer: every device id (each screen lists its own).
 		/// </summary>
-		public DEVID[] AvailableInputs { get; set; }
+		public DEVID[] AvailableInputs { get; set; } = System.Enum.GetValues<DEVID>().Distinct().ToArray();
 
         private Dictionary<MenuActivityID, int> _pageNumMap;
         

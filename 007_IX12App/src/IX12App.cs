@@ -970,11 +970,14 @@ namespace IX12App
             set;
         }
 
+        /// <summary>
+        /// The inputs the screens may offer: every device id (each screen lists its own).
+        /// </summary>
         public IXInterface.Constants.DEVID[] AvailableInputs
         {
             get;
             set;
-        }
+        } = System.Enum.GetValues<IXInterface.Constants.DEVID>().Distinct().ToArray();
 
         private Dictionary<MenuActivityID, int> _pageNumMap;
 

@@ -138,11 +138,12 @@ namespace AirWare.UI.Util
 		};
 
         /// <summary>
-        /// An id counts as valid only if it has an entry in the name table.
+        /// An id counts as valid if it has an entry in the name table or is an input device
+        /// (InputDeviceId), which is named after its device.
         /// </summary>
         public static bool IsValidSwitch(DEVID id)
         {
-            return _fullNames.ContainsKey(id);
+            return _fullNames.ContainsKey(id) || Enum.IsDefined(typeof(InputDeviceId), (int)id);
         }
 
         public static string GetFullName(Resources resources, DEVID id)
@@ -165,12 +166,11 @@ namespace AirWare.UI.Util
 				return resources.GetString(Resource.String.MotorOut);
 			}
 			// On the touch-switch screen a touch id is shown under the name of the regular switch
-			// it maps to. The mapped id must have a table entry, or the indexer throws
-			// KeyNotFoundException.
+			// it maps to.
 			if (screenName == ScreenName.TouchSwitch && id >= DEVID.DEVID_TOUCH_SWITCH_A && id <= DEVID.DEVID_TOUCH_LAST)
 			{
 				DEVID regularId = SwitchSelectorData.MapTouchIdToRegularId(id);
-				return resources.GetString(_fullNames[regularId]);
+				return GetFullName(resources, regularId);
 			}
 
 			// Handle sequencer step names
@@ -303,7 +303,13 @@ namespace AirWare.UI.Util
 			{
 				return resources.GetString(_fullNames[id]);
 			}
-			// Ids with no table entry get a generic fallback string instead of throwing.
+			// An input device with no table entry is named after its device (switches, sticks,
+			// knobs, sliders, trims, sequencers, flight mode, always on).
+			if (Enum.IsDefined(typeof(InputDeviceId), (int)id))
+			{
+				return Utils.GetEnumName(typeof(InputDeviceId), (int)id);
+			}
+			// Other ids with no table entry get a generic fallback string instead of throwing.
 			return resources.GetString(Resource.String.AirWare_31001_85755);
 		}
 	}
