@@ -134,16 +134,11 @@ namespace Shared
         /// <summary>
         /// Names the rest of the program uses, numbered on from the members above.
         /// </summary>
-        Aileron2 = 11,
-        Announniaca,
+        Announniaca = 11,
         AutoFlaps,
         Biwing,
         Canard,
-        Conventional,
-        ConventionalFlap,
         Delta,
-        DELTA_2_AIL,
-        Dual,
         DualAileron,
         Dualaileron,
         DualAilerons,
@@ -156,32 +151,16 @@ namespace Shared
         DualFlaperonsFlap,
         DualFlaperonsFlapAileron,
         DualFlaperonsFlaps,
-        DualSplit,
-        DualSplitFlap,
-        DualSplitFlapHelper,
-        Flap2ail1,
-        Flap2Ail2,
-        Flap3ail1,
-        Flap3Ail2,
         Flap4ail1,
-        Flaperon2,
         Flyingwing,
         Four_Aileron,
         FourAileron,
         FourAileron_Flaps,
-        ModelSailPlane2,
         OneAileronOneFlap,
         OneAileronTwoFlaps,
-        Quad,
         Quadailerons,
-        QuadAilerons,
         QuadaileronsNoElevFlaps,
-        QuadFlap,
-        QuadFlaps,
-        QuadFlapsHelper,
-        SailPlaneFourPlusAil,
         SailPlaneSixPlusAil,
-        SailPlaneTwoPlusAil,
         SelectableFlaps,
         SixAileronOneFlap,
         STANDARD_DELTA_W_ELEVON,
@@ -199,6 +178,36 @@ namespace Shared
         WING_A1_EXT_2AIL_4FLAP,
         WING_A1_EXT_4AIL_4FLAP,
         WingType_4Servo,
-        WingType_6Servo
+        WingType_6Servo,
+
+        /// <summary>
+        /// The same wing types under the names of the channel name tables, in the order above.
+        /// </summary>
+        Conventional = Normal,
+        ConventionalFlap = DualAil,
+        Dual = Flaperon,
+        DualSplit = OneAilOneFlap,
+        DualSplitFlap = OneAilTwoFlap,
+        DualSplitFlapHelper = TwoAilOneFlap,
+        Quad = TwoAilTwoFlap,
+        QuadFlap = Elevon,
+        QuadFlaps = ElevonB,
+        QuadAilerons = FourAil,
+        QuadFlapsHelper = SixAil,
+
+        /// <summary>
+        /// The same wing types under the names of the dashboard menu's checks: two or more ailerons
+        /// (differential), flaps (flap system), or both.
+        /// </summary>
+        Aileron2 = DualAil,
+        DELTA_2_AIL = Elevon,
+        ModelSailPlane2 = ElevonB,
+        Flaperon2 = Flaperon,
+        Flap2Ail2 = TwoAilOneFlap,
+        Flap3Ail2 = TwoAilTwoFlap,
+        SailPlaneTwoPlusAil = FourAil,
+        SailPlaneFourPlusAil = SixAil,
+        Flap2ail1 = OneAilOneFlap,
+        Flap3ail1 = OneAilTwoFlap
     }
 }

@@ -18,11 +18,15 @@ namespace Shared
         /// <summary>
         /// Names the rest of the program uses, numbered on from the members above.
         /// </summary>
-        Conventional = 4,
-        TwoElevator,
-        TwoServo,
-        TwoServoRh,
-        Unset
+        TwoElevator = 4,
+        Unset,
+
+        /// <summary>
+        /// The same tail types under the names of the channel name tables.
+        /// </summary>
+        Conventional = Normal,
+        TwoServo = VTailB,
+        TwoServoRh = DualEle
     }
 
     /// <summary>
@@ -55,24 +59,15 @@ namespace Shared
         Camber_4Ail = 8,
         Camber_Flaperon,
         Camber_Tiperon,
-        Conventional,
-        Dual,
         DualFlapAilMix,
         DualFlapDual,
         DualFlapFourAileron,
-        DualSplit,
         FIVE_PLUS_AILRON,
         Flap,
         Flaperon,
         FourAileron,
         HStabWing,
         One_Servo_Aileron,
-        Quad,
-        QuadFlap,
-        SailPlaneEightPlusAil,
-        SailPlaneFourPlusAil,
-        SailPlaneSixPlusAil,
-        SailPlaneTwoPlusAil,
         SEVEN_PLUS_AILRON,
         Seven_Servo_Aileron,
         SIX_PLUS_AILRON,
@@ -85,7 +80,24 @@ namespace Shared
         TwoPlusAileronWithFlaperons,
         TwoPlusFlaperons,
         TwoPlusFlaps,
-        Unset
+        Unset,
+
+        /// <summary>
+        /// The same wing types under the names of the channel name tables, in the order above.
+        /// </summary>
+        Conventional = Servo,
+        Dual = DualAil,
+        DualSplit = TwoAilOneFlap,
+        Quad = TwoAilTwoFlap,
+        QuadFlap = FourAilTwoFlap,
+
+        /// <summary>
+        /// The same wing types under the names of the dashboard menu's check for two or more ailerons.
+        /// </summary>
+        SailPlaneTwoPlusAil = DualAil,
+        SailPlaneFourPlusAil = TwoAilOneFlap,
+        SailPlaneSixPlusAil = TwoAilTwoFlap,
+        SailPlaneEightPlusAil = FourAilTwoFlap
     }
 
     /// <summary>

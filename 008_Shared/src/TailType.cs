@@ -45,19 +45,13 @@ namespace Shared
         CanardDualRudder = 15,
         CanardOneRudder,
         Canardrudder,
-        CentralStabilizer,
-        Conventional,
-        CrossedV_4Srv,
         DualElevator,
         DualElevatorDualRudder,
         DualRudd,
         DualRudderOneElevator,
-        FourServo,
         Fullflyelevator,
         HelirCyclicRhPitch,
-        HelirCyclicRhPitchRud,
         HelirRudCtlrAutorotRhPitch,
-        HelirRudCtrlRhPitch,
         HelirStabcAutorotRhPitch,
         HelirStabcRhPitch,
         INV_VEE,
@@ -68,32 +62,47 @@ namespace Shared
         ONE_V_TAIL_2,
         SafeSailplane,
         Sailplane,
-        Stabilizer_2_Elevon,
         Standard,
         StraightTail,
-        StraightV_4Srv,
         TailerionOne,
         TailerionOneDualRudder,
         TailerionTwo,
         TailerionTwoDualRudder,
-        ThreeServo,
         TstabAileron,
         TstabFlap,
         TstabFlapAileron,
         TwoAil,
         TwoAilLeftRight,
-        TwoServo,
-        TwoServoRh,
-        TwoServoRudVtail,
-        TwoServoVtail,
         VEE,
         Vtail,
-        VTail_2_Elevon,
-        VTail_2_Plus_Rudder_2,
-        VTail_2_Separate_Rudder_2,
         VTailOne,
         VtailRudder,
         VtailRudderElevon,
-        VTailTwo
+        VTailTwo,
+
+        /// <summary>
+        /// The same tail types under the names of the channel name tables (by their servos).
+        /// </summary>
+        Conventional = Normal,
+        CentralStabilizer = VTail,
+        TwoServo = VTailB,
+        TwoServoRh = DualEle,
+        TwoServoRudVtail = DualRud,
+        FourServo = DualRudEle,
+        HelirRudCtrlRhPitch = Taileron,
+        HelirCyclicRhPitchRud = TaileronB,
+        TwoServoVtail = TaileronTwoRud,
+        ThreeServo = TaileronBTwoRud,
+
+        /// <summary>
+        /// The same tail types under the names of the dashboard menu's checks: V-tails (V-tail
+        /// differential) and tailerons (differential).
+        /// </summary>
+        VTail_2_Plus_Rudder_2 = VTail,
+        VTail_2_Separate_Rudder_2 = VTailB,
+        StraightV_4Srv = Taileron,
+        CrossedV_4Srv = TaileronB,
+        VTail_2_Elevon = TaileronTwoRud,
+        Stabilizer_2_Elevon = TaileronBTwoRud
     }
 }
