@@ -1030,18 +1030,19 @@ namespace IXInterface.Constants
     }
 
     /// <summary>
-    /// The trims as audio events and trim click events number them (Shared Trim: Throttle is 1).
+    /// The trims as the audio events' trim reports number them: their trim device ids, which the
+    /// trim report screens look up (150 to 155, the horizontal trims 160 and 161).
     /// </summary>
     public enum TRIMID
     {
-        THROTTLE = 1,
-        AILERON,
-        ELEVATOR,
-        RUDDER,
-        LEFT_THUMB,
-        RIGHT_THUMB,
-        LEFT_UPDOWN,
-        RIGHT_UPDOWN,
+        THROTTLE = DEVID.ID_TRIM_THROTTLE,
+        AILERON = DEVID.ID_TRIM_AILERON,
+        ELEVATOR = DEVID.ID_TRIM_ELEVATOR,
+        RUDDER = DEVID.ID_TRIM_RUDDER,
+        LEFT_THUMB = DEVID.ID_TRIM_LEFT,
+        RIGHT_THUMB = DEVID.ID_TRIM_RIGHT,
+        LEFT_UPDOWN = DEVID.ID_TRIM_LEFT_HOR,
+        RIGHT_UPDOWN = DEVID.ID_TRIM_RIGHT_HOR,
     }
 
     public static class TrimSetupConstants
