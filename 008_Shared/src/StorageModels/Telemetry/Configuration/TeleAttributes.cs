@@ -264,9 +264,6 @@ namespace Shared.StorageModels.Telemetry.Configuration
         a072_Volts000to005 = 187,
         a073_CurrentOrTemperature,
         a074_ImbalanceVoltageOrMah,
-        a117_FramesLost,
-        a118_FramesHolds,
-        a120_SignalStrength,
         AirSpeed,
         AIRSPEED,
         Airspeed_airspeed,
@@ -534,7 +531,6 @@ namespace Shared.StorageModels.Telemetry.Configuration
         RBATTB_AMPS,
         RBATTB_CAPACITY,
         RBATTB_VOLTAGE,
-        ReceiverVolt,
         RPM,
         RPM_ENGINE_START,
         RPM_max,
@@ -732,6 +728,10 @@ namespace Shared.StorageModels.Telemetry.Configuration
         RxPack_CAPACITY_B = RBATTB_CAPACITY,
         Temperature = Temp,
         Voltage1 = PowerBoxVolt1,
-        Voltage2 = PowerBoxVolt2
+        Voltage2 = PowerBoxVolt2,
+        a117_FramesLost = QOS_F,
+        a118_FramesHolds = QOS_H,
+        a120_SignalStrength = SignalStrength,
+        ReceiverVolt = RxVoltage
     };
 }
