@@ -9,21 +9,25 @@ using Shared.ViewModels;
 namespace IX20App
 {
 	/// <summary>
-	/// Feature flags read by the shared UI. Nothing here sets them, so they stay false, 0 or null
-	/// until assigned.
+	/// Feature flags read by the shared UI. Those not set here stay false, 0 or null until
+	/// assigned.
 	/// </summary>
 	public class IX20AppFeatures : IAppFeatures
 	{
 		public byte ProductCode { get; set; }
 		public string ProductURL { get; set; }
-		public int MaxChannelsSupported { get; set; }
-		public int MaxChannelsDisplayed { get; set; }
-		public int NumSequencersDisplayed { get; set; }
-		public int NumPMixesDisplayed { get; set; }
+		/// <summary>
+		/// The channels the app gives the business rules, and the sequencers and programmable mixes
+		/// of its channel processor (IX20ChanProc).
+		/// </summary>
+		public int MaxChannelsSupported { get; set; } = 12;
+		public int MaxChannelsDisplayed { get; set; } = 12;
+		public int NumSequencersDisplayed { get; set; } = 8;
+		public int NumPMixesDisplayed { get; set; } = 24;
 		public int NumCurvablePMixes { get; set; }
 		public bool XPlusSupported { get; set; }
 		public bool PMixCurvePerSwitchSupported { get; set; }
-		public bool OtfSupported { get; set; }
+		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; }
 		public bool HorizontalTrimsSupported { get; set; }
 		public bool MyListSupported { get; set; }

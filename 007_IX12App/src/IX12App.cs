@@ -683,29 +683,33 @@ namespace IX12App
             set;
         }
 
+        /// <summary>
+        /// The channels the app gives the business rules, and the sequencers and programmable mixes
+        /// of its channel processor (IX12ChanProc).
+        /// </summary>
         public int MaxChannelsSupported
         {
             get;
             set;
-        }
+        } = 12;
 
         public int MaxChannelsDisplayed
         {
             get;
             set;
-        }
+        } = 12;
 
         public int NumSequencersDisplayed
         {
             get;
             set;
-        }
+        } = 5;
 
         public int NumPMixesDisplayed
         {
             get;
             set;
-        }
+        } = 24;
 
         public int NumCurvablePMixes
         {
@@ -729,7 +733,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool MultiEngineSupported
         {
