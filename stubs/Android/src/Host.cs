@@ -85,9 +85,18 @@ namespace AndroidStandIn
         /// <summary>The root of what the user sees: the top dialog shown, else the top activity's window.</summary>
         public static View Screen => ShownDialogs.LastOrDefault()?.Window.DecorView ?? Top?.Window.DecorView;
 
-        /// <summary>The view with this id name on the screen (a shown one first).</summary>
+        /// <summary>
+        /// The view with this id name on the screen (a shown one first). A path finds a view inside
+        /// another: "Parent/Child", and a number picks a child by position ("List/2/Child").
+        /// </summary>
         public static View Find(string idName, View root = null)
         {
+            int slash = idName.IndexOf('/');
+            if (slash > 0)
+            {
+                var parent = int.TryParse(idName[..slash], out int n) ? ((root ?? Screen) as ViewGroup)?.GetChildAt(n) : Find(idName[..slash], root);
+                return parent == null ? null : Find(idName[(slash + 1)..], parent);
+            }
             int id = Android.Content.Res.ResourceTable.IdOf("id", idName);
             var all = id == 0 ? new List<View>() : (root ?? Screen)?.Walk().Where(v => v.Id == id).ToList() ?? new List<View>();
             return all.FirstOrDefault(v => v.Shown) ?? all.FirstOrDefault();
