@@ -41,7 +41,7 @@ namespace AirWare.UI.Controls
 
         public Size MinimumSize { get; protected set; }
 
-        public SimpleLabel(Context context, IAttributeSet attrs) : base(context) 
+        public SimpleLabel(Context context, IAttributeSet attrs) : base(context, attrs) 
         {
             // No size is set here. It is left for the layout to decide.
             MinimumSize = null;

@@ -301,31 +301,11 @@ namespace IXInterface.Constants
         LAIL,
         DAIL,
         LAIL1,
-        AILERON,
-        FLAP,
-        THROT,
-        ELEVATOR,
-        LTHRTLREV,
-        UTHRLTRREV,
-        SPOILRSONLY,
-        THRLTAIL,
-        LTAILSONLY,
-        RTAILSONLY,
-        THRRTAIL,
-        AUX5,
+        AUX5 = LAIL1 + 12,
         AUX8 = AUX5 + 3,
-        AUX9,
-        AUX10,
-        AUX11,
-        AUX12,
-        AUX13,
-        AUX14,
-        AUX15,
-        AUX16,
-        RELEV,
+        RELEV = AUX8 + 9,
         LELEV,
-        RUDDER,
-        GVAR1,
+        GVAR1 = LELEV + 2,
         GVAR2,
         GVAR3,
         GVAR4,
@@ -524,5 +504,31 @@ namespace IXInterface.Constants
         /// The first channel's servo index, where loops over the servos start.
         /// </summary>
         ChCh1 = CHNAME_INH,
+
+        /// <summary>
+        /// The default names of channels 1 to 12 in the UI's channel name tables (channel n's
+        /// default name is (ChName)n, as the default models name their servos), and the X-Plus
+        /// channels 13 to 20 (AUX9 to AUX16), which the tables list after them.
+        /// </summary>
+        RUDDER = CHNAME_THR,
+        AILERON = CHNAME_AIL,
+        FLAP = CHNAME_ELE,
+        THROT = CHNAME_RUD,
+        ELEVATOR = CHNAME_GER,
+        LTHRTLREV = CHNAME_AX1,
+        UTHRLTRREV = CHNAME_AX2,
+        SPOILRSONLY = CHNAME_AX3,
+        THRLTAIL = CHNAME_AX4,
+        LTAILSONLY = CHNAME_AX5,
+        RTAILSONLY = CHNAME_AX6,
+        THRRTAIL = CHNAME_AX7,
+        AUX9 = CHNAME_XP1,
+        AUX10,
+        AUX11,
+        AUX12,
+        AUX13,
+        AUX14,
+        AUX15,
+        AUX16
     }
 }
