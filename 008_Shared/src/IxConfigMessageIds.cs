@@ -134,14 +134,7 @@ namespace Shared
         /// <summary>
         /// Names the rest of the program uses, numbered on from the members above.
         /// </summary>
-        Announniaca = 11,
-        AutoFlaps,
-        Biwing,
-        Canard,
-        Delta,
-        DualAileron,
-        Dualaileron,
-        DualAilerons,
+        DualAilerons = 11,
         DualAileronsFlap,
         DualAileronsFlapAileron,
         DualAileronsFlaperon,
@@ -152,22 +145,12 @@ namespace Shared
         DualFlaperonsFlapAileron,
         DualFlaperonsFlaps,
         Flap4ail1,
-        Flyingwing,
         Four_Aileron,
-        FourAileron,
         FourAileron_Flaps,
-        OneAileronOneFlap,
-        OneAileronTwoFlaps,
-        Quadailerons,
-        QuadaileronsNoElevFlaps,
         SailPlaneSixPlusAil,
-        SelectableFlaps,
-        SixAileronOneFlap,
         STANDARD_DELTA_W_ELEVON,
         STANDARD_WING_DELTA,
         Two_Aileron_Flaps,
-        TwoAileronOneFlap,
-        TwoAileronTwoFlaps,
         WING_A1_2AIL_2FLAP,
         WING_A1_2AIL_4FLAP,
         WING_A1_2AIL_4FLAP_CH8,
@@ -208,6 +191,28 @@ namespace Shared
         SailPlaneTwoPlusAil = FourAil,
         SailPlaneFourPlusAil = SixAil,
         Flap2ail1 = OneAilOneFlap,
-        Flap3ail1 = OneAilTwoFlap
+        Flap3ail1 = OneAilTwoFlap,
+
+        /// <summary>
+        /// The same wing types under the names of the wing type picker (in the types' order) and
+        /// of the aircraft type screen's labels (their strings' numbers are the types' own).
+        /// </summary>
+        DualAileron = DualAil,
+        OneAileronOneFlap = OneAilOneFlap,
+        OneAileronTwoFlaps = OneAilTwoFlap,
+        TwoAileronOneFlap = TwoAilOneFlap,
+        TwoAileronTwoFlaps = TwoAilTwoFlap,
+        FourAileron = FourAil,
+        SixAileronOneFlap = SixAil,
+        Delta = DualAil,
+        Biwing = Flaperon,
+        Canard = OneAilOneFlap,
+        Flyingwing = OneAilTwoFlap,
+        Dualaileron = TwoAilOneFlap,
+        Announniaca = TwoAilTwoFlap,
+        SelectableFlaps = Elevon,
+        AutoFlaps = ElevonB,
+        Quadailerons = FourAil,
+        QuadaileronsNoElevFlaps = SixAil
     }
 }

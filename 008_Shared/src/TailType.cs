@@ -42,43 +42,23 @@ namespace Shared
         /// <summary>
         /// Names the rest of the program uses, numbered on from the members above.
         /// </summary>
-        CanardDualRudder = 15,
-        CanardOneRudder,
-        Canardrudder,
-        DualElevator,
-        DualElevatorDualRudder,
-        DualRudd,
-        DualRudderOneElevator,
-        Fullflyelevator,
+        Fullflyelevator = 15,
         HelirCyclicRhPitch,
         HelirRudCtlrAutorotRhPitch,
         HelirStabcAutorotRhPitch,
         HelirStabcRhPitch,
         INV_VEE,
-        Ntail,
         ONE_INV_V_1,
         ONE_INV_V_2,
         ONE_V_TAIL_1,
         ONE_V_TAIL_2,
-        SafeSailplane,
-        Sailplane,
         Standard,
-        StraightTail,
-        TailerionOne,
-        TailerionOneDualRudder,
-        TailerionTwo,
-        TailerionTwoDualRudder,
         TstabAileron,
         TstabFlap,
         TstabFlapAileron,
-        TwoAil,
-        TwoAilLeftRight,
         VEE,
-        Vtail,
-        VTailOne,
         VtailRudder,
         VtailRudderElevon,
-        VTailTwo,
 
         /// <summary>
         /// The same tail types under the names of the channel name tables (by their servos).
@@ -103,6 +83,32 @@ namespace Shared
         StraightV_4Srv = Taileron,
         CrossedV_4Srv = TaileronB,
         VTail_2_Elevon = TaileronTwoRud,
-        Stabilizer_2_Elevon = TaileronBTwoRud
+        Stabilizer_2_Elevon = TaileronBTwoRud,
+
+        /// <summary>
+        /// The same tail types under the names of the tail type picker and of the aircraft type
+        /// screen's labels (a label names the type whose picker entry has its string, or whose
+        /// own string number it bears).
+        /// </summary>
+        VTailOne = VTail,
+        VTailTwo = VTailB,
+        DualElevator = DualEle,
+        DualRudderOneElevator = DualRud,
+        DualElevatorDualRudder = DualRudEle,
+        CanardOneRudder = EleCanard1R,
+        CanardDualRudder = EleCanard2R,
+        TailerionOne = Taileron,
+        TailerionTwo = TaileronB,
+        TailerionOneDualRudder = TaileronTwoRud,
+        TailerionTwoDualRudder = TaileronBTwoRud,
+        StraightTail = Normal,
+        Vtail = VTail,
+        Ntail = VTailB,
+        Canardrudder = DualEle,
+        Sailplane = DualRudEle,
+        TwoAil = EleCanard1R,
+        TwoAilLeftRight = EleCanard2R,
+        DualRudd = EleNormal,
+        SafeSailplane = DualRud
     }
 }

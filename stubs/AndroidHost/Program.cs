@@ -29,6 +29,7 @@ while ((input = Console.ReadLine()) != null)
         case null: break;
         case "screen": Console.Write("screen: " + Host.Top?.GetType().FullName + "\n" + Host.Dump()); break;
         case "click": Host.Click(id); break;
+        case "clickin": { Android.Views.View v = null; foreach (var n in id.Split('/')) v = Host.Find(n, v); v?.PerformClick(); Host.RunUntilIdle(); break; }
         case "longclick": Host.LongClick(id); break;
         case "text": Host.Text(id, value ?? ""); break;
         case "check": Host.Check(id, value != "off"); break;

@@ -655,23 +655,28 @@ namespace IXInterface.Constants
         DevId205,
 
         /// <summary>
-        /// Names the UI uses, numbered from 206, above CM_NO_CHANNEL.
+        /// The UI's names of the v-sources of servos A to N, the default v-source of each channel
+        /// and its position in the channel name tables (0 to 13).
         /// </summary>
-        SVA = 206,
-        SVB,
-        SVC,
-        SVD,
-        SVE,
-        SVF,
-        SVG,
-        SVH,
-        SVI,
-        SVJ,
-        SVK,
-        SVL,
-        SVM,
-        SVN,
-        VRSEQA,
+        SVA = 0,
+        SVB = 1,
+        SVC = 2,
+        SVD = 3,
+        SVE = 4,
+        SVF = 5,
+        SVG = 6,
+        SVH = 7,
+        SVI = 8,
+        SVJ = 9,
+        SVK = 10,
+        SVL = 11,
+        SVM = 12,
+        SVN = 13,
+
+        /// <summary>
+        /// Names the UI uses, numbered from 220, above CM_NO_CHANNEL.
+        /// </summary>
+        VRSEQA = 220,
         VRSEQB,
         VRSEQC,
         VRSEQD,

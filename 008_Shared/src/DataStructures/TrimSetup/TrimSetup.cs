@@ -45,15 +45,16 @@ namespace Shared.DataStructures.TrimSetup
         RightTrimDigital= 0xA,
 
         /// <summary>
-        /// Names the rest of the program uses, numbered on from the members above.
+        /// The trim setup screen's names, the values its mode and type choices hold (1 to 7);
+        /// None is a trim of none of them.
         /// </summary>
-        AnalogAuxPit = 11,
-        AnalogAuxRud,
-        AnalogAuxThr,
-        Flight,
-        None,
-        Normal,
-        NumPosDown,
-        NumPosUp
+        None = Undefined,
+        Normal = Common,
+        Flight = FlightMode,
+        NumPosUp = TwoPosition,
+        NumPosDown = ThreePosition,
+        AnalogAuxThr = RightKnob,
+        AnalogAuxPit = LeftLever,
+        AnalogAuxRud = RightLever
     }
 }
