@@ -2,10 +2,11 @@
  * Stand-in for the channel processor (CP) device behind libsg3air (IX12) and libsg3v2air (IX20,
  * built with -DSG3V2): the exports the P/Invoke wrappers LibSg3Protocol and LibSg3v2Protocol
  * declare. There is no wire: the device is a field store that answers a read with what was last
- * written (zero-filled otherwise), runs the firmware its app bundles, holds the model image fields,
- * bind, RF, processing state and firmware commands, and has a thread that sends runtime data while
- * monitoring is on, telemetry while RF is on, and a receiver's reply to each forward programming
- * message.
+ * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
+ * SG3_FIRMWARE names, until it is updated), holds the model image fields, bind, RF, processing
+ * state and firmware commands, and has a thread that sends runtime data while monitoring is on,
+ * telemetry while RF is on (link quality, and the packets of the sensors on the model that
+ * SG3_TELEMETRY holds), and a receiver's reply to each forward programming message.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -27,6 +28,7 @@ typedef void (*export_cb)(float progress, int err, char *data, int length);
 #define BIND_TICKS 10
 #define MONITOR_HOLD_S 2.0  /* the app renews the monitor field every second */
 #define FWD_QUEUE 8
+#define SENSORS 4
 
 struct field { uint32_t id; uint32_t length; struct field *next; uint8_t data[]; };
 
@@ -49,6 +51,10 @@ static int initialized, fw_mode, bind_ticks;
 static double monitor_until;
 static uint8_t fwd_replies[FWD_QUEUE][PACKET_LENGTH];
 static unsigned fwd_head, fwd_tail;
+static uint8_t sensors[SENSORS * PACKET_LENGTH];
+static int sensor_count;
+static uint8_t firmware[3] = FW_VERSION;
+static int firmware_known;
 
 static double now(void)
 {
@@ -235,21 +241,54 @@ static void *device_main(void *unused)
             packet[1] = NO_SECONDARY_ID;
             packet[14] = packet[15] = 0xFF;
             on_telemetry(PACKET_QOS, packet);
+            for (int i = 0; i < sensor_count; i++) {
+                memcpy(packet, sensors + i * PACKET_LENGTH, PACKET_LENGTH);
+                on_telemetry(packet[0], packet);
+            }
         }
     }
     return unused;
 }
 
+/*
+ * The sensors on the model: SG3_TELEMETRY holds the packets they send (hex, 16 bytes each, commas
+ * and spaces between them skipped), sent after the link quality packet.
+ */
+static void read_sensors(void)
+{
+    const char *hex = getenv("SG3_TELEMETRY");
+    unsigned value, length = 0;
+    for (; hex && *hex && length < sizeof sensors; hex++) {
+        if (*hex == ',' || *hex == ' ')
+            continue;
+        if (sscanf(hex++, "%2x", &value) != 1)
+            break;
+        sensors[length++] = value;
+    }
+    sensor_count = length / PACKET_LENGTH;
+}
+
+/* The firmware version in the identification fields (major, minor, build). */
+static void report_firmware(void)
+{
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < 3; i++)
+        put(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR + i), &firmware[i], 1);
+    pthread_mutex_unlock(&lock);
+}
+
 static int start(event_cb events, event_cb telemetry)
 {
-    uint8_t version[] = FW_VERSION;
+    const char *older = getenv("SG3_FIRMWARE");
     on_event = events;
     on_telemetry = telemetry;
     initialized = 1;
-    pthread_mutex_lock(&lock);
-    for (int i = 0; i < 3; i++)
-        put(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR + i), &version[i], 1);
-    pthread_mutex_unlock(&lock);
+    read_sensors();
+    /* a device that still runs an older firmware ("major.minor.build") until it is updated */
+    if (!firmware_known && older)
+        sscanf(older, "%hhu.%hhu.%hhu", &firmware[0], &firmware[1], &firmware[2]);
+    firmware_known = 1;
+    report_firmware();
     if (!running) {
         running = 1;
         pthread_create(&device, NULL, device_main, NULL);
@@ -364,13 +403,16 @@ int checkForBootloader(void)
     return fw_mode == FW_MODE_BOOTLOADER ? SG3_SUCCESS : SG3_OPERATION_FAILED;
 }
 
-/* The new firmware is taken in ten steps, then runs. */
+/* The new firmware (the one the app bundles) is taken in ten steps, then runs. */
 int updateUsingSaxFile(const uint8_t *fileContents, uint32_t fileSize, update_cb progressCallback)
 {
+    uint8_t bundled[] = FW_VERSION;
     for (int step = 1; step <= 10; step++)
         if (progressCallback)
             progressCallback(step / 10.0f);
     fw_mode = FW_MODE_APPLICATION;
+    memcpy(firmware, bundled, sizeof firmware);
+    report_firmware();
     return SG3_SUCCESS;
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -30,13 +31,22 @@ namespace Tests.Apps
             Folder = Directory.CreateTempSubdirectory("airware-" + app).FullName;
         }
 
+        /// <summary>
+        /// What the CP stand-in is told of the hardware (stubs/cp/sg3air.c), e.g. SG3_FIRMWARE (an
+        /// older firmware it runs) or SG3_TELEMETRY (the packets of the sensors on the model).
+        /// </summary>
+        public Dictionary<string, string> Hardware { get; } = new Dictionary<string, string>();
+
         /// <summary>A path in the app's private files (data/files).</summary>
         public string Files(params string[] path) => Path.Combine(new[] { Folder, "data", "files" }.Concat(path).ToArray());
+
+        /// <summary>How long one run may take before the app counts as hung.</summary>
+        public static readonly TimeSpan Timeout = TimeSpan.FromMinutes(2);
 
         /// <summary>
         /// Starts the app, runs the commands, quits, and returns what the runner printed (each
         /// screen command prints the top activity and its view tree). Fails unless the app ends
-        /// well: exit code 0 and no exception.
+        /// well within the timeout: exit code 0 and no exception.
         /// </summary>
         public string Run(params string[] commands)
         {
@@ -46,13 +56,18 @@ namespace Tests.Apps
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
             };
+            foreach (var setting in Hardware)
+                start.Environment[setting.Key] = setting.Value;
             using var process = Process.Start(start);
             process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
-            var output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
+            var output = process.StandardOutput.ReadToEndAsync();
+            bool ended = process.WaitForExit(Timeout);
+            if (!ended)
+                process.Kill(true);
+            Assert.True(ended, "the app hung: " + string.Join(", ", commands));
             Assert.Equal(0, process.ExitCode);
-            Assert.DoesNotContain("Exception", output);
-            return output;
+            Assert.DoesNotContain("Exception", output.Result);
+            return output.Result;
         }
     }
 }
