@@ -428,7 +428,7 @@ namespace AndroidX.ViewPager.Widget
         public abstract int Count { get; }
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
         public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
-        public void NotifyDataSetChanged() { foreach (var p in Pagers.ToList()) p.Populate(); }
+        public void NotifyDataSetChanged() { foreach (var p in Pagers.ToList()) { p.Populate(); p.DataSetChanged?.Invoke(); } }
 
         internal abstract object Page(ViewPager pager, int position);
         internal virtual void Primary(object page, bool primary) { }
@@ -450,6 +450,8 @@ namespace AndroidX.ViewPager.Widget
 
         public int OffscreenPageLimit { get; set; } = 1;
         public event EventHandler<PageSelectedEventArgs> PageSelected;
+        /// <summary>Raised when the adapter tells of new pages (a TabLayout set up with this pager takes its tabs anew).</summary>
+        internal Action DataSetChanged;
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
 
         public PagerAdapter Adapter
@@ -625,10 +627,18 @@ namespace Google.Android.Material.Tabs
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager)
         {
             _pager = viewPager;
-            RemoveAllTabs();
-            var adapter = viewPager.Adapter;
-            for (int i = 0; adapter != null && i < adapter.Count; i++) AddTab(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()));
+            TabsFromPager();
+            viewPager.DataSetChanged += TabsFromPager;
             viewPager.PageSelected += (s, e) => { if (GetTabAt(e.Position) is Tab t && t != _selected) Select(t); };
+        }
+
+        /// <summary>A tab for each page of the pager's adapter; the pager's page is the selected one.</summary>
+        void TabsFromPager()
+        {
+            RemoveAllTabs();
+            var adapter = _pager.Adapter;
+            for (int i = 0; adapter != null && i < adapter.Count; i++) _tabs.Add(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()));
+            if (GetTabAt(_pager.CurrentItem) is Tab tab) Select(tab);
         }
 
         internal void Select(Tab tab)
