@@ -26,6 +26,10 @@ namespace AirWare.UI.Util
         /// a reference keeps the old object and must re-read the property after a reset.
         /// </summary>
         public Turbine oTurbine { get; set; }
+        /// <summary>
+        /// The Alpha-6 and gyroscope readings, which the Alpha-6 and gyroscope pages share.
+        /// </summary>
+        public Alpha6Gyro oAlpha6Gyro { get; set; } = new Alpha6Gyro();
         public GPSPacket oGPSHome { get; set; }
         public GPS Last_GPS { get; set; }
         public GPS Current_GPS { get; set; }
@@ -362,6 +366,7 @@ namespace AirWare.UI.Util
             _baseAltitude_ft = 0;
             oTurbine = new Turbine();
             oTurbine.UnitSystem = Unit_System;
+            oAlpha6Gyro = new Alpha6Gyro();
             ResetRxPack();
             oBattery = new Battery[2];
             IsSmartBatt = false;
@@ -448,8 +453,8 @@ namespace AirWare.UI.Util
         /// Takes each packet the collection receives. It keeps what the readings are computed
         /// from (RPM periods, QoS and vario samples, the RPM sensor's volts, temperature and dBm,
         /// altitude, speed and current, the smart batteries) and tells the listeners of that
-        /// sensor, with the packet as sender; the RPM, altitude/speed/current and battery
-        /// listeners get the combined readings.
+        /// sensor, with the packet as sender; the RPM, altitude/speed/current, battery, turbine
+        /// (both packets) and Alpha-6/gyroscope listeners get the combined readings.
         /// </summary>
         private void TelemetryHandler_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -507,7 +512,7 @@ namespace AirWare.UI.Util
                     break;
                 case GPSPacket gps:
                     AddSample(oGPSAltitudePacket, gps.altitude_Metric, ALTI_SAMPLE_KOUNT);
-                    OnGpsPropertyChanged(gps);
+                    ProcessGps(gps);
                     break;
                 case SmartBatteryPacket battery:
                     ProcessSmartBattery(battery);
@@ -545,6 +550,40 @@ namespace AirWare.UI.Util
                     break;
                 case VtxPacket vtx:
                     OnVtxPropertyChanged(vtx);
+                    break;
+                case JetcatPacket jetcat:
+                    oTurbine.Status = jetcat.Status;
+                    oTurbine.Status_Str = jetcat.Status.ToString();
+                    oTurbine.Throttle = jetcat.Throttle;
+                    oTurbine.PackVoltage = jetcat.PackVoltage;
+                    oTurbine.PumpVoltage = jetcat.PumpVoltage;
+                    oTurbine.RPM = jetcat.RPM;
+                    oTurbine.EGT = us ? jetcat.EGT_US : jetcat.EGT_Metric;
+                    oTurbine.offCondition = jetcat.offCondition;
+                    oTurbine.offCondition_Str = jetcat.offCondition.ToString();
+                    oTurbine.Pkt1Found = true;
+                    OnTurbinePropertyChanged(oTurbine);
+                    break;
+                case Jetcat2Packet jetcat2:
+                    oTurbine.FuelFlowRateMLMin = jetcat2.FuelFlowRateMLMin;
+                    oTurbine.RestFuelVolumeInTankML = jetcat2.RestFuelVolumeInTankML;
+                    oTurbine.Pkt2Found = true;
+                    OnTurbinePropertyChanged(oTurbine);
+                    break;
+                case Alpha6Packet alpha6:
+                    var a6 = oAlpha6Gyro;
+                    (a6.volts, a6.state_FM, a6.gainRoll, a6.gainPitch, a6.gainYaw) = (alpha6.volts, alpha6.state_FM, alpha6.gainRoll, alpha6.gainPitch, alpha6.gainYaw);
+                    (a6.attRoll, a6.attPitch, a6.attYaw) = (alpha6.attRoll, alpha6.attPitch, alpha6.attYaw);
+                    (a6.headingHoldRoll, a6.headingHoldPitch, a6.headingHoldYaw) = (alpha6.headingHoldRoll, alpha6.headingHoldPitch, alpha6.headingHoldYaw);
+                    a6.Alpha6Found = true;
+                    OnAlpha6PropertyChanged(a6);
+                    break;
+                case GyroPacket gyro:
+                    var g6 = oAlpha6Gyro;
+                    (g6.gyroX, g6.gyroY, g6.gyroZ) = (gyro.gyroX, gyro.gyroY, gyro.gyroZ);
+                    (g6.maxGyroX, g6.maxGyroY, g6.maxGyroZ) = (gyro.maxGyroX, gyro.maxGyroY, gyro.maxGyroZ);
+                    g6.GyroFound = true;
+                    OnGyroPropertyChanged(g6);
                     break;
                 case UserDefined1Packet user1:
                     OnUserDefined1PropertyChanged(user1);
@@ -699,6 +738,36 @@ namespace AirWare.UI.Util
                     OnRpmPropertyChanged(oRpmVoltsTemp);
                     break;
             }
+        }
+
+        /// <summary>
+        /// A fix (location and status) becomes the current GPS reading the GPS page shows: the
+        /// first fix is home, distance and bearing are measured from it, and the lowest and
+        /// highest speed, altitude, heading and distance are kept in both unit systems.
+        /// </summary>
+        private void ProcessGps(GPSPacket pkt)
+        {
+            oGPSHome ??= pkt;
+            var gps = Current_GPS;
+            (gps.latitude, gps.longitude, gps.course, gps.HDOP, gps.GPSflags) = (pkt.latitude, pkt.longitude, pkt.course, pkt.HDOP, pkt.GPSflags);
+            (gps.speed, gps.speed_Metric, gps.speed_US) = (pkt.speed, pkt.speed_Metric, pkt.speed_US);
+            (gps.UTC, gps.UTC_OFFSET, gps.numSats) = (pkt.UTC, pkt.UTC.AddMinutes(UTC_Offset_Minutes), pkt.numSats);
+            (gps.altitude_Metric, gps.altitude_US) = (pkt.altitude_Metric, pkt.altitude_US);
+            (gps.altitude_Absolute_Metric, gps.altitude_Absolute_US) = (pkt.altitude_Metric, pkt.altitude_US);
+            gps.distance_Metric = UnitConversion.haversine_distance_inmeters(oGPSHome.latitude, oGPSHome.longitude, pkt.latitude, pkt.longitude);
+            gps.distance_US = UnitConversion.MeterToFeets(gps.distance_Metric);
+            gps.bearing = UnitConversion.gps_bearing(oGPSHome.latitude, oGPSHome.longitude, pkt.latitude, pkt.longitude);
+            gps.IsValid = true;
+
+            (gps.Min_Speed_Metric, gps.Max_Speed_Metric) = Fold(gps.Min_Speed_Metric, gps.Max_Speed_Metric, gps.speed_Metric);
+            (gps.Min_Speed_US, gps.Max_Speed_US) = Fold(gps.Min_Speed_US, gps.Max_Speed_US, gps.speed_US);
+            (gps.Min_Altitude_Metric, gps.Max_Altitude_Metric) = Fold(gps.Min_Altitude_Metric, gps.Max_Altitude_Metric, gps.altitude_Metric);
+            (gps.Min_Altitude_US, gps.Max_Altitude_US) = Fold(gps.Min_Altitude_US, gps.Max_Altitude_US, gps.altitude_US);
+            (gps.Min_Heading, gps.Max_Heading) = Fold(gps.Min_Heading, gps.Max_Heading, gps.course);
+            (gps.Min_Distance_Metric, gps.Max_Distance_Metric) = Fold(gps.Min_Distance_Metric, gps.Max_Distance_Metric, gps.distance_Metric);
+            (gps.Min_Distance_US, gps.Max_Distance_US) = Fold(gps.Min_Distance_US, gps.Max_Distance_US, gps.distance_US);
+            gps.Found_Speed = gps.Found_Altitude = gps.Found_Heading = gps.Found_Distance = true;
+            OnGpsPropertyChanged(gps);
         }
 
         /// <summary>
