@@ -57,6 +57,11 @@ namespace AirWare.UI.Util
 
                 foreach (TelemetrySensor.SensorType type in missingSensors)
                 {
+                    // A packet with no configuration of its own (the turbine's second packet, GPS
+                    // location or status) takes no slot: its sensor's configuration reads it.
+                    if (TelemetrySensor.GetConfigurationTypeForSensorType(type) == null)
+                        continue;
+
                     bool foundSensor = false;
                     if (type == TelemetrySensor.SensorType.Vario)
                         foundVario = true;

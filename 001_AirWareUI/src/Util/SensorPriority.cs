@@ -52,12 +52,13 @@ namespace AirWare.UI.Util
 
         };
         /// <summary>
-        /// Sensors absent from the map get 100, which places them after every mapped sensor (the
-        /// highest mapped value is 35).
+        /// Sensors absent from the map get 100 on by their sensor code, which places them after
+        /// every mapped sensor (the highest mapped value is 35) and keeps each sensor's priority its
+        /// own.
         /// </summary>
         public static int GetPriority(TelemetrySensor.SensorType sensor)
         {
-            int priority = 100;
+            int priority = 100 + (int)sensor;
             if (_screenOrderMap.ContainsKey(sensor))
             {
                 priority = _screenOrderMap[sensor];
@@ -67,9 +68,8 @@ namespace AirWare.UI.Util
 
         /// <summary>
         /// Returns the sensors ordered by priority. Priorities serve as dictionary keys, so a
-        /// sensor listed twice, or two unmapped sensors sharing 100, makes Add throw. The empty
-        /// catch ends the loop there, and only the entries added before it are returned. A null
-        /// list also lands in the catch and yields an empty list.
+        /// sensor listed twice is returned once. A null list lands in the catch and yields an
+        /// empty list.
         /// </summary>
         public static List<TelemetrySensor.SensorType> SortList(List<TelemetrySensor.SensorType> inList)
         {
@@ -78,7 +78,7 @@ namespace AirWare.UI.Util
             {
                 for (int i = 0; i < inList.Count; i++)
                 {
-                    dictSensors.Add(GetPriority(inList[i]), inList[i]);
+                    dictSensors.TryAdd(GetPriority(inList[i]), inList[i]);
                 }
             }
             catch(Exception)

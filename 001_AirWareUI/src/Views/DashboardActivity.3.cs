@@ -157,10 +157,9 @@ namespace AirWare.UI.Views
             {
                 for (int j = 0; j < _fullTelemetryConfiguration.SensorConfigurations.Length; j++)
                 {
-                    // Dictionary.Add throws on a duplicate priority, and the catch below ends the
-                    // whole loop there, so sensors after the first clash get no page. Sensors
-                    // sharing one priority value are never all added.
-                    priortySensors.Add(SensorPriority.GetPriority(_fullTelemetryConfiguration.SensorConfigurations[j].SensorType) , j);
+                    // Each sensor type has a priority of its own: the first sensor of a type (and
+                    // the first empty slot) takes it, a second one of that type adds no page.
+                    priortySensors.TryAdd(SensorPriority.GetPriority(_fullTelemetryConfiguration.SensorConfigurations[j].SensorType) , j);
                 }
             }
             catch (Exception ex)

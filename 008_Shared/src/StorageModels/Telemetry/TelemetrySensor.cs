@@ -157,9 +157,7 @@ namespace Shared.StorageModels.Telemetry
             /// </summary>
             Accelerometer = 47,
             Aileron,
-            AirspeedInKmh,
             ALTITUDE_SERVO,
-            AltitudeInM,
             Attitude,
             Aux1,
             BatteryActualCapacity,
@@ -203,7 +201,6 @@ namespace Shared.StorageModels.Telemetry
             GPSData,
             GpsLocation_800A,
             GPSPosition,
-            GspPeedKm,
             Heading,
             HOTT_EAM,
             HOTT_EAM_MSG,
@@ -272,7 +269,6 @@ namespace Shared.StorageModels.Telemetry
             TELEMETRY_RX,
             TELEMETRY_TX,
             TELEMETRYDEVICE,
-            TemperatureInCelsius,
             TextMessage,
             Throttle,
             TotalConsumption,
@@ -288,11 +284,12 @@ namespace Shared.StorageModels.Telemetry
             VIOBATT,
             VOLTAGE_MINI_BATT,
             VOLTAGE_SERVO,
-            VoltsAmpsMah,
             XG14SENSORFRAMELOSS = FlightLog,
             XG14SENSORNVOLTAGESENSOR = RxV,
             AIRSPEED = Airspeed,
+            AirspeedInKmh = Airspeed,
             ALTITUDE = Altitude,
+            AltitudeInM = Altitude,
             Amperage = Amps,
             AS3R = As3x_legacygain,
             As3x = As3x_legacygain,
@@ -314,6 +311,7 @@ namespace Shared.StorageModels.Telemetry
             GpsLocation = Gps_loc,
             GPSStatistic = Gps_stats,
             GpsStatus = Gps_stats,
+            GspPeedKm = Airspeed,
             JetCat = Jetcat,
             JetCat2 = Jetcat_2,
             LapTimer = Laptimer,
@@ -334,6 +332,7 @@ namespace Shared.StorageModels.Telemetry
             SmartRxBatteryId = RXBattery_Id,
             SmartRxBatteryLimits = RXBattery_Limits,
             TEMPERATURE = Temperature,
+            TemperatureInCelsius = Temperature,
             TextGen = Textgen,
             TextGenerator = Textgen,
             Turbine = Jetcat,
@@ -345,7 +344,8 @@ namespace Shared.StorageModels.Telemetry
             Vario = Vario_s,
             Volt = Voltage,
             VoltagePower = Voltage,
-            VOLTAGE = Voltage
+            VOLTAGE = Voltage,
+            VoltsAmpsMah = Amps
         };
 
         public static string GetNameForConfigurationType(Type configurationType)
