@@ -280,8 +280,7 @@ namespace IXInterface.Constants
         /// Names the UI uses. Numbered families stay in number order, so a member after a gap is
         /// set from the first of its family.
         /// </summary>
-        Thr,
-        TIme,
+        TIme = DB_ChName_TH4 + 2,
         IdleDown,
         RqsXPlus0,
         RqsXPlus1,
@@ -508,9 +507,11 @@ namespace IXInterface.Constants
         /// <summary>
         /// The default names of channels 1 to 12 in the UI's channel name tables (channel n's
         /// default name is (ChName)n, as the default models name their servos), and the X-Plus
-        /// channels 13 to 20 (AUX9 to AUX16), which the tables list after them.
+        /// channels 13 to 20 (AUX9 to AUX16), which the tables list after them. Thr is the
+        /// throttle channel (channel 1) whose reversal the servo setup asks to confirm.
         /// </summary>
         RUDDER = CHNAME_THR,
+        Thr = CHNAME_THR,
         AILERON = CHNAME_AIL,
         FLAP = CHNAME_ELE,
         THROT = CHNAME_RUD,
