@@ -263,7 +263,7 @@ namespace Android.App
             Host.Stack.Remove(a);
             if (a.Caller != null && a.RequestCode >= 0 && !a.Caller.IsDestroyed)
                 a.Caller.PerformActivityResult(a.RequestCode, a.ResultCode, a.ResultData);
-            var below = Host.Top;
+            var below = Host.Stack.LastOrDefault(b => !b.IsFinishing);
             if (resumeBelow && wasTop && below != null && !below.Resumed)
             {
                 if (!below.Started) below.PerformRestart();

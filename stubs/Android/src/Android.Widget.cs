@@ -548,6 +548,7 @@ namespace Android.Widget
                 RemoveAllViews();
                 if (AdapterCore == null) return;
                 for (int i = 0; i < AdapterCore.Count; i++) AddView(AdapterCore.GetView(i, null, this));
+                if (this is ListView { EmptyView: { } empty }) empty.Visibility = AdapterCore.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
             });
         }
 
