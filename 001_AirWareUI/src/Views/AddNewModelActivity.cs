@@ -41,17 +41,17 @@ namespace AirWare.UI.Views
 
         private DialogConfiguration RequestedModel(int _modelType)
         {
-            string selectedModelType = Resources.GetText(Resource.String.AirWare_23826_37275);   //Heli
-            modelName = Resources.GetText(Resource.String.AirWare_30586_79530);     //Heli
-            modelType = Constants.ModelType.Heli;
+            string selectedModelType = Resources.GetText(Resource.String.AirWare_23826_37275);   //Airplane
+            modelName = Resources.GetText(Resource.String.AirWare_30586_79530);     //Airplane
+            modelType = Constants.ModelType.Airplane;
 
-            // Any value other than 1, 2 or 3 and above keeps the Heli defaults set above, so 0 and
-            // negative numbers both give a helicopter.
+            // The value is the position in SelectModelTypeActivity's grid (airplane, helicopter,
+            // sailplane, multirotor); any value other than 1, 2 or 3 and above keeps the airplane.
             if (_modelType == 1)
             {
-                selectedModelType = Resources.GetText(Resource.String.AirWare_34681_34685);  //Multi
-                modelName = Resources.GetText(Resource.String.AirWare_22566_29882);    //Multi
-                modelType = Constants.ModelType.Multi;
+                selectedModelType = Resources.GetText(Resource.String.AirWare_34681_34685);  //Heli
+                modelName = Resources.GetText(Resource.String.AirWare_22566_29882);    //Heli
+                modelType = Constants.ModelType.Heli;
             }
             else if (_modelType == 2)
             {
@@ -61,9 +61,9 @@ namespace AirWare.UI.Views
             }
             else if (_modelType >= 3)
             {
-                selectedModelType = Resources.GetText(Resource.String.AirWare_32145_52478);  //Airplane  
-                modelName = Resources.GetText(Resource.String.AirWare_31417_90923);    //Airplane
-                modelType = Constants.ModelType.Airplane;
+                selectedModelType = Resources.GetText(Resource.String.AirWare_32145_52478);  //Multi
+                modelName = Resources.GetText(Resource.String.AirWare_31417_90923);    //Multi
+                modelType = Constants.ModelType.Multi;
             }
 
             _model = new DialogConfiguration

@@ -398,15 +398,14 @@ namespace AirWare.UI.Views
             _monitorChannelCount.SetOptions(ModelChannelCount);
 
             _category.Title = Resources.GetString(Resource.String.AirWare_27485_62430a);
-            // The option values 0 to 3 are cast straight to ModelType in the category handler and
-            // used as indexes into _categoryConfiguration.Categories. They must keep matching
-            // both.
+            // The option values are cast straight to ModelType in the category handler; each
+            // label is the name the model list's category tab gives that type.
             _category.SetOptions(new Dictionary<string, int>
             {
-                 {Resources.GetString(Resource.String.AirWare_3444_10072),0},
-                 {Resources.GetString(Resource.String.AirWare_3445_10073),1},
-                 {Resources.GetString(Resource.String.AirWare_3448_10074),2},
-                 {Resources.GetString(Resource.String.AirWare_30460_77640),3}
+                 {Resources.GetString(Resource.String.AirWare_3444_10072),(int)ModelType.GlidingFixedWing},
+                 {Resources.GetString(Resource.String.AirWare_3445_10073),(int)ModelType.PoweredFixedWing},
+                 {Resources.GetString(Resource.String.AirWare_3448_10074),(int)ModelType.Helicopter},
+                 {Resources.GetString(Resource.String.AirWare_30460_77640),(int)ModelType.Multirotor}
             });
 
             UpdateSubcategorySpinner();
@@ -415,20 +414,21 @@ namespace AirWare.UI.Views
         private void UpdateSubcategorySpinner()
         {
             int categoryId = _category.SelectedItem.Value;
+            var category = _categoryConfiguration.Categories.FirstOrDefault(c => c.CatId == categoryId);
             // The subcategory row is shown only when the configuration has an entry for this
             // category with at least one subcategory. Otherwise it is hidden, and its old options
             // are left in place.
-            if (_categoryConfiguration.Categories.Count > categoryId && _categoryConfiguration.Categories[categoryId].SubCategories.Count >= 1)
+            if (category != null && category.SubCategories.Count >= 1)
             {
                 _subcategoryLayout.Visibility = ViewStates.Visible;
                 Dictionary<string, int> options = new Dictionary<string, int>();
                 // -1 stands for "All". UpdateUI falls back to it when the stored subcategory is
                 // not among the options.
                 options.Add(Resources.GetString(Resource.String.Label_All), -1);
-                for (int i = 0; i < _categoryConfiguration.Categories[categoryId].SubCategories.Count; i++)
+                for (int i = 0; i < category.SubCategories.Count; i++)
                 {
-                    string name = _categoryConfiguration.Categories[categoryId].SubCategories[i].Name;
-                    int id = _categoryConfiguration.Categories[categoryId].SubCategories[i].CatId;
+                    string name = category.SubCategories[i].Name;
+                    int id = category.SubCategories[i].CatId;
                     // Options are keyed by name, so for a repeated name only the first CatId is
                     // kept.
                     if (!options.ContainsKey(name))

@@ -261,13 +261,13 @@ namespace AirWare.UI.Views.Dialogs
         /// <summary>
         /// Dispatches on the file suffix. The order matters: "NSPM" must be tested before "SOLLAZA"
         /// because it ends with it too. Returns true when the file counts toward progress, which
-        /// includes iSOLLAZA files whose version is rejected.
+        /// includes model (.ispm) files whose version is rejected.
         /// </summary>
         private bool HandleModelImport(string fileName, string contents, byte[] importFileBytes, string[] lines)
         {
             bool ret = false;
 
-            if (fileName.EndsWith("iSOLLAZA", StringComparison.OrdinalIgnoreCase))
+            if (fileName.EndsWith(".ispm", StringComparison.OrdinalIgnoreCase))
             {
                 // Find model position max of +1.
                 // This insure new models get copied to the last position.  
