@@ -32,6 +32,7 @@ namespace ModelLib.Audio_Events
         ExceedMaxSplLimit = TONE,
         ReportClass = TONE,
         voiceAccessway = TONE,
+        ReportByName = TONE,
         Custom = VOICE,
         TalkName = VOICE,
         WAIT = VOICE,
@@ -151,12 +152,12 @@ namespace ModelLib.Audio_Events
         RPM = NONE,
         WRT_Servo_Output_Warning = NONE,
         VALUE_MIN_MAX = NONE,
+        DefaultWithCustomLastLocation = NONE,
 
         // Further kinds the screens offer, in the order they were added.
         Wref,
         TYPED,
         Default,
-        DefaultWithCustomLastLocation,
         SwitchAndTone,
         SwitchAndToneAndVibrate150,
         SwitchAndToneAndVibrate350,
@@ -165,7 +166,6 @@ namespace ModelLib.Audio_Events
         animal_noise_beep_3,
         SWITCH,
         Labels,
-        ReportByName,
         BatteryLevel,
     }
 }
