@@ -160,6 +160,21 @@ int readField(uint32_t fieldID, void *data, uint32_t dataLen, uint32_t timeoutMs
     return (int)dataLen;
 }
 
+/* A field of the system configuration record is also that part of the record. */
+static void txcfg_part(uint32_t id, const void *data, uint32_t length)
+{
+    uint8_t record[TXCFG_RECORD_SIZE] = { 0 };
+    uint32_t sub = id >> 16 & 0xFF, record_id = FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_RECORD);
+    uint32_t at = sub == SUB_TXCFG_STICKMODE ? TXCFG_STICKMODE_AT : sub == SUB_TXCFG_USERNAME ? TXCFG_USERNAME_AT : TXCFG_LANGUAGE_AT;
+    uint32_t room = sub == SUB_TXCFG_USERNAME ? TXCFG_USERNAME_SIZE : 1;
+    struct field *f = find(record_id);
+    if (f)
+        memcpy(record, f->data, f->length < sizeof record ? f->length : sizeof record);
+    memset(record + at, 0, room);
+    memcpy(record + at, data, length < room ? length : room);
+    put(record_id, record, sizeof record);
+}
+
 static int write_field(uint32_t id, const void *data, uint32_t length)
 {
     const uint8_t *bytes = data;
@@ -192,6 +207,11 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
             memset(reply, 0, PACKET_LENGTH);
             reply[1] = bytes[0] == FWD_TX_TERM ? FWD_RX_TERM : FWD_RX_HEART;
         }
+        break;
+    case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_STICKMODE):
+    case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_USERNAME):
+    case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_LANGUAGE):
+        txcfg_part(id, data, length);
         break;
     }
     put(id, data, length);

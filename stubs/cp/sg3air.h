@@ -93,6 +93,19 @@
 #define CHANNEL_CENTRE              1024
 #endif
 
+/* TxSystemConfigRecord (008): the system configuration record (171/0x80) and the fields of it
+ * SystemSettingsActivity (001) writes one at a time: stick mode, user name (20 bytes), language */
+#define GROUP_TX_SYSTEM_CONFIG      0xAB
+#define SUB_TXCFG_RECORD            0x80
+#define SUB_TXCFG_STICKMODE         0x07
+#define SUB_TXCFG_USERNAME          0x09
+#define SUB_TXCFG_LANGUAGE          0x0F
+#define TXCFG_RECORD_SIZE           68
+#define TXCFG_STICKMODE_AT          15
+#define TXCFG_USERNAME_AT           17
+#define TXCFG_USERNAME_SIZE         20
+#define TXCFG_LANGUAGE_AT           42
+
 /* TelemetryPacket, QosPacket (008) and RawFwdPgmReturn (008): 16 bytes, byte 0 the packet id,
  * byte 1 the secondary id (none) or the forward programming command; a field of all ones holds
  * no reading */
