@@ -113,11 +113,17 @@ namespace Tests.Jobs
             var device = _devices.IX20;
             var template = Path.Combine(RepoFolder(), "007_IX12App", "Assets", "defHeli.json");
             var image = Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(template))["Data"]);
-            File.WriteAllText(Path.Combine(device.Folder, "sdcard", "Download", "Heli 5.SOLLAZA"),
+            var sdcard = Path.Combine(device.Folder, "sdcard");
+            File.WriteAllText(Path.Combine(sdcard, "Download", "Heli 5.SOLLAZA"),
                 "SG3 MODEL\r\n\r\nName=\"Heli 5\"\r\nCP=" + Convert.ToHexString(image) + "\r\nTrims=" + new string('0', 400) + "\r\n");
+            // The picker lists a folder by name, after ".." (the way up); the import makes the card's
+            // Android folder (the app's external files) before it opens the picker.
+            Directory.CreateDirectory(Path.Combine(sdcard, "Android"));
+            int Position(string folder, string name) => Directory.GetFileSystemEntries(folder).Select(Path.GetFileName).Append("..").OrderBy(n => n).ToList().IndexOf(name);
 
             var output = device.Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel",
-                "item filePickerList 3", "item filePickerList 1", "click filePickerOk", "wait 2000", "screen");
+                "item filePickerList " + Position(sdcard, "Download"), "item filePickerList " + Position(Path.Combine(sdcard, "Download"), "Heli 5.SOLLAZA"),
+                "click filePickerOk", "wait 2000", "screen");
 
             Assert.Contains("CellTitle TextView \"Heli 5\"", output);
             var model = Directory.GetFiles(device.Files("ISPM"), "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).Single(m => (string)m["Name"] == "Heli 5");
