@@ -362,8 +362,10 @@ namespace AirWare.UI.Util
 
 		private void PlaySound(AlertSound tone)
 		{
-			// Throws KeyNotFoundException for an alert that has no row in _soundIds.
-			_soundPool.Play(_soundsNew[tone], _volume, _volume, 0, 0, 1.0f);
+			// An alert with no row in _soundIds (trim click, throttle cut, the volume test tone)
+			// has no sample: like NotDefined, it plays nothing.
+			if (_soundsNew.TryGetValue(tone, out int sample))
+				_soundPool.Play(sample, _volume, _volume, 0, 0, 1.0f);
 		}
 
 		/// <summary>

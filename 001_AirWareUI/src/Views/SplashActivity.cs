@@ -10,8 +10,8 @@ using ModelLib.GenericModel;
 namespace AirWare.UI.Views
 {
     /// <summary>
-    /// The launcher, also started by the boot receivers: marks the app as started, starts and binds
-    /// the comms service, builds the current-model container once the service is connected, runs
+    /// The launcher, also started by the boot receivers: marks the app as started, makes the vario
+    /// tone player, starts and binds the comms service, builds the current-model container once the service is connected, runs
     /// the CP firmware and RF module checks, loads the selected model into the CP and opens the
     /// dashboard. Started again with SplashShouldExit set, it ends the app instead.
     /// </summary>
@@ -34,6 +34,7 @@ namespace AirWare.UI.Views
             }
 
             Globals.IsSplashStarted = true;
+            Globals.VarioPlayer ??= new VarioTonePlayer(ApplicationContext);
             Globals.ServiceFactory.StartService(this);
             Globals.ServiceFactory.BindToService(this);
             new Handler().Post(WaitForService);
