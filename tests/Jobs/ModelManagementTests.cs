@@ -171,7 +171,7 @@ namespace Tests.Jobs
             var output = device.Run(Steps(Profile(0), "click HeaderBarMoreButton", "back", "wait 700",
                 "item ModelSelectGridView 1", "click HeaderBarMoreButton", "menu ModelProfileModelNote", "text EditText Check CG", "click ActivityButtonRight", "back", "back"));
 
-            Assert.Contains("popup: ModelProfileEdit, ModelProfileDuplicate, ModelProfileExport, ModelProfileDelete\n", output);
+            Assert.Contains("popup: ModelProfileEdit, ModelProfileDuplicate, ModelProfileDelete\n", output);
             Assert.Equal("Check CG", (string)Model(device, TwoModelDevice.Heli)["ModelNoteText"]);
         }
 
