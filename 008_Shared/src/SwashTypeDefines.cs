@@ -65,22 +65,17 @@ namespace Shared
         FIVE_PLUS_AILRON,
         Flap,
         Flaperon,
-        FourAileron,
-        HStabWing,
         One_Servo_Aileron,
         SEVEN_PLUS_AILRON,
         Seven_Servo_Aileron,
         SIX_PLUS_AILRON,
-        Standard,
         Two_Aileron_One_Flap,
         TWO_PLUS_AILRON,
         Two_Servo_Aileron,
-        TwoAileron,
         TwoPlusAileron,
         TwoPlusAileronWithFlaperons,
         TwoPlusFlaperons,
         TwoPlusFlaps,
-        Unset,
 
         /// <summary>
         /// The same wing types under the names of the channel name tables, in the order above.
@@ -97,7 +92,17 @@ namespace Shared
         SailPlaneTwoPlusAil = DualAil,
         SailPlaneFourPlusAil = TwoAilOneFlap,
         SailPlaneSixPlusAil = TwoAilTwoFlap,
-        SailPlaneEightPlusAil = FourAilTwoFlap
+        SailPlaneEightPlusAil = FourAilTwoFlap,
+
+        /// <summary>
+        /// The same wing types under the names of the sailplane type screen's labels (each label's
+        /// string is the wing type picker's name of the type).
+        /// </summary>
+        Unset = Servo,
+        Standard = DualAil,
+        HStabWing = TwoAilOneFlap,
+        TwoAileron = TwoAilTwoFlap,
+        FourAileron = FourAilTwoFlap
     }
 
     /// <summary>
