@@ -185,12 +185,14 @@ namespace Android.Content.Res
         public Color GetColor(int id) => new Color(ParseColor(Resolve(Require(id).Value.Trim(), "Color")));
         public Color GetColor(int id, Theme theme) => GetColor(id);
 
-        /// <summary>A drawable that carries its resource (a colour resource gives a ColorDrawable).</summary>
+        /// <summary>A drawable that carries its resource (a colour resource gives a ColorDrawable, an image a BitmapDrawable).</summary>
         public Drawable GetDrawable(int id)
         {
             var (kind, name) = ResourceTable.NameOf(id);
             if (kind == "Color") return new ColorDrawable(GetColor(id)) { ResourceName = name };
             if (kind == null) throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+            using (var file = ResourceTable.Open(id))
+                if (file != null && file.ReadByte() != '<') return new BitmapDrawable(this, new Bitmap(1, 1)) { ResourceName = name };
             return new Drawable { ResourceName = name };
         }
         public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
