@@ -4,9 +4,10 @@
  * declare. There is no wire: the device is a field store that answers a read with what was last
  * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
  * SG3_FIRMWARE names, until it is updated), holds the model image fields, bind, RF, processing
- * state and firmware commands, and has a thread that sends runtime data while monitoring is on,
- * telemetry while RF is on (link quality, and the packets of the sensors on the model that
- * SG3_TELEMETRY holds), and a receiver's reply to each forward programming message.
+ * state and firmware commands and the operating state (the one SG3_OPS_STATE names until the
+ * preflight is done), and has a thread that sends runtime data while monitoring is on, telemetry
+ * while RF is on (link quality, and the packets of the sensors on the model that SG3_TELEMETRY
+ * holds), and a receiver's reply to each forward programming message.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -197,6 +198,9 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
         memset(defaults, 0, IMAGE_SIZE);
         defaults[0] = length ? bytes[0] : 0;
         break;
+    case FIELD(GROUP_STATUS_INFO, SUB_STAT_PREFLIGHT_DONE):
+        put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ OPS_FRONT_END }, 1);
+        break;
     case FIELD(GROUP_STATUS_INFO, SUB_STAT_RUNTIME_MONITOR):
         monitor_until = length && bytes[0] != MONITOR_NONE ? now() + MONITOR_HOLD_S : 0;
         break;
@@ -299,7 +303,7 @@ static void report_firmware(void)
 
 static int start(event_cb events, event_cb telemetry)
 {
-    const char *older = getenv("SG3_FIRMWARE");
+    const char *older = getenv("SG3_FIRMWARE"), *state = getenv("SG3_OPS_STATE");
     on_event = events;
     on_telemetry = telemetry;
     initialized = 1;
@@ -309,6 +313,12 @@ static int start(event_cb events, event_cb telemetry)
         sscanf(older, "%hhu.%hhu.%hhu", &firmware[0], &firmware[1], &firmware[2]);
     firmware_known = 1;
     report_firmware();
+    /* a model that starts in the operating state SG3_OPS_STATE names (e.g. its preflight checklist) */
+    if (state) {
+        pthread_mutex_lock(&lock);
+        put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ atoi(state) }, 1);
+        pthread_mutex_unlock(&lock);
+    }
     if (!running) {
         running = 1;
         pthread_create(&device, NULL, device_main, NULL);

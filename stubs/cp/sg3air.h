@@ -26,6 +26,8 @@
 #define SUB_STAT_RUNTIME_MONITOR    0x0B
 #define SUB_STAT_RF_MODE            0x12
 #define SUB_STAT_PROCESSING_STATE   0x13
+#define SUB_STAT_OPS_STATE          0x14    /* ModelLib.Common.OpsState (006) */
+#define SUB_STAT_PREFLIGHT_DONE     0x15    /* CurModel.SetPreflightDone (006) */
 #define SUB_CPROC_DUMP              0x02    /* BLOCKINFO/BLOCKSTORE: chunk n at SubGroupIndex n */
 #define SUB_CPROC_APPLY_DUMP        0x03    /* PUSH_COMPLETE, BLOCKSTOREFINISH */
 #define SUB_CPROC_GET_DUMP_CRC      0x04    /* CALCULATE_CRC, BLOCKCRCSTORE */
@@ -41,6 +43,10 @@
 
 /* IXInterface.Constants.PacketId (005) */
 #define PACKET_QOS                  0x7F
+
+/* IXInterface.Constants.OpsState (005): the operating state after the start-up warnings and the
+ * preflight checklist (PacketTypes warn2point4 and chklst, 008) */
+#define OPS_FRONT_END               1
 
 /* AirWare.ChannelProcessor.Protocol.FWMode (008) */
 #define FW_MODE_APPLICATION         0
