@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// IX20 devices after their first start, one per model type: the first model (a plane), and a
+    /// helicopter, a sailplane and a multirotor each added as the user adds one (model select,
+    /// add, default model, type).
+    /// </summary>
+    public class ModelSetupDevices
+    {
+        public readonly Dictionary<string, TestDevice> Devices = new Dictionary<string, TestDevice>();
+        /// <summary>The model setup menu's titles in the order it shows them, per device.</summary>
+        public readonly Dictionary<string, List<string>> Menus = new Dictionary<string, List<string>>();
+
+        public ModelSetupDevices()
+        {
+            string[] types = { "plane", "heli", "sail", "multi" };
+            for (int type = 0; type < types.Length; type++)
+            {
+                var device = new TestDevice("IX20");
+                device.Run(TestDevice.GiveOverlayPermission);
+                if (type > 0)
+                    device.Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu AddANewModel",
+                        "click ModelProfileSelectDefaultModelButton", $"item GridView {type}", "click DialogButtonRight", "wait 500");
+                Devices[types[type]] = device;
+                Menus[types[type]] = Regex.Matches(device.Run("click DashboardRadioSetupButton", "screen"), "CellTitle TextView \"(.*)\"")
+                    .Select(m => m.Groups[1].Value).ToList();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The model setup menu's jobs, done from the dashboard's model setup button as the user does.
+    /// </summary>
+    public class ModelSetupTests : IClassFixture<ModelSetupDevices>
+    {
+        private readonly ModelSetupDevices _devices;
+
+        public ModelSetupTests(ModelSetupDevices devices) { _devices = devices; }
+
+        /// <summary>Opens the menu entry with this title on the model type's device, then runs the commands.</summary>
+        private string Setup(string type, string title, params string[] then)
+        {
+            int position = _devices.Menus[type].IndexOf(title);
+            Assert.True(position >= 0, title + " is not in the model setup menu");
+            return _devices.Devices[type].Run(new[] { "click DashboardRadioSetupButton", $"item GridView {position}" }.Concat(then).ToArray());
+        }
+
+        /// <summary>The commands that leave the screen for the menu and open the same entry again.</summary>
+        private string[] Reopen(string type, string title) =>
+            new[] { "back", "wait 700", $"item GridView {_devices.Menus[type].IndexOf(title)}", "screen" };
+
+        /// <summary>The line of the last screen shown for the view at this path of id names (each inside the one before).</summary>
+        private static string Shown(string output, params string[] path)
+        {
+            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
+            int i = 0, depth = -1;
+            foreach (var name in path)
+            {
+                while (!(lines[i].TrimStart().StartsWith(name + " ") && Indent(lines[i]) > depth)) i++;
+                depth = Indent(lines[i]);
+            }
+            return lines[i].Trim();
+        }
+
+        private static int Indent(string line) => line.Length - line.TrimStart().Length;
+
+        private JObject ModelFile(string type) =>
+            JObject.Parse(File.ReadAllText(Directory.GetFiles(_devices.Devices[type].Files("ISPM"), "*.json")
+                .Select(f => (f, JObject.Parse(File.ReadAllText(f)))).OrderByDescending(m => (string)m.Item2["StartTime"]).First().f));
+
+        [Fact]
+        public void FrameRateChosenStaysWithTheModel()
+        {
+            var output = Setup("plane", "Frame_Rate", new[] { "click AirWareSpinnerText", "item SpinnerOptions 1" }
+                .Concat(Reopen("plane", "Frame_Rate")).ToArray());
+
+            Assert.Contains("\"AirWare_14868_10218\"", Shown(output, "frameRateSpinner", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void PlaneWingAndTailTypesPickedShowOnTheAircraftTypeScreen()
+        {
+            var output = Setup("plane", "Aircraft_type", "click WingLayout", "item GridView 1", "click TailLayout", "item GridView 1", "screen");
+
+            Assert.Contains("\"AirWare_3699_12255\"", Shown(output, "WingTypeLabel"));
+            Assert.Contains("\"AirWare_31003_85785\"", Shown(output, "TailTypeLabel"));
+        }
+
+        [Fact]
+        public void SailplaneWingTypePickedShowsAndItsMotorSwitchStays()
+        {
+            var output = Setup("sail", "Sail_Plane_Type", new[] { "click WingLayout", "item GridView 1",
+                "clickin SwitchSelector/AirWareSpinnerText", "item SpinnerOptions 1" }.Concat(Reopen("sail", "Sail_Plane_Type")).ToArray());
+
+            Assert.Contains("\"AirWare_3699_12255\"", Shown(output, "WingTypeLabel"));
+            Assert.DoesNotContain("\"AirWare_16853_13370\"", Shown(output, "SwitchSelector", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void MultirotorLayoutAndFpvRacerStay()
+        {
+            var output = Setup("multi", "Aircraft_type", new[] { "clickin RotorTypeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "check FPVRacerSwitch" }.Concat(Reopen("multi", "Aircraft_type")).ToArray());
+
+            Assert.Contains("\"Quad_rotors\"", Shown(output, "RotorTypeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("checked", Shown(output, "FPVRacerSwitch"));
+        }
+
+        [Fact]
+        public void SwashplateTypeChosenStays()
+        {
+            var output = Setup("heli", "Swash_Plate_Type", new[] { "check SwashTypeRadio1" }.Concat(Reopen("heli", "Swash_Plate_Type")).ToArray());
+
+            Assert.EndsWith("\"\" checked", Shown(output, "SwashTypeRadio1"));
+            Assert.EndsWith("unchecked", Shown(output, "SwashTypeRadio0"));
+        }
+
+        [Fact]
+        public void CountdownMinutesSetAreInTheModelFile()
+        {
+            Setup("plane", "Timer", "click FirstValue", "progress slider 8", "click OkButton", "wait 1200", "back", "back");
+
+            Assert.Equal(8, (int)ModelFile("plane")["timerFirstViewModel"]["DownMinutes"]);
+        }
+
+        [Fact]
+        public void PlaneTrimModeChosenStays()
+        {
+            var output = Setup("plane", "Trim_Setup", new[] { "clickin aileronControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1" }
+                .Concat(Reopen("plane", "Trim_Setup")).ToArray());
+
+            Assert.Contains("\"AirWare_4261_12221\"", Shown(output, "aileronControl", "modeSpinner", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void HelicopterHoverThrottleTrimChosenStays()
+        {
+            var output = Setup("heli", "Trim_Setup", new[] { "clickin hovThrTrim/AirWareSpinnerText", "item SpinnerOptions 4" }
+                .Concat(Reopen("heli", "Trim_Setup")).ToArray());
+
+            Assert.Contains("\"Left Knob\"", Shown(output, "hovThrTrim", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void MultirotorTrimChannelOfAFlightModeStays()
+        {
+            var output = Setup("multi", "TrimConfig", new[] { "check rollSwitch", "clickin rollAirWareSpinner2/AirWareSpinnerText", "item SpinnerOptions 1" }
+                .Concat(Reopen("multi", "TrimConfig")).ToArray());
+
+            Assert.Contains("\"Altitude Trim\"", Shown(output, "rollAirWareSpinner2", "AirWareSpinnerText"));
+            Assert.EndsWith("\"\" checked", Shown(output, "rollSwitch"));
+        }
+
+        [Theory]
+        [InlineData("plane")]
+        [InlineData("sail")]
+        public void FlightModeSwitchChosenStays(string type)
+        {
+            var output = Setup(type, "Flight_Mode_Setup", new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 2" }
+                .Concat(Reopen(type, "Flight_Mode_Setup")).ToArray());
+
+            Assert.DoesNotContain("\"AirWare_16853_13370\"", Shown(output, "SwitchASelector", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void SerialProtocolAndExternalPowerStay()
+        {
+            var output = Setup("plane", "Serial_Port_Setup", new[] { "click AirWareSpinnerText", "item SpinnerOptions 1", "check SwitchExtPwr" }
+                .Concat(Reopen("plane", "Serial_Port_Setup")).ToArray());
+
+            Assert.Contains("\"CrossFire\"", Shown(output, "serialPort", "AirWareSpinnerText"));
+            Assert.EndsWith("\"\" checked", Shown(output, "SwitchExtPwr"));
+        }
+
+        [Fact]
+        public void LongPressOnBindBindsTheReceiver()
+        {
+            var output = Setup("heli", "Bind", "longclick DialogButtonRight", "wait 6000", "screen");
+
+            Assert.Contains("AirWare_33756_108792", Shown(output, "DialogMessage"));
+        }
+    }
+}
