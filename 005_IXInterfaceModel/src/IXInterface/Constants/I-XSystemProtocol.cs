@@ -1802,7 +1802,11 @@ namespace IXInterface.Constants
         DEV_T_O,
         DEV_THR_TLR,
         SW_FMODE_LAUNCH,
-        SWITCH_BOX,
+        /// <summary>
+        /// The system sounds screen's name of a volume with no analog control (AnalogId 0), the
+        /// case in which every screen shows the sound button.
+        /// </summary>
+        SWITCH_BOX = ID_INHIBIT,
         DEV_TPWM1 = ID_TRIM_THROTTLE,
         DEV_TPWM2 = ID_TRIM_AILERON,
         DEV_TPWM3 = ID_TRIM_ELEVATOR,
@@ -1974,7 +1978,11 @@ namespace IXInterface.Constants
         DEVID_LOGI_FMSW_POS_X_CHN = ID_ACTUAL_FLIGHT_MODE,
         DEVID_INH_DIR_IN = 1190,
         DEVAP = ID_ACTUAL_FLIGHT_MODE,
-        THRA2CHN = 1192,
+        /// <summary>
+        /// The sequencer screen's output devices of sequencers 1 to 8: side A (THRA2CHN..CAMA2CHN)
+        /// is ID_SEQUENCER_1..8, side B (THRB2CHN..CAMB2CHN) ID_SEQUENCER_1_B..8_B.
+        /// </summary>
+        THRA2CHN = ID_SEQUENCER_1,
         PRIA2CHN,
         ELEA2CHN,
         RUDA2CHN,
@@ -1990,7 +1998,7 @@ namespace IXInterface.Constants
         TPIB2CHN,
         MIXB2CHN,
         CAMB2CHN,
-        RPITCH,
+        RPITCH = 1208,
         DEVID_FLIGHT_MODE = ID_ACTUAL_FLIGHT_MODE,
         DEVID_AIL_JS = 1210,
         DEVID_FLIGHT_MODE_SW = 1211,
