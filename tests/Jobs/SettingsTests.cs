@@ -86,5 +86,14 @@ namespace Tests.Jobs
 
             Assert.Contains("screen: AirWare.UI.Views.ELableRegulatoryActivity", output);
         }
+
+        [Fact]
+        public void AnAppWithoutELabelDoesNotListIt()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Append("click DashboardSettingsButton").Append("screen").ToArray());
+
+            Assert.Contains("CellTitle TextView \"AirWare_82797_103813\"", output);
+            Assert.DoesNotContain("ELabel_Regulatory", output);
+        }
     }
 }
