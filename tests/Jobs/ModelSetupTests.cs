@@ -182,6 +182,25 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void WiredTrainerModeChosenStays()
+        {
+            var output = Setup("plane", "Trainer", "item TrainerListView 0", "clickin trainerAirWareSpinner1/AirWareSpinnerText",
+                "item SpinnerOptions 1", "back", "wait 700", "item TrainerListView 0", "screen");
+
+            Assert.Contains("\"ProgrammableMaster\"", Shown(output, "trainerAirWareSpinner1", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void SwitchStartWarningAddedIsInTheModelFile()
+        {
+            Setup("heli", "Model_Start_Warnings", "click SwitchButton", "click imgAddSwitchWarning",
+                "clickin switchSelectorSwitchWarning/AirWareSpinnerText", "item SpinnerOptions 3", "back", "back", "back", "back");
+
+            var warning = ModelFile("heli")["AudioEvent"]["ModelStartWarningList"]["SwitchList"].Single();
+            Assert.Equal(120, (int)warning["ModelStartSwitchEvent"]["EventId"]);
+        }
+
+        [Fact]
         public void LongPressOnBindBindsTheReceiver()
         {
             var output = Setup("heli", "Bind", "longclick DialogButtonRight", "wait 6000", "screen");
