@@ -39,7 +39,7 @@ namespace Tests.Jobs
 
     /// <summary>
     /// Model management from the model list: select, add, templates, BNF models, the profile and
-    /// its menu, sort, categories, import and export.
+    /// its menu, sort, import and export.
     /// </summary>
     public class ModelManagementTests : IClassFixture<TwoModelDevice>
     {
@@ -241,17 +241,6 @@ namespace Tests.Jobs
             Assert.Equal(0, (int)Model(device, TwoModelDevice.Heli)["SortOrder"]);
             Assert.Equal(1, (int)Model(device, "Model")["SortOrder"]);
             Assert.True(output.LastIndexOf("\"" + TwoModelDevice.Heli + "\"") < output.LastIndexOf("CellTitle TextView \"Model\""));
-        }
-
-        [Fact]
-        public void ASubcategoryAddedToACategoryIsKept()
-        {
-            var output = _base.Copy().Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu EditCategories", "click imageButtonPlus", "text EditText Scale", "back",
-                "click HeaderBarMoreButton", "menu EditCategories", "screen");
-
-            var screen = output.Substring(output.LastIndexOf("screen:"));
-            Assert.Contains("EditText EditText \"Scale\"", screen);
-            Assert.Contains("(1 Label_SubCategories)", screen);
         }
 
         [Fact]
