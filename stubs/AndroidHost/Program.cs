@@ -10,7 +10,7 @@ using System.Linq;
 using System.Reflection;
 using AndroidStandIn;
 
-string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:" };
+string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:", "speak:" };
 Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
 string app = args.Length > 0 ? args[0] : "IX12";
 Host.Root = args.Length > 1 ? args[1] : Path.Combine(Host.Root, app);

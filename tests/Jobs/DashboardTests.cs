@@ -134,5 +134,17 @@ namespace Tests.Jobs
             Assert.Contains("Model", System.Text.Encoding.ASCII.GetString(log));
             Assert.True(Enumerable.Range(0, log.Length - 1).Count(i => log[i] == 0x7F && log[i + 1] == 0xFF) >= 2);
         }
+
+        /// <summary>
+        /// Half a minute after the dashboard opens, the battery alarm checks the transmitter's
+        /// battery; at 0 %, below the alarm's 10 %, and not charging, it speaks its message.
+        /// </summary>
+        [Fact]
+        public void AnEmptyTransmitterBatteryIsSpoken()
+        {
+            var output = new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Append("wait 31500").ToArray());
+
+            Assert.Contains("speak: Transmitter Battery Low", output);
+        }
     }
 }
