@@ -15,7 +15,6 @@ namespace ModelLib.Audio_Events
         BelowThresh = Under,
         BELOW_EQUALS = Under,
         InputLessThanThreshold = Under,
-        StateLessthan = Under,
         LessThan = Under,
         Less_Than = Under,
         less_than = Under,
@@ -30,7 +29,6 @@ namespace ModelLib.Audio_Events
         AboveThresh = OVER,
         ABOVE_EQUALS = OVER,
         InputGreaterthanThrashold = OVER,
-        StateMorethan = OVER,
         GreaterThan = OVER,
         Greater_Than = OVER,
         Greater_than = OVER,
@@ -42,6 +40,11 @@ namespace ModelLib.Audio_Events
         MaxState = OVER,
         InputIsEqualtoThreshold = EQUAL,
         StateEqualto = EQUAL,
-        Switch = EQUAL
+        Switch = EQUAL,
+
+        // The telemetry warnings' names for the state that is fine: below a maximum (a warning
+        // when over) and above a minimum (a warning when under).
+        StateLessthan = OVER,
+        StateMorethan = Under
     }
 }
