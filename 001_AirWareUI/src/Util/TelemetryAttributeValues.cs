@@ -293,8 +293,10 @@ namespace AirWare.UI.Util
 				case TeleAttributes.RxVoltage_max: return MinMaxReading(mm.RxVoltageFound, mm.RxVoltageMax, UnitType.Volts);
 				case TeleAttributes.Altitude_min: return MinMaxReading(mm.AltitudeFound, mm.AltitudeMin, UnitType.Feet);
 				case TeleAttributes.Altitude_max: return MinMaxReading(mm.AltitudeFound, mm.AltitudeMax, UnitType.Feet);
+				case TeleAttributes.Altimeter_MaxAltitude: return MinMaxReading(mm.AltitudeFound, mm.AltitudeMax, UnitType.Feet);
 				case TeleAttributes.Speed_min: return MinMaxReading(mm.SpeedFound, mm.SpeedMin, UnitType.MilesPerHour);
 				case TeleAttributes.Speed_max: return MinMaxReading(mm.SpeedFound, mm.SpeedMax, UnitType.MilesPerHour);
+				case TeleAttributes.Airspeed_maxAirspeed: return MinMaxReading(mm.SpeedFound, mm.SpeedMax, UnitType.MilesPerHour);
 				case TeleAttributes.Current_min: return MinMaxReading(mm.CurrentFound, mm.CurrentMin, UnitType.Amps);
 				case TeleAttributes.Current_max: return MinMaxReading(mm.CurrentFound, mm.CurrentMax, UnitType.Amps);
 				case TeleAttributes.Voltage_min: return MinMaxReading(mm.VoltageFound, mm.VoltageMin, UnitType.Volts);
