@@ -56,23 +56,7 @@ namespace Shared
         /// <summary>
         /// Names the rest of the program uses, numbered on from the members above.
         /// </summary>
-        Camber_4Ail = 8,
-        Camber_Flaperon,
-        Camber_Tiperon,
-        DualFlapAilMix,
-        DualFlapDual,
-        DualFlapFourAileron,
-        FIVE_PLUS_AILRON,
-        Flap,
-        Flaperon,
-        One_Servo_Aileron,
-        SEVEN_PLUS_AILRON,
-        Seven_Servo_Aileron,
-        SIX_PLUS_AILRON,
-        Two_Aileron_One_Flap,
-        TWO_PLUS_AILRON,
-        Two_Servo_Aileron,
-        TwoPlusAileron,
+        TwoPlusAileron = 8,
         TwoPlusAileronWithFlaperons,
         TwoPlusFlaperons,
         TwoPlusFlaps,
@@ -102,7 +86,29 @@ namespace Shared
         Standard = DualAil,
         HStabWing = TwoAilOneFlap,
         TwoAileron = TwoAilTwoFlap,
-        FourAileron = FourAilTwoFlap
+        FourAileron = FourAilTwoFlap,
+
+        /// <summary>
+        /// The same wing types under the names of the checks of the mixing list (two or more
+        /// ailerons, by their types' numbers), the camber, differential and elevator-to-flap
+        /// screens (one aileron servo, two, with one or two flaps, four ailerons with tips).
+        /// </summary>
+        TWO_PLUS_AILRON = DualAil,
+        FIVE_PLUS_AILRON = TwoAilOneFlap,
+        SIX_PLUS_AILRON = TwoAilTwoFlap,
+        SEVEN_PLUS_AILRON = FourAilTwoFlap,
+        One_Servo_Aileron = Servo,
+        Two_Servo_Aileron = DualAil,
+        Two_Aileron_One_Flap = TwoAilOneFlap,
+        Seven_Servo_Aileron = FourAilTwoFlap,
+        Camber_Flaperon = TwoAilOneFlap,
+        Camber_Tiperon = TwoAilTwoFlap,
+        Camber_4Ail = FourAilTwoFlap,
+        Flap = TwoAilOneFlap,
+        Flaperon = TwoAilTwoFlap,
+        DualFlapAilMix = TwoAilOneFlap,
+        DualFlapDual = TwoAilTwoFlap,
+        DualFlapFourAileron = FourAilTwoFlap
     }
 
     /// <summary>
