@@ -5,6 +5,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using IXInterface.Constants;
 using IXInterface.Model;
+using Shared;
 
 namespace AirWare.UI.Views
 {
@@ -46,9 +47,10 @@ namespace AirWare.UI.Views
             _differentialFragment.ValueChanged += (sender, values) =>
             {
                 var count = Math.Min(values.Length, DifferentialFragment.NumPositionsSupported);
+                // The fragment shows a rudder differential's positions as percents.
                 for (int i = 0; i < count; i++)
                 {
-                    _viewModel.Rate[i] = (short)values[i];
+                    _viewModel.Rate[i] = (short)MathUtils.PercentToPosition(values[i]);
                 }
                 WriteViewModel();
             };
