@@ -58,7 +58,7 @@ namespace Tests.Jobs
 
             Assert.Single(Regex.Matches(output, "start AirWare.UI.Views.ScreenBrightnessNoticeActivity"));
             Assert.Contains("activity: external android.settings.action.MANAGE_WRITE_SETTINGS", output);
-            Assert.Contains("screenBrightness SeekBar 61/100", output);
+            Assert.Contains("screenBrightness SeekBar 60/100", output);
         }
     }
 }

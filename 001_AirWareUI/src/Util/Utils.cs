@@ -892,10 +892,7 @@ namespace AirWare.UI.Util
         {
             int brightness = Android.Provider.Settings.System.GetInt(context.ContentResolver, Android.Provider.Settings.System.ScreenBrightness);
 
-            // The value is divided by 250, while SetScreenBrightness multiplies by 255. A write
-            // and read back therefore do not match exactly. Example: 100% is stored as 255 and
-            // read back as round(102) = 102.
-            int brightnessPercen = (int)Math.Round((brightness / 250.0f) * 100);
+            int brightnessPercen = (int)Math.Round((brightness / 255.0f) * 100);
 
             return brightnessPercen;
         }
