@@ -132,6 +132,9 @@ namespace AirWare.UI.Views
             _leftTopRule                    = FindViewById<HorizontalRuleControl>(Resource.Id.leftTopTrimmerRule);
             _rightTopRule                   = FindViewById<HorizontalRuleControl>(Resource.Id.rightTopTrimmerRule);
 			_trimMappingBtn                 = FindViewById<Button>(Resource.Id.TrimMappingBtn);
+            // A channel processor without a trim map (the IX20's) offers no trim mapping.
+            if (Globals.CPCache.GetTrimMap() == null)
+                _trimMappingBtn.Visibility = Android.Views.ViewStates.Gone;
 
             if (Globals.Features.HorizontalTrimsSupported)
             {
