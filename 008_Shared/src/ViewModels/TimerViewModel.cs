@@ -12,10 +12,11 @@ namespace Shared.ViewModels
 
             /// <summary>
             /// Names the rest of the program uses; one for a member above has its value,
-            /// the others are numbered on.
+            /// the others are numbered on. Countup is the timer display (the dashboard's timer
+            /// clears on a long press unless it shows telemetry).
             /// </summary>
             Always = 2,
-            Countup,
+            Countup = Timer,
             Telemetry = Telem
         }
 
