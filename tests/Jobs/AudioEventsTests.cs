@@ -173,5 +173,14 @@ namespace Tests.Jobs
             var output = _device.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 13", "screen");
             Assert.Contains("rvaVoiceAlertEditText EditText \"BATTERY LOW\"", output);
         }
+
+        [Fact]
+        public void SystemSoundsVolumeIsKeptForTheNextStart()
+        {
+            Run(13, "click SoundButton", "progress VolumeSeekBar 45", "back", "back", "back");
+
+            var output = _device.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 13", "click SoundButton", "screen");
+            Assert.Contains("VolumeSeekBar SeekBar 45/100", output);
+        }
     }
 }

@@ -248,11 +248,8 @@ namespace AirWare.UI.Views.Audio_Events
                 GetWarningReportType(_rvaBatteryAlarm.GetSpinnerValue.Value);
             _systemConfigurationRequest.InactivityAlarmMessage.type =
                 GetWarningReportType(_rvaInActivityAlarm.GetSpinnerValue.Value);
-            WriteSelectedModel();
 
-            // The volume is applied only after WriteSelectedModel has run, so a volume picked in
-            // VolumeActivity is saved on the next store, not this one. The value -1 means no
-            // volume has come back from VolumeActivity yet.
+            // The value -1 means no volume has come back from VolumeActivity yet.
             if (volume != -1)
             {
                 _systemConfigurationRequest.InactivityAlarmMessage.Volume = volume;
@@ -260,6 +257,7 @@ namespace AirWare.UI.Views.Audio_Events
             }
             else
                 volume = _systemConfigurationRequest.InactivityAlarmMessage.Volume;
+            WriteSelectedModel();
 
             VolumeStorageModel audioDevice = Utils.GetVolumeModel();
             if (audioDevice != null && SoundButton != null)
