@@ -201,7 +201,7 @@ namespace AirWare.UI.Views.Audio_Events
             AddMapEntry(TeleAttributes.GyroZ, "$GYRO_Z", "GYRO Z");
             AddMapEntry(TeleAttributes.GyroMaxX, "$GYRO_maxX", "GYRO X Max");
             AddMapEntry(TeleAttributes.GyroMaxY, "$GYRO_maxY", "GYRO Y Max");
-            AddMapEntry(TeleAttributes.GyroMaxZ, "$GYRO_maxZ", "GYRO X Max");
+            AddMapEntry(TeleAttributes.GyroMaxZ, "$GYRO_maxZ", "GYRO Z Max");
 
             // Amps
             AddMapEntry(TeleAttributes.Amps, "$AMPS_current", "Amps");
