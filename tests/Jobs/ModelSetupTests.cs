@@ -133,6 +133,17 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void FirstTimersStartAlertTypedIsOnItsReport()
+        {
+            Setup("plane", "Timer", "click TimerAlertsButton", "click rvaTimerStart/rvaVoiceAlertEditText",
+                "text customKeyboardText GO", "click customKeyboardOkButton", "back", "back", "back");
+
+            var reports = ModelFile("plane")["AudioEvent"]["TimerReportList"];
+            Assert.Equal(3, reports.Count());
+            Assert.Equal("GO", (string)reports.Single(r => (int)r["TimertAlertType"] == 0)["TimerStart"]["_IContent"]["data"]);
+        }
+
+        [Fact]
         public void PlaneTrimModeChosenStays()
         {
             var output = Setup("plane", "Trim_Setup", new[] { "clickin aileronControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1" }

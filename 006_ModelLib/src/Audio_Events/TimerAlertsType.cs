@@ -9,11 +9,13 @@ namespace ModelLib.Audio_Events
         TIMER2,
         LAPTIMER,
 
+        // The alert screens' names for the same reports: timer 1's (NULL), timer 2's (AIRBORNE)
+        // and the lap timer's (Timer_Alerts).
         Timer1 = TIMER1,
         Timer2 = TIMER2,
         LapTimer = LAPTIMER,
-        NULL,
-        Timer_Alerts,
-        AIRBORNE
+        NULL = TIMER1,
+        Timer_Alerts = LAPTIMER,
+        AIRBORNE = TIMER2
     }
 }
