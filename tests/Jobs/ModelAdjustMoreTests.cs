@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// More of the model adjust menu's jobs (gyros, governor, tail curve, mixes, sequencers, video
+    /// transmitter, in-flight adjustment), each done from the dashboard's model adjust button on
+    /// the model type it is for: a value set on a screen shows again when the screen is opened anew.
+    /// </summary>
+    public class ModelAdjustMoreTests : IClassFixture<AircraftDevices>
+    {
+        const string Again = "wait 1000";
+        readonly AircraftDevices _devices;
+
+        public ModelAdjustMoreTests(AircraftDevices devices) { _devices = devices; }
+
+        /// <summary>Opens the model adjust menu's entry with this title, runs the commands and returns the screens shown.</summary>
+        static string[] Screens(TestDevice device, string title, params string[] commands)
+        {
+            var menu = Regex.Matches(device.Run("click DashboardModelSetupButton", "screen"), "CellTitle TextView \"(.*)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.Contains(title, menu);
+            var open = "item GridView " + menu.IndexOf(title);
+            var output = device.Run(new[] { "click DashboardModelSetupButton", open }.Concat(commands.Select(c => c == "open" ? open : c)).ToArray());
+            return output.Split("screen: ").Skip(1).ToArray();
+        }
+
+        /// <summary>The lines of the screen that hold the text, each trimmed.</summary>
+        static string[] Lines(string screen, string text) => screen.Split('\n').Select(l => l.Trim()).Where(l => l.Contains(text)).ToArray();
+
+        [Fact]
+        public void ProgrammableMixMadeShowsInTheListAndAgain()
+        {
+            var screens = Screens(_devices.Acro, "Mixing", "item MixingListView 2", "click btnNormal",
+                "click MixSourceSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "click MixTargetSpinner/AirWareSpinnerText", "item SpinnerOptions 3",
+                "click rateSeekBar/FirstValue", "progress rateSeekBar/FirstSeekBar/slider 175", "click rateSeekBar/OkButton",
+                "text mixName/EditText Snap", "back", Again, "screen", "item MixingListView 2", "screen");
+
+            Assert.StartsWith("CellTitle TextView \"Snap: ", Lines(screens[0], "CellTitle")[2]);
+            Assert.Equal("FirstValue TextView \"50%\"", Lines(screens[1], "FirstValue TextView \"5")[0]);
+        }
+
+        [Fact]
+        public void TrimmerAssignedToAMixWithItsRangeStays()
+        {
+            var screen = Screens(_devices.Acro, "Mixing", "item MixingListView 3", "click btnNormal",
+                "click MixSourceSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "click MixTargetSpinner/AirWareSpinnerText", "item SpinnerOptions 3",
+                "click leftTrimmerText", "click otfSelector/AirWareSpinnerText", "item SpinnerOptions 1",
+                "click MinMaxSetting/FirstValue", "progress MinMaxSetting/FirstSeekBar/slider 75", "wait 400", "click MinMaxSetting/OkButton",
+                "back", "wait 300", "back", Again, "item MixingListView 3", "click leftTrimmerText", "screen")[0];
+
+            Assert.Contains("AirWare.UI.Views.OtfSelectorActivity", screen);
+            Assert.Equal("FirstValue TextView \"-50\"", Lines(screen, "FirstValue")[0]);
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_22074_53721\"", Lines(screen, "AirWareSpinnerText")[0]);
+        }
+
+        [Fact]
+        public void SequencerNamedSwitchedAndTimedStays()
+        {
+            var screens = Screens(_devices.Acro, "Sequencer", "item SequencerListView 0", "text nameAEditText1/EditText Gear",
+                "click switchSelector/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click forwardSeekBar/FirstValue", "progress forwardSeekBar/FirstSeekBar/slider 10", "click forwardSeekBar/OkButton",
+                "back", Again, "screen", "item SequencerListView 0", "screen");
+
+            Assert.Equal("nameText TextView \"Gear / \"", Lines(screens[0], "nameText")[0]);
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_21221_27113\"", Lines(screens[1], "AirWareSpinnerText")[^1]);
+            Assert.Equal("FirstValue TextView \"1.0s\"", Lines(screens[1], "FirstValue")[1]);
+        }
+    }
+}
