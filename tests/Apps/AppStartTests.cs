@@ -25,5 +25,21 @@ namespace Tests.Apps
             Assert.Contains("screen: AirWare.UI.Views.DashboardActivity", output);
             Assert.Contains("DashboardModelSelect TextView \"Cub 3\"", output);
         }
+
+        /// <summary>
+        /// A servo reversed on the model adjust menu's first screen is still reversed after the app
+        /// starts again (the menu keeps the model the CP runs in its file when the user leaves it).
+        /// </summary>
+        [Fact]
+        public void AModelSettingSurvivesARestart()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSetupButton", "item GridView 0",
+                "click RightChannelReverseSwitch", "back", "wait 1000", "back" }).ToArray());
+
+            var output = device.Run("click DashboardModelSetupButton", "item GridView 0", "screen");
+
+            Assert.Contains("RightChannelReverseSwitch Switch \"\" checked", output);
+        }
     }
 }

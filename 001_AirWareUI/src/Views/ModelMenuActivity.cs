@@ -4,12 +4,14 @@ using Android.Widget;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
+using ModelLib.GenericModel;
 
 namespace AirWare.UI.Views
 {
     /// <summary>
     /// Base of the menus of the selected model's settings (model adjust, model setup, audio
-    /// events). Leaving a menu pushes the selected model to the update handler.
+    /// events). Leaving a menu saves the selected model as a model switch does: with the model
+    /// the CP runs (its image, trims, warnings and model information), which the next start loads.
     /// </summary>
     public abstract class ModelMenuActivity : ListMenuActivity
     {
@@ -39,8 +41,10 @@ namespace AirWare.UI.Views
             base.OnDestroy();
             if (!Globals.IsSplashStarted) return;
 
-            if (Globals.GlobalModelCache != null)
-                Utils.HandleUpdateModelFile(this, Globals.GlobalModelCache.getSelectedModel());
+            if (Globals.GlobalModelCache == null) return;
+            Model model = Globals.GlobalModelCache.getSelectedModel();
+            ModelUtils.CopyCacheToModel(model, Globals.GetGenericModel(), true);
+            Utils.HandleUpdateModelFile(this, model);
         }
     }
 }
