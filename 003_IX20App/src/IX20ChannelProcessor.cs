@@ -934,7 +934,7 @@ namespace IX20App
                 {
                     // Telemetry loss is checked only when a CP event arrives, so detection depends
                     // on ongoing CP event traffic.
-                    if (DateTime.Now.Subtract(_Last_Telemetry_Packet_TimeStamp).Seconds >= 4)
+                    if (DateTime.Now.Subtract(_Last_Telemetry_Packet_TimeStamp).TotalSeconds >= 4)
                     {
                         _hasRecievedTelemetryData = false;
                         TelemetryPacketCollection.GetInstance().NoPacket = true;

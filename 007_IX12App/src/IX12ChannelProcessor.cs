@@ -1109,9 +1109,7 @@ namespace IX12App
                 {
                     var timeSinceLastPacket = _Last_Telemetry_Packet_TimeStamp;
                     var now = DateTime.Now;
-                    // Seconds is only the seconds part of the TimeSpan (0-59), not the total. A
-                    // gap of 1 minute 2 seconds gives 2 and does not trip the timeout.
-                    var compare = now.Subtract(timeSinceLastPacket).Seconds;
+                    var compare = now.Subtract(timeSinceLastPacket).TotalSeconds;
 
                     // After 4 or more seconds without a packet, telemetry is marked lost. The
                     // check only runs when some CP event arrives, not on a timer.

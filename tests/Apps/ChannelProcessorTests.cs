@@ -1,0 +1,30 @@
+using System;
+using System.Reflection;
+using IX12App;
+using IX20App;
+using Xunit;
+
+namespace Tests.Apps
+{
+    public class ChannelProcessorTests
+    {
+        /// <summary>
+        /// A CP event that comes 4 s or more after the last telemetry packet marks telemetry lost,
+        /// however many minutes the gap holds (a gap of 62 s is not 2 s).
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(IX12ChannelProcessor))]
+        [InlineData(typeof(IX20ChannelProcessor))]
+        public void TelemetryIsLostAfterAGapOfOverAMinute(Type processor)
+        {
+            const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+            var receiving = processor.GetField("_hasRecievedTelemetryData", statics);
+            receiving.SetValue(null, true);
+            processor.GetField("_Last_Telemetry_Packet_TimeStamp", statics).SetValue(null, DateTime.Now.AddSeconds(-62));
+
+            processor.GetMethod("OnCpEvent", statics).Invoke(null, new object[] { (byte)0, IntPtr.Zero });
+
+            Assert.False((bool)receiving.GetValue(null));
+        }
+    }
+}
