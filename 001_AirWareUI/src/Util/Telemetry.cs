@@ -503,11 +503,13 @@ namespace AirWare.UI.Util
             get { return _unitSystem; }
             set
             {
-                // Conversion happens only when a valid temperature is held. When it is not, the
-                // new unit system is not stored at all and _unitSystem keeps its old value.
-                if (_unitSystem != value && Temperature.IsValid)
+                // The new unit system is always stored, so later packets are read in it; a held
+                // temperature is converted only when it is valid.
+                if (_unitSystem != value)
                 {
                     _unitSystem = value;
+                    if (!Temperature.IsValid)
+                        return;
                     if (_unitSystem == (byte)ProtocolUnitSystems.US)
                         Temperature.SetValue(UnitConversion.CelciusToFarhrenheit(Temperature.Value));
                     else if (_unitSystem >= 2)

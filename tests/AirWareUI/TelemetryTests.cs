@@ -1,0 +1,31 @@
+using AirWare.ChannelProcessor.Telemetry;
+using AirWare.UI.Util;
+using Shared.StorageModels.Telemetry;
+using Xunit;
+
+namespace Tests.AirWareUI
+{
+    public class TelemetryTests
+    {
+        /// <summary>
+        /// The telemetry handler makes its smart batteries in US units and hands them the model's
+        /// unit system when the dashboard loads it; a metric user's battery temperature then reads
+        /// in Celsius, though no reading had come yet.
+        /// </summary>
+        [Fact]
+        public void SmartBatteryReadsInTheUnitsSetBeforeItsFirstTemperature()
+        {
+            var battery = new Battery((byte)ProtocolUnitSystems.US, 0);
+            battery.UnitSystem = (byte)ProtocolUnitSystems.Metric;
+
+            var cells = new byte[16];
+            cells[2] = 1 << 4;  // bank 1
+            cells[3] = 25;      // 25 °C
+            for (int i = 4; i < 16; i++)
+                cells[i] = 0xFF;
+            battery.Process(new SmartBatteryCellPacket(TelemetrySensor.SensorType.Battery_Cells, cells));
+
+            Assert.Equal(25, battery.Temperature.Value);
+        }
+    }
+}
