@@ -175,6 +175,16 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void SecondTimersAlertIsSetOnItsReport()
+        {
+            Run(0, Steps("item GridView 1", Type("rvaTimerStart/rvaVoiceAlertEditText", "GO"), "back", "back", "back"));
+
+            var reports = AudioEvent["TimerReportList"];
+            Assert.Equal(3, reports.Count());
+            Assert.Equal("GO", (string)reports.Single(r => (int)r["TimertAlertType"] == 1)["TimerStart"]["_IContent"]["data"]);
+        }
+
+        [Fact]
         public void SystemSoundsVolumeIsKeptForTheNextStart()
         {
             Run(13, "click SoundButton", "progress VolumeSeekBar 45", "back", "back", "back");
