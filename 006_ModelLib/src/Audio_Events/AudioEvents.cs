@@ -1256,12 +1256,13 @@ namespace ModelLib.Audio_Events
                                     if (TelemetryWarningProcessor != null)
                                     {
                                         var tempPacket = RawPacket;
-                                        // BeginInvoke runs the warning processor on a thread-pool
-                                        // thread, so the Rx observer thread is not blocked.
-                                        // SyncWarnings is the completion callback that opens the
-                                        // gate again.
-                                        TelemetryWarningProcessor.BeginInvoke(tempPacket, new PropertyChangedEventArgs(null),
-                                            SyncWarnings, null);
+                                        // A pool task runs the warning processor, so the Rx
+                                        // observer thread is not blocked (a delegate's BeginInvoke
+                                        // throws on .NET). SyncWarnings is the completion callback
+                                        // that opens the gate again.
+                                        var processor = TelemetryWarningProcessor;
+                                        System.Threading.Tasks.Task.Run(() => processor(tempPacket, new PropertyChangedEventArgs(null)))
+                                            .ContinueWith(SyncWarnings);
                                     }
                                 }
 
