@@ -244,7 +244,7 @@ namespace IXInterface.Constants
         /// Names of the IX12 VSourceMap table; each takes its row number there as value (the rows
         /// given by number only, e.g. (VSourceId)38, show the rule).
         /// </summary>
-        VuD_ANLG_AIL_L,
+        VuD_ANLG_AIL_L = 0,
         VuD_ANLG_AIL_R,
         VuD_ANLG_ELE_L,
         VuD_ANLG_ELE_R,
@@ -447,7 +447,7 @@ namespace IXInterface.Constants
         /// <summary>
         /// Names of the IX20 VSourceMap table: DevIdN is N.
         /// </summary>
-        DevId0,
+        DevId0 = 0,
         DevId1,
         DevId2,
         DevId3,
