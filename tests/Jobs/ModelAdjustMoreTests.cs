@@ -69,5 +69,38 @@ namespace Tests.Jobs
             Assert.Equal("AirWareSpinnerText TextView \"AirWare_21221_27113\"", Lines(screens[1], "AirWareSpinnerText")[^1]);
             Assert.Equal("FirstValue TextView \"1.0s\"", Lines(screens[1], "FirstValue")[1]);
         }
+            [Fact]
+        public void HeliGyroOutputAndGainStay()
+        {
+            var screen = Screens(_devices.Heli, "GyroText", "click heliGyroChannelSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "click Position0Setting/FirstValue", "progress Position0Setting/FirstSeekBar/slider 40", "click Position0Setting/OkButton",
+                "wait 300", "back", Again, "open", "screen")[0];
+
+            Assert.Equal("FirstValue TextView \"40\"", Lines(screen, "FirstValue")[0]);
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_7192_10253\"", Lines(screen, "AirWareSpinnerText")[^1]);
+        }
+
+        [Fact]
+        public void GovernorSwitchOutputAndSecondPositionStay()
+        {
+            var screen = Screens(_devices.Heli, "Governor", "click heliGyroSwitchSelector/AirWareSpinnerText", "item SpinnerOptions 3",
+                "click heliGyroChannelSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click Position1Setting/FirstValue", "progress Position1Setting/FirstSeekBar/slider 30", "click Position1Setting/OkButton",
+                "wait 300", "back", Again, "open", "screen")[0];
+
+            Assert.Contains("AirWare.UI.Views.GovernorActivity", screen);
+            Assert.Equal(new[] { "Row1 LinearLayout", "FirstValue TextView \"30\"" }, Lines(screen, "Row1").Concat(Lines(screen, "FirstValue").Skip(1).Take(1)));
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_7193_10254\"", Lines(screen, "AirWareSpinnerText")[^1]);
+        }
+
+        [Fact]
+        public void TailCurvePointStays()
+        {
+            var screen = Screens(_devices.Heli, "Tail_Curve", "click throttleCurveSeekBar2/FirstValue",
+                "progress throttleCurveSeekBar2/FirstSeekBar/slider 40", "click throttleCurveSeekBar2/OkButton", "wait 300",
+                "back", Again, "open", "screen")[0];
+
+            Assert.Equal(new[] { "0", "40", "50", "75", "100" }, Lines(screen, "FirstValue").Take(5).Select(l => l.Split('"')[1]));
+        }
     }
 }
