@@ -144,6 +144,51 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void TemperatureSensorsMaximumAlarmIsInTheModelFile()
+        {
+            Setup("plane", "Telemetry", "item GridView 0", "item GridView 1", "text maxControl/nteEditText 120",
+                "done maxControl/nteEditText", "click SaveButton", "back", "back");
+
+            var model = ModelFile("plane");
+            Assert.Contains("\"MaxVal\":120.0", (string)model["telemetryConfiguration"]["SensorConfigurations"][0]["_configurationAsJson"]);
+            Assert.Equal(120, (double)model["AudioEvent"]["TelemetryWarnings"].Single(w => ((string)w["SensorName"]).EndsWith(" Max"))["AssociatedAttribute"]["Thrashold"]);
+        }
+
+        [Fact]
+        public void TelemetryUnitsAndPriorityMonitorAreInTheModelFile()
+        {
+            Setup("sail", "Telemetry", "click SettingsButton", "clickin UnitsAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "check PriorityMonitorSwitch", "back", "back", "back");
+
+            var setting = ModelFile("sail")["TelemetrySetting"];
+            Assert.Equal(1, (int)setting["UnitKey"]);
+            Assert.True((bool)setting["PriorityMonitorEnable"]);
+        }
+
+        [Fact]
+        public void SensorPutInAnOverviewPanelCellIsInTheModelFile()
+        {
+            Setup("heli", "Telemetry", "click OverViewSetupButton", "click ListView/0/imgviewArrow", "click layout_2x2_image",
+                "click previewRow2Col2", "item LstAvailableSensorTypes 1", "back", "back", "back", "back");
+
+            var panel = ModelFile("heli")["telemetryConfiguration"]["TelemetryDashboard"]["Panels"][0];
+            Assert.Equal(2, (int)panel["ColumnCount"]);
+            Assert.Equal("Transmitter Battery Voltage", (string)panel["CellMap"][1][1]["SensorName"]);
+        }
+
+        [Fact]
+        public void ManualTelemetryLogSettingsAreInTheModelFile()
+        {
+            Setup("multi", "Telemetry", "click FileSettingsButton", "clickin ModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "text FileName Flight", "done FileName", "check OneTimeSwitch", "back", "back", "back");
+
+            var logging = ModelFile("multi")["telemetryConfiguration"]["FileLoggingConfiguration"];
+            Assert.Equal(1, (int)logging["Mode"]);
+            Assert.Equal("Flight", (string)logging["FileName"]);
+            Assert.True((bool)logging["OneTime"]);
+        }
+
+        [Fact]
         public void PlaneTrimModeChosenStays()
         {
             var output = Setup("plane", "Trim_Setup", new[] { "clickin aileronControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1" }
@@ -180,6 +225,35 @@ namespace Tests.Jobs
                 .Concat(Reopen(type, "Flight_Mode_Setup")).ToArray());
 
             Assert.DoesNotContain("\"AirWare_16853_13370\"", Shown(output, "SwitchASelector", "AirWareSpinnerText"));
+        }
+
+        [Fact]
+        public void ChannelInputChosenStays()
+        {
+            var output = Setup("plane", "AirWare_30309_75375", new[] { "click leftInputLayout/3/AirWareSpinnerText", "item SpinnerOptions 3" }
+                .Concat(Reopen("plane", "AirWare_30309_75375")).ToArray());
+
+            var inputs = Regex.Matches(output.Substring(output.LastIndexOf("screen:")), "AirWareSpinnerText TextView \"(.*)\"");
+            Assert.Equal("AirWare_21222_27118", inputs[3].Groups[1].Value);
+        }
+
+        [Fact]
+        public void AnalogSwitchPointStays()
+        {
+            var output = Setup("plane", "Analog_Switch_Setup", new[] { "progress aileAnalogSwitch/FirstSeekBar/slider 150", "wait 300" }
+                .Concat(Reopen("plane", "Analog_Switch_Setup")).ToArray());
+
+            Assert.Contains("\"50\"", Shown(output, "aileAnalogSwitch", "FirstValue"));
+        }
+
+        [Fact]
+        public void DigitalSwitchPositionValueStays()
+        {
+            var pickSwitch = new[] { "clickin switchAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2" };
+            var output = Setup("plane", "Digital_Switch_Setup", pickSwitch.Append("progress Position0Setting/slider 80")
+                .Concat(Reopen("plane", "Digital_Switch_Setup")).Concat(pickSwitch).Append("screen").ToArray());
+
+            Assert.Contains("80/100", Shown(output, "Position0Setting", "slider"));
         }
 
         [Fact]
