@@ -310,7 +310,7 @@ namespace AirWare.UI.Util
             {
                 case ModelType.ACRO: mix = Globals.CPCache.Acro.GetRaeMix(); break;
                 case ModelType.SAIL: mix = Globals.CPCache.Sailplane.GetRaeMix(); break;
-                case ModelType.HELI: mix = Globals.CPCache.Multirotor.GetRaeMix(); break;
+                case ModelType.MULTI: mix = Globals.CPCache.Multirotor.GetRaeMix(); break;
                 default:
                     return false;
             }
@@ -353,7 +353,7 @@ namespace AirWare.UI.Util
             {
                 case ModelType.ACRO: Globals.CPCache.Acro.SetRaeMix(mix); break;
                 case ModelType.SAIL: Globals.CPCache.Sailplane.SetRaeMix(mix); break;
-                case ModelType.HELI: Globals.CPCache.Multirotor.SetRaeMix(mix); break;
+                case ModelType.MULTI: Globals.CPCache.Multirotor.SetRaeMix(mix); break;
             }
 
             return eventHandled;
@@ -372,7 +372,7 @@ namespace AirWare.UI.Util
             {
                 case ModelType.ACRO: mix = Globals.CPCache.Acro.GetFlapSys(); break;
                 case ModelType.SAIL: mix = Globals.CPCache.Sailplane.GetFlapSys(); break;
-                case ModelType.HELI: mix = Globals.CPCache.Multirotor.GetFlapSys(); break;
+                case ModelType.MULTI: mix = Globals.CPCache.Multirotor.GetFlapSys(); break;
                 default:
                     return false;
             }
@@ -402,14 +402,14 @@ namespace AirWare.UI.Util
             {
                 case ModelType.ACRO: Globals.CPCache.Acro.SetFlapSys(mix); break;
                 case ModelType.SAIL: Globals.CPCache.Sailplane.SetFlapSys(mix); break;
-                case ModelType.HELI: Globals.CPCache.Multirotor.SetFlapSys(mix); break;
+                case ModelType.MULTI: Globals.CPCache.Multirotor.SetFlapSys(mix); break;
             }
 
             return eventHandled;
         }
 
         /// <summary>
-        /// Only acro and heli models carry this differential. Sailplane events of this kind are
+        /// Only acro and multirotor models carry this differential. Sailplane events of this kind are
         /// ignored here.
         /// </summary>
         private bool HandleAcroDiffEvent(OtfEvent evt)
@@ -420,7 +420,7 @@ namespace AirWare.UI.Util
             switch (Globals.CPCache.AircraftType)
             {
                 case ModelType.ACRO: mix = Globals.CPCache.Acro.GetDifferential(); break;
-                case ModelType.HELI: mix = Globals.CPCache.Multirotor.GetDifferential(); break;
+                case ModelType.MULTI: mix = Globals.CPCache.Multirotor.GetDifferential(); break;
                 default:
                     return false;
             }
@@ -439,7 +439,7 @@ namespace AirWare.UI.Util
             switch (Globals.CPCache.AircraftType)
             {
                 case ModelType.ACRO: Globals.CPCache.Acro.SetDifferential(mix); break;
-                case ModelType.HELI: Globals.CPCache.Multirotor.SetDifferential(mix); break;
+                case ModelType.MULTI: Globals.CPCache.Multirotor.SetDifferential(mix); break;
             }
 
             return eventHandled;
@@ -456,7 +456,7 @@ namespace AirWare.UI.Util
             switch (Globals.CPCache.AircraftType)
             {
                 case ModelType.ACRO: mix = Globals.CPCache.Acro.GetRudderDiff(); break;
-                case ModelType.HELI: mix = Globals.CPCache.Multirotor.GetRudderDiff(); break;
+                case ModelType.MULTI: mix = Globals.CPCache.Multirotor.GetRudderDiff(); break;
                 case ModelType.SAIL: mix = Globals.CPCache.Sailplane.GetRudderDiff(); break;
                 default:
                     return false;
@@ -476,7 +476,7 @@ namespace AirWare.UI.Util
             switch (Globals.CPCache.AircraftType)
             {
                 case ModelType.ACRO: Globals.CPCache.Acro.SetRudderDiff(mix); break;
-                case ModelType.HELI: Globals.CPCache.Multirotor.SetRudderDiff(mix); break;
+                case ModelType.MULTI: Globals.CPCache.Multirotor.SetRudderDiff(mix); break;
                 case ModelType.SAIL: Globals.CPCache.Sailplane.SetRudderDiff(mix); break;
             }
 

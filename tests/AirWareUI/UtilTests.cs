@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Reactive.Subjects;
+using System.Runtime.CompilerServices;
+using AirWare.ChannelProcessor;
+using AirWare.UI;
+using AirWare.UI.Util;
+using IX12Implementation;
+using IX20Implementation.Model;
+using IXInterface.Constants;
+using IXInterface.CPComms;
+using ModelLib;
+using ModelLib.GenericModel;
+using Newtonsoft.Json.Linq;
+using Shared.Events;
+using Tests.UseCases;
+using Xunit;
+
+namespace Tests.AirWareUI
+{
+    /// <summary>The UI's helpers (001_AirWareUI/src/Util) as the screens and the dashboard use them.</summary>
+    public class UtilTests
+    {
+        /// <summary>The comms service as the app's start hands it to the UI: its CP events.</summary>
+        private class Service : IServiceFactory
+        {
+            public ICPEvents CPEvents { get; set; }
+            public ICPComms Comms => null;
+            public void StartService(Android.App.Activity activity) { }
+            public void StopService(Android.App.Activity activity) { }
+            public bool BindToService(Android.App.Activity activity) => true;
+        }
+
+        private class OtfEvents : RuntimeEvents, ICPEvents
+        {
+            public readonly Subject<OtfEvent> Otf = new Subject<OtfEvent>();
+            IObservable<OtfEvent> ICPEvents.GetOtfEventObservable() => Otf;
+        }
+
+        /// <summary>The IX20 app's default template of a model type (003_IX20App/Assets).</summary>
+        private static byte[] Template(string name, [CallerFilePath] string here = "")
+        {
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "003_IX20App", "Assets", name + ".json");
+            return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
+        }
+
+        /// <summary>
+        /// An in-flight adjustment knob turned on an IX20 multirotor (its default template, with
+        /// the knob assigned to the roll-aileron-elevator mix) changes that mix in the model cache.
+        /// </summary>
+        [Fact]
+        public void InFlightAdjustmentOfAMultirotorMixReachesTheModelCache()
+        {
+            var cp = new IX20ChanProc(null);
+            cp.FromBytes(Template("defMulti"));
+            var mix = cp.Multirotor.GetRaeMix();
+            mix.OtfAileron.ConditionId = DEVID.ID_TRIM_LEFT;
+            cp.Multirotor.SetRaeMix(mix);
+
+            ChanProcFactory.SetBuilder(new IX12ChanProcBuilder());
+            var events = new OtfEvents();
+            Globals.ServiceFactory = new Service { CPEvents = events };
+            Globals.CmContainer = new CurModelContainer(null, null);
+            Globals.CmContainer.GetCurModel()._CPConfig = cp;
+            new OtfManager();
+
+            events.Otf.OnNext(new OtfEvent { OtfId = DEVID.ID_TRIM_LEFT, FuncType = OtfFunction.PFA_FP_L, NewValue = 42 });
+
+            Assert.Equal(42, cp.Multirotor.GetRaeMix().FpPercentAileron);
+        }
+    }
+}
