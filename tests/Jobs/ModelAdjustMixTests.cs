@@ -101,12 +101,13 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void SwashplateAileronRateAndExpoStay()
+        public void SwashplateAileronRateExpoAndElevatorCompensationStay()
         {
-            var screen = Reopened("heli", "SwashPlate", Set("SeekBarAil", 60).Append("check SwitchExpo").ToArray());
+            var screen = Reopened("heli", "SwashPlate", Set("SeekBarAil", 60).Concat(Pick("elecomairware", 5)).Append("check SwitchExpo").ToArray());
 
             Assert.Equal("FirstValue TextView \"60\"", Shown(screen, "SeekBarAil", "FirstValue"));
             Assert.Equal("SwitchExpo Switch \"\" checked", Shown(screen, "SwitchExpo", "SwitchExpo"));
+            Assert.Equal("AirWareSpinnerText TextView \"5\"", Shown(screen, "elecomairware", "AirWareSpinnerText"));
         }
 
         [Fact]

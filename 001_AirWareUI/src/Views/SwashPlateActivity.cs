@@ -118,10 +118,11 @@ namespace AirWare.UI.Views
             _seekBarEle.FirstValue = _swashPlateStr.RateElevator;
             _seekBarPitch.FirstValue = _swashPlateStr.RatePitch;
 
-            // Zero (inhibit) leaves the spinner on its default item.
+            // Zero (inhibit) leaves the spinner on its default item; the others take the item that
+            // stores them (reversed, as the spinner's handler stores them).
             if (_swashPlateStr.EleComp > 0)
             {
-                _airWareSpinner.SetSelectedItem(_swashPlateStr.EleComp + 1);
+                _airWareSpinner.SetSelectedItem(32 - _swashPlateStr.EleComp);
             }
         }
 
