@@ -68,5 +68,23 @@ namespace Tests.AirWareUI
 
             Assert.Equal(42, cp.Multirotor.GetRaeMix().FpPercentAileron);
         }
+
+        /// <summary>
+        /// The min/max page's temperature follows the ESC's temperature when the ESC has sent
+        /// one, else the RPM sensor's: an ESC that reports its voltage but no temperature leaves
+        /// the RPM sensor's temperature on the page.
+        /// </summary>
+        [Fact]
+        public void MinMaxTemperatureComesFromTheSensorThatMeasuredIt()
+        {
+            var minMax = new MinMax { ESC_VoltageFound = true, RPM_TemperatureFound = true, RPM_TemperatureMin = 21, RPM_TemperatureMax = 64 };
+
+            Assert.True(minMax.TemperatureFound);
+            Assert.Equal(64, minMax.TemperatureMax);
+
+            minMax.ESC_TemperatureFound = true;
+            minMax.ESC_TemperatureMax = 80;
+            Assert.Equal(80, minMax.TemperatureMax);
+        }
     }
 }

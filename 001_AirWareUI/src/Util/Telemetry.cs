@@ -206,7 +206,7 @@ namespace AirWare.UI.Util
         {
             get
             {
-                if (ESC_VoltageFound) return ESC_TemperatureMin;
+                if (ESC_TemperatureFound) return ESC_TemperatureMin;
                 else return RPM_TemperatureMin;
             }
         }
@@ -214,7 +214,7 @@ namespace AirWare.UI.Util
         {
             get
             {
-                if (ESC_VoltageFound) return ESC_TemperatureMax;
+                if (ESC_TemperatureFound) return ESC_TemperatureMax;
                 else return RPM_TemperatureMax;
             }
         }
@@ -222,7 +222,7 @@ namespace AirWare.UI.Util
         {
             get
             {
-                if (ESC_VoltageFound) return ESC_TemperatureFound;
+                if (ESC_TemperatureFound) return ESC_TemperatureFound;
                 else return RPM_TemperatureFound;
             }
         }
