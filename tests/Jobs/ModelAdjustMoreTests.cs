@@ -120,5 +120,17 @@ namespace Tests.Jobs
             Assert.Equal(new[] { "SailAileronFlapMixingActivity 50%", "SailEleFlpMixingActivity -25%", "FlpEleMixingActivity 25%" },
                 sail.Select(s => s.Split('\n')[0].Split('.').Last() + " " + Lines(s, "FirstValue")[s.StartsWith("AirWare.UI.Views.FlpEle") ? 2 : 0].Split('"')[1]));
         }
+            [Fact]
+        public void HeliSwashAndCyclicToThrottleMixesStay()
+        {
+            var screens = Screens(_devices.Heli, "Mixing", "item MixingListView 0", "click mixingSwitchSelector/AirWareSpinnerText", "item SpinnerOptions 1",
+                "click AilSeekBar/FirstValue", "progress AilSeekBar/FirstSeekBar/slider 150", "wait 300", "click AilSeekBar/OkButton", "back", Again,
+                "item MixingListView 1", "click mixingSwitchSelector/AirWareSpinnerText", "item SpinnerOptions 1",
+                "click mixingSeekBarEle_thr/FirstValue", "progress mixingSeekBarEle_thr/FirstSeekBar/slider 175", "wait 300", "click mixingSeekBarEle_thr/OkButton",
+                "back", Again, "item MixingListView 0", "screen", "back", Again, "item MixingListView 1", "screen");
+
+            Assert.Equal(new[] { "25%", "0%" }, Lines(screens[0], "FirstValue").Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "0%", "50%", "0%" }, Lines(screens[1], "FirstValue").Select(l => l.Split('"')[1]));
+        }
     }
 }
