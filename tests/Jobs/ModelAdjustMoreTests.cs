@@ -132,5 +132,28 @@ namespace Tests.Jobs
             Assert.Equal(new[] { "25%", "0%" }, Lines(screens[0], "FirstValue").Select(l => l.Split('"')[1]));
             Assert.Equal(new[] { "0%", "50%", "0%" }, Lines(screens[1], "FirstValue").Select(l => l.Split('"')[1]));
         }
+            [Fact]
+        public void VideoTransmitterBandChannelAndPowerSentStay()
+        {
+            var screen = Screens(_devices.Acro, "Video_Tx", "click vtxBandAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click vtxChannelAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 3", "click vtxPowerAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click VtxSendButton", "back", Again, "open", "screen")[0];
+
+            Assert.Equal(new[] { "VTX_Band_Three", "VTX_Channel_Band_E_Four", "VTX_Mode_One", "VTX_Power_Two" }, Lines(screen, "AirWareSpinnerText").Select(l => l.Split('"')[1]));
+        }
+            [Fact]
+        public void AirplaneGyroNameGainAndCurveStay()
+        {
+            // The first gyro is turned on in the aircraft options, which then lists Gyros.
+            _devices.Acro.Run("click DashboardRadioSetupButton", "item GridView 2", "click AircraftOptionsText", "check GyroFirstTextSwitch", "wait 500", "back", "back", "back", "wait 500");
+            var screens = Screens(_devices.Acro, "Gyros", "text gyroNameEditText/EditText Roll", "done gyroNameEditText/EditText",
+                "click gainAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "click gyroCurveButton", "click throttleCurveSeekBar2/FirstValue",
+                "progress throttleCurveSeekBar2/FirstSeekBar/slider 40", "click throttleCurveSeekBar2/OkButton", "wait 300", "back", "wait 500", "back", Again,
+                "open", "screen", "click gyroCurveButton", "screen");
+
+            Assert.Equal("EditText EditText \"Roll\"", Lines(screens[0], "EditText EditText \"")[0]);
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_18072_53691\"", Lines(screens[0], "AirWareSpinnerText")[0]);
+            Assert.Equal("FirstValue TextView \"40\"", Lines(screens[1], "FirstValue")[1]);
+        }
     }
 }
