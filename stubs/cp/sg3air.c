@@ -258,17 +258,17 @@ static void *device_main(void *unused)
         /* sticks, switches and trims at rest */
         if (monitoring && on_event)
             on_event(RUNTIME_EVENT, &runtime);
-        /* link quality of a perfect link: no fades, lost frames or holds, no receiver voltage */
+        /* link quality of a perfect link: no fades, lost frames or holds, no receiver voltage;
+           then each sensor's packet a tick after the one before, as the link relays them */
         if (rf && tick % TELEMETRY_TICKS == 0 && on_telemetry) {
             memset(packet, 0, PACKET_LENGTH);
             packet[0] = PACKET_QOS;
             packet[1] = NO_SECONDARY_ID;
             packet[14] = packet[15] = 0xFF;
             on_telemetry(PACKET_QOS, packet);
-            for (int i = 0; i < sensor_count; i++) {
-                memcpy(packet, sensors + i * PACKET_LENGTH, PACKET_LENGTH);
-                on_telemetry(packet[0], packet);
-            }
+        } else if (rf && tick % TELEMETRY_TICKS <= sensor_count && on_telemetry) {
+            memcpy(packet, sensors + (tick % TELEMETRY_TICKS - 1) * PACKET_LENGTH, PACKET_LENGTH);
+            on_telemetry(packet[0], packet);
         }
     }
     return unused;

@@ -19,6 +19,8 @@ namespace Tests.Jobs
         private const string Turbine = "1500054B48037800C0D4010064190000,1900FA00DC0500000000000000000000";
         private const string Alpha6 = "2400E4020128323C057D00E2FF840300", Gyro = "1A000F00ECFF050078005A002D000000";
         private const string Altimeter = "1200D204000000000000000000000000";
+        // A voltage sensor (12 V).
+        private const string Volts = "0100B004000000000000000000000000";
 
         /// <summary>A new device's first start, then RF on from the model setup menu's sleep mode screen.</summary>
         private static readonly string[] StartWithRfOn = TestDevice.GiveOverlayPermission
@@ -69,6 +71,21 @@ namespace Tests.Jobs
             Assert.Contains("minLabel4 TextView \"404.9 ft\"", screens[1]);
             Assert.Contains("toast: Toast_TelemetryReset", screens[1]);
             Assert.Contains("minLabel4 TextView \"--- ft\"", screens[2]);
+        }
+
+        /// <summary>
+        /// A maximum set on the voltage sensor's screen below what the sensor sends: back on the
+        /// dashboard the warning speaks the voltage.
+        /// </summary>
+        [Fact]
+        public void AVoltageOverTheMaximumSetIsSpoken()
+        {
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = Volts } };
+
+            var output = Run(device, "wait 1000", "item GridView 4", "item GridView 0", "item GridView 0", "text maxControl/nteEditText 10",
+                "done maxControl/nteEditText", "click SaveButton", "back", "back", "wait 7000");
+
+            Assert.Contains("speak: VOLTAGE 12", output);
         }
 
         /// <summary>

@@ -16,10 +16,10 @@ namespace Shared.StorageModels.Telemetry.Configuration
             Display = true;
             SetIdentity(PacketId.Voltage, PacketId.Voltage);
             MinAlarmType = new KeyValuePair<string, int>("Voice", 2);
-            MinAlarmFileName = "VOLTAGE $Voltage";
+            MinAlarmFileName = "VOLTAGE $RPM_volts";
             MinAlarmFrequency = new KeyValuePair<string, int>("5 Sec", 2);
             MaxAlarmType = new KeyValuePair<string, int>("Voice", 2);
-            MaxAlarmFileName = "VOLTAGE $Voltage";
+            MaxAlarmFileName = "VOLTAGE $RPM_volts";
             MaxAlarmFrequency = new KeyValuePair<string, int>("5 Sec", 2);
             MinDictionary = new DictionaryContent();
             MaxDictonary = new DictionaryContent();
