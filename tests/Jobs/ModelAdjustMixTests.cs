@@ -121,6 +121,16 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void FlapSystemOnAKnobKeepsItsReversedDirection()
+        {
+            var screen = Reopened("plane", "Flap_System", Pick("SwitchSelectorControl", 20).Concat(Pick("DirectionSpinner", 1)).ToArray());
+
+            Assert.Equal("AirWareSpinnerText TextView \"Left Knob\"", Shown(screen, "SwitchSelectorControl", "AirWareSpinnerText"));
+            Assert.Equal("AirWareSpinnerText TextView \"Reversed\"", Shown(screen, "DirectionSpinner", "AirWareSpinnerText"));
+            Assert.Equal("AnalogInputLayout LinearLayout", Shown(screen, "AnalogInputLayout", "AnalogInputLayout"));
+        }
+
+        [Fact]
         public void CamberPresetStays()
         {
             var screen = Reopened("sail", "Camber_Presets", Set("FlapsAnalogSeekBar", 30).Concat(Set("Speed", 10)).ToArray());
