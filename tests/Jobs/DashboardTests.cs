@@ -19,8 +19,8 @@ namespace Tests.Jobs
         private const string Turbine = "1500054B48037800C0D4010064190000,1900FA00DC0500000000000000000000";
         private const string Alpha6 = "2400E4020128323C057D00E2FF840300", Gyro = "1A000F00ECFF050078005A002D000000";
         private const string Altimeter = "1200D204000000000000000000000000";
-        // A voltage sensor (12 V).
-        private const string Volts = "0100B004000000000000000000000000";
+        // A voltage sensor (12 V); a smart battery (its real-time packet).
+        private const string Volts = "0100B004000000000000000000000000", SmartBattery = "420000102003B0040000000000000000";
 
         /// <summary>A new device's first start, then RF on from the model setup menu's sleep mode screen.</summary>
         private static readonly string[] StartWithRfOn = TestDevice.GiveOverlayPermission
@@ -53,6 +53,17 @@ namespace Tests.Jobs
                 "FlowLabel TextView \"250 mL/M\"", "RollGainLabel TextView \"40 H\"", "PitchGainLabel TextView \"50\"",
                 "PitchAttitudeLabel TextView \"-3 Deg\"", "YawGyroLabel TextView \"5\"" })
                 Assert.Contains(reading, output);
+        }
+
+        /// <summary>The auto-configuration finds a smart battery on the model and puts it in the first slot.</summary>
+        [Fact]
+        public void AutoConfigurationPutsASmartBatteryInTheFirstSlot()
+        {
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = SmartBattery } };
+
+            var output = Run(device, "wait 1000", "item GridView 4", "click AutoConfig", "wait 11000", "screen");
+
+            Assert.Contains("CellTitle TextView \"1: SmartBattery\"", output);
         }
 
         /// <summary>
