@@ -155,5 +155,19 @@ namespace Tests.Jobs
             Assert.Equal("AirWareSpinnerText TextView \"AirWare_18072_53691\"", Lines(screens[0], "AirWareSpinnerText")[0]);
             Assert.Equal("FirstValue TextView \"40\"", Lines(screens[1], "FirstValue")[1]);
         }
+            [Fact]
+        public void As3xLegacyIsListedOnceTheReceiverSentItsGainsAndShowsThem()
+        {
+            // An AS3X receiver's gains packet (rate 40/50/60 %, heading 10/20/30 %, active 1/0/1 %), sent while RF is on.
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "1F0028323C0A141E0100010000000000" } };
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 2000", "back", "back", "wait 2000", "click DashboardModelSetupButton", "screen", "item GridView 7", "wait 1500", "screen" }).ToArray());
+            var screens = output.Split("screen: ").Skip(1).ToArray();
+
+            // Telemetry received on a bind that is not DSM2 also lists forward programming (the CP stand-in has no receiver to program).
+            Assert.Equal(new[] { "Forward_Programming", "Sequencer", "AS3X_Legacy" }, Lines(screens[0], "CellTitle").Skip(5).Take(3).Select(l => l.Split('"')[1]));
+            Assert.Equal(new[] { "40 %", "10 %", "1 %", "50 %", "20 %", "0 %" }, new[] { "RollRate", "RollHeading", "RollActual", "PitchRate", "PitchHeading", "PitchActual" }
+                .Select(n => Lines(screens[1], n + "Label")[0].Split('"')[1]));
+        }
     }
 }
