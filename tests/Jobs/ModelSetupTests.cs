@@ -166,14 +166,15 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void SensorPutInAnOverviewPanelCellIsInTheModelFile()
+        public void TemperatureSensorPutInAnOverviewPanelCellIsInTheModelFile()
         {
-            Setup("heli", "Telemetry", "click OverViewSetupButton", "click ListView/0/imgviewArrow", "click layout_2x2_image",
-                "click previewRow2Col2", "item LstAvailableSensorTypes 1", "back", "back", "back", "back");
+            Setup("heli", "Telemetry", "item GridView 0", "item GridView 1", "click SaveButton", "click OverViewSetupButton",
+                "click ListView/0/imgviewArrow", "click layout_2x2_image", "click previewRow2Col2", "item LstAvailableSensorTypes 4",
+                "back", "back", "back", "back");
 
             var panel = ModelFile("heli")["telemetryConfiguration"]["TelemetryDashboard"]["Panels"][0];
             Assert.Equal(2, (int)panel["ColumnCount"]);
-            Assert.Equal("Transmitter Battery Voltage", (string)panel["CellMap"][1][1]["SensorName"]);
+            Assert.Equal("$RPM_TEMPERATURE", (string)panel["CellMap"][1][1]["MacroName"]);
         }
 
         [Fact]
