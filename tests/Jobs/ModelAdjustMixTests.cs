@@ -11,7 +11,7 @@ namespace Tests.Jobs
     /// IX20 devices whose model the user has set up in the model setup menu for the model adjust
     /// menu's wing, tail and rotor entries: an airplane with two ailerons and a flap, a V-tail and
     /// a pitch curve; a helicopter with a swashplate type; a sailplane with four ailerons and two
-    /// flaps. Each knows its model adjust menu's titles in the order it shows them.
+    /// flaps, and one with two of each and a V-tail. Each knows its model adjust menu's titles in the order it shows them.
     /// </summary>
     public class MixDevices
     {
@@ -24,6 +24,7 @@ namespace Tests.Jobs
                 "click AircraftOptionsText", "check PitchCurveSwitch", "wait 500", "back");
             Add("heli", 1, "item GridView 2", "check SwashTypeRadio1", "wait 500");
             Add("sail", 2, "item GridView 2", "click WingLayout", "item GridView 4", "wait 500");
+            Add("vtail sail", 2, "item GridView 2", "click WingLayout", "item GridView 3", "click TailLayout", "item GridView 1", "wait 500");
         }
 
         void Add(string name, int type, params string[] setup)
@@ -162,11 +163,13 @@ namespace Tests.Jobs
         }
 
         [Fact]
-        public void VTailDifferentialStays()
+        public void VTailDifferentialOfTheAirplaneAndTheSailplaneStays()
         {
-            var screen = Reopened("plane", "V_Tail_Diffrential", Pick("switchAirWareSpinner", 3).Concat(Set("Position1Setting", 35)).ToArray());
+            var plane = Reopened("plane", "V_Tail_Diffrential", Pick("switchAirWareSpinner", 3).Concat(Set("Position1Setting", 35)).ToArray());
+            var sail = Reopened("vtail sail", "V_Tail_Diffrential", Pick("switchAirWareSpinner", 3).Concat(Set("Position1Setting", 25)).ToArray());
 
-            Assert.Equal("FirstValue TextView \"35\"", Shown(screen, "Position1Setting", "FirstValue"));
+            Assert.Equal("FirstValue TextView \"35\"", Shown(plane, "Position1Setting", "FirstValue"));
+            Assert.Equal("FirstValue TextView \"25\"", Shown(sail, "Position1Setting", "FirstValue"));
         }
     }
 }

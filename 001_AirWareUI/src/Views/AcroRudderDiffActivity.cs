@@ -10,8 +10,9 @@ using Shared;
 namespace AirWare.UI.Views
 {
     /// <summary>
-    /// V-tail (rudder) differential of an airplane, edited in the differential fragment like the
-    /// aileron differential: rates per switch position, the switch, and the in-flight adjustment.
+    /// V-tail (rudder) differential of an airplane or a sailplane (the menu opens this screen for
+    /// both), edited in the differential fragment like the aileron differential: rates per switch
+    /// position, the switch, and the in-flight adjustment.
     /// </summary>
     [Activity(Exported = false, ScreenOrientation = Android.Content.PM.ScreenOrientation.Landscape)]
     public class AcroRudderDiffActivity : AirWareActivity
@@ -19,6 +20,8 @@ namespace AirWare.UI.Views
         private DifferentialFragment _differentialFragment;
         private IDisposable _otfSubscription;
         private IDifferential _viewModel;
+        private static bool IsSail => Globals.CPCache.AircraftType == ModelType.Sailplane;
+        private static OtfFunction Function => IsSail ? OtfFunction.SAIL_RUD_DIFFERENTIAL : OtfFunction.ACRO_RUD_DIFFERENTIAL;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -58,7 +61,7 @@ namespace AirWare.UI.Views
             if (Globals.Features.OtfSupported)
             {
                 var otfSelector = _differentialFragment.OtfSelector;
-                otfSelector.SetFunction(OtfFunction.ACRO_RUD_DIFFERENTIAL, 0);
+                otfSelector.SetFunction(Function, 0);
                 otfSelector.LeftOtfChanged += (sender, args) =>
                 {
                     _viewModel = GetViewModel();
@@ -73,7 +76,7 @@ namespace AirWare.UI.Views
                     WriteViewModel();
                 };
                 // The adjusted rate of the current switch position is shown as it changes.
-                _otfSubscription = Globals.OtfMgr.GetOtfObservable(OtfFunction.ACRO_RUD_DIFFERENTIAL).Subscribe(otfEvent =>
+                _otfSubscription = Globals.OtfMgr.GetOtfObservable(Function).Subscribe(otfEvent =>
                 {
                     _viewModel = GetViewModel();
                     RunOnUiThread(() =>
@@ -94,12 +97,15 @@ namespace AirWare.UI.Views
 
         private IDifferential GetViewModel()
         {
-            return Globals.CPCache.Acro.GetRudderDiff();
+            return IsSail ? Globals.CPCache.Sailplane.GetRudderDiff() : Globals.CPCache.Acro.GetRudderDiff();
         }
 
         private void WriteViewModel()
         {
-            Globals.CPCache.Acro.SetRudderDiff(_viewModel);
+            if (IsSail)
+                Globals.CPCache.Sailplane.SetRudderDiff(_viewModel);
+            else
+                Globals.CPCache.Acro.SetRudderDiff(_viewModel);
         }
     }
 }
