@@ -86,17 +86,19 @@ namespace Tests.Jobs
 
         /// <summary>
         /// A maximum set on the voltage sensor's screen below what the sensor sends: back on the
-        /// dashboard the warning speaks the voltage.
+        /// dashboard the warning speaks the voltage and, with warning pop-ups on, shows it.
         /// </summary>
         [Fact]
-        public void AVoltageOverTheMaximumSetIsSpoken()
+        public void AVoltageOverTheMaximumSetIsSpokenAndShown()
         {
             var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = Volts } };
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 0", "check switchTelemetryWarningPopup" }).ToArray());
 
-            var output = Run(device, "wait 1000", "item GridView 4", "item GridView 0", "item GridView 0", "text maxControl/nteEditText 10",
-                "done maxControl/nteEditText", "click SaveButton", "back", "back", "wait 7000");
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "wait 1000", "item GridView 4", "item GridView 0",
+                "item GridView 0", "text maxControl/nteEditText 10", "done maxControl/nteEditText", "click SaveButton", "back", "back", "wait 7000", "screen");
 
             Assert.Contains("speak: VOLTAGE 12", output);
+            Assert.Contains("warningText TextView \"VOLTAGE : 12", output);
         }
 
         /// <summary>
