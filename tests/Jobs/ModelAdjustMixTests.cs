@@ -11,7 +11,8 @@ namespace Tests.Jobs
     /// IX20 devices whose model the user has set up in the model setup menu for the model adjust
     /// menu's wing, tail and rotor entries: an airplane with two ailerons and a flap, a V-tail and
     /// a pitch curve; a helicopter with a swashplate type; a sailplane with four ailerons and two
-    /// flaps, and one with two of each and a V-tail. Each knows its model adjust menu's titles in the order it shows them.
+    /// flaps, and one with two of each and a V-tail. Each knows its model adjust menu's titles in
+    /// the order it shows them.
     /// </summary>
     public class MixDevices
     {
