@@ -151,11 +151,9 @@ namespace Shared
         STANDARD_DELTA_W_ELEVON,
         STANDARD_WING_DELTA,
         Two_Aileron_Flaps,
-        WING_A1_2AIL_2FLAP,
         WING_A1_2AIL_4FLAP,
         WING_A1_2AIL_4FLAP_CH8,
         WING_A1_2AIL_4FLAP_CH9,
-        WING_A1_2FLAP,
         WING_A1_4AIL_2FLAP,
         WING_A1_4AIL_4FLAP,
         WING_A1_EXT_2AIL_4FLAP,
@@ -192,6 +190,9 @@ namespace Shared
         SailPlaneFourPlusAil = SixAil,
         Flap2ail1 = OneAilOneFlap,
         Flap3ail1 = OneAilTwoFlap,
+        // and of the mixing list's check for the elevator-to-flap mix (two flaps)
+        WING_A1_2FLAP = OneAilTwoFlap,
+        WING_A1_2AIL_2FLAP = TwoAilTwoFlap,
 
         /// <summary>
         /// The same wing types under the names of the wing type picker (in the types' order) and

@@ -169,5 +169,18 @@ namespace Tests.Jobs
             Assert.Equal(new[] { "40 %", "10 %", "1 %", "50 %", "20 %", "0 %" }, new[] { "RollRate", "RollHeading", "RollActual", "PitchRate", "PitchHeading", "PitchActual" }
                 .Select(n => Lines(screens[1], n + "Label")[0].Split('"')[1]));
         }
+            [Fact]
+        public void AirplaneWithTwoFlapsListsTheElevatorToFlapMixWhichStays()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 2", "click WingLayout", "item GridView 6",
+                "wait 500", "back", "back", "wait 500" }).ToArray());
+            var screen = Screens(device, "Mixing", "item MixingListView 2", "click switchSelector/AirWareSpinnerText", "item SpinnerOptions 3",
+                "click mixingSeekBar/FirstValue", "progress mixingSeekBar/FirstSeekBar/slider 175", "wait 300", "click mixingSeekBar/OkButton",
+                "back", Again, "item MixingListView 2", "screen")[0];
+
+            Assert.StartsWith("AirWare.UI.Views.EleFlpMixingActivity", screen);
+            Assert.Equal("FirstValue TextView \"50%\"", Lines(screen, "FirstValue")[0]);
+        }
     }
 }
