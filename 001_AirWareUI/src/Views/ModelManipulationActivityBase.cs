@@ -433,9 +433,7 @@ namespace AirWare.UI.Views
                 Math.Abs(diffY) > SWIPE_DISTANCE_THRESHOLD &&
                 Math.Abs(velocityY) > SWIPE_VELOCITY_THRESHOLD)
             {
-                // The vertical branch checks diffX instead of diffY. For example, a downward drag
-                // of dy=200 and dx=3 reports Up, not Down.
-                if (diffX > 0)
+                if (diffY < 0)
                 {
                     OnSwipe(SwipeType.Up);
                 }
