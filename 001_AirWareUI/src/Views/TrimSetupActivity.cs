@@ -161,8 +161,7 @@ namespace AirWare.UI.Views
                 {Resources.GetString(Resource.String.AirWare_22064_53716), 7},
             };
             
-            // Normal is 0, so the throttle type handler leaves ThrTrimRev unchanged for it.
-            // Reversed is 1 and flips it.
+            // Normal is 0 and Reversed is 1, the values ThrTrimRev stores.
             _dirOptions = new Dictionary<string, int>
             {
                 {Resources.GetString(Resource.String.Normal), 0},
@@ -259,9 +258,7 @@ namespace AirWare.UI.Views
 
             _throttleControl.TypeChanged += (sender, args) =>
             {
-                // The value is XORed in, not assigned. Picking Reversed (1) flips the stored
-                // direction and picking Normal (0) leaves it as it is.
-                Globals.CPCache.ThrTrimRev ^= (uint)args.Value;
+                Globals.CPCache.ThrTrimRev = (uint)args.Value;
             };
 
             _leftControl.TypeChanged += OnSideTrimModeChange;

@@ -1,0 +1,62 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>An IX20 device after its first start (its model a plane).</summary>
+    public class ReviewDeviceC
+    {
+        public readonly TestDevice Plane = new TestDevice("IX20");
+
+        public ReviewDeviceC() { Plane.Run(TestDevice.GiveOverlayPermission); }
+    }
+
+    /// <summary>Faults found in the UI screens (Views S to Z, their subfolders, Controls) and mended.</summary>
+    public class ReviewTestsC : IClassFixture<ReviewDeviceC>
+    {
+        private readonly TestDevice _plane;
+
+        public ReviewTestsC(ReviewDeviceC device) { _plane = device.Plane; }
+
+        /// <summary>The commands that open the model setup menu's entry with this title.</summary>
+        private string[] Open(string title)
+        {
+            var titles = Regex.Matches(_plane.Run("click DashboardRadioSetupButton", "screen"), "CellTitle TextView \"(.*)\"")
+                .Select(m => m.Groups[1].Value).ToList();
+            return new[] { "click DashboardRadioSetupButton", $"item GridView {titles.IndexOf(title)}" };
+        }
+
+        /// <summary>The line of the last screen shown for the view at this path of id names (each inside the one before).</summary>
+        private static string Shown(string output, params string[] path)
+        {
+            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
+            int i = 0, depth = -1;
+            foreach (var name in path)
+            {
+                while (!(lines[i].TrimStart().StartsWith(name + " ") && lines[i].Length - lines[i].TrimStart().Length > depth)) i++;
+                depth = lines[i].Length - lines[i].TrimStart().Length;
+            }
+            return lines[i].Trim();
+        }
+
+        /// <summary>
+        /// A throttle trim on an analog knob set to Reversed and back to Normal shows Normal on the
+        /// trim setup screen opened anew (the choice was XORed into the stored direction, so Normal never
+        /// undid Reversed).
+        /// </summary>
+        [Fact]
+        public void ThrottleTrimDirectionSetBackToNormalStays()
+        {
+            var open = Open("Trim_Setup");
+            var output = _plane.Run(open.Concat(new[] {
+                "clickin throttleControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 4", "wait 500",
+                "clickin throttleControl/typeSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "wait 500",
+                "clickin throttleControl/typeSpinner/AirWareSpinnerText", "item SpinnerOptions 0", "wait 500",
+                "back", "wait 700", open[1], "screen" }).ToArray());
+
+            Assert.Contains("\"Normal\"", Shown(output, "throttleControl", "typeSpinner", "AirWareSpinnerText"));
+        }
+    }
+}
