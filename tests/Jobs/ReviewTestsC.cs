@@ -58,5 +58,22 @@ namespace Tests.Jobs
 
             Assert.Contains("\"Normal\"", Shown(output, "throttleControl", "typeSpinner", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// The trims' mode picked again as it is shown stays on the trim setup screen opened anew
+        /// (every pick flipped the stored mode, whichever item was picked).
+        /// </summary>
+        [Fact]
+        public void TrimsModePickedAgainStays()
+        {
+            var open = Open("Trim_Setup");
+            var shown = Shown(_plane.Run(open.Append("screen").ToArray()), "trimsAirWareSpinner", "AirWareSpinnerText");
+            var position = shown.Contains("\"AirWare_17087_14223\"") ? 0 : 1;
+            var output = _plane.Run(open.Concat(new[] {
+                "clickin trimsAirWareSpinner/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 500",
+                "back", "wait 700", open[1], "screen" }).ToArray());
+
+            Assert.Equal(shown, Shown(output, "trimsAirWareSpinner", "AirWareSpinnerText"));
+        }
     }
 }

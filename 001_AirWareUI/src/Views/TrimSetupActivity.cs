@@ -268,10 +268,8 @@ namespace AirWare.UI.Views
 
             _crossedSpinner.ItemSelected += (sender, args) =>
             {
-                // This flips bit 0 on every ItemSelected event, whichever item is picked. The
-                // stored value therefore follows the spinner only while each event matches a real
-                // change of selection.
-                Globals.CPCache.TrimMode ^= 1;
+                // The first item is TrimMode 1 and the second 0, as ConfigureControls reads them.
+                Globals.CPCache.TrimMode = args.Value == 1 ? 1u : 0u;
             };
 
             _trimMappingBtn.Click += (s, a) =>
