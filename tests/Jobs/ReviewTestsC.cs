@@ -75,5 +75,23 @@ namespace Tests.Jobs
 
             Assert.Equal(shown, Shown(output, "trimsAirWareSpinner", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// A throttle trim set to a fixed position and then to flight mode shows flight mode on the
+        /// trim setup screen opened anew (the screen still took it for a normal trim, so it kept
+        /// the fixed position's steps and showed the fixed position again).
+        /// </summary>
+        [Fact]
+        public void ThrottleTrimSetToFlightModeAfterAFixedPositionStays()
+        {
+            var open = Open("Trim_Setup");
+            var output = _plane.Run(open.Concat(new[] {
+                "clickin throttleControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 0", "wait 500",
+                "clickin throttleControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "wait 500",
+                "clickin throttleControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "wait 500",
+                "back", "wait 700", open[1], "screen" }).ToArray());
+
+            Assert.Contains("\"AirWare_4261_12222\"", Shown(output, "throttleControl", "modeSpinner", "AirWareSpinnerText"));
+        }
     }
 }

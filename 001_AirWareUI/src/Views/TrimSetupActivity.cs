@@ -737,12 +737,12 @@ namespace AirWare.UI.Views
             }
 
             thrCurve.TrimmerId = DEVID.DEVID_TRIM_THR;
-            // Fixed positions always store the direction as 0, so no reversal carries over. Unlike
-            // the other SetThr* methods, this one leaves _currentThrottleMode unchanged.
+            // Fixed positions always store the direction as 0, so no reversal carries over.
             Globals.CPCache.ThrTrimRev = 0;
             trim.TrimMaxClicks = 1;
             trim.TrimStepSize = (uint)(which == TrimMode.NumPosUp ? 254 : 255);
             Globals.CPCache.TrimTypeMask &= ~(uint)TrimBitMask.Throttle;
+            _currentThrottleMode = which;
         }
 
         void SetThrAnalog(IInputTrim trim, IThrottlePitchCurve thrCurve, DEVID trimmerID, TrimMode mode)
