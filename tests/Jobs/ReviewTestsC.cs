@@ -5,10 +5,17 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>An IX20 device after its first start (its model a plane).</summary>
+    /// <summary>IX20 devices after their first start: its plane, and a helicopter added from the model list.</summary>
     public class ReviewDeviceC
     {
         public readonly TestDevice Plane = new TestDevice("IX20");
+        public readonly System.Lazy<TestDevice> Heli = new System.Lazy<TestDevice>(() =>
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "click HeaderBarMoreButton",
+                "menu AddANewModel", "click ModelProfileSelectDefaultModelButton", "item GridView 1", "click DialogButtonRight", "wait 500" }).ToArray());
+            return device;
+        });
 
         public ReviewDeviceC() { Plane.Run(TestDevice.GiveOverlayPermission); }
     }
@@ -17,13 +24,14 @@ namespace Tests.Jobs
     public class ReviewTestsC : IClassFixture<ReviewDeviceC>
     {
         private readonly TestDevice _plane;
+        private readonly ReviewDeviceC _devices;
 
-        public ReviewTestsC(ReviewDeviceC device) { _plane = device.Plane; }
+        public ReviewTestsC(ReviewDeviceC devices) { _devices = devices; _plane = devices.Plane; }
 
-        /// <summary>The commands that open the model setup menu's entry with this title.</summary>
-        private string[] Open(string title)
+        /// <summary>The commands that open the model setup menu's entry with this title (on the plane unless another device is given).</summary>
+        private string[] Open(string title, TestDevice device = null)
         {
-            var titles = Regex.Matches(_plane.Run("click DashboardRadioSetupButton", "screen"), "CellTitle TextView \"(.*)\"")
+            var titles = Regex.Matches((device ?? _plane).Run("click DashboardRadioSetupButton", "screen"), "CellTitle TextView \"(.*)\"")
                 .Select(m => m.Groups[1].Value).ToList();
             return new[] { "click DashboardRadioSetupButton", $"item GridView {titles.IndexOf(title)}" };
         }
@@ -92,6 +100,24 @@ namespace Tests.Jobs
                 "back", "wait 700", open[1], "screen" }).ToArray());
 
             Assert.Contains("\"AirWare_4261_12222\"", Shown(output, "throttleControl", "modeSpinner", "AirWareSpinnerText"));
+        }
+
+        /// <summary>
+        /// The helicopter's trim type picked again as it is shown stays on its trim setup screen
+        /// opened anew (every pick inverted the stored mask, whichever item was picked).
+        /// </summary>
+        [Fact]
+        public void HelicopterTrimTypePickedAgainStays()
+        {
+            var heli = _devices.Heli.Value;
+            var open = Open("Trim_Setup", heli);
+            var shown = Shown(heli.Run(open.Append("screen").ToArray()), "trimsTypeAirWareSpinner", "AirWareSpinnerText");
+            var position = shown.Contains("\"AirWare_4260_12222\"") ? 0 : 1;
+            var output = heli.Run(open.Concat(new[] {
+                "clickin trimsTypeAirWareSpinner/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 500",
+                "back", "wait 700", open[1], "screen" }).ToArray());
+
+            Assert.Equal(shown, Shown(output, "trimsTypeAirWareSpinner", "AirWareSpinnerText"));
         }
     }
 }

@@ -333,9 +333,9 @@ namespace AirWare.UI.Views
 
             _trimsTypeSpinner.ItemSelected += delegate (object sender, KeyValuePair<string, int> args)
             {
-                // Inverts every bit of the mask on each selection event, whatever option was
-                // picked, so bit 0 flips between the two trim types.
-                Globals.CPCache.TrimTypeMask = Globals.CPCache.TrimTypeMask ^ 0xFFFFFFFFU;
+                // The second option sets every bit of the mask and the first clears them; bit 0 is
+                // the one SetupModes reads.
+                Globals.CPCache.TrimTypeMask = args.Value == 2 ? 0xFFFFFFFFU : 0;
             };
 
 			_trimMappingBtn.Click += delegate (object s, EventArgs a) 
