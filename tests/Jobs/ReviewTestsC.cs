@@ -119,5 +119,21 @@ namespace Tests.Jobs
 
             Assert.Equal(shown, Shown(output, "trimsTypeAirWareSpinner", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// An FPV trainer channel under the instructor's control with its direction picked as
+        /// Normal, as shown, still shows Normal (every pick flipped the direction, whichever item
+        /// was picked).
+        /// </summary>
+        [Fact]
+        public void FpvTrainerDirectionPickedAsShownStays()
+        {
+            var open = Open("Trainer");
+            string[] pick(string spinner, int position) => new[] { $"clickin {spinner}/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 700" };
+            var output = _plane.Run(open.Append("item TrainerListView 0").Concat(pick("trainerAirWareSpinner1", 3)).Concat(pick("ModeSpinner", 0))
+                .Concat(pick("DirectionSpinner", 0)).Append("screen").ToArray());
+
+            Assert.Contains("\"Normal\"", Shown(output, "DirectionSpinner", "AirWareSpinnerText"));
+        }
     }
 }

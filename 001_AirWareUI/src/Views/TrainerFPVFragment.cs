@@ -295,9 +295,10 @@ namespace AirWare.UI.Views
                 }
 
                 var isNormal = (args.Value == 0);
-                // Direction is held only in the sign, so selecting either item flips it; a ratio
-                // of 0 stays 0.
-                activity.trainer.MixRatio[_selectedOutputChannel] *= -1;
+                // Direction is held only in the sign: Normal keeps the ratio positive, Reversed
+                // negative; a ratio of 0 stays 0.
+                var ratio = Math.Abs(activity.trainer.MixRatio[_selectedOutputChannel]);
+                activity.trainer.MixRatio[_selectedOutputChannel] = isNormal ? ratio : -ratio;
 
                 ApplyViewModelForTrainer();
                 ApplyModel();
