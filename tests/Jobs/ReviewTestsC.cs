@@ -135,5 +135,25 @@ namespace Tests.Jobs
 
             Assert.Contains("\"Normal\"", Shown(output, "DirectionSpinner", "AirWareSpinnerText"));
         }
+
+        /// <summary>An altitude gauge, to read the text it draws for a value.</summary>
+        private class AltitudeGauge : AirWare.UI.Controls.Telemetry.Gauge
+        {
+            public AltitudeGauge() : base(Android.App.Application.Context, new global::Shared.ViewModels.SensorGaugeModel { InputType = global::Shared.StorageModels.Telemetry.Configuration.GaugeInputType.Altitude }, true) { }
+            public override void SetStyle(global::Shared.StorageModels.Telemetry.Configuration.GaugeOverlayStyle style) { }
+            public override bool ProcessTelemetry() => false;
+            public string Text(float value) => GetFormattedValue(value);
+        }
+
+        /// <summary>
+        /// A gauge shows a value of a thousand or more below zero with its thousands (it kept only
+        /// the remainder, so -1500 showed as -500.00).
+        /// </summary>
+        [Fact]
+        public void GaugeShowsThousandsBelowZero()
+        {
+            var gauge = new AltitudeGauge();
+            Assert.Equal(new[] { "-1,500.00", "-0.50", "12,345.60" }, new[] { gauge.Text(-1500f), gauge.Text(-0.5f), gauge.Text(12345.6f) });
+        }
     }
 }

@@ -574,13 +574,11 @@ namespace AirWare.UI.Controls.Telemetry
 
     private string FormatDecimal(float value)
     {
-      // Values of 1000 or more are split into a thousands part and a three-digit remainder. For
-      // example, 12345.6 is shown as "12,345.60". Negative values keep num1 at or below zero and
-      // fall through to the plain remainder, which drops any thousands below -1000. For example,
-      // -1500 is shown as "-500.00".
+      // Values of 1000 or more from zero are split into a thousands part and a three-digit
+      // remainder. For example, 12345.6 is shown as "12,345.60" and -1500 as "-1,500.00".
       int num1 = (int) (value / 1000f);
       float num2 = value % 1000f;
-      return num1 <= 0 ? num2.ToString("0.00") : num1.ToString() + "," + num2.ToString("000.00");
+      return num1 == 0 ? num2.ToString("0.00") : num1.ToString() + "," + Math.Abs(num2).ToString("000.00");
     }
 
     private string FormatInteger(float value)
