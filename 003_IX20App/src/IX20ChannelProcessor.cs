@@ -307,9 +307,9 @@ namespace IX20App
                 byte channelPos = 0;
                 var channelId = DevIdMap.DevId2Int(globalDeviceId);
             
-                // Channel ids above 256 use the extended position attribute with the index offset
+                // Channel ids from 256 up use the extended position attribute with the index offset
                 // by 256. For example, channel 300 reads PositionExt index 44.
-                if (channelId <= 256) {
+                if (channelId < 256) {
                     posFieldData.SubGroupIndex = (byte) channelId;
                     channelPos = this.GetCPField<byte>(posFieldData);
                 } else {

@@ -1,5 +1,8 @@
 using System;
 using System.Reflection;
+using AirWare.ChannelProcessor.Protocol;
+using IXInterface.Constants;
+using IXInterface.CPComms;
 using IX12App;
 using IX20App;
 using Xunit;
@@ -25,6 +28,28 @@ namespace Tests.Apps
             processor.GetMethod("OnCpEvent", statics).Invoke(null, new object[] { (byte)0, IntPtr.Zero });
 
             Assert.False((bool)receiving.GetValue(null));
+        }
+
+        /// <summary>
+        /// The IX20 reads the position of a device whose id is 256 or more from the extended
+        /// position attribute (device 256 at its index 0), not from the position of device 0.
+        /// </summary>
+        [Fact]
+        public void IX20DeviceTwoHundredFiftySixReadsTheExtendedPosition()
+        {
+            var cp = new IX20ChannelProcessor();
+            try
+            {
+                var device = (byte)IdDefinitions.ObjectTypes.Device;
+                cp.SetField(new FieldDataX { GroupId = device, SubGroupId = (byte)IdDefinitions.DeviceAttributes.Position }, (byte)3);
+                cp.SetField(new FieldDataX { GroupId = device, SubGroupId = (byte)IdDefinitions.DeviceAttributes.PositionExt }, (byte)7);
+
+                Assert.Equal(7, cp.GetDevicePosition((DEVID)256));
+            }
+            finally
+            {
+                cp.TerminateProtocol();
+            }
         }
     }
 }
