@@ -1506,6 +1506,7 @@ namespace IX12App
             Array.Copy(eventArgs.OutputValues, arg.OutputValues, eventArgs.OutputValues.Length);
             Array.Copy(eventArgs.SwitchPositions, arg.SwitchPositions, eventArgs.SwitchPositions.Length);
             Array.Copy(eventArgs.TrimPositions, arg.TrimPositions, eventArgs.TrimPositions.Length);
+            _curRuntimeData = arg.Copy();
 
             FireNextRunTimeEventMessage(Shared.Events.EventType.RunTimeData, arg);
             // Unlike the G3 path, the custom value is published as it is, without rescaling to
@@ -1544,8 +1545,7 @@ namespace IX12App
             Array.Copy(eventArgs.TrimPositions, arg.TrimPositions, eventArgs.TrimPositions.Length);
 
             // A copy is stored, so subscribers that change the published event do not change the
-            // snapshot used by GetDevicePosition. Only this G3 path updates the snapshot;
-            // OnCpAirRuntimeData does not.
+            // snapshot used by GetDevicePosition.
             _curRuntimeData = arg.Copy();
 
             FireNextRunTimeEventMessage(Shared.Events.EventType.RunTimeData, arg);

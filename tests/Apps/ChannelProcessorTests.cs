@@ -1,6 +1,8 @@
 using System;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using AirWare.ChannelProcessor.Protocol;
+using AirWare.ChannelProcessor.Protocol.Events;
 using IXInterface.Constants;
 using IXInterface.CPComms;
 using IX12App;
@@ -50,6 +52,26 @@ namespace Tests.Apps
             {
                 cp.TerminateProtocol();
             }
+        }
+
+        /// <summary>
+        /// The IX12's plain runtime data refreshes the switch positions GetDevicePosition answers
+        /// from, as its G3 runtime data and both of the IX20's do.
+        /// </summary>
+        [Fact]
+        public void IX12PlainRuntimeDataRefreshesTheSwitchPositions()
+        {
+            const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+            typeof(IX12ChannelProcessor).GetField("_curRuntimeData", statics).SetValue(null, null);
+            var args = new AirRuntimeDataArgs { ChannelData = new ushort[20], OutputValues = new short[32], SwitchPositions = new byte[32], TrimPositions = new byte[16] };
+            args.SwitchPositions[0] = 2;
+            var payload = Marshal.AllocHGlobal(Marshal.SizeOf<AirRuntimeDataArgs>());
+            Marshal.StructureToPtr(args, payload, false);
+
+            typeof(IX12ChannelProcessor).GetMethod("OnCpAirRuntimeData", statics).Invoke(null, new object[] { payload });
+            Marshal.FreeHGlobal(payload);
+
+            Assert.Equal(2, new IX12ChannelProcessor(false).GetDevicePosition(DEVID.SWITCH1));
         }
     }
 }
