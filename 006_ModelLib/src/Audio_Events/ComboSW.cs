@@ -8,13 +8,14 @@ namespace ModelLib.Audio_Events
     public class ComboSW
     {
         /// <summary>
-        /// How the two conditions combine; stored in Relation.
+        /// How the two conditions combine; stored in Relation as the custom report screen stores it:
+        /// 0 the first condition alone (XOR), 1 either (OR), 2 both (AND).
         /// </summary>
         public enum Contition
         {
+            XOR,
             OR,
             AND,
-            XOR,
             XNOR
         }
 

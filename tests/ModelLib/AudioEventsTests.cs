@@ -1,0 +1,22 @@
+using IXInterface.Constants;
+using ModelLib.Audio_Events;
+using Shared.Events;
+using Xunit;
+
+namespace Tests.ModelLib
+{
+    public class AudioEventsTests
+    {
+        /// <summary>
+        /// A custom report's combo switch with the relation the screen stores for "either switch"
+        /// (1) is on when only the second switch is in an active position.
+        /// </summary>
+        [Fact]
+        public void ComboOfEitherSwitchIsOnWithTheSecondAlone()
+        {
+            var combo = new ComboSW { ConditionId1 = DEVID.NULL, ConditionId2 = DEVID.ID_SWITCH_A, ActivePositions2 = 1, Relation = 1 };
+
+            Assert.True(new AudioEvents().CheckComboStatus(combo, new ButtonClickEvent { Button = DEVID.ID_SWITCH_A, Position = 0 }));
+        }
+    }
+}
