@@ -21,5 +21,17 @@ namespace Tests.Jobs
             activity.OnFling(new MotionEvent(MotionEventActions.Down, 100, 300), new MotionEvent(MotionEventActions.Up, 97, 100), 0, -1000);
             Assert.Equal(new[] { ModelManipulationActivityBase.SwipeType.Down, ModelManipulationActivityBase.SwipeType.Up }, swipes);
         }
+
+        /// <summary>The BNF model list judges a vertical fling the same way.</summary>
+        [Fact]
+        public void AVerticalFlingOnTheBnfModelListIsJudgedByItsVerticalDirection()
+        {
+            var activity = new SelectBnfModelActivity();
+            var swipes = new System.Collections.Generic.List<SelectBnfModelActivity.SwipeType>();
+            activity.Swiped += (sender, e) => swipes.Add(e.SwType);
+            activity.OnFling(new MotionEvent(MotionEventActions.Down, 100, 100), new MotionEvent(MotionEventActions.Up, 103, 300), 0, 1000);
+            activity.OnFling(new MotionEvent(MotionEventActions.Down, 100, 300), new MotionEvent(MotionEventActions.Up, 97, 100), 0, -1000);
+            Assert.Equal(new[] { SelectBnfModelActivity.SwipeType.Down, SelectBnfModelActivity.SwipeType.Up }, swipes);
+        }
     }
 }

@@ -265,8 +265,7 @@ namespace AirWare.UI.Views
                 && Math.Abs(distanceY) > SWIPE_DISTANCE_THRESHOLD
                 && Math.Abs(velocityY) > SWIPE_VELOCITY_THRESHOLD)
             {
-                // Up and Down are chosen by the sign of the X distance here, not the Y distance.
-                if (distanceX > 0)
+                if (distanceY < 0)
                     this.OnSwipe(SwipeType.Up);
                 else
                     this.OnSwipe(SwipeType.Down);
