@@ -206,11 +206,12 @@ namespace AirWare.UI.Controls
             InitializeSeekBars();
 
             _channel = GetChannel();
-            // Speed feeds the high slider and SpeedDown feeds the low slider. This is the
-            // non-reversed mapping used in SaveSpeed.
-            _highSeekBar.Progress = ConvertSpeedEnumToProgress((int)_channel.Speed);
+            // Speed feeds the high slider and SpeedDown feeds the low slider, swapped on a
+            // reversed channel as SaveSpeed stores them.
+            var reversed = _channel.Reverse == 1;
+            _highSeekBar.Progress = ConvertSpeedEnumToProgress((int)(reversed ? _channel.SpeedDown : _channel.Speed));
             RefreshHigh(_highSeekBar.Progress);
-            _lowSeekBar.Progress = ConvertSpeedEnumToProgress((int)_channel.SpeedDown);
+            _lowSeekBar.Progress = ConvertSpeedEnumToProgress((int)(reversed ? _channel.Speed : _channel.SpeedDown));
             RefreshLow(_lowSeekBar.Progress);
         }
         
