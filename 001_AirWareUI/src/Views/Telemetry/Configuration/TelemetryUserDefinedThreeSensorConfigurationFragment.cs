@@ -130,11 +130,9 @@ namespace AirWare.UI.Views.Telemetry.Configuration
             ConfigureFragmentHelper.SetWarningModelValues(_uField3.Max, TeleAttributes.UField3, CompareableState.Greater_than, UnitType.Retrieved_From_Sensor, _configuration.UField3MaxVal, 
                 _configuration.UField3MaxAlarmType.Value, _configuration.UField3MaxAlarmFileName, _configuration.UField3MaxAlarmFrequency, _configuration.UField3MaxDictContent);
 
-            // The S32 field displays under TeleAttributes.S32Field, while Configure and
-            // CreateTelemetryWarning use TeleAttributes.S32.
-            ConfigureFragmentHelper.SetWarningModelValues( _s32Field.Min, TeleAttributes.S32Field, CompareableState.less_than, UnitType.Retrieved_From_Sensor, _configuration.S32FieldMinVal, 
+            ConfigureFragmentHelper.SetWarningModelValues( _s32Field.Min, TeleAttributes.S32, CompareableState.less_than, UnitType.Retrieved_From_Sensor, _configuration.S32FieldMinVal, 
                 _configuration.S32FieldMinAlarmType.Value, _configuration.S32FieldMinAlarmFileName, _configuration.S32FieldMinAlarmFrequency, _configuration.S32FieldMinDictContent);
-            ConfigureFragmentHelper.SetWarningModelValues(_s32Field.Max, TeleAttributes.S32Field, CompareableState.Greater_than, UnitType.Retrieved_From_Sensor, _configuration.S32FieldMaxVal, 
+            ConfigureFragmentHelper.SetWarningModelValues(_s32Field.Max, TeleAttributes.S32, CompareableState.Greater_than, UnitType.Retrieved_From_Sensor, _configuration.S32FieldMaxVal, 
                 _configuration.S32FieldMaxAlarmType.Value, _configuration.S32FieldMaxAlarmFileName, _configuration.S32FieldMaxAlarmFrequency, _configuration.S32FieldMaxDictContent);
         }
 
@@ -340,9 +338,7 @@ namespace AirWare.UI.Views.Telemetry.Configuration
 
             if (isS32MinWarningEmpty)
             {
-                // The S32 limits are looked up and configured under TeleAttributes.S32, while the
-                // display setup uses TeleAttributes.S32Field. Keep both in step with whatever the
-                // helper matches on.
+                // The S32 limits are shown, looked up and configured under TeleAttributes.S32.
                 var warning_event = ConfigureFragmentHelper.FindWarning(TeleAttributes.S32, CompareableState.less_than);
                 if (warning_event != null) _selectedModel.AudioEvent.TelemetryWarnings.Remove(warning_event);
             }
