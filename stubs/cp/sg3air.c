@@ -3,11 +3,12 @@
  * built with -DSG3V2): the exports the P/Invoke wrappers LibSg3Protocol and LibSg3v2Protocol
  * declare. There is no wire: the device is a field store that answers a read with what was last
  * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
- * SG3_FIRMWARE names, until it is updated), holds the model image fields, bind, RF, processing
- * state and firmware commands and the operating state (the one SG3_OPS_STATE names until the
- * preflight is done), and has a thread that sends runtime data while monitoring is on, telemetry
- * while RF is on (link quality, and the packets of the sensors on the model that SG3_TELEMETRY
- * holds), and a receiver's reply to each forward programming message.
+ * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
+ * type being the one its app ships), bind, RF, processing state and firmware commands and the
+ * operating state (the one SG3_OPS_STATE names until the preflight is done), and has a thread
+ * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
+ * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
+ * forward programming message.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -176,6 +177,43 @@ static void txcfg_part(uint32_t id, const void *data, uint32_t length)
     put(record_id, record, sizeof record);
 }
 
+/*
+ * The default model of a type: the image the app ships for it (DEFAULTS_DIR/def<Type>.json,
+ * {"Data":"<base64>"}), which its test screen pulls from a device to write that file
+ * (TestFragment, 001); an empty model of the type when there is none.
+ */
+static void load_default(uint8_t type)
+{
+    static const char *names[] = { "Acro", "Heli", "Sail", "Multi" }, digits[] =
+        "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/";
+    char path[1024], *text = NULL, *at = NULL;
+    const char *digit;
+    uint32_t length = 0, bits = 0, value = 0;
+    FILE *file;
+    long size;
+    memset(defaults, 0, IMAGE_SIZE);
+    defaults[0] = type;
+    snprintf(path, sizeof path, "%s/def%s.json", DEFAULTS_DIR, type < 4 ? names[type] : "");
+    if ((file = fopen(path, "rb"))) {
+        fseek(file, 0, SEEK_END);
+        size = ftell(file);
+        rewind(file);
+        text = calloc(size + 1, 1);
+        if (fread(text, 1, size, file) == (size_t)size)
+            at = strstr(text, "\"Data\":\"");
+        fclose(file);
+    }
+    for (at = at ? at + 8 : NULL; at && *at && (digit = strchr(digits, *at)) && length < IMAGE_SIZE; at++) {
+        value = value << 6 | (uint32_t)(digit - digits);
+        bits += 6;
+        if (bits >= 8) {
+            bits -= 8;
+            defaults[length++] = (uint8_t)(value >> bits);
+        }
+    }
+    free(text);
+}
+
 static int write_field(uint32_t id, const void *data, uint32_t length)
 {
     const uint8_t *bytes = data;
@@ -194,9 +232,8 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
         memcpy(live, dump, IMAGE_SIZE);
         break;
     case FIELD(GROUP_CP_UTILITY, SUB_CPROC_START_DEF_PULL):
-        /* an empty model of the type asked for: the type is the first byte (IX12) or word (IX20) */
-        memset(defaults, 0, IMAGE_SIZE);
-        defaults[0] = length ? bytes[0] : 0;
+        /* the type is the first byte (IX12) or word (IX20) */
+        load_default(length ? bytes[0] : 0);
         break;
     case FIELD(GROUP_STATUS_INFO, SUB_STAT_PREFLIGHT_DONE):
         put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ OPS_FRONT_END }, 1);

@@ -69,6 +69,17 @@ namespace Tests.Jobs
             Assert.Equal("AirWareSpinnerText TextView \"AirWare_21221_27113\"", Lines(screens[1], "AirWareSpinnerText")[^1]);
             Assert.Equal("FirstValue TextView \"1.0s\"", Lines(screens[1], "FirstValue")[1]);
         }
+        [Fact]
+        public void SequencerOutputChannelChosenStays()
+        {
+            // The second sequencer's side A takes XP8, the last of the 15 free auxiliary channels; side B is offered INH and the other 14.
+            var screens = Screens(_devices.Acro, "Sequencer", "item SequencerListView 1", "click chanASpinner/AirWareSpinnerText", "item SpinnerOptions 15",
+                "back", Again, "item SequencerListView 1", "screen", "click chanBSpinner/AirWareSpinnerText", "screen");
+
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_19028_21509\"", Lines(screens[0], "AirWareSpinnerText")[0]);
+            Assert.Equal(15, Lines(screens[1], "itemText").Length);
+            Assert.DoesNotContain("itemText TextView \"AirWare_19028_21509\"", Lines(screens[1], "itemText"));
+        }
             [Fact]
         public void HeliGyroOutputAndGainStay()
         {

@@ -385,7 +385,7 @@ namespace AirWare.UI.Views
             // Set the ChannelA options
             if (_indexA != -1)
             {
-                var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexA);
+                var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexA + 1);
                 // A channel shown on one side is removed from the other side's list, so A and B
                 // can never choose the same channel.
                 if (channelAOptions.ContainsValue((int)channelName))
@@ -414,7 +414,7 @@ namespace AirWare.UI.Views
             //Set the ChannelB options
             if (_indexB != -1)
             {
-                var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexB);
+                var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexB + 1);
                 if (channelBOptions.ContainsValue((int)channelName))
                 {
                     ChannelB = channelBOptions.First(x => x.Value == channelName);

@@ -202,15 +202,20 @@ namespace ModelLib.GenericModel
                 .FirstOrDefault(s => IsAvailable(s.index, s.servo)).servo;
         }
 
+        /// <summary>
+        /// The free channels, and those a sequencer drives (named SWITCHA to SWITCHP), each under
+        /// its default name, so the sequencer screen shows again the one it took.
+        /// </summary>
         public List<ChName> GetAvailableChannelsForSequencer()
         {
             var names = new List<ChName>();
             for (uint i = 0; i < Model.NumServos; i++)
             {
                 var servo = Model.GetServo(i);
-                if (IsAvailable(i, servo))
+                var original = Defaults.GetServo(i);
+                if (IsAvailable(i, servo) || servo?.Name >= ChName.SWITCHA && servo.Name <= ChName.SWITCHP && IsAvailable(i, original))
                 {
-                    names.Add(servo.Name);
+                    names.Add(original.Name);
                 }
             }
             return names;

@@ -674,9 +674,11 @@ namespace IXInterface.Constants
         SVN = 13,
 
         /// <summary>
-        /// Names the UI uses, numbered from 220, above CM_NO_CHANNEL.
+        /// Names the UI uses: the sequencer outputs VRSEQA to VRSEQP, which are S1A to S8B (the
+        /// vectors Sequencer1A to Sequencer8B, 008), then the others numbered from 236, above
+        /// CM_NO_CHANNEL.
         /// </summary>
-        VRSEQA = 220,
+        VRSEQA = S1A,
         VRSEQB,
         VRSEQC,
         VRSEQD,
@@ -692,7 +694,7 @@ namespace IXInterface.Constants
         VRSEQN,
         VRSEQO,
         VRSEQP,
-        VRAUX8,
+        VRAUX8 = 236,
         KNOB_A,
         KNOB_B,
         KNOB_C,
