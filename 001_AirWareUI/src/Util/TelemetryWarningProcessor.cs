@@ -150,15 +150,9 @@ namespace AirWare.UI.Util
                                     b = int.TryParse(value.Value.ToString(), out dataValue1);
                                     dataValue = dataValue1;
                                 }
-                                // .Second is only the seconds part of the difference (0..59), not
-                                // the total. Because of this, a repeat time of 60 is clamped to 59
-                                // so it can still be reached.
-                                int totalsecs = DateTime.Now.Subtract(_warnings[i].Lastmsgreceivedat).Second;
+                                // The whole time since the last check, as a time of day (it wraps at midnight).
+                                int totalsecs = (int)DateTime.Now.Subtract(_warnings[i].Lastmsgreceivedat).TimeOfDay.TotalSeconds;
                                 int repetmin = _warnings[i].AssociatedAttribute.RepeatTime;
-                                if (repetmin == 60)
-                                {
-                                    repetmin = 59;
-                                }
                                 // A repeat time of 0 disables the warning.
                                 if (totalsecs >= repetmin && repetmin != 0)
                                 {
