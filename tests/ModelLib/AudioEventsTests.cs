@@ -18,5 +18,18 @@ namespace Tests.ModelLib
 
             Assert.True(new AudioEvents().CheckComboStatus(combo, new ButtonClickEvent { Button = DEVID.ID_SWITCH_A, Position = 0 }));
         }
+
+        /// <summary>
+        /// The audio events imported from another model (a copy) keep the volume set on an alert:
+        /// timer 1's start alert at half volume stays at half volume.
+        /// </summary>
+        [Fact]
+        public void ACopyKeepsTheVolumeOfItsAlerts()
+        {
+            var events = new AudioEvents(true);
+            events.TimerReportList[0].TimerStart._IContent.Volume = 0.5;
+
+            Assert.Equal(0.5, events.Copy().TimerReportList[0].TimerStart._IContent.Volume);
+        }
     }
 }

@@ -48,11 +48,11 @@ namespace ModelLib.Audio_Events
         }
 
         /// <summary>
-        /// Copies type and data only. A null data throws here.
+        /// Copies type, data and volume. A null data throws here.
         /// </summary>
         public IContent Copy()
         {
-            return new IContent() { type = this.type, data = new string(this.data.ToCharArray()) };
+            return new IContent() { type = this.type, data = new string(this.data.ToCharArray()), Volume = this.Volume };
         }
     }
 }
