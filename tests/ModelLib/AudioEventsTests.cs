@@ -1,3 +1,4 @@
+using System.Linq;
 using IXInterface.Constants;
 using ModelLib.Audio_Events;
 using Shared.Events;
@@ -30,6 +31,21 @@ namespace Tests.ModelLib
             events.TimerReportList[0].TimerStart._IContent.Volume = 0.5;
 
             Assert.Equal(0.5, events.Copy().TimerReportList[0].TimerStart._IContent.Volume);
+        }
+
+        /// <summary>
+        /// The audio events imported from another model keep its flight mode start warnings, as
+        /// they keep its analog, servo and switch ones.
+        /// </summary>
+        [Fact]
+        public void ACopyKeepsTheFlightModeStartWarnings()
+        {
+            var events = new AudioEvents(true);
+            events.ModelStartWarningList.FlightModesList.Add(new ModelStartFlightMode { FlightModeNumber = 2, Enable = true });
+
+            var copied = events.Copy().ModelStartWarningList.FlightModesList.Single();
+            Assert.Equal(2, copied.FlightModeNumber);
+            Assert.True(copied.Enable);
         }
     }
 }

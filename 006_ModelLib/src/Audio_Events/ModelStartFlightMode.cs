@@ -1,7 +1,7 @@
 namespace ModelLib.Audio_Events
 {
     /// <summary>
-    /// Start-up check tied to a flight mode. It has no Copy method of its own.
+    /// Start-up check tied to a flight mode.
     /// </summary>
     public class ModelStartFlightMode : GenericReport
     {
@@ -17,6 +17,18 @@ namespace ModelLib.Audio_Events
             AssociatedFlightMode = new IEvent();
             AssociatedFlightMode.EventId = 0;
             FlightModeReports = new IContent();
+        }
+
+        public ModelStartFlightMode Copy()
+        {
+            return new ModelStartFlightMode()
+            {
+                AssociatedFlightMode = this.AssociatedFlightMode.Copy(),
+                FlightModeReports = this.FlightModeReports.Copy(),
+                FlightModeNumber = this.FlightModeNumber,
+                FlightModeDisplayName = this.FlightModeDisplayName,
+                Enable = this.Enable
+            };
         }
     }
 }

@@ -29,7 +29,7 @@ namespace ModelLib.Audio_Events
         }
 
         /// <summary>
-        /// Rebuilds the copy from empty lists, cloning each analog, servo and switch item in order.
+        /// Rebuilds the copy from empty lists, cloning each analog, servo, flight mode and switch item in order.
         /// </summary>
         public ModelStartWarning Copy()
         {
@@ -40,6 +40,9 @@ namespace ModelLib.Audio_Events
 
             foreach (var report in this.ServoOutputList)
                 returnValue.ServoOutputList.Add(report.Copy());
+
+            foreach (var report in this.FlightModesList)
+                returnValue.FlightModesList.Add(report.Copy());
 
             foreach (var report in this.SwitchList)
                 returnValue.SwitchList.Add(report.Copy());
