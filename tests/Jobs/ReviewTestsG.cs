@@ -34,5 +34,20 @@ namespace Tests.Jobs
 
             Assert.Contains("speak: VOLTAGE 12", output);
         }
+
+        /// <summary>
+        /// The transmitter battery alarm's text "$batterypercentage" speaks the battery's
+        /// percentage, as its upper-case form does (the lower-case macro was matched, then spoken
+        /// as the battery's voltage).
+        /// </summary>
+        [Fact]
+        public void ALowerCaseBatteryPercentageMacroSpeaksThePercentage()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 6", "item GridView 13",
+                "click rvaBatteryWarning/rvaVoiceAlertEditText", "text customKeyboardText $batterypercentage", "click customKeyboardOkButton",
+                "back", "back", "wait 31500" }).ToArray());
+
+            Assert.Contains("speak: 0\n", output);
+        }
     }
 }

@@ -98,9 +98,7 @@ namespace AirWare.UI.Util
                         // percent is treated as millivolts; 7400 * 0.001 gives 7.4, which is
                         // spoken as "7.4 Volts".
                         float calc = (float)percent * (float)0.001;
-						// This compares case-sensitively, so "$batterypercentage" reaches the
-						// voltage branch instead.
-						if (item.Equals("$BATTERYPERCENTAGE"))
+						if (item.ToUpper().Equals("$BATTERYPERCENTAGE"))
 						{
 							result = result.Replace(item, percent_simple.ToString(""));
 						}
