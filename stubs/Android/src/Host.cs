@@ -50,6 +50,8 @@ namespace AndroidStandIn
         {
             AppAssembly = appAssembly;
             Looper.MainLooper.UiThread = System.Threading.Thread.CurrentThread;
+            // The UI thread runs with the looper's context, so an await on it comes back to it.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Looper.MainLooper.Context);
             applicationType ??= ManifestType("application") ?? appAssembly.GetTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t)) ?? typeof(Application);
             var app = (Application)Create(applicationType);
             App = app;
