@@ -303,8 +303,10 @@ namespace Android.Content
             {
                 foreach (var k in removed) _values.Remove(k);
                 foreach (var kv in changes) _values[kv.Key] = kv.Value;
-                File.WriteAllLines(_file, _values.Select(kv => Uri.EscapeDataString(kv.Key) + "=" +
+                // A new file renamed over the old one, so a process killed mid-write keeps the last whole file.
+                File.WriteAllLines(_file + ".new", _values.Select(kv => Uri.EscapeDataString(kv.Key) + "=" +
                     (kv.Value is int ? "i" : kv.Value is bool ? "b" : "s") + ":" + Uri.EscapeDataString(Convert.ToString(kv.Value))));
+                File.Move(_file + ".new", _file, true);
             }
         }
 
