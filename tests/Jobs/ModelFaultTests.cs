@@ -35,5 +35,24 @@ namespace Tests.Jobs
 
             Assert.Equal("FirstValue TextView \"100\"", Shown(output, "DualRateSetting", "FirstValue"));
         }
+
+        /// <summary>
+        /// On the IX12, the channel picked for port 1 stays there after a restart, and port 2, which
+        /// put it out, takes port 1's channel (the IX12 default images gave every servo one
+        /// v-source, so every port showed the first channel and the names came out swapped).
+        /// </summary>
+        [Fact]
+        public void AChannelAssignedToAPortStaysAfterARestart()
+        {
+            var device = _devices.IX12;
+            string[] open = { "click DashboardRadioSetupButton", "item GridView 9", "click PortAssignText" };
+            device.Run(open.Concat(new[] { "clickin portSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "back", "wait 500", "back", "wait 1000" }).ToArray());
+
+            var ports = device.Run(open.Append("screen").ToArray()).Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("AirWareSpinnerText")).ToArray();
+
+            Assert.Equal(10, ports.Distinct().Count());
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_20827_26308\"", ports[0]);
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_7203_10303\"", ports[5]);
+        }
     }
 }
