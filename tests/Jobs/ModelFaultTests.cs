@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using Tests.Apps;
 using Xunit;
@@ -20,6 +22,25 @@ namespace Tests.Jobs
         {
             var screen = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
             return screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !l.StartsWith(view + " ")).First(l => l.Contains(text));
+        }
+
+        /// <summary>
+        /// Runs the app as TestDevice.Run does, for a job whose own log names the exception it
+        /// caught (TestDevice.Run fails on that).
+        /// </summary>
+        private static string RunLoggingAnError(TestDevice device, params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", device.App, device.Folder })
+            {
+                WorkingDirectory = AppContext.BaseDirectory,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            using var process = Process.Start(start);
+            process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
+            var output = process.StandardOutput.ReadToEndAsync();
+            Assert.True(process.WaitForExit(TestDevice.Timeout));
+            return output.Result;
         }
 
         /// <summary>
@@ -53,6 +74,24 @@ namespace Tests.Jobs
             Assert.Equal(10, ports.Distinct().Count());
             Assert.Equal("AirWareSpinnerText TextView \"AirWare_20827_26308\"", ports[0]);
             Assert.Equal("AirWareSpinnerText TextView \"AirWare_7203_10303\"", ports[5]);
+        }
+
+        /// <summary>
+        /// A model file that cannot be read, picked for import, gets a toast with the error and the
+        /// file on a line of its own (the toast showed a literal "/n" between them).
+        /// </summary>
+        [Fact]
+        public void AnUnreadableImportFileIsNamedOnALineOfItsOwn()
+        {
+            var device = _devices.IX20;
+            var file = Path.Combine(device.Folder, "sdcard", "Download", "broken.ispm");
+            File.WriteAllText(file, "not a model");
+
+            var output = RunLoggingAnError(device, "click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel",
+                "item filePickerList 3", "item filePickerList 1", "click filePickerOk", "wait 1500");
+
+            var toast = output.Split('\n').Select(l => l.TrimEnd('\r')).SkipWhile(l => !l.StartsWith("toast: File Parsing Error... ")).Take(2).ToArray();
+            Assert.Equal(file, toast[1]);
         }
     }
 }

@@ -492,7 +492,7 @@ namespace AirWare.UI.Views.Dialogs
                         SollazaLogger.WriteLine("File Processing Error :" + e?.ToString());
                         Application.SynchronizationContext.Post(_ =>
                         {
-                            Toast.MakeText(this, "File Parsing Error... " + e.Message + " /n" + fileName, ToastLength.Short).Show();
+                            Toast.MakeText(this, "File Parsing Error... " + e.Message + " \n" + fileName, ToastLength.Short).Show();
                         }, null);
                     }
                 }
@@ -588,7 +588,7 @@ namespace AirWare.UI.Views.Dialogs
                         SollazaLogger.WriteLine("File Processing Error :" + e?.ToString());
                         Application.SynchronizationContext.Post(_ =>
                         {
-                            Toast.MakeText(this, "File Parsing Error... " + e.Message + " /n" + shortName, ToastLength.Short).Show();
+                            Toast.MakeText(this, "File Parsing Error... " + e.Message + " \n" + shortName, ToastLength.Short).Show();
                         }, null);
                     }
                 }
