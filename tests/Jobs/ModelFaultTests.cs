@@ -93,5 +93,20 @@ namespace Tests.Jobs
             var toast = output.Split('\n').Select(l => l.TrimEnd('\r')).SkipWhile(l => !l.StartsWith("toast: File Parsing Error... ")).Take(2).ToArray();
             Assert.Equal(file, toast[1]);
         }
+
+        /// <summary>
+        /// With RF on, the dashboard's model button asks to turn RF off; the long press that does it
+        /// closes the dialog, so back from the model list the dashboard shows none (it stayed open).
+        /// </summary>
+        [Fact]
+        public void TheDashboardsRfOffDialogClosesWhenRfIsTurnedOff()
+        {
+            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "back", "wait 1000",
+                "click DashboardModelSelect", "longclick DialogButtonRight", "wait 500", "back", "wait 500", "screen");
+
+            var screen = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
+            Assert.StartsWith("screen: AirWare.UI.Views.DashboardActivity", screen);
+            Assert.DoesNotContain("DialogButtonRight", screen);
+        }
     }
 }

@@ -814,6 +814,7 @@ namespace AirWare.UI.Views
                 IsFromModelUtilityScreen = true;
                 Globals.ixCp.SetProcessingState(ProcessingState.PS_STOPPED);
                 Globals.IsFromModelUtilityScreen = true;
+                CurrentDialog.Dismiss();
                 StartActivity(typeof(ModelSelectActivity));
             };
 
