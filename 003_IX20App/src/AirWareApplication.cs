@@ -121,6 +121,7 @@ namespace IX20App
 			Globals.TemplateStoragePath = ApplicationContext.FilesDir.AbsolutePath + "/Templates";
 			Globals.CacheStoragePath = ApplicationContext.FilesDir.AbsolutePath + "/ISPM";
 			Globals.ImageStoragePath = ApplicationContext.FilesDir.AbsolutePath + "/img";
+			Directory.CreateDirectory(Globals.ImageStoragePath);
             // Unlike the paths above, these two point to shared external storage, not the app's
             // private files directory.
             Globals.AirWareDataPath = Android.OS.Environment.ExternalStorageDirectory.Path + "/AirWareData";

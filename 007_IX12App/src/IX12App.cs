@@ -130,6 +130,7 @@ namespace IX12App
             Globals.TemplateStoragePath = Application.Context.FilesDir.AbsolutePath + "/Templates";
             Globals.CacheStoragePath = Application.Context.FilesDir.AbsolutePath + "/ISPM";
             Globals.ImageStoragePath = Application.Context.FilesDir.AbsolutePath + "/img";
+            System.IO.Directory.CreateDirectory(Globals.ImageStoragePath);
             Globals.AirWareDataPath = Android.OS.Environment.ExternalStorageDirectory.Path + "/AirWareData";
             Globals.DownloadsPath = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, Android.OS.Environment.DirectoryDownloads);
             Globals.BNFDataPath = Application.Context.FilesDir.AbsolutePath + "/BNF";

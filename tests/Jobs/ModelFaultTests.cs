@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Tests.Apps;
 using Xunit;
 
@@ -107,6 +108,27 @@ namespace Tests.Jobs
             var screen = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
             Assert.StartsWith("screen: AirWare.UI.Views.DashboardActivity", screen);
             Assert.DoesNotContain("DialogButtonRight", screen);
+        }
+
+        /// <summary>
+        /// A picture picked from the gallery in the model's profile becomes the model's picture,
+        /// kept in the app's image folder (nothing made that folder, so it was never saved and the
+        /// model kept its old picture).
+        /// </summary>
+        [Theory]
+        [InlineData("IX12")]
+        [InlineData("IX20")]
+        public void APicturePickedFromTheGalleryIsTheModelsPicture(string app)
+        {
+            var device = _devices[app];
+            var picture = Path.Combine(device.Folder, "plane.jpg");
+            File.WriteAllText(picture, "picture");
+
+            device.Run("click DashboardModelSelect", "item ModelSelectGridView 0", "click ModelImageView", "pick " + picture, "click imageFromGallary", "wait 1000");
+
+            var model = JObject.Parse(File.ReadAllText(Directory.GetFiles(device.Files("ISPM"), "*.json").Single()));
+            Assert.Equal((string)model["Id"], (string)model["Image"]);
+            Assert.True(File.Exists(device.Files("img", model["Id"] + ".jpg")));
         }
     }
 }
