@@ -12,11 +12,12 @@ namespace Tests.Jobs
     /// Faults on the start, model management and model adjust paths, each tried as a user does:
     /// the result shows on a screen opened anew, or after the app starts again.
     /// </summary>
-    public class ModelFaultTests : IClassFixture<StartedDevices>
+    public class ModelFaultTests : IClassFixture<StartedDevices>, IClassFixture<TwoModelDevice>
     {
         private readonly StartedDevices _devices;
+        private readonly TwoModelDevice _twoModels;
 
-        public ModelFaultTests(StartedDevices devices) { _devices = devices; }
+        public ModelFaultTests(StartedDevices devices, TwoModelDevice twoModels) { _devices = devices; _twoModels = twoModels; }
 
         /// <summary>The trimmed text of the first line after the view named first that holds the text.</summary>
         private static string Shown(string output, string view, string text)
@@ -129,6 +130,26 @@ namespace Tests.Jobs
             var model = JObject.Parse(File.ReadAllText(Directory.GetFiles(device.Files("ISPM"), "*.json").Single()));
             Assert.Equal((string)model["Id"], (string)model["Image"]);
             Assert.True(File.Exists(device.Files("img", model["Id"] + ".jpg")));
+        }
+
+        /// <summary>
+        /// Resetting the selected model's usage timer leaves the others' time: the airplane, used
+        /// before, still shows the 02:03:04 its file holds (the reset showed 00:00:00 for every
+        /// model whose file kept a start time).
+        /// </summary>
+        [Fact]
+        public void ResettingOneModelsUsageTimerKeepsTheOthersTime()
+        {
+            var device = _twoModels.Copy();
+            var file = Directory.GetFiles(device.Files("ISPM"), "*.json").Single(f => (string)JObject.Parse(File.ReadAllText(f))["Name"] == "Model");
+            var model = JObject.Parse(File.ReadAllText(file));
+            model["CurrentTime"] = model["HistoricalTimeInSeconds"] = 7384;
+            File.WriteAllText(file, model.ToString());
+
+            var output = device.Run("click DashboardModelSelect", "item ModelSelectGridView 1", "click HeaderBarMoreButton", "menu ModelProfileResetTimer",
+                "click DialogButtonRight", "wait 500", "back", "wait 500", "item ModelSelectGridView 0", "screen");
+
+            Assert.Equal("TotalModelTimeValue TextView \"02:03:04\"", Shown(output, "TotalModelTimeValue", "TotalModelTimeValue"));
         }
     }
 }

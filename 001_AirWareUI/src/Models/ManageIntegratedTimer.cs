@@ -61,12 +61,11 @@ namespace AirWare.UI.Models
                 m.SetHistoricalTimeInSeconds();
                 m.StartTime = null;
                 m.ToatalSleepSeconds = 0;
-                m.CurrentTime = 0;
             });
         }
 
         /// <summary>
-        /// Unlike StopAllTimers, CurrentTime is left unchanged.
+        /// As StopAllTimers, but the selected setup's timer keeps running.
         /// </summary>
         private static void StopAllButSelectedTimer(int slotNumber)
         {
