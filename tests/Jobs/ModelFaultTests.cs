@@ -151,5 +151,24 @@ namespace Tests.Jobs
 
             Assert.Equal("TotalModelTimeValue TextView \"02:03:04\"", Shown(output, "TotalModelTimeValue", "TotalModelTimeValue"));
         }
+
+        /// <summary>
+        /// A model file that cannot be read stops the start only when it is the selected model's:
+        /// with another one broken the dashboard opens on the selected model, with the selected
+        /// one's broken the model-load-failed dialog shows (any unreadable file brought that dialog,
+        /// whose OK ends the app, so the model list was never reached).
+        /// </summary>
+        [Fact]
+        public void AnUnreadableModelFileStopsTheStartOnlyWhenItIsTheSelectedModels()
+        {
+            var device = _twoModels.Copy();
+            File.WriteAllText(device.Files("ISPM", "broken.json"), "{broken");
+            var other = device.Run("screen");
+            File.WriteAllText(Directory.GetFiles(device.Files("ISPM"), "*.json").Single(f => File.ReadAllText(f).Contains(TwoModelDevice.Heli)), "{broken");
+            var selected = device.Run("screen");
+
+            Assert.Equal("DashboardModelSelect TextView \"" + TwoModelDevice.Heli + "\"", Shown(other, "DashboardModelSelect", "DashboardModelSelect"));
+            Assert.Contains("activity: start AirWare.UI.Views.Dialogs.ModelLoadFailedDialogActivity", selected);
+        }
     }
 }

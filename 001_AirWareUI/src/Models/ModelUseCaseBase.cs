@@ -127,7 +127,9 @@ namespace AirWare.UI.Models
         }
 
         /// <summary>
-        /// Reads every model file; a file that cannot be read throws ModelCorruptedException.
+        /// Reads every model file. A file that cannot be read is left out, unless it is the selected
+        /// model's: that one throws ModelCorruptedException, for which the start shows that the
+        /// model failed to load.
         /// </summary>
         protected static void ReloadModelCache()
         {
@@ -168,18 +170,25 @@ namespace AirWare.UI.Models
             }
             foreach (var path in Directory.GetFiles(folder, "*" + FileExtension).OrderBy(p => p))
             {
-                Model model;
+                Model model = null;
+                Exception error = null;
                 try
                 {
                     model = JsonConvert.DeserializeObject<Model>(File.ReadAllText(path));
                 }
                 catch (Exception ex)
                 {
-                    throw new ModelCorruptedException(path, ex);
+                    error = ex;
                 }
                 if (model == null)
                 {
-                    throw new ModelCorruptedException(path, null);
+                    // The file is named by the model Id, whose CRC is the model's slot.
+                    if ((int)CrcUtils.CalculateCRC(Encoding.ASCII.GetBytes(Path.GetFileNameWithoutExtension(path))) == SelectedModelSlot)
+                    {
+                        throw new ModelCorruptedException(path, error);
+                    }
+                    Shared.SollazaLogger.WriteLine("Left out the unreadable model file " + path);
+                    continue;
                 }
                 models.Add(model);
             }
