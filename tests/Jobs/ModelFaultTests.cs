@@ -170,5 +170,22 @@ namespace Tests.Jobs
             Assert.Equal("DashboardModelSelect TextView \"" + TwoModelDevice.Heli + "\"", Shown(other, "DashboardModelSelect", "DashboardModelSelect"));
             Assert.Contains("activity: start AirWare.UI.Views.Dialogs.ModelLoadFailedDialogActivity", selected);
         }
+
+        /// <summary>
+        /// The start sends the model's video transmitter settings to the CP, as a model switch
+        /// does, so the VTX screen, which reads the CP, shows the band chosen after a restart (it
+        /// showed the CP's first band).
+        /// </summary>
+        [Fact]
+        public void TheVideoTransmitterBandChosenShowsAfterARestart()
+        {
+            var device = _devices.IX20;
+            string[] open = { "click DashboardModelSetupButton", "item GridView 6" };
+            device.Run(open.Concat(new[] { "clickin vtxBandAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "click VtxSendButton", "back", "wait 500", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+
+            Assert.Equal("AirWareSpinnerText TextView \"VTX_Band_Three\"", Shown(output, "vtxBandAirWareSpinner", "AirWareSpinnerText"));
+        }
     }
 }

@@ -83,7 +83,8 @@ namespace AirWare.UI.Views
 
         /// <summary>
         /// The selected model (the first one when the saved slot holds none; CreateModel makes one
-        /// when there is none at all) is pushed to the CP the way the model screens load it.
+        /// when there is none at all) is pushed to the CP the way the model screens load it, with
+        /// its video transmitter settings as a model switch sends them.
         /// </summary>
         private void OpenDashboard()
         {
@@ -101,6 +102,10 @@ namespace AirWare.UI.Views
 
                 ModelUtils.CopyModelToCache(Globals.GetGenericModel(), model);
                 loaded = Globals.GetGenericModel().LoadModel();
+                if (loaded)
+                {
+                    VtxUtils.SetVtxParameters(model.VtxModel);
+                }
             }
             catch (ModelUseCaseBase.ModelCorruptedException)
             {
