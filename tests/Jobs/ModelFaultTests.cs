@@ -187,5 +187,20 @@ namespace Tests.Jobs
 
             Assert.Equal("AirWareSpinnerText TextView \"VTX_Band_Three\"", Shown(output, "vtxBandAirWareSpinner", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// On the IX20, a screen-off right after a screen-on keeps the transmitter hibernating: the
+        /// screen-on still waiting for its one-second delay does not come (it left hibernation and
+        /// turned RF on with the screen off).
+        /// </summary>
+        [Fact]
+        public void AScreenOffRightAfterAScreenOnKeepsTheIX20Hibernating()
+        {
+            var output = _devices.IX20.Run("broadcast android.intent.action.SCREEN_OFF", "broadcast android.intent.action.SCREEN_ON",
+                "broadcast android.intent.action.SCREEN_OFF", "wait 2000");
+
+            Assert.Contains("==== Entering Hibernate", output);
+            Assert.DoesNotContain("==== Leaving Hibernate", output);
+        }
     }
 }

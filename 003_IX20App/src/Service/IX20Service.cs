@@ -237,7 +237,9 @@ namespace IX20App.Service
             // is not SCREENSTATE_OFF.
             if ((_screenState != SCREENSTATE_OFF) && !bScreenTurningOn)
             {
-                // screen is turning off - set hibernate mode
+                // screen is turning off - set hibernate mode; a screen-on still waiting for its
+                // delay does not come
+                _screenOnDelayTimer?.Stop();
                 HandleScreenGoingOff();
             }
             else if ((_screenState == SCREENSTATE_OFF) && bScreenTurningOn)
