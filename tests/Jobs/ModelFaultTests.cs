@@ -202,5 +202,19 @@ namespace Tests.Jobs
             Assert.Contains("==== Entering Hibernate", output);
             Assert.DoesNotContain("==== Leaving Hibernate", output);
         }
+
+        /// <summary>
+        /// On the IX12, the channel chosen for a sequencer's output A shows again when the sequencer
+        /// is opened anew (the IX12 name table coded the sequencer outputs under other names than
+        /// the screen gives them, so the servo lost the name and the output showed INH).
+        /// </summary>
+        [Fact]
+        public void TheIX12SequencerOutputChannelChosenStays()
+        {
+            var output = _devices.IX12.Run("click DashboardModelSetupButton", "item GridView 5", "item SequencerListView 0",
+                "click chanASpinner/AirWareSpinnerText", "item SpinnerOptions 1", "back", "wait 1000", "item SequencerListView 0", "screen");
+
+            Assert.Equal("AirWareSpinnerText TextView \"AirWare_7193_10254\"", Shown(output, "chanASpinner", "AirWareSpinnerText"));
+        }
     }
 }

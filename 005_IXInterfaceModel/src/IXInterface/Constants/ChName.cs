@@ -2,8 +2,9 @@ namespace IXInterface.Constants
 {
     /// <summary>
     /// Channel function names. Values are stored with the model (as int), so members keep their
-    /// place: new names are appended. CHNAME_INH to CHNAME_TH4 take the IX12 channel code as their
-    /// value (so (ChName)(i + 1) is the i-th standard channel); NONE, None and DB_ChName_INH are
+    /// place: new names are appended. CHNAME_INH to CHNAME_TH4, but for the sequencer outputs,
+    /// take the IX12 channel code as their value (so (ChName)(i + 1) is the i-th standard
+    /// channel); NONE, None and DB_ChName_INH are
     /// the same value as CHNAME_INH, the default of an unassigned servo. The IX20 names
     /// DB_ChName_THR to DB_ChName_AX27 take their IX20 code, 1 to 32, which is also the channel
     /// number, so (ChName)n names channel n on either transmitter.
@@ -103,7 +104,11 @@ namespace IXInterface.Constants
         CHNAME_SW_CLR,
         CHNAME_SW_BCK,
         CHNAME_SW_ROL,
-        CHNAME_SQ_S1A,
+        /// <summary>
+        /// The sequencer outputs are the IX20's names for them (DB_ChName_SW_S1A ...), which the UI
+        /// uses (SWITCHA ...); the IX12 table gives them its codes.
+        /// </summary>
+        CHNAME_SQ_S1A = DB_ChName_SW_S1A,
         CHNAME_SQ_S1B,
         CHNAME_SQ_S2A,
         CHNAME_SQ_S2B,
@@ -113,7 +118,7 @@ namespace IXInterface.Constants
         CHNAME_SQ_S4B,
         CHNAME_SQ_S5A,
         CHNAME_SQ_S5B,
-        CHNAME_TH1,
+        CHNAME_TH1 = CHNAME_SW_ROL + 11,
         CHNAME_TH2,
         CHNAME_TH3,
         CHNAME_TH4,
@@ -138,7 +143,7 @@ namespace IXInterface.Constants
         CHNAME_SW_LPD,
         CHNAME_FROV,
         CHNAME_PBRK,
-        CHNAME_SQ_S6A,
+        CHNAME_SQ_S6A = DB_ChName_SW_S6A,
         CHNAME_SQ_S6B,
         CHNAME_SQ_S7A,
         CHNAME_SQ_S7B,
