@@ -114,8 +114,6 @@ namespace AirWare.UI.Controls
         void InitializeSeekBar(string name)
         {
             _analogSeekBar.LabelName = name;
-            _analogSeekBar.SetFirstRange(-100, 100);
-            _analogSeekBar.SetSecondRange(-100, 100);
 
             _analogSeekBar.FirstValueContinuousObservable.Subscribe(
                 newValue =>
@@ -295,6 +293,8 @@ namespace AirWare.UI.Controls
         /// </summary>
         void UpdateViewModelForSwitch()
         {
+            _analogSeekBar.SetFirstRange(-100, 100);
+            _analogSeekBar.SetSecondRange(-100, 100);
             _viewModel = GetViewModelForChannel();
 
             // Stored positions from -2047 to 2047 are scaled back to seek bar values from -100 to

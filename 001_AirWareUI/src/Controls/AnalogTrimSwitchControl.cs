@@ -86,6 +86,8 @@ namespace AirWare.UI.Controls
         /// </summary>
         private void UpdateViewModelForSwitch()
         {
+            _analogSeekBar.SetFirstRange(-100, 100);
+            _analogSeekBar.SetSecondRange(-100, 100);
             _viewModel = GetViewModelForChannel();
             // The switch is enabled if the IX view model exists.
             if (_viewModel != null)
@@ -179,8 +181,6 @@ namespace AirWare.UI.Controls
         private void InitializeSeekBar(String name)
         {
             _analogSeekBar.LabelName = name;
-            _analogSeekBar.SetFirstRange(-100, 100);
-            _analogSeekBar.SetSecondRange(-100, 100);
             _analogSeekBar.FirstValueContinuousObservable.Subscribe(newValue =>
             {
                 if (_viewModel == null)

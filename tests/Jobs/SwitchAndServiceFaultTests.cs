@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>Faults found on the switch setup, service and test screens (issue 15) and mended.</summary>
+    public class SwitchAndServiceFaultTests
+    {
+        private readonly TestDevice _device = new TestDevice("IX20");
+
+        /// <summary>
+        /// An analog switch point set to 75 and a trim switch point set to -60 show their slider
+        /// thumbs at 75 and -60 of -100..100 when the screen opens again (the controls set the
+        /// stored value before the range, so the thumb stayed at 75 of 0..200, and -60 at 0).
+        /// </summary>
+        [Fact]
+        public void AnalogSwitchPointsShowTheirThumbsWhereTheyAre()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 10",
+                "progress aileAnalogSwitch/FirstSeekBar/slider 175", "progress LeftTrimAnalogSwitch/FirstSeekBar/slider 40", "wait 300",
+                "back", "wait 700", "item GridView 10", "screen" }).ToArray());
+            var screen = output.Substring(output.LastIndexOf("screen:"));
+
+            Assert.Equal("175/200", Regex.Match(screen.Substring(screen.IndexOf("aileAnalogSwitch ")), "slider SeekBar (.*)").Groups[1].Value);
+            Assert.Equal("40/200", Regex.Match(screen.Substring(screen.IndexOf("LeftTrimAnalogSwitch ")), "slider SeekBar (.*)").Groups[1].Value);
+        }
+    }
+}
