@@ -27,5 +27,21 @@ namespace Tests.Jobs
             Assert.Equal("175/200", Regex.Match(screen.Substring(screen.IndexOf("aileAnalogSwitch ")), "slider SeekBar (.*)").Groups[1].Value);
             Assert.Equal("40/200", Regex.Match(screen.Substring(screen.IndexOf("LeftTrimAnalogSwitch ")), "slider SeekBar (.*)").Groups[1].Value);
         }
+
+        /// <summary>
+        /// Switch C picked as the timer's start switch: the digital switch screen's status tab
+        /// shows the switches, and its assign tab lists the timer under Switch C (the tabs scanned
+        /// switch ids numbered apart from the switches the pickers and the channel processor use,
+        /// so the status tab threw and the assign tab showed six nameless rows, all unassigned).
+        /// </summary>
+        [Fact]
+        public void DigitalSwitchTabsShowTheSwitchesAndWhatIsAssigned()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 3",
+                "clickin startSwitchControl/AirWareSpinnerText", "item SpinnerOptions 4", "wait 500", "back", "wait 700",
+                "item GridView 11", "click SwitchStatusText", "click SwitchAssignmentText", "screen" }).ToArray());
+
+            Assert.Equal("Timer_One", Regex.Match(output, "assignmentText TextView \"(.*)\"\n *switchText TextView \"AirWare_21223_27123\"").Groups[1].Value);
+        }
     }
 }
