@@ -43,5 +43,19 @@ namespace Tests.Jobs
 
             Assert.Equal("Timer_One", Regex.Match(output, "assignmentText TextView \"(.*)\"\n *switchText TextView \"AirWare_21223_27123\"").Groups[1].Value);
         }
+
+        /// <summary>
+        /// Timer mode stopwatch, then countdown again: the dashboard's timer counts down from its
+        /// 5 minutes (the two mode buttons were not in one radio group, so ticking countdown left
+        /// stopwatch ticked and the timer stayed a stopwatch at 00:00).
+        /// </summary>
+        [Fact]
+        public void TimerModeGoesBackToCountdown()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 3",
+                "click StopwatchRadioButton", "click CountdownRadioButton", "wait 300", "back", "wait 700", "back", "screen" }).ToArray());
+
+            Assert.Equal("05:00", Regex.Match(output.Substring(output.LastIndexOf("screen:")), "TimerOutput TextView \"(.*)\"").Groups[1].Value);
+        }
     }
 }
