@@ -5,7 +5,8 @@
  * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
  * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
  * type being the one its app ships), bind, RF, processing state and firmware commands and the
- * operating state (the one SG3_OPS_STATE names until the preflight is done), and has a thread
+ * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
+ * done (unless SG3_UNTESTED is set), and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
  * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
  * forward programming message.
@@ -354,6 +355,12 @@ static int start(event_cb events, event_cb telemetry)
     if (state) {
         pthread_mutex_lock(&lock);
         put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ atoi(state) }, 1);
+        pthread_mutex_unlock(&lock);
+    }
+    /* a device that passed its factory test, unless SG3_UNTESTED is set */
+    if (!getenv("SG3_UNTESTED")) {
+        pthread_mutex_lock(&lock);
+        put(FIELD(GROUP_DEBUG_MEMORY_ACCESS, SUB_FACTORY_TEST_DONE), &(uint32_t){ 1 }, 4);
         pthread_mutex_unlock(&lock);
     }
     if (!running) {

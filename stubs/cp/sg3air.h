@@ -17,6 +17,7 @@
 #define GROUP_CP_UTILITY            0xD5
 #define GROUP_2CPU_GENERAL          0x99
 #define GROUP_FORWARD_PROGRAMMING   0xB4
+#define GROUP_DEBUG_MEMORY_ACCESS   0xD3
 
 /* IXInterface.Constants.SubGroupId (005); CpPullSubGroupId (005) and CPGROUPSFG (004) take the
  * same values for the model image fields */
@@ -36,6 +37,7 @@
 #define SUB_CPROC_GET_DEF_PULL_CRC  0x07    /* CRCCHECK */
 #define SUB_CM2CPU_GEN_CP_CRC       0x05    /* BLOCKCRC: the model CRC */
 #define SUB_FWDPGM_SIMPLE_MESSAGE   0x02
+#define SUB_FACTORY_TEST_DONE       0x02    /* CpSubField.LrPeriod (005): 1 once the factory test's Continue is pressed */
 
 /* AirWare.ChannelProcessor.Protocol.Events.EventId (008) */
 #define EVENT_AIR_RUNTIME_DATA      6

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Tests.Apps;
@@ -56,6 +57,36 @@ namespace Tests.Jobs
                 "click StopwatchRadioButton", "click CountdownRadioButton", "wait 300", "back", "wait 700", "back", "screen" }).ToArray());
 
             Assert.Equal("05:00", Regex.Match(output.Substring(output.LastIndexOf("screen:")), "TimerOutput TextView \"(.*)\"").Groups[1].Value);
+        }
+
+        /// <summary>
+        /// A transmitter whose factory test is not done opens the factory test at start, and its
+        /// Continue goes on to the dashboard (nothing started the factory test).
+        /// </summary>
+        [Fact]
+        public void AnUntestedTransmitterStartsWithTheFactoryTest()
+        {
+            _device.Hardware["SG3_UNTESTED"] = "1";
+
+            var output = _device.Run("screen", "click ContinueButton", "wait 500");
+
+            Assert.StartsWith("screen: AirWare.UI.Views.FactoryTestActivity", output.Substring(output.IndexOf("screen:")));
+            Assert.Contains("activity: start AirWare.UI.Views.DashboardActivity", output.Substring(output.IndexOf("finish AirWare.UI.Views.FactoryTestActivity")));
+        }
+
+        /// <summary>
+        /// With the compliance command file on the card, the IX20 starts with the compliance
+        /// screen (nothing started it).
+        /// </summary>
+        [Fact]
+        public void TheComplianceCommandFileStartsTheComplianceScreen()
+        {
+            Directory.CreateDirectory(Path.Combine(_device.Folder, "sdcard", "spmcommand"));
+            File.WriteAllText(Path.Combine(_device.Folder, "sdcard", "spmcommand", "compliance0.cmd"), "");
+
+            var output = _device.Run("screen");
+
+            Assert.StartsWith("screen: IX20App.IX20ComplianceActivity", output.Substring(output.IndexOf("screen:")));
         }
     }
 }

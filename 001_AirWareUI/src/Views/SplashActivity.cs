@@ -5,15 +5,16 @@ using Android.OS;
 using AirWare.UI.Models;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Dialogs;
+using IXInterface.CPComms;
 using ModelLib.GenericModel;
 
 namespace AirWare.UI.Views
 {
     /// <summary>
     /// The launcher, also started by the boot receivers: marks the app as started, makes the vario
-    /// tone player, starts and binds the comms service, builds the current-model container once the service is connected, runs
-    /// the CP firmware and RF module checks, loads the selected model into the CP and opens the
-    /// dashboard. Started again with SplashShouldExit set, it ends the app instead.
+    /// tone player, starts and binds the comms service, builds the current-model container once the service is connected, opens
+    /// the compliance screen or the factory test when due, runs the CP firmware and RF module checks, loads the selected model
+    /// into the CP and opens the dashboard. Started again with SplashShouldExit set, it ends the app instead.
     /// </summary>
     [Activity(MainLauncher = true, Theme = "@style/Splash", ScreenOrientation = ScreenOrientation.Landscape)]
     public class SplashActivity : Activity
@@ -43,7 +44,7 @@ namespace AirWare.UI.Views
         protected override void OnResume()
         {
             base.OnResume();
-            // Back from the firmware or RF module update and its result dialog.
+            // Back from the factory test, or the firmware or RF module update and its result dialog.
             if (_updateStarted)
             {
                 _updateStarted = false;
@@ -65,7 +66,21 @@ namespace AirWare.UI.Views
 
             Globals.BuildCmContainer();
 
-            if (!Globals.CpUpdater.CpIsUpToDate())
+            // The compliance screen while its command file is on the card (the boot receiver
+            // stays out then); the factory test until its Continue has marked it done in the CP.
+            if (Globals.ComplianceActivityType != null
+                && new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory, "spmcommand/compliance0.cmd").Exists())
+            {
+                StartActivity(Globals.ComplianceActivityType);
+                Finish();
+            }
+            else if (Globals.FactoryTestActivityType != null && Globals.ixCp.GetCPField<uint>(new FieldDataX
+                { GroupId = (byte)CpField.LogRequest, SubGroupId = (byte)CpSubField.LrPeriod }) != 1)
+            {
+                _updateStarted = true;
+                StartActivity(Globals.FactoryTestActivityType);
+            }
+            else if (!Globals.CpUpdater.CpIsUpToDate())
             {
                 _updateStarted = true;
                 StartActivity(typeof(CpUpdateActivity));
