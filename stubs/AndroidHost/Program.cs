@@ -44,6 +44,7 @@ while ((input = Console.ReadLine()) != null)
         case "stopservice": Android.App.Application.Context.StopService(new Android.Content.Intent { Component = new Android.Content.ComponentName(null, id) }); Host.RunUntilIdle(); break;
         case "pick": Host.Pick(id); break;
         case "wait": Host.Wait(int.Parse(id)); break;
+        case "start": Host.Start(id, value?.Split(' ', StringSplitOptions.RemoveEmptyEntries) ?? Array.Empty<string>()); break;
         case "quit": Environment.Exit(0); break;
         default: Console.WriteLine("unknown command: " + input); break;
     }

@@ -77,6 +77,24 @@ namespace AndroidStandIn
             return Top;
         }
 
+        /// <summary>
+        /// Starts an activity that the app's manifest declares, by its class name, with string extras
+        /// ("KEY=VALUE"), as the activity manager does for a start from outside the app.
+        /// </summary>
+        public static Activity Start(string className, params string[] extras)
+        {
+            bool declared = Manifest()?.Descendants("activity").Any(e => (string)e.Attribute(AndroidName("name")) == className) == true;
+            var type = declared ? FindType(className) : null;
+            if (type == null) { Record("host: " + className + " is no activity of the app"); return null; }
+            var intent = new Intent(App, type).AddFlags(ActivityFlags.NewTask);
+            foreach (var extra in extras)
+            {
+                int eq = extra.IndexOf('=');
+                if (eq > 0) intent.PutExtra(extra[..eq], extra[(eq + 1)..]);
+            }
+            return StartActivity(type, intent);
+        }
+
         /// <summary>Runs every post that is due now, including those they post, until none is left.</summary>
         public static void RunUntilIdle() => Looper.MainLooper.RunUntilIdle();
         /// <summary>Moves the virtual clock on by ms, running the posts that fall due in order.</summary>
