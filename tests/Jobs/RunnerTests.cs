@@ -31,5 +31,21 @@ namespace Tests.Jobs
             Assert.Contains("Region TextView \"EU\"", screen);
             Assert.Contains("TI_Module\"", screen);
         }
+
+        /// <summary>
+        /// The brightness set in System Configuration, after the write-settings permission was given,
+        /// is the slider's value after a restart, and the permission notice does not come again (the
+        /// stand-in held system settings and grants for one run only).
+        /// </summary>
+        [Fact]
+        public void BrightnessAndItsPermissionAreKeptAcrossAppStarts()
+        {
+            _device.Run(FirstStart("click DashboardSettingsButton", "item GridView 0", "progress screenBrightness 70", "click ProceedBtn", "progress screenBrightness 30"));
+
+            var output = _device.Run("click DashboardSettingsButton", "item GridView 0", "screen", "progress screenBrightness 60");
+
+            Assert.Contains("screenBrightness SeekBar 30/100", output);
+            Assert.DoesNotContain("ScreenBrightnessNoticeActivity", output);
+        }
     }
 }

@@ -129,7 +129,7 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode) => Looper.MainLooper.Post(() =>
         {
             bool grant = !Host.DenyPermissions;
-            lock (Host.Granted) foreach (var p in permissions) if (grant) Host.Granted.Add(p);
+            foreach (var p in permissions) if (grant) Host.Grant(p);
             Host.Record("permission: " + string.Join(",", permissions) + (grant ? " granted" : " denied"));
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => CheckSelfPermission(p)).ToArray());
         });
@@ -186,7 +186,7 @@ namespace Android.App
                     : intent.Action == Android.Provider.Settings.ActionManageWriteSettings ? Android.Provider.Settings.WriteSettingsPermission
                     : admin && Android.App.Admin.DevicePolicyManager.Declared(intent) ? intent.Action : null;
                 bool allowed = special != null && !Host.DenyPermissions;
-                if (allowed) lock (Host.Granted) Host.Granted.Add(special);
+                if (allowed) Host.Grant(special);
                 if (caller != null && requestCode >= 0)
                     Looper.MainLooper.Post(() =>
                     {
@@ -516,7 +516,7 @@ namespace Android.App.Admin
             Host.Record("device: lock now");
         }
 
-        public bool IsAdminActive(ComponentName admin) { lock (Host.Granted) return Host.Granted.Contains(ActionAddDeviceAdmin); }
+        public bool IsAdminActive(ComponentName admin) => Host.IsGranted(ActionAddDeviceAdmin);
 
         internal static bool Declared(Intent page) =>
             page.Extras.Get(ExtraDeviceAdmin) is ComponentName admin && Host.Manifest()?.Descendants("receiver").Any(r =>

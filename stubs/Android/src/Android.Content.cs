@@ -47,7 +47,7 @@ namespace Android.Content
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(set, attrs);
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
         /// <summary>Granted once the user granted it (Activity.RequestPermissions asks the host's user).</summary>
-        public Permission CheckSelfPermission(string permission) { lock (Host.Granted) return Host.Granted.Contains(permission) ? Permission.Granted : Permission.Denied; }
+        public Permission CheckSelfPermission(string permission) => Host.IsGranted(permission) ? Permission.Granted : Permission.Denied;
 
         static readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
         public Java.Lang.Object GetSystemService(string name)
@@ -267,9 +267,12 @@ namespace Android.Content
         readonly string _file;
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        internal static ISharedPreferences Open(string name)
+        internal static ISharedPreferences Open(string name) => Open(Host.Dir("data", "shared_prefs"), name);
+
+        /// <summary>A store in another folder of the device, such as the system's own settings.</summary>
+        internal static ISharedPreferences Open(string folder, string name)
         {
-            var file = Path.Combine(Host.Dir("data", "shared_prefs"), name + ".txt");
+            var file = Path.Combine(folder, name + ".txt");
             lock (_open)
             {
                 if (!_open.TryGetValue(file, out var p)) _open[file] = p = new SharedPreferences(file);

@@ -321,17 +321,18 @@ namespace Android.Provider
         /// <summary>Granted once the user allowed it on the system page (see Host.DenyPermissions).</summary>
         public static bool CanDrawOverlays(Context context) => context.CheckSelfPermission(OverlayPermission) == Android.Content.PM.Permission.Granted;
 
-        /// <summary>System settings kept for the run; the device starts at AOSP's default brightness (102 of 255).</summary>
+        /// <summary>
+        /// System settings, kept in the device's system folder across app starts as Android keeps them;
+        /// the device starts at AOSP's default brightness (102 of 255).
+        /// </summary>
         public static class System
         {
             public const string ScreenBrightness = "screen_brightness";
-            static readonly Dictionary<string, int> _values = new Dictionary<string, int> { [ScreenBrightness] = 102 };
+            static ISharedPreferences Values => SharedPreferences.Open(Host.Dir("system"), "settings_system");
             public static bool CanWrite(Context context) => context.CheckSelfPermission(WriteSettingsPermission) == Android.Content.PM.Permission.Granted;
-            public static bool PutInt(ContentResolver cr, string name, int value) { lock (_values) _values[name] = value; Host.Record("setting: " + name + "=" + value); return true; }
-            public static int GetInt(ContentResolver cr, string name)
-            {
-                lock (_values) return _values.TryGetValue(name, out var v) ? v : throw new SettingNotFoundException(name);
-            }
+            public static bool PutInt(ContentResolver cr, string name, int value) { Values.Edit().PutInt(name, value).Commit(); Host.Record("setting: " + name + "=" + value); return true; }
+            public static int GetInt(ContentResolver cr, string name) =>
+                Values.Contains(name) ? Values.GetInt(name, 0) : name == ScreenBrightness ? 102 : throw new SettingNotFoundException(name);
         }
 
         public class SettingNotFoundException : Java.Lang.Exception { public SettingNotFoundException(string name) : base(name) { } }

@@ -153,8 +153,13 @@ namespace AndroidStandIn
         /// <summary>Sends a broadcast as the system would (e.g. BOOT_COMPLETED, or a sticky BATTERY_CHANGED).</summary>
         public static void Broadcast(Intent intent, bool sticky = false) { BroadcastRegistry.Global.Send(Application.Context, intent, sticky); RunUntilIdle(); }
 
-        /// <summary>Permissions the user has granted; when DenyPermissions is set the user denies the next requests.</summary>
-        internal static readonly HashSet<string> Granted = new HashSet<string>();
+        /// <summary>
+        /// Permissions the user has granted, kept in the device's system folder across app starts as
+        /// Android keeps them; when DenyPermissions is set the user denies the next requests.
+        /// </summary>
+        static ISharedPreferences Grants => SharedPreferences.Open(Dir("system"), "permissions");
+        internal static void Grant(string permission) => Grants.Edit().PutBoolean(permission, true).Commit();
+        internal static bool IsGranted(string permission) => Grants.GetBoolean(permission, false);
         public static bool DenyPermissions { get; set; }
 
         static readonly Queue<string> _picks = new Queue<string>();
@@ -190,7 +195,6 @@ namespace AndroidStandIn
             Stack.Clear(); Services.Clear(); ShownDialogs.Clear(); Popups.Clear(); BroadcastRegistry.Clear();
             lock (_log) _log.Clear();
             lock (_picks) _picks.Clear();
-            lock (Granted) Granted.Clear();
             DenyPermissions = false;
             App = null; AppAssembly = null;
             Looper.MainLooper.Clear();
