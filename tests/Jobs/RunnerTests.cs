@@ -47,5 +47,21 @@ namespace Tests.Jobs
             Assert.Contains("screenBrightness SeekBar 30/100", output);
             Assert.DoesNotContain("ScreenBrightnessNoticeActivity", output);
         }
+
+        /// <summary>
+        /// Registration from product information with a well-formed e-mail address passes the checks and
+        /// tries the server, which is not reached here (the platform's e-mail pattern did not compile,
+        /// and the check ended the app).
+        /// </summary>
+        [Fact]
+        public void RegistrationWithAWellFormedAddressReachesTheServer()
+        {
+            var output = _device.Run(FirstStart("click DashboardSettingsButton", "item GridView 1", "click RegisterTransmitter", "click SignUp",
+                "text user_name pilot", "text passWord secret", "text repeat_password secret", "text first_name Ann", "text last_name Lee",
+                "text email ann_lee@example.org", "text phone 555", "text street Main", "text city Town", "text state CA", "text zipcode 12345",
+                "text country_edt US", "click registerButton", "wait 1000"));
+
+            Assert.Contains("toast: unable to Contact Server", output);
+        }
     }
 }
