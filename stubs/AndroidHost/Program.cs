@@ -29,11 +29,11 @@ while ((input = Console.ReadLine()) != null)
         case null: break;
         case "screen": Console.Write("screen: " + Host.Top?.GetType().FullName + "\n" + Host.Dump()); break;
         case "click": Host.Click(id); break;
-        case "clickin": { Android.Views.View v = null; foreach (var n in id.Split('/')) v = Host.Find(n, v); v?.PerformClick(); Host.RunUntilIdle(); break; }
+        case "clickin": { Android.Views.View v = null; foreach (var n in id.Split('/')) v = Host.Find(n, v); Host.Input(() => v?.PerformClick()); break; }
         case "longclick": Host.LongClick(id); break;
-        case "touch": { var v = Host.Find(id); v?.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Down, 0, 0)); v?.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 0, 0)); Host.RunUntilIdle(); break; }
+        case "touch": { var v = Host.Find(id); Host.Input(() => { v?.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Down, 0, 0)); v?.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 0, 0)); }); break; }
         case "text": Host.Text(id, value ?? ""); break;
-        case "done": (Host.Find(id) as Android.Widget.TextView)?.OnEditorAction(Android.Views.InputMethods.ImeAction.Done); Host.RunUntilIdle(); break;
+        case "done": Host.Input(() => (Host.Find(id) as Android.Widget.TextView)?.OnEditorAction(Android.Views.InputMethods.ImeAction.Done)); break;
         case "check": Host.Check(id, value != "off"); break;
         case "progress": Host.Progress(id, int.Parse(value)); break;
         case "item": Host.Item(id, int.Parse(value)); break;

@@ -106,6 +106,12 @@ namespace AndroidStandIn
         public static View Screen => ShownDialogs.LastOrDefault()?.Window.DecorView ?? Top?.Window.DecorView;
 
         /// <summary>
+        /// Runs the user's input on the looper, as Android delivers input events, so an exception in a
+        /// handler reaches the app's unhandled-exception handler; then runs what it posted.
+        /// </summary>
+        public static void Input(Action input) { Looper.MainLooper.Post(input); RunUntilIdle(); }
+
+        /// <summary>
         /// The view with this id name on the screen (a shown one first). A path finds a view inside
         /// another: "Parent/Child", and a number picks a child by position ("List/2/Child").
         /// </summary>
@@ -123,8 +129,8 @@ namespace AndroidStandIn
         }
 
         /// <summary>Clicks a view the user can reach: shown and enabled. False if there is none or nothing handled it.</summary>
-        public static bool Click(string idName) { var v = Reachable(idName); bool r = v?.PerformClick() ?? false; RunUntilIdle(); return r; }
-        public static bool LongClick(string idName) { var v = Reachable(idName); bool r = v?.PerformLongClick() ?? false; RunUntilIdle(); return r; }
+        public static bool Click(string idName) { var v = Reachable(idName); bool r = false; Input(() => r = v?.PerformClick() ?? false); return r; }
+        public static bool LongClick(string idName) { var v = Reachable(idName); bool r = false; Input(() => r = v?.PerformLongClick() ?? false); return r; }
 
         static View Reachable(string idName)
         {
@@ -135,21 +141,18 @@ namespace AndroidStandIn
         }
 
         /// <summary>Types a text into an edit field (replacing it), as the user would.</summary>
-        public static void Text(string idName, string value) { if (Find(idName) is TextView t) t.Text = value; RunUntilIdle(); }
+        public static void Text(string idName, string value) => Input(() => { if (Find(idName) is TextView t) t.Text = value; });
         /// <summary>Sets a check box / switch / radio button by clicking it when it differs.</summary>
-        public static void Check(string idName, bool value) { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); RunUntilIdle(); }
+        public static void Check(string idName, bool value) => Input(() => { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); });
         /// <summary>Drags a seek bar to progress (FromUser), with start and stop tracking.</summary>
-        public static void Progress(string idName, int progress) { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; RunUntilIdle(); }
+        public static void Progress(string idName, int progress) => Input(() => { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; });
         /// <summary>Clicks the item at position of a list or grid.</summary>
-        public static void Item(string idName, int position)
-        {
-            if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position);
-            RunUntilIdle();
-        }
+        public static void Item(string idName, int position) =>
+            Input(() => { if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position); });
         /// <summary>Selects the tab at index of a TabLayout.</summary>
-        public static void Tab(string idName, int index) { (Find(idName) as Google.Android.Material.Tabs.TabLayout)?.GetTabAt(index)?.Select(); RunUntilIdle(); }
+        public static void Tab(string idName, int index) => Input(() => (Find(idName) as Google.Android.Material.Tabs.TabLayout)?.GetTabAt(index)?.Select());
         /// <summary>Picks the item with this id in the popup menu shown last.</summary>
-        public static void Menu(string itemIdName) { Popups.LastOrDefault()?.Pick(Android.Content.Res.ResourceTable.IdOf("id", itemIdName)); RunUntilIdle(); }
+        public static void Menu(string itemIdName) => Input(() => Popups.LastOrDefault()?.Pick(Android.Content.Res.ResourceTable.IdOf("id", itemIdName)));
         /// <summary>Sends a broadcast as the system would (e.g. BOOT_COMPLETED, or a sticky BATTERY_CHANGED).</summary>
         public static void Broadcast(Intent intent, bool sticky = false) { BroadcastRegistry.Global.Send(Application.Context, intent, sticky); RunUntilIdle(); }
 
@@ -168,12 +171,11 @@ namespace AndroidStandIn
         internal static List<string> TakePicks(int max) { lock (_picks) { var l = new List<string>(); while (_picks.Count > 0 && l.Count < max) l.Add(_picks.Dequeue()); return l; } }
 
         /// <summary>Back key: cancels the top dialog, else calls OnBackPressed of the top activity.</summary>
-        public static void Back()
+        public static void Back() => Input(() =>
         {
             var d = ShownDialogs.LastOrDefault();
             if (d != null) d.OnBackPressed(); else Top?.OnBackPressed();
-            RunUntilIdle();
-        }
+        });
 
         /// <summary>The view tree, one line a view: id name, type, text, checked, visibility.</summary>
         public static string Dump(View root = null)
