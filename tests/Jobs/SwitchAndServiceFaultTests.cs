@@ -88,5 +88,17 @@ namespace Tests.Jobs
 
             Assert.StartsWith("screen: IX20App.IX20ComplianceActivity", output.Substring(output.IndexOf("screen:")));
         }
+
+        /// <summary>
+        /// The developer test screen shows its pages, and the first one pulls the CP's default
+        /// models (its layouts were empty: no page showed, and the first page threw when it did).
+        /// </summary>
+        [Fact]
+        public void TheTestScreenPullsTheDefaultModels()
+        {
+            var output = _device.Run("start AirWare.UI.Views.TestActivity", "clickin TestFragmentPage/PullButton", "wait 5000", "screen");
+
+            Assert.Contains("cpStatusLabel TextView \"Pull Succeeded\"", output);
+        }
     }
 }
