@@ -241,14 +241,13 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     case FIELD(GROUP_STATUS_INFO, SUB_STAT_RUNTIME_MONITOR):
         monitor_until = length && bytes[0] != MONITOR_NONE ? now() + MONITOR_HOLD_S : 0;
         break;
-    case FIELD(GROUP_FORWARD_PROGRAMMING, SUB_FWDPGM_SIMPLE_MESSAGE):
-        /* the receiver closes the session on TERM and acknowledges anything else */
-        if (length && fwd_tail - fwd_head < FWD_QUEUE) {
-            uint8_t *reply = fwd_replies[fwd_tail++ % FWD_QUEUE];
-            memset(reply, 0, PACKET_LENGTH);
-            reply[1] = bytes[0] == FWD_TX_TERM ? FWD_RX_TERM : FWD_RX_HEART;
-        }
+    case FIELD(GROUP_FORWARD_PROGRAMMING, SUB_FWDPGM_SIMPLE_MESSAGE): {
+        /* the receiver behind the link answers (rx.c); its replies wait for the device thread */
+        uint8_t replies[RX_REPLIES * PACKET_LENGTH];
+        for (int i = 0, n = rx_answer(bytes, length, replies); i < n && fwd_tail - fwd_head < FWD_QUEUE; i++)
+            memcpy(fwd_replies[fwd_tail++ % FWD_QUEUE], replies + i * PACKET_LENGTH, PACKET_LENGTH);
         break;
+    }
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_STICKMODE):
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_USERNAME):
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_LANGUAGE):

@@ -60,10 +60,31 @@
 #define BIND_STATE_BOUND            2
 #define BIND_TYPE_DSM3_2048_11      0xB2
 
-/* AirWare.ChannelProcessor.FwdPgm: FwdPgmTx.Cmd and FwdPgmRx.Cmd (008) */
-#define FWD_TX_TERM                 13
+/* AirWare.ChannelProcessor.FwdPgm: FwdPgmTx.Cmd, FwdPgmRx.Cmd and FwdPgmRx.Mode (008); a reply
+ * packet's id is PacketId.Fprx (005). The receiver (rx.c) answers a message with up to RX_REPLIES
+ * packets, one after another in answers, and returns how many. */
+#define FWD_TX_NOCMD                0
+#define FWD_TX_TERM                 3
+#define FWD_TX_REQSES               17
+#define FWD_TX_ACKSES               18
+#define FWD_TX_PRCVD                19
+#define FWD_TX_LRCVD                20
+#define FWD_TX_VRCVD                21
+#define FWD_TX_NAV                  22
+#define FWD_TX_FV                   24
 #define FWD_RX_HEART                0
+#define FWD_RX_INITACK              1
+#define FWD_RX_NEWPAGE              2
+#define FWD_RX_FIELDINFO            3
+#define FWD_RX_FIELDVALUE           4
+#define FWD_RX_CAPABILITIES         6
 #define FWD_RX_TERM                 7
+#define FWD_MODE_UNITS              0x00
+#define FWD_MODE_LIST               0x10
+#define FWD_MODE_JUMP               0x14
+#define PACKET_FPRX                 0x09
+#define RX_REPLIES                  2
+int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 
 /* Model image: IX12_CHANPROC (002, CpUtilities.GetCpSize) and IX20_CHANPROC (004,
  * IX20Utilities.GetCpSize); a legacy model file carries the IX12 image
