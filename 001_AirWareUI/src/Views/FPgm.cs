@@ -8,7 +8,7 @@ namespace AirWare.UI.Views
     /// </summary>
     public static class FPgm
     {
-        public const byte Shutdown = (byte)FwdPgmTx.Cmd.FIELD_COMPLETED_REQ + 1;
+        public const byte Shutdown = (byte)FwdPgmTx.Cmd.CE + 1;
         public const byte Sleep = Shutdown + 1;
         public const byte Wakeup = Sleep + 1;
     }

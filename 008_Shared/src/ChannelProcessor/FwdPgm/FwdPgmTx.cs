@@ -9,16 +9,6 @@ namespace AirWare.ChannelProcessor.FwdPgm
         public enum Cmd : byte
         {
             NOCMD,
-            REQSES,
-            ACKSES,
-            PRCVD,
-            LRCVD,
-            VRCVD,
-            NAV,
-            FV,
-            FV_REQ,
-            OE,
-            CE,
             SET_TEXT,
             GET_HASH,
             TERM,
@@ -33,7 +23,19 @@ namespace AirWare.ChannelProcessor.FwdPgm
             BULK_DATA,
             BULK_END2,
             INTERNAL_TIMEOUT_VAL,
+            // The screens send these by number: the session request (17), page moves (22), and a
+            // line's new value, completed, open and close edit (24 to 27).
+            REQSES = 17,
+            ACKSES,
+            PRCVD,
+            LRCVD,
+            VRCVD,
+            NAV,
+            FV_REQ,
+            FV,
             FIELD_COMPLETED_REQ,
+            OE,
+            CE,
 
             OPEN_EDIT_REQ = OE,
             CLOSE_EDIT_REQ = CE,
