@@ -272,7 +272,7 @@ namespace AirWare.UI.Views.FwdPgm
         }
     }
 
-    public class FwdPgmLineAdapter : BaseAdapter<FwdPgmLine>
+    public class FwdPgmLineAdapter : BaseAdapter<FwdPgmLine>, FwdPgmDataProvider<FwdPgmLine>
     {
         private Activity _context;
         private FwdPgmLine[] _items;
