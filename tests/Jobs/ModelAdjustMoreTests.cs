@@ -175,7 +175,7 @@ namespace Tests.Jobs
                 "wait 2000", "back", "back", "wait 2000", "click DashboardModelSetupButton", "screen", "item GridView 7", "wait 1500", "screen" }).ToArray());
             var screens = output.Split("screen: ").Skip(1).ToArray();
 
-            // Telemetry received on a bind that is not DSM2 also lists forward programming (the CP stand-in has no receiver to program).
+            // Telemetry received on a bind that is not DSM2 also lists forward programming.
             Assert.Equal(new[] { "Forward_Programming", "Sequencer", "AS3X_Legacy" }, Lines(screens[0], "CellTitle").Skip(5).Take(3).Select(l => l.Split('"')[1]));
             Assert.Equal(new[] { "40 %", "10 %", "1 %", "50 %", "20 %", "0 %" }, new[] { "RollRate", "RollHeading", "RollActual", "PitchRate", "PitchHeading", "PitchActual" }
                 .Select(n => Lines(screens[1], n + "Label")[0].Split('"')[1]));
