@@ -316,7 +316,7 @@ namespace ModelLib.GenericModel
         }
 
         /// <summary>
-        /// Starts the bind through the channel processor and reports each bind state change until bound or a minute has passed.
+        /// Starts the bind through the channel processor and reports its outcome once: bound, or the state it is left in after a minute.
         /// </summary>
         public void StartBinding(Action<BindState> callback)
         {
@@ -344,21 +344,13 @@ namespace ModelLib.GenericModel
         {
             Task.Run(() =>
             {
-                int last = -1;
-                for (int waited = 0; waited < BindTimeoutMs; waited += BindPollMs)
+                int state = readState();
+                for (int waited = 0; state != (int)RawBindState.Bound && waited < BindTimeoutMs; waited += BindPollMs)
                 {
-                    int state = readState();
-                    if (state != last)
-                    {
-                        last = state;
-                        callback?.Invoke((BindState)state);
-                    }
-                    if (state == (int)RawBindState.Bound)
-                    {
-                        return;
-                    }
                     Thread.Sleep(BindPollMs);
+                    state = readState();
                 }
+                callback?.Invoke((BindState)state);
             });
         }
 
