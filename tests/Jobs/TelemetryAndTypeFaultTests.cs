@@ -26,5 +26,22 @@ namespace Tests.Jobs
             Assert.Contains("speak: BIND COMPLETE", output);
             Assert.DoesNotContain("speak: BIND FAILED", output);
         }
+
+        /// <summary>
+        /// Manual telemetry logging with the right knob as its trigger: the dashboard starts and
+        /// watches the knob's analog slot (the trigger table was keyed by names numbered as new
+        /// values, so the knob picked was not in it and every start threw KeyNotFoundException).
+        /// </summary>
+        [Fact]
+        public void AKnobAsTheManualLogTriggerLetsTheDashboardStart()
+        {
+            _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 4", "click FileSettingsButton",
+                "clickin ModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "clickin SwitchSelectorControl/SelectedSwitchSpinner/AirWareSpinnerText", "item SpinnerOptions 17", "back", "back", "back" }).ToArray());
+
+            var output = _device.Run("wait 1000");
+
+            Assert.Contains("activity: finish AirWare.UI.Views.SplashActivity", output);
+        }
     }
 }

@@ -1833,14 +1833,19 @@ namespace IXInterface.Constants
         TRIM1_PLUS,
         TRIM2_PLUS,
         TRAINER,
-        RCV_BUTPOS_PITCH,
-        RCV_BUTPOS_ROLL,
-        RCV_BUTPOS_YAW,
-        RCV_BUTPOS_THROTTLE,
-        RCV_BUTPOS_K5,
-        RCV_BUTPOS_K6,
-        RCV_BUTPOS_K7,
-        RCV_BUTPOS_K8,
+        /// <summary>
+        /// The manual telemetry log's stick, knob and slider triggers: the sticks the selectors
+        /// offer, and K5..K7 the controls at analog slots 5..7 (right knob, left and right slider).
+        /// K8..K12, slots past the eight analog slots, name no control offered and stay new values.
+        /// </summary>
+        RCV_BUTPOS_PITCH = DEVID_ELEV,
+        RCV_BUTPOS_ROLL = DEVID_AILE,
+        RCV_BUTPOS_YAW = DEVID_RUDD,
+        RCV_BUTPOS_THROTTLE = DEVID_THRO,
+        RCV_BUTPOS_K5 = DEVID_KNOB,
+        RCV_BUTPOS_K6 = DEVID_LSLD,
+        RCV_BUTPOS_K7 = DEVID_RSLD,
+        RCV_BUTPOS_K8 = TRAINER + 8,
         RCV_BUTPOS_K9,
         RCV_BUTPOS_K10,
         RCV_BUTPOS_K11,
