@@ -43,5 +43,23 @@ namespace Tests.Jobs
 
             Assert.Contains("activity: finish AirWare.UI.Views.SplashActivity", output);
         }
+
+        /// <summary>
+        /// An altimeter (256.7 m) and an airspeed sensor (72 km/h) on the model, US units: the
+        /// altitude/speed page shows 842.2 ft and 44.7 MPH, as the min/max page does (it showed the
+        /// metric numbers, the altitude with no unit and the speed under MPH).
+        /// </summary>
+        [Fact]
+        public void TheAltitudeSpeedPageShowsUsUnits()
+        {
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "1200070A000000000000000000000000,11004800000000000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton", "click HeaderBarBackButton", "wait 1500",
+                "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("altitudeLabel TextView \"842.2 ft\"", output);
+            Assert.Contains("speedlabel TextView \"44.7 MPH\"", output);
+        }
     }
 }

@@ -518,7 +518,7 @@ namespace AirWare.UI.Util
                     ProcessSmartBattery(battery);
                     break;
                 case SingleValueTelemetryPacket single:
-                    ProcessSingleValue(single);
+                    ProcessSingleValue(single, us);
                     break;
                 case FlightPackmAhPacket flightPack:
                     OnFlightPackmAhPropertyChanged(flightPack);
@@ -703,22 +703,23 @@ namespace AirWare.UI.Util
         }
 
         /// <summary>
-        /// Altitude, airspeed and current go to the combined altitude/speed/current readings;
+        /// Altitude, airspeed and current go to the combined altitude/speed/current readings (the
+        /// altitude and airspeed in the current unit system, as a unit change converts them);
         /// volts and temperature to the RPM sensor's readings.
         /// </summary>
-        private void ProcessSingleValue(SingleValueTelemetryPacket pkt)
+        private void ProcessSingleValue(SingleValueTelemetryPacket pkt, bool us)
         {
             switch (pkt.Type)
             {
                 case TelemetrySensor.SensorType.Altitude:
                     _lastRawAltitude_ft = pkt.Value;
                     AddSample(oAltiAltitudePacket, pkt.Value, ALTI_SAMPLE_KOUNT);
-                    oAltSpeedCurrent.Altitude = pkt.Value;
+                    oAltSpeedCurrent.Altitude = us ? UnitConversion.MeterToFeets(pkt.Value) : pkt.Value;
                     oAltSpeedCurrent.AltitudeFound = true;
                     OnAltitudeSpeedCurrentPropertyChanged(oAltSpeedCurrent);
                     break;
                 case TelemetrySensor.SensorType.Airspeed:
-                    oAltSpeedCurrent.Speed = pkt.Value;
+                    oAltSpeedCurrent.Speed = us ? UnitConversion.KmToMiles(pkt.Value) : pkt.Value;
                     oAltSpeedCurrent.SpeedFound = true;
                     OnAltitudeSpeedCurrentPropertyChanged(oAltSpeedCurrent);
                     break;
