@@ -61,5 +61,20 @@ namespace Tests.Jobs
             Assert.Contains("altitudeLabel TextView \"842.2 ft\"", output);
             Assert.Contains("speedlabel TextView \"44.7 MPH\"", output);
         }
+
+        /// <summary>
+        /// The receiver's minimum voltage warning switched on in the telemetry warnings list is
+        /// still on when the list opens again (the list looked for its link warnings by English
+        /// names, found none and rebuilt them with their defaults at each opening).
+        /// </summary>
+        [Fact]
+        public void TheTelemetryWarningListKeepsALinkWarningSwitchedOn()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 6", "item GridView 6",
+                "check switchTelemtryWarningList", "back", "wait 1500", "item GridView 6", "screen" }).ToArray());
+
+            var reopened = output.Substring(output.LastIndexOf("screen:"));
+            Assert.Contains("switchTelemtryWarningList Switch \"\" checked", reopened.Substring(reopened.IndexOf("switchTelemtryWarningList")).Split('\n')[0]);
+        }
     }
 }

@@ -17,6 +17,7 @@ using AirWare.UI.Views.Adapters;
 using ModelLib.Audio_Events;
 using Shared.StorageModels;
 using Shared.StorageModels.Telemetry;
+using Shared.StorageModels.Telemetry.Configuration;
 
 namespace AirWare.UI.Views.Audio_Events
 {
@@ -91,9 +92,9 @@ namespace AirWare.UI.Views.Audio_Events
             HandleClickEvent();
 
             //Add the 2 generic telem sensors in the event they dont exist.
-            TelemetryWarning rxMinInfos = warnings.Find(x => x.SensorName.ToUpper().Contains("RX VOLTAGE MIN"));
-            // Adds the receiver minimum voltage sensor with its default setup when no warning name
-            // contains that text; matching is case-insensitive through ToUpper.
+            TelemetryWarning rxMinInfos = warnings.Find(x => x.AssociatedAttribute.EventId == (int)TeleAttributes.ReceiverVolt && x.AssociatedAttribute.ComparableState == CompareableState.MIN);
+            // Adds the receiver voltage sensor with its default setup when no warning is its
+            // minimum (the attribute and comparison its warning's name is built from).
             if (rxMinInfos == null) {
                 TelemetrySensor.SensorType sensorType = TelemetrySensor.SensorType.XG14SENSORNVOLTAGESENSOR;
                 string modelNameForSensor = TelemetrySensor.GetNameForSensorType(sensorType);
@@ -105,7 +106,7 @@ namespace AirWare.UI.Views.Audio_Events
             }
             // Same check for the frame loss sensor, again against the snapshot taken before the
             // first sensor was added.
-            TelemetryWarning framelossInfos = warnings.Find(x => x.SensorName.ToUpper().Contains("FRAME LOSS MAX"));
+            TelemetryWarning framelossInfos = warnings.Find(x => x.AssociatedAttribute.EventId == (int)TeleAttributes.a117_FramesLost && x.AssociatedAttribute.ComparableState == CompareableState.MAX);
             if (framelossInfos == null) {
                 TelemetrySensor.SensorType sensorType = TelemetrySensor.SensorType.XG14SENSORFRAMELOSS;
                 string modelNameForSensor = TelemetrySensor.GetNameForSensorType(sensorType);
