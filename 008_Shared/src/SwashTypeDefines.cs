@@ -16,12 +16,6 @@ namespace Shared
         DualEle,
 
         /// <summary>
-        /// Names the rest of the program uses, numbered on from the members above.
-        /// </summary>
-        TwoElevator = 4,
-        Unset,
-
-        /// <summary>
         /// The same tail types under the names of the channel name tables.
         /// </summary>
         Conventional = Normal,

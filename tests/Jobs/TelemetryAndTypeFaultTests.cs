@@ -76,5 +76,23 @@ namespace Tests.Jobs
             var reopened = output.Substring(output.LastIndexOf("screen:"));
             Assert.Contains("switchTelemtryWarningList Switch \"\" checked", reopened.Substring(reopened.IndexOf("switchTelemtryWarningList")).Split('\n')[0]);
         }
+
+        /// <summary>
+        /// A sailplane's V-tail B and dual elevator tails picked show their labels (the label table
+        /// was keyed by other names than the tail type grid's values, so both showed "-").
+        /// </summary>
+        [Fact]
+        public void SailplaneTailTypesPickedShowTheirLabels()
+        {
+            _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "click HeaderBarMoreButton", "menu AddANewModel",
+                "click ModelProfileSelectDefaultModelButton", "item GridView 2", "click DialogButtonRight", "wait 500" }).ToArray());
+
+            var output = _device.Run("click DashboardRadioSetupButton", "item GridView 2", "click TailLayout", "item GridView 2", "wait 300", "screen",
+                "click TailLayout", "item GridView 3", "wait 300", "screen");
+
+            var screens = output.Split("screen: ");
+            Assert.Contains("TailTypeLabel TextView \"AirWare_31004_85800\"", screens[1]);
+            Assert.Contains("TailTypeLabel TextView \"AirWare_3706_12262\"", screens[2]);
+        }
     }
 }

@@ -95,10 +95,10 @@ namespace AirWare.UI.Views
 
       _tailTypeLabels = new Dictionary<SailPlaneTailType, string>()
       {
-        { SailPlaneTailType.Unset, Resources.GetString(Resource.String.AirWare_3698_12254) },
-        { SailPlaneTailType.Conventional, Resources.GetString(Resource.String.AirWare_31003_85785) },
-        { SailPlaneTailType.VTail, Resources.GetString(Resource.String.AirWare_31004_85800) },
-        { SailPlaneTailType.TwoElevator, Resources.GetString(Resource.String.AirWare_3706_12262) }
+        { SailPlaneTailType.Normal, Resources.GetString(Resource.String.AirWare_3698_12254) },
+        { SailPlaneTailType.VTail, Resources.GetString(Resource.String.AirWare_31003_85785) },
+        { SailPlaneTailType.VTailB, Resources.GetString(Resource.String.AirWare_31004_85800) },
+        { SailPlaneTailType.DualEle, Resources.GetString(Resource.String.AirWare_3706_12262) }
       };
     }
 
