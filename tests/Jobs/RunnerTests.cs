@@ -98,5 +98,18 @@ namespace Tests.Jobs
             Assert.Contains("Exception caught(", output);
             Assert.Equal(10, exit);
         }
+
+        /// <summary>
+        /// With RF on, the dashboard's RF-off dialog opens the model list on a long press and stays
+        /// shown under it; a tap on the list opens the model's profile (the dialog below took the taps).
+        /// </summary>
+        [Fact]
+        public void TheModelListOverTheDashboardsDialogTakesTheTaps()
+        {
+            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "back",
+                "click DashboardModelSelect", "longclick DialogButtonRight", "item ModelSelectGridView 0"));
+
+            Assert.Contains("activity: start AirWare.UI.Views.ModelProfileActivity", output);
+        }
     }
 }

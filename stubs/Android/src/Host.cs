@@ -102,8 +102,20 @@ namespace AndroidStandIn
         /// <summary>Waits ms of real time, running posts as they come (from timers and other threads).</summary>
         public static void Wait(int ms) => Looper.MainLooper.Wait(ms);
 
-        /// <summary>The root of what the user sees: the top dialog shown, else the top activity's window.</summary>
-        public static View Screen => ShownDialogs.LastOrDefault()?.Window.DecorView ?? Top?.Window.DecorView;
+        /// <summary>
+        /// The root of what the user sees, the top window: the last dialog shown over the top activity
+        /// (or over all, when no activity holds it), else the top activity's window. A dialog of an
+        /// activity below the top one lies under the top activity.
+        /// </summary>
+        public static View Screen => TopDialog?.Window.DecorView ?? Top?.Window.DecorView;
+
+        static Dialog TopDialog => ShownDialogs.LastOrDefault(d => { var a = ActivityOf(d.OwnerActivity ?? d.Context); return a == null || a == Top; });
+
+        static Activity ActivityOf(Context c)
+        {
+            while (c is not Activity && c is ContextWrapper w) c = w.BaseContext;
+            return c as Activity;
+        }
 
         /// <summary>
         /// Runs the user's input on the looper, as Android delivers input events, so an exception in a
@@ -170,10 +182,10 @@ namespace AndroidStandIn
         public static void Pick(params string[] paths) { lock (_picks) foreach (var p in paths) _picks.Enqueue(p); }
         internal static List<string> TakePicks(int max) { lock (_picks) { var l = new List<string>(); while (_picks.Count > 0 && l.Count < max) l.Add(_picks.Dequeue()); return l; } }
 
-        /// <summary>Back key: cancels the top dialog, else calls OnBackPressed of the top activity.</summary>
+        /// <summary>Back key: cancels the dialog of the top window, else calls OnBackPressed of the top activity.</summary>
         public static void Back() => Input(() =>
         {
-            var d = ShownDialogs.LastOrDefault();
+            var d = TopDialog;
             if (d != null) d.OnBackPressed(); else Top?.OnBackPressed();
         });
 
