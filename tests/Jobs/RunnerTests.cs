@@ -111,5 +111,21 @@ namespace Tests.Jobs
 
             Assert.Contains("activity: start AirWare.UI.Views.ModelProfileActivity", output);
         }
+
+        /// <summary>
+        /// The wired trainer switched ten times from instructor (programmable master) to student
+        /// (normal slave) mode shows the student panel and never ends the app (the slave modes had
+        /// other numbers than the trainer screen gives them, so it kept the instructor panel and its
+        /// update threw InvalidCastException).
+        /// </summary>
+        [Fact]
+        public void TheTrainerSwitchedTenTimesToStudentModeShowsTheStudentPanel()
+        {
+            string[] pick(int position) => new[] { "clickin trainerAirWareSpinner1/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 700" };
+            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 5", "item TrainerListView 0")
+                .Concat(Enumerable.Repeat(pick(1).Concat(pick(5)), 10).SelectMany(p => p)).Append("screen").ToArray());
+
+            Assert.Contains("StartButton Button", output.Substring(output.LastIndexOf("screen:")));
+        }
     }
 }

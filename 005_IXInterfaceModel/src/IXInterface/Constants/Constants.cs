@@ -1095,7 +1095,8 @@ namespace IXInterface.Constants
     }
 
     /// <summary>
-    /// Trainer types, stored with the model and sent to the channel processor.
+    /// Trainer types, stored with the model and sent to the channel processor. The student
+    /// (slave) modes are 9 and 10, as the trainer screen's fragment choice numbers them.
     /// </summary>
     public enum TrainerType
     {
@@ -1103,7 +1104,7 @@ namespace IXInterface.Constants
         ProgrammableMaster,
         PilotLinkMaster,
         FPV,
-        PilotLinkSlave,
+        PilotLinkSlave = 9,
         ReceiverInput,
         None,
         SimpleProcessor,
