@@ -98,5 +98,34 @@ namespace Tests.Jobs
             Assert.Contains("Exception caught(", output);
             Assert.Equal(10, exit);
         }
+
+        /// <summary>
+        /// With RF on, the dashboard's RF-off dialog opens the model list on a long press and stays
+        /// shown under it; a tap on the list opens the model's profile (the dialog below took the taps).
+        /// </summary>
+        [Fact]
+        public void TheModelListOverTheDashboardsDialogTakesTheTaps()
+        {
+            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "back",
+                "click DashboardModelSelect", "longclick DialogButtonRight", "item ModelSelectGridView 0"));
+
+            Assert.Contains("activity: start AirWare.UI.Views.ModelProfileActivity", output);
+        }
+
+        /// <summary>
+        /// The wired trainer switched ten times from instructor (programmable master) to student
+        /// (normal slave) mode shows the student panel and never ends the app (the slave modes had
+        /// other numbers than the trainer screen gives them, so it kept the instructor panel and its
+        /// update threw InvalidCastException).
+        /// </summary>
+        [Fact]
+        public void TheTrainerSwitchedTenTimesToStudentModeShowsTheStudentPanel()
+        {
+            string[] pick(int position) => new[] { "clickin trainerAirWareSpinner1/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 700" };
+            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 5", "item TrainerListView 0")
+                .Concat(Enumerable.Repeat(pick(1).Concat(pick(5)), 10).SelectMany(p => p)).Append("screen").ToArray());
+
+            Assert.Contains("StartButton Button", output.Substring(output.LastIndexOf("screen:")));
+        }
     }
 }
