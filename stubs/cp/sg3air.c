@@ -5,7 +5,8 @@
  * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
  * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
  * type being the one its app ships), bind, RF, processing state and firmware commands and the
- * operating state (the one SG3_OPS_STATE names until the preflight is done), and has a thread
+ * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
+ * done (unless SG3_UNTESTED is set), and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
  * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
  * forward programming message.
@@ -241,14 +242,13 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     case FIELD(GROUP_STATUS_INFO, SUB_STAT_RUNTIME_MONITOR):
         monitor_until = length && bytes[0] != MONITOR_NONE ? now() + MONITOR_HOLD_S : 0;
         break;
-    case FIELD(GROUP_FORWARD_PROGRAMMING, SUB_FWDPGM_SIMPLE_MESSAGE):
-        /* the receiver closes the session on TERM and acknowledges anything else */
-        if (length && fwd_tail - fwd_head < FWD_QUEUE) {
-            uint8_t *reply = fwd_replies[fwd_tail++ % FWD_QUEUE];
-            memset(reply, 0, PACKET_LENGTH);
-            reply[1] = bytes[0] == FWD_TX_TERM ? FWD_RX_TERM : FWD_RX_HEART;
-        }
+    case FIELD(GROUP_FORWARD_PROGRAMMING, SUB_FWDPGM_SIMPLE_MESSAGE): {
+        /* the receiver behind the link answers (rx.c); its replies wait for the device thread */
+        uint8_t replies[RX_REPLIES * PACKET_LENGTH];
+        for (int i = 0, n = rx_answer(bytes, length, replies); i < n && fwd_tail - fwd_head < FWD_QUEUE; i++)
+            memcpy(fwd_replies[fwd_tail++ % FWD_QUEUE], replies + i * PACKET_LENGTH, PACKET_LENGTH);
         break;
+    }
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_STICKMODE):
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_USERNAME):
     case FIELD(GROUP_TX_SYSTEM_CONFIG, SUB_TXCFG_LANGUAGE):
@@ -354,6 +354,12 @@ static int start(event_cb events, event_cb telemetry)
     if (state) {
         pthread_mutex_lock(&lock);
         put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ atoi(state) }, 1);
+        pthread_mutex_unlock(&lock);
+    }
+    /* a device that passed its factory test, unless SG3_UNTESTED is set */
+    if (!getenv("SG3_UNTESTED")) {
+        pthread_mutex_lock(&lock);
+        put(FIELD(GROUP_DEBUG_MEMORY_ACCESS, SUB_FACTORY_TEST_DONE), &(uint32_t){ 1 }, 4);
         pthread_mutex_unlock(&lock);
     }
     if (!running) {

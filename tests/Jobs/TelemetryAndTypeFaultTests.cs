@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>Faults found on the bind, telemetry and model type paths (issue 15, items 1-5) and mended.</summary>
+    public class TelemetryAndTypeFaultTests
+    {
+        private readonly TestDevice _device = new TestDevice("IX20");
+
+        /// <summary>
+        /// A bind that succeeds is spoken and shown as a success only (the bind watch handed the
+        /// dialog the in-between binding state, which it took for a failure: "BIND FAILED", then
+        /// the success).
+        /// </summary>
+        [Fact]
+        public void ASuccessfulBindIsNotFirstReportedAsFailed()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 14",
+                "longclick DialogButtonRight", "wait 6000" }).ToArray());
+
+            Assert.Contains("speak: BIND COMPLETE", output);
+            Assert.DoesNotContain("speak: BIND FAILED", output);
+        }
+
+        /// <summary>
+        /// Manual telemetry logging with the right knob as its trigger: the dashboard starts and
+        /// watches the knob's analog slot (the trigger table was keyed by names numbered as new
+        /// values, so the knob picked was not in it and every start threw KeyNotFoundException).
+        /// </summary>
+        [Fact]
+        public void AKnobAsTheManualLogTriggerLetsTheDashboardStart()
+        {
+            _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 4", "click FileSettingsButton",
+                "clickin ModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "clickin SwitchSelectorControl/SelectedSwitchSpinner/AirWareSpinnerText", "item SpinnerOptions 17", "back", "back", "back" }).ToArray());
+
+            var output = _device.Run("wait 1000");
+
+            Assert.Contains("activity: finish AirWare.UI.Views.SplashActivity", output);
+        }
+
+        /// <summary>
+        /// An altimeter (256.7 m) and an airspeed sensor (72 km/h) on the model, US units: the
+        /// altitude/speed page shows 842.2 ft and 44.7 MPH, as the min/max page does (it showed the
+        /// metric numbers, the altitude with no unit and the speed under MPH).
+        /// </summary>
+        [Fact]
+        public void TheAltitudeSpeedPageShowsUsUnits()
+        {
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "1200070A000000000000000000000000,11004800000000000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton", "click HeaderBarBackButton", "wait 1500",
+                "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("altitudeLabel TextView \"842.2 ft\"", output);
+            Assert.Contains("speedlabel TextView \"44.7 MPH\"", output);
+        }
+
+        /// <summary>
+        /// The receiver's minimum voltage warning switched on in the telemetry warnings list is
+        /// still on when the list opens again (the list looked for its link warnings by English
+        /// names, found none and rebuilt them with their defaults at each opening).
+        /// </summary>
+        [Fact]
+        public void TheTelemetryWarningListKeepsALinkWarningSwitchedOn()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 6", "item GridView 6",
+                "check switchTelemtryWarningList", "back", "wait 1500", "item GridView 6", "screen" }).ToArray());
+
+            var reopened = output.Substring(output.LastIndexOf("screen:"));
+            Assert.Contains("switchTelemtryWarningList Switch \"\" checked", reopened.Substring(reopened.IndexOf("switchTelemtryWarningList")).Split('\n')[0]);
+        }
+
+        /// <summary>
+        /// A sailplane's V-tail B and dual elevator tails picked show their labels (the label table
+        /// was keyed by other names than the tail type grid's values, so both showed "-").
+        /// </summary>
+        [Fact]
+        public void SailplaneTailTypesPickedShowTheirLabels()
+        {
+            _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "click HeaderBarMoreButton", "menu AddANewModel",
+                "click ModelProfileSelectDefaultModelButton", "item GridView 2", "click DialogButtonRight", "wait 500" }).ToArray());
+
+            var output = _device.Run("click DashboardRadioSetupButton", "item GridView 2", "click TailLayout", "item GridView 2", "wait 300", "screen",
+                "click TailLayout", "item GridView 3", "wait 300", "screen");
+
+            var screens = output.Split("screen: ");
+            Assert.Contains("TailTypeLabel TextView \"AirWare_31004_85800\"", screens[1]);
+            Assert.Contains("TailTypeLabel TextView \"AirWare_3706_12262\"", screens[2]);
+        }
+    }
+}
