@@ -80,17 +80,19 @@ namespace Tests.Jobs
 
         /// <summary>
         /// A model file that cannot be read, picked for import, gets a toast with the error and the
-        /// file on a line of its own (the toast showed a literal "/n" between them).
+        /// file on a line of its own (the toast showed a literal "/n" between them). The picker
+        /// lists by name after "..": the folder 0import first, then its one file.
         /// </summary>
         [Fact]
         public void AnUnreadableImportFileIsNamedOnALineOfItsOwn()
         {
             var device = _devices.IX20;
-            var file = Path.Combine(device.Folder, "sdcard", "Download", "broken.ispm");
+            var file = Path.Combine(device.Folder, "sdcard", "0import", "broken.ispm");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "not a model");
 
             var output = RunLoggingAnError(device, "click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel",
-                "item filePickerList 3", "item filePickerList 1", "click filePickerOk", "wait 1500");
+                "item filePickerList 1", "item filePickerList 1", "click filePickerOk", "wait 1500");
 
             var toast = output.Split('\n').Select(l => l.TrimEnd('\r')).SkipWhile(l => !l.StartsWith("toast: File Parsing Error... ")).Take(2).ToArray();
             Assert.Equal(file, toast[1]);
