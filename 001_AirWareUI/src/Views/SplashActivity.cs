@@ -117,7 +117,8 @@ namespace AirWare.UI.Views
 
                 ModelUtils.CopyModelToCache(Globals.GetGenericModel(), model);
                 loaded = Globals.GetGenericModel().LoadModel();
-                if (loaded)
+                // A model whose video transmitter was never set up (0, unset) leaves the CP's.
+                if (loaded && model.VtxModel?.SelectedBand > 0)
                 {
                     VtxUtils.SetVtxParameters(model.VtxModel);
                 }
