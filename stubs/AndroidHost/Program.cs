@@ -8,12 +8,26 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using AndroidStandIn;
+using IXInterface.Constants;
 
 string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:", "speak:" };
 Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
 string app = args.Length > 0 ? args[0] : "IX12";
 Host.Root = args.Length > 1 ? args[1] : Path.Combine(Host.Root, app);
+// The CP stand-in's own exports (stubs/cp), in the library the app loads: the device folder keeps
+// its fields, and the transmitter's controls move there (a device by its name in DEVID)
+Directory.CreateDirectory(Host.Root);
+nint cp = NativeLibrary.Load(app == "IX20" ? "libsg3v2air" : "libsg3air", Assembly.GetExecutingAssembly(), DllImportSearchPath.AssemblyDirectory);
+Marshal.GetDelegateForFunctionPointer<KeepFieldsIn>(NativeLibrary.GetExport(cp, "keepFieldsIn"))(Host.Root);
+var moveControl = Marshal.GetDelegateForFunctionPointer<MoveControl>(NativeLibrary.GetExport(cp, "moveControl"));
+void Control(int control, string device, int value)
+{
+    if (!Enum.TryParse(device, out DEVID id)) { Console.WriteLine("unknown device: " + device); return; }
+    moveControl(control, app == "IX20" ? IX20Implementation.DevIdMap.DevId2Int(id) : IX12Implementation.DevIdMap.DevId2Int(id), value);
+    Host.Wait(300);
+}
 
 Host.StartApplication(Assembly.Load(app + "App"));
 if (args.Length > 2) Host.Broadcast(new Android.Content.Intent(args[2]));
@@ -43,9 +57,18 @@ while ((input = Console.ReadLine()) != null)
         case "broadcast": Host.Broadcast(new Android.Content.Intent(id)); break;
         case "stopservice": Android.App.Application.Context.StopService(new Android.Content.Intent { Component = new Android.Content.ComponentName(null, id) }); Host.RunUntilIdle(); break;
         case "pick": Host.Pick(id); break;
+        case "stick": Control(0, id, int.Parse(value)); break;
+        case "switch": Control(1, id, int.Parse(value)); break;
+        case "trim": Control(2, id, int.Parse(value)); break;
+        case "press": Control(3, id, 1); break;
+        case "release": Control(3, id, 0); break;
+        case "power" when id is "click" or "hold" or "double": Control(4, "NONE", Array.IndexOf(new[] { "click", "hold", "double" }, id)); break;
         case "wait": Host.Wait(int.Parse(id)); break;
         case "quit": Environment.Exit(0); break;
         default: Console.WriteLine("unknown command: " + input); break;
     }
 }
 Environment.Exit(0);
+
+delegate void KeepFieldsIn(string folder);
+delegate int MoveControl(int control, uint device, int value);

@@ -8,7 +8,10 @@
  * operating state (the one SG3_OPS_STATE names until the preflight is done), and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
  * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
- * forward programming message.
+ * forward programming message. The transmitter's controls (sticks, switches, trims, buttons) are
+ * moved by the host runner through moveControl, and the fields the CP keeps (all but its status,
+ * utility and forward programming groups) and the model saved to flash outlive the process in the
+ * folder keepFieldsIn names; these two exports are the stand-in's own.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -30,6 +33,7 @@ typedef void (*export_cb)(float progress, int err, char *data, int length);
 #define BIND_TICKS 10
 #define MONITOR_HOLD_S 2.0  /* the app renews the monitor field every second */
 #define FWD_QUEUE 8
+#define EVENT_QUEUE 16
 #define SENSORS 4
 
 struct field { uint32_t id; uint32_t length; struct field *next; uint8_t data[]; };
@@ -57,6 +61,22 @@ static uint8_t sensors[SENSORS * PACKET_LENGTH];
 static int sensor_count;
 static uint8_t firmware[3] = FW_VERSION;
 static int firmware_known;
+static struct runtime_data runtime;
+static int16_t glue[GLUE_WORDS];
+static struct { uint8_t id, payload[8]; } events[EVENT_QUEUE];
+static unsigned event_head, event_tail;
+static char store_path[1024];
+static uint8_t flash[IMAGE_SIZE];
+static int32_t flash_saved;
+
+/* The controls at rest: channels and analog inputs centred, switches and trims at 0. */
+__attribute__((constructor)) static void at_rest(void)
+{
+    for (int i = 0; i < RT_CHANNELS; i++)
+        runtime.channels[i] = CHANNEL_CENTRE;
+    for (int i = 0; i < GLUE_WORDS; i++)
+        glue[i] = GLUE_CENTRE;
+}
 
 static double now(void)
 {
@@ -214,6 +234,67 @@ static void load_default(uint8_t type)
     free(text);
 }
 
+/* The fields the CP keeps: all but those it measures or moves anew (status, utility, forward
+   programming). */
+static int kept(uint32_t id)
+{
+    uint8_t group = id & 0xFF;
+    return group != GROUP_STATUS_INFO && group != GROUP_CP_UTILITY && group != GROUP_FORWARD_PROGRAMMING;
+}
+
+/*
+ * The kept fields and the model saved to flash, in the device folder (when one is named): whether
+ * a model was saved (i32), the model image if so, then each field's id, length (u32) and bytes.
+ * A new file is renamed over the old one, so a process that ends mid-write keeps the last whole.
+ */
+static void store(void)
+{
+    char path[sizeof store_path + 4];
+    FILE *file;
+    if (!*store_path)
+        return;
+    snprintf(path, sizeof path, "%s.new", store_path);
+    if (!(file = fopen(path, "wb")))
+        return;
+    fwrite(&flash_saved, sizeof flash_saved, 1, file);
+    if (flash_saved)
+        fwrite(flash, IMAGE_SIZE, 1, file);
+    for (int i = 0; i < 256; i++)
+        for (struct field *f = fields[i]; f; f = f->next)
+            if (kept(f->id)) {
+                fwrite(&f->id, sizeof f->id, 1, file);
+                fwrite(&f->length, sizeof f->length, 1, file);
+                fwrite(f->data, 1, f->length, file);
+            }
+    if (fclose(file) == 0)
+        rename(path, store_path);
+}
+
+/* The device folder: what the CP kept there comes back, and what it keeps from now on goes there. */
+void keepFieldsIn(const char *folder)
+{
+    uint32_t header[2];
+    uint8_t *data;
+    FILE *file;
+    snprintf(store_path, sizeof store_path, "%s/cp-fields", folder);
+    if (!(file = fopen(store_path, "rb")))
+        return;
+    pthread_mutex_lock(&lock);
+    if (fread(&flash_saved, sizeof flash_saved, 1, file) == 1 && flash_saved && fread(flash, IMAGE_SIZE, 1, file) == 1)
+        memcpy(live, flash, IMAGE_SIZE);
+    while (fread(header, sizeof header, 1, file) == 1 && (data = malloc(header[1] + 1))) {
+        if (fread(data, 1, header[1], file) == header[1])
+            put(header[0], data, header[1]);
+        free(data);
+    }
+    /* the firmware it was updated to */
+    if ((firmware_known = find(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR)) != NULL))
+        for (int i = 0; i < 3; i++)
+            firmware[i] = get_byte(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR + i));
+    pthread_mutex_unlock(&lock);
+    fclose(file);
+}
+
 static int write_field(uint32_t id, const void *data, uint32_t length)
 {
     const uint8_t *bytes = data;
@@ -256,19 +337,33 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
         break;
     }
     put(id, data, length);
+    if (kept(id))
+        store();
     pthread_mutex_unlock(&lock);
     return SG3_SUCCESS;
 }
 
+/* Whether one of the model's switch warnings holds at the switches' positions. */
+static int switch_warning_holds(const struct field *warnings)
+{
+    for (uint32_t at = 0; at + SWITCH_WARNING_SIZE <= warnings->length; at += SWITCH_WARNING_SIZE) {
+        const uint8_t *w = warnings->data + at;
+        uint32_t device = SWITCH_WARNING_SIZE == 5 ? w[0] | w[1] << 8 : w[0];
+        uint32_t mask = w[SWITCH_WARNING_SIZE - 2] | w[SWITCH_WARNING_SIZE - 1] << 8;
+        uint32_t slot = device - DEVICE_FIRST_SWITCH;
+        if (device && slot < RT_SWITCHES && (mask >> runtime.switches[slot] & 1))
+            return 1;
+    }
+    return 0;
+}
+
 static void *device_main(void *unused)
 {
-    struct runtime_data runtime;
-    uint8_t packet[PACKET_LENGTH], reply[PACKET_LENGTH];
+    struct runtime_data now_data;
+    uint8_t packet[PACKET_LENGTH], reply[PACKET_LENGTH], event[sizeof events[0]];
     unsigned tick = 0;
-    int monitoring, rf, has_reply;
-    memset(&runtime, 0, sizeof runtime);
-    for (int i = 0; i < RT_CHANNELS; i++)
-        runtime.channels[i] = CHANNEL_CENTRE;
+    int monitoring, rf, has_reply, has_event;
+    struct field *warnings;
     while (running) {
         usleep(TICK_MS * 1000);
         tick++;
@@ -281,6 +376,16 @@ static void *device_main(void *unused)
             if (has_reply && on_fwdpgm)
                 on_fwdpgm(reply);
         } while (has_reply);
+        /* the controls' events, in the order they were moved */
+        do {
+            pthread_mutex_lock(&lock);
+            has_event = event_head != event_tail;
+            if (has_event)
+                memcpy(event, &events[event_head++ % EVENT_QUEUE], sizeof event);
+            pthread_mutex_unlock(&lock);
+            if (has_event && on_event)
+                on_event(event[0], event + 1);
+        } while (has_event);
 
         pthread_mutex_lock(&lock);
         if (bind_ticks && --bind_ticks == 0) {
@@ -288,13 +393,18 @@ static void *device_main(void *unused)
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_STATUS), &state, 1);
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_TYPE), &type, 1);
         }
+        /* the start-up warnings end, for the checklist, once none of the model's switch warnings holds */
+        warnings = find(FIELD(GROUP_SWITCH_WARNING, SUB_SWITCH_WARNINGS));
+        if (get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE)) == OPS_WARNINGS && warnings && !switch_warning_holds(warnings))
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ OPS_CHECKLIST }, 1);
         monitoring = now() < monitor_until;
         rf = get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE));
+        now_data = runtime;
         pthread_mutex_unlock(&lock);
 
-        /* sticks, switches and trims at rest */
+        /* the sticks, switches and trims where they are */
         if (monitoring && on_event)
-            on_event(RUNTIME_EVENT, &runtime);
+            on_event(RUNTIME_EVENT, &now_data);
         /* link quality of a perfect link: no fades, lost frames or holds, no receiver voltage;
            then each sensor's packet a tick after the one before, as the link relays them */
         if (rf && tick % TELEMETRY_TICKS == 0 && on_telemetry) {
@@ -335,6 +445,7 @@ static void report_firmware(void)
     pthread_mutex_lock(&lock);
     for (int i = 0; i < 3; i++)
         put(FIELD(GROUP_IDENTIFICATION, SUB_IDENT_FW_MAJOR + i), &firmware[i], 1);
+    store();
     pthread_mutex_unlock(&lock);
 }
 
@@ -445,7 +556,14 @@ int setProcessingState(uint8_t newState)
 
 int saveModelToFlash(void)
 {
-    return initialized ? SG3_SUCCESS : SG3_NOT_INITIALIZED;
+    if (!initialized)
+        return SG3_NOT_INITIALIZED;
+    pthread_mutex_lock(&lock);
+    memcpy(flash, live, IMAGE_SIZE);
+    flash_saved = 1;
+    store();
+    pthread_mutex_unlock(&lock);
+    return SG3_SUCCESS;
 }
 
 int resetCP(void)
@@ -582,3 +700,77 @@ int importLegacyModelFile(const uint8_t *file, int fileLength, const char *pTmpD
     return import_legacy(file, fileLength, cpStruct, cpStructLength, trimData, trimDataLength);
 }
 #endif
+
+/* An event for the device thread to send; the lock is held. */
+static void queue_event(uint8_t id, const void *payload, size_t length)
+{
+    if (event_tail - event_head < EVENT_QUEUE) {
+        memset(&events[event_tail % EVENT_QUEUE], 0, sizeof events[0]);
+        events[event_tail % EVENT_QUEUE].id = id;
+        memcpy(events[event_tail++ % EVENT_QUEUE].payload, payload, length);
+    }
+}
+
+/* A field of the status group at a device's number (its index). */
+static uint32_t device_field(uint8_t sub, uint32_t device)
+{
+    return FIELD(GROUP_STATUS_INFO, sub) | (device & 0xFF) << 24;
+}
+
+/*
+ * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
+ * the fields the app reads (position, output value, switch status, the raw values the calibration
+ * reads) and the event the CP sends (ButtonClickArgs, ButtonClickArgsEx from number 256 up,
+ * TrimEventArgs, packed as EventArgs.cs of 008 says; a trim click is a percent). The
+ * channels stay centred (nothing is mixed) and an analog input is no switch.
+ */
+int moveControl(int control, uint32_t device, int value)
+{
+    /* the glue word of each analog input: the sticks where mode 2 puts them, the right knob, the sliders */
+    static const int8_t glue_word[] = { 1, 4, 3, 2, -1, 0, 5, 6 };
+    uint32_t slot;
+    int16_t word = (int16_t)value, trim[3] = { word, word, word };
+    uint8_t bytes[7];
+    pthread_mutex_lock(&lock);
+    switch (control) {
+    case CONTROL_STICK:
+        slot = device - DEVICE_FIRST_ANALOG;
+        word = (int16_t)(value * OUTPUT_FULL / 100);
+        if (slot < RT_OUTPUTS)
+            runtime.outputs[slot] = word;
+        if (slot < sizeof glue_word && glue_word[slot] >= 0) {
+            glue[glue_word[slot]] = (int16_t)(GLUE_CENTRE + value * GLUE_PER_PERCENT);
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_GLUE_DATA), glue, sizeof glue);
+        }
+        put(device_field(SUB_STAT_OUTPUT_VALUE, device), &word, sizeof word);
+        break;
+    case CONTROL_SWITCH:
+        /* a switch reports its position as a button does */
+        slot = device - DEVICE_FIRST_SWITCH;
+        if (slot < RT_SWITCHES) {
+            runtime.switches[slot] = (uint8_t)value;
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_CUR_SWITCHES), runtime.switches, RT_SWITCHES);
+        }
+        /* fall through */
+    case CONTROL_BUTTON:
+        put(device_field(device < 256 ? SUB_STAT_POSITION : SUB_STAT_POSITION_EXT, device), &(uint8_t){ value }, 1);
+        if (device < 256)
+            queue_event(EVENT_BUTTON_CLICK, (uint8_t[]){ device, value }, 2);
+        else
+            queue_event(EVENT_BUTTON_CLICK_EX, (uint16_t[]){ device, value }, 4);
+        break;
+    case CONTROL_TRIM:
+        slot = device - DEVICE_FIRST_TRIM;
+        if (slot < RT_TRIMS)
+            runtime.trims[slot] = (uint8_t)value;
+        bytes[0] = (uint8_t)device;
+        memcpy(bytes + 1, trim, sizeof trim);
+        queue_event(EVENT_TRIM_CLICK, bytes, sizeof bytes);
+        break;
+    case CONTROL_POWER:
+        queue_event(value == 2 ? EVENT_POWER_DOUBLE_CLICK : EVENT_POWER_BUTTON, &(uint8_t){ value }, 1);
+        break;
+    }
+    pthread_mutex_unlock(&lock);
+    return SG3_SUCCESS;
+}

@@ -23,11 +23,16 @@
 #define SUB_IDENT_FW_MAJOR          0x04    /* then minor 0x05, build 0x06 */
 #define SUB_STAT_BIND_STATUS        0x01
 #define SUB_STAT_BIND_TYPE          0x02
+#define SUB_STAT_GLUE_DATA          0x04    /* CurModelContainer.GetGlueData (006) */
+#define SUB_STAT_OUTPUT_VALUE       0x07    /* IdDefinitions.DeviceAttributes (008): at the device's number */
+#define SUB_STAT_POSITION           0x08
 #define SUB_STAT_RUNTIME_MONITOR    0x0B
 #define SUB_STAT_RF_MODE            0x12
 #define SUB_STAT_PROCESSING_STATE   0x13
 #define SUB_STAT_OPS_STATE          0x14    /* ModelLib.Common.OpsState (006) */
 #define SUB_STAT_PREFLIGHT_DONE     0x15    /* CurModel.SetPreflightDone (006) */
+#define SUB_STAT_POSITION_EXT       0x1A    /* the position of a device from number 256 up */
+#define SUB_STAT_CUR_SWITCHES       0x10    /* IdDefinitions.ProgramAttributes.CurSwitches (008) */
 #define SUB_CPROC_DUMP              0x02    /* BLOCKINFO/BLOCKSTORE: chunk n at SubGroupIndex n */
 #define SUB_CPROC_APPLY_DUMP        0x03    /* PUSH_COMPLETE, BLOCKSTOREFINISH */
 #define SUB_CPROC_GET_DUMP_CRC      0x04    /* CALCULATE_CRC, BLOCKCRCSTORE */
@@ -38,8 +43,13 @@
 #define SUB_FWDPGM_SIMPLE_MESSAGE   0x02
 
 /* AirWare.ChannelProcessor.Protocol.Events.EventId (008) */
+#define EVENT_TRIM_CLICK            1
+#define EVENT_BUTTON_CLICK          4
 #define EVENT_AIR_RUNTIME_DATA      6
+#define EVENT_POWER_DOUBLE_CLICK    8
 #define EVENT_AIR_G3_RUNTIME_DATA   9
+#define EVENT_BUTTON_CLICK_EX       10
+#define EVENT_POWER_BUTTON          13
 
 /* IXInterface.Constants.PacketId (005) */
 #define PACKET_QOS                  0x7F
@@ -47,6 +57,8 @@
 /* IXInterface.Constants.OpsState (005): the operating state after the start-up warnings and the
  * preflight checklist (PacketTypes warn2point4 and chklst, 008) */
 #define OPS_FRONT_END               1
+#define OPS_WARNINGS                3
+#define OPS_CHECKLIST               5
 
 /* AirWare.ChannelProcessor.Protocol.FWMode (008) */
 #define FW_MODE_APPLICATION         0
@@ -94,9 +106,52 @@
 #ifdef SG3V2
 #define RUNTIME_EVENT               EVENT_AIR_RUNTIME_DATA
 #define CHANNEL_CENTRE              2048
+#define OUTPUT_FULL                 2047
 #else
 #define RUNTIME_EVENT               EVENT_AIR_G3_RUNTIME_DATA
 #define CHANNEL_CENTRE              1024
+#define OUTPUT_FULL                 1023
+#endif
+
+/* The transmitter's controls as the host runner moves them (stubs/AndroidHost): moveControl(control,
+ * the device's number in DevIdMap of 002 or 004, value) */
+#define CONTROL_STICK               0       /* a stick, knob or slider to value % (-100..100) */
+#define CONTROL_SWITCH              1       /* a switch to position value */
+#define CONTROL_TRIM                2       /* a trim to value clicks from its centre */
+#define CONTROL_BUTTON              3       /* a button pressed (1) or released (0) */
+#define CONTROL_POWER               4       /* the power button: 0 click, 1 hold, 2 double click */
+
+/* The devices' numbers (DevIdMap, 002 and 004) of the first analog input (ID_ANALOG_BASE), switch
+ * (ID_SWITCH_BASE) and trim (IX12: ID_TRIM_BASE, IX20: TRIM1, the DEV_OUT1 the IX20 reads trims
+ * from); the analogs follow the order of ID_THROTTLE_STICK.. (throttle, aileron, elevator, rudder,
+ * left and right knob, sliders) */
+#ifdef SG3V2
+#define DEVICE_FIRST_ANALOG         96
+#define DEVICE_FIRST_SWITCH         120
+#define DEVICE_FIRST_TRIM           64
+#else
+#define DEVICE_FIRST_ANALOG         64
+#define DEVICE_FIRST_SWITCH         82
+#define DEVICE_FIRST_TRIM           108
+#endif
+
+/* The raw value of an analog input in the glue data: 7 words (right knob, left stick vertical and
+ * horizontal, right stick vertical and horizontal, left and right slider: CalibrateFragment, 001),
+ * centre 8000, 60 a percent */
+#define GLUE_WORDS                  7
+#define GLUE_CENTRE                 8000
+#define GLUE_PER_PERCENT            60
+
+/* The model's switch warnings (IX12Warnings, 002: 32 of condition (u8), spare, position mask (u16);
+ * IX20Warnings, 004: the condition a u16) */
+#define GROUP_SWITCH_WARNING        0x9C
+#define SWITCH_WARNINGS             32
+#ifdef SG3V2
+#define SUB_SWITCH_WARNINGS         0x84
+#define SWITCH_WARNING_SIZE         5
+#else
+#define SUB_SWITCH_WARNINGS         0x82
+#define SWITCH_WARNING_SIZE         4
 #endif
 
 /* TxSystemConfigRecord (008): the system configuration record (171/0x80) and the fields of it
