@@ -314,6 +314,7 @@ namespace IX12Implementation
             {DEVID.DEV_IXLP40KP43_PTYPE,0xe4},  //#285
             {DEVID.DEV_IXLP40KP43_NTYPE,0xe5},  //#286
             {DEVID.DEV_IXLP50KP43_PTYPE,0xe6},  //#287
+            {DEVID.DEV_BTN_B,0xe7},  // the bind button, this project's number: the one the run leaves free
             {DEVID.DEV_IXLP50KP43_NTYPE,0xe8},  //#288
             {DEVID.DEV_IFB_NTYPE,0xe9}, //#289
             {DEVID.DEV_ID_IX4K5,0xea},    //#290

@@ -264,6 +264,7 @@ namespace IX20Implementation
             {(DEVID)0x00000118,   0x00000118},
             {(DEVID)0x00000119,   0x00000119},
             {(DEVID)0x0000011A,   0x0000011A},
+            {DEVID.DEV_BTN_B,     0x0000011B}, // the bind button, this project's number: the one the run leaves free
             {(DEVID)0x0000011C,   0x0000011C},
             {(DEVID)0x0000011D,   0x0000011D},
             {(DEVID)0x0000011E,   0x0000011E},

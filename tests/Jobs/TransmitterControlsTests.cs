@@ -18,6 +18,21 @@ namespace Tests.Jobs
         private static string LastScreen(string output) => output.Substring(output.LastIndexOf("screen:"));
 
         /// <summary>
+        /// The range test lowers the power while the bind button is held and raises it again when
+        /// it is let go: the button's event must name the bind button (DEV_BTN_B).
+        /// </summary>
+        [Fact]
+        public void TheRangeTestShowsReducedPowerWhileTheBindButtonIsHeld()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(Setup(1))
+                .Concat(new[] { "press DEV_BTN_B", "screen", "release DEV_BTN_B", "screen" }).ToArray());
+
+            var screens = output.Split("screen: ");
+            Assert.Contains("CurrentPowerLevel TextView \"AirWare_15714_11338\"", screens[1]);
+            Assert.Contains("CurrentPowerLevel TextView \"AirWare_15715_11340\"", screens[2]);
+        }
+
+        /// <summary>
         /// A switch-change report set to speak at the first switch's position 1 speaks when the
         /// switch is moved there: the switch's button event reaches the report.
         /// </summary>
