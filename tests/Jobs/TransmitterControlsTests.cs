@@ -33,6 +33,18 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// A trim moved on the IX12 shows on the dashboard's trim monitor: the trim event must name
+        /// one of the IX12's trims (DIAL1..DIAL10, the device trims).
+        /// </summary>
+        [Fact]
+        public void AnIx12TrimMovedShowsOnTheDashboard()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "trim ID_TRIM_AILERON 10", "screen" }).ToArray());
+
+            Assert.Contains("CenterLeftTrimLabel TextView \"-10\"", output);
+        }
+
+        /// <summary>
         /// A switch-change report set to speak at the first switch's position 1 speaks when the
         /// switch is moved there: the switch's button event reaches the report.
         /// </summary>

@@ -2072,7 +2072,10 @@ namespace IXInterface.Constants
         FLIGHT = ID_ACTUAL_FLIGHT_MODE,
         ANCTL1 = ID_ANALOG_BASE,
         ANCTL16 = ANCTL1 + 15,
-        DIAL1 = 1400,
+        /// <summary>
+        /// The IX12's trims as its trim events name them: the device trims from ID_TRIM_BASE.
+        /// </summary>
+        DIAL1 = ID_TRIM_BASE,
         DIAL2,
         DIAL3,
         DIAL4,
@@ -2082,7 +2085,7 @@ namespace IXInterface.Constants
         DIAL8,
         DIAL9,
         DIAL10,
-        SWITCH_DGI_1,
+        SWITCH_DGI_1 = 1410,
         SWITCH_DGI_2,
         SWITCH_DGI_3,
         SWITCH_DGI_4,
