@@ -721,7 +721,7 @@ static uint32_t device_field(uint8_t sub, uint32_t device)
  * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
  * the fields the app reads (position, output value, switch status, the raw values the calibration
  * reads) and the event the CP sends (ButtonClickArgs, ButtonClickArgsEx from number 256 up,
- * TrimEventArgs, packed as EventArgs.cs of 008 says; a trim click is a percent). The
+ * TouchEventArgs, TrimEventArgs, packed as EventArgs.cs of 008 says; a trim click is a percent). The
  * channels stay centred (nothing is mixed) and an analog input is no switch.
  */
 int moveControl(int control, uint32_t device, int value)
@@ -753,6 +753,14 @@ int moveControl(int control, uint32_t device, int value)
         }
         /* fall through */
     case CONTROL_BUTTON:
+#ifdef SG3V2
+        /* a touch sensor tells its switch's position with the touch */
+        if ((slot = device - DEVICE_FIRST_TOUCH) < RT_SWITCHES) {
+            bytes[0] = device & 0xFF, bytes[1] = device >> 8, bytes[2] = value, bytes[3] = 0, bytes[4] = runtime.switches[slot];
+            queue_event(EVENT_TOUCH, bytes, 5);
+            break;
+        }
+#endif
         put(device_field(device < 256 ? SUB_STAT_POSITION : SUB_STAT_POSITION_EXT, device), &(uint8_t){ value }, 1);
         if (device < 256)
             queue_event(EVENT_BUTTON_CLICK, (uint8_t[]){ device, value }, 2);

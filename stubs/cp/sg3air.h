@@ -49,6 +49,7 @@
 #define EVENT_POWER_DOUBLE_CLICK    8
 #define EVENT_AIR_G3_RUNTIME_DATA   9
 #define EVENT_BUTTON_CLICK_EX       10
+#define EVENT_TOUCH                 11
 #define EVENT_POWER_BUTTON          13
 
 /* IXInterface.Constants.PacketId (005) */
@@ -118,7 +119,7 @@
 #define CONTROL_STICK               0       /* a stick, knob or slider to value % (-100..100) */
 #define CONTROL_SWITCH              1       /* a switch to position value */
 #define CONTROL_TRIM                2       /* a trim to value clicks from its centre */
-#define CONTROL_BUTTON              3       /* a button pressed (1) or released (0) */
+#define CONTROL_BUTTON              3       /* a button (or a switch's touch sensor) pressed (1) or released (0) */
 #define CONTROL_POWER               4       /* the power button: 0 click, 1 hold, 2 double click */
 
 /* The devices' numbers (DevIdMap, 002 and 004) of the first analog input (ID_ANALOG_BASE), switch
@@ -129,6 +130,7 @@
 #define DEVICE_FIRST_ANALOG         96
 #define DEVICE_FIRST_SWITCH         120
 #define DEVICE_FIRST_TRIM           64
+#define DEVICE_FIRST_TOUCH          388     /* ID_TOUCH_SWITCH_BASE: the switches' touch sensors, in their order */
 #else
 #define DEVICE_FIRST_ANALOG         64
 #define DEVICE_FIRST_SWITCH         82

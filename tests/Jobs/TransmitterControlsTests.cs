@@ -45,6 +45,25 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// A touch report that speaks on touch speaks its text for the switch's position when the
+        /// switch's touch sensor is touched: the touch event must name the sensor, and the report
+        /// must read the touch stream.
+        /// </summary>
+        [Fact]
+        public void ATouchReportSpeaksWhenItsSensorIsTouched()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(Setup(6)).Concat(new[] { "item GridView 4",
+                "click imageButtonPlusLayout", "click ListView/0/imgviewArrow", "click switchAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click Position0Setting/AirWareSpinnerText", "item SpinnerOptions 1", "click Position0Setting/rvaVoiceAlertEditText",
+                "text customKeyboardText TOUCHED", "click customKeyboardOkButton", "back", "back", "back", "back" }).ToArray());
+
+            var output = device.Run("press ID_TOUCH_SWITCH_B", "wait 1000", "release ID_TOUCH_SWITCH_B");
+
+            Assert.Contains("speak: TOUCHED", output);
+        }
+
+        /// <summary>
         /// A switch-change report set to speak at the first switch's position 1 speaks when the
         /// switch is moved there: the switch's button event reaches the report.
         /// </summary>

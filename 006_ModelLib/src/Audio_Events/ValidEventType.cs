@@ -25,10 +25,12 @@ namespace ModelLib.Audio_Events
         Telemetry = TELEMETRYEVENT,
         Analog_Input = AIRRUNTIMEDATAEVENT,
 
+        /// <summary>The touch report screen's name for the touch stream its reports read.</summary>
+        NO_EVENT = TOUCHEVENT,
+
         // Alerts with no stream of their own, which get the button stream.
         Neither = TOUCHEVENT + 1,
-        NO_EVENT,
-        LINEAR,
+        LINEAR = Neither + 2,
         AudioOutputNone
     }
 }

@@ -21,11 +21,11 @@ namespace AirWare.ChannelProcessor.Protocol.Events
         public ushort Position;
     }
 
-    /// <summary>4 bytes: switch id, touch position (s16), switch position.</summary>
+    /// <summary>5 bytes: switch id (u16, the touch ids are above 255), touch position (s16), switch position.</summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct TouchEventArgs
     {
-        public byte SwitchId;
+        public ushort SwitchId;
         public short TouchPosition;
         public byte SwitchPosition;
     }
