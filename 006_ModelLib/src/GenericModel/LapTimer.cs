@@ -29,7 +29,7 @@ namespace ModelLib.GenericModel
             GPS,
             LowAltitude,
             Glider,
-            NoTelemetry
+            NoTelemetry = Inhibit
         }
 
         public enum ModeData
