@@ -122,10 +122,11 @@ namespace AndroidStandIn
         public static void Check(string idName, bool value) { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); RunUntilIdle(); }
         /// <summary>Drags a seek bar to progress (FromUser), with start and stop tracking.</summary>
         public static void Progress(string idName, int progress) { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; RunUntilIdle(); }
-        /// <summary>Clicks the item at position of a list or grid.</summary>
+        /// <summary>Clicks the item at position of a list, grid or recycler view.</summary>
         public static void Item(string idName, int position)
         {
             if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position);
+            else if (Find(idName) is AndroidX.RecyclerView.Widget.RecyclerView r) r.GetChildAt(position)?.PerformClick();
             RunUntilIdle();
         }
         /// <summary>Selects the tab at index of a TabLayout.</summary>
