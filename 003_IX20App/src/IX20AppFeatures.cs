@@ -30,7 +30,7 @@ namespace IX20App
 		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; }
 		public bool HorizontalTrimsSupported { get; set; }
-		public bool MyListSupported { get; set; }
+		public bool MyListSupported { get; set; } = true;
 		public bool MenuAutoPopulateSupported { get; set; }
 
 		/// <summary>

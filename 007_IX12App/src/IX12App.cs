@@ -751,7 +751,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool MenuAutoPopulateSupported
         {

@@ -1,0 +1,36 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// The model management and app surface jobs that the apps' feature flags turn on: My List,
+    /// categories of one's own, model backup and recovery, the older model files, dark mode and
+    /// full screen. Each fails when its app's flag is off, as the job is then out of reach.
+    /// </summary>
+    public class ModelManagementFeatureTests : IClassFixture<TwoModelDevice>
+    {
+        private readonly TwoModelDevice _base;
+
+        public ModelManagementFeatureTests(TwoModelDevice device) { _base = device; }
+
+        /// <summary>
+        /// The My List switch of the active model's profile shows the dashboard's My List; the
+        /// entries ticked in its configuration (the helicopter's dual rates and mixing) are listed and
+        /// open their screens.
+        /// </summary>
+        [Fact]
+        public void MyListShowsTheEntriesChosenAndOpensThem()
+        {
+            var output = _base.Copy().Run("click DashboardModelSelect", "item ModelSelectGridView 1", "check myListSwitch", "back", "back",
+                "click DashboardMyListButton", "click ConfigureButton", "check GridView/1/checkbox", "check GridView/8/checkbox", "click SaveButton",
+                "screen", "item recyclerView 1");
+
+            Assert.Contains("CellTitle TextView \"Dual_Rates_and_Expo\"\n      - LinearLayout\n        CellTitle TextView \"Mixing\"", output);
+            Assert.Contains("activity: start AirWare.UI.Views.MixingListView", output);
+        }
+    }
+}
