@@ -64,7 +64,7 @@ namespace IX20App
 		public bool UseSAFForImportExport { get; set; }
 		public bool SmartRxBatterySupported { get; set; }
 		public bool HelpFeatureSupported { get; set; }
-		public bool CustomCategoriesSupported { get; set; }
+		public bool CustomCategoriesSupported { get; set; } = true;
 		public bool ColorQoSSupported { get; set; }
 		public bool ShowWifiOnQuickSleep { get; set; }
 		public bool ToggleFullScreenSupported { get; set; }

@@ -925,7 +925,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ColorQoSSupported
         {

@@ -32,5 +32,15 @@ namespace Tests.Jobs
             Assert.Contains("CellTitle TextView \"Dual_Rates_and_Expo\"\n      - LinearLayout\n        CellTitle TextView \"Mixing\"", output);
             Assert.Contains("activity: start AirWare.UI.Views.MixingListView", output);
         }
+
+        /// <summary>A sub-category added to the helicopters (the third category) is a tab of the helicopter tab.</summary>
+        [Fact]
+        public void ACategoryAddedInEditCategoriesShowsAsAModelListTab()
+        {
+            var output = _base.Copy().Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu EditCategories",
+                "click CatInfoCtrl_2/imageButtonPlus", "text CatInfoCtrl_2/container/0/EditText Scale", "back", "tab ModelSelectTabLayout 2", "screen");
+
+            Assert.Contains("SubCategoryTabLayout TabLayout [*Label_All, Scale]", output);
+        }
     }
 }
