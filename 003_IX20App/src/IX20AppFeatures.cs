@@ -46,7 +46,7 @@ namespace IX20App
 		public bool HasTouchEvents { get; set; }
 		public bool TelemetryServiceSupported { get; set; }
 		public bool ConfigurablePowerButtonSupported { get; set; }
-		public bool AdvancedModelRecoverySupported { get; set; }
+		public bool AdvancedModelRecoverySupported { get; set; } = true;
 		public bool CanardTailTypeSupported { get; set; }
 		public bool GaugeLayoutSecondRowSupported { get; set; }
 		public bool SmartGaugeSupported { get; set; }

@@ -817,7 +817,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CanardTailTypeSupported
         {

@@ -17,6 +17,11 @@ namespace Tests.Jobs
 
         public ModelManagementFeatureTests(TwoModelDevice device) { _base = device; }
 
+        private static JObject[] Models(TestDevice device) =>
+            Directory.GetFiles(device.Files("ISPM"), "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).ToArray();
+
+        private static string Sdcard(TestDevice device, params string[] path) => Path.Combine(new[] { device.Folder, "sdcard" }.Concat(path).ToArray());
+
         /// <summary>
         /// The My List switch of the active model's profile shows the dashboard's My List; the
         /// entries ticked in its configuration (the helicopter's dual rates and mixing) are listed and
@@ -41,6 +46,22 @@ namespace Tests.Jobs
                 "click CatInfoCtrl_2/imageButtonPlus", "text CatInfoCtrl_2/container/0/EditText Scale", "back", "tab ModelSelectTabLayout 2", "screen");
 
             Assert.Contains("SubCategoryTabLayout TabLayout [*Label_All, Scale]", output);
+        }
+
+        /// <summary>
+        /// Leaving the helicopter for the airplane backs the helicopter up when the dashboard comes
+        /// back; the backup folder (the second entry of AirWareData) offers its file to the import.
+        /// </summary>
+        [Fact]
+        public void ABackupFileAppearsAfterAModelChangeAndRecoveryOffersIt()
+        {
+            var device = _base.Copy();
+            device.Run("click DashboardModelSelect", "item ModelSelectGridView 0", "click ModelProfileSelectModelButton", "wait 2000", "back", "back", "wait 1000");
+            Assert.True(File.Exists(Sdcard(device, "AirWareData", "Backup", TwoModelDevice.Heli + ".ispm")));
+            device.Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel", "item filePickerList 1", "item filePickerList 1",
+                "item filePickerList 1", "click filePickerOk", "wait 1500");
+
+            Assert.Equal(2, Models(device).Count(m => (string)m["Name"] == TwoModelDevice.Heli));
         }
     }
 }
