@@ -763,7 +763,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool iSOLLAZA_v1_ImportSupported
         {

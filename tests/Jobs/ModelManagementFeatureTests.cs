@@ -63,5 +63,18 @@ namespace Tests.Jobs
 
             Assert.Equal(2, Models(device).Count(m => (string)m["Name"] == TwoModelDevice.Heli));
         }
+
+        /// <summary>On the IX12 the export offers the legacy file type (the second); its file is imported again.</summary>
+        [Fact]
+        public void ALegacyExportIsImportedAgain()
+        {
+            var device = new TestDevice("IX12");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "click HeaderBarMoreButton", "menu ExportModel",
+                "clickin fileExtentionModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "check ChKSeleceAll", "click DialogButtonCenter", "wait 1500",
+                "click HeaderBarMoreButton", "menu ImportModel", "item filePickerList 3", "item filePickerList 1", "item filePickerList 1", "click filePickerOk", "wait 1500" }).ToArray());
+
+            Assert.True(File.Exists(Sdcard(device, "Download", "AirWare", "Model.sollaza")));
+            Assert.Equal(2, Models(device).Count(m => (string)m["Name"] == "Model"));
+        }
     }
 }
