@@ -769,7 +769,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool NSPM_ImportSupported
         {

@@ -22,6 +22,9 @@ namespace Tests.Jobs
 
         private static string Sdcard(TestDevice device, params string[] path) => Path.Combine(new[] { device.Folder, "sdcard" }.Concat(path).ToArray());
 
+        /// <summary>The model list's import of the file put into the storage's Download folder (after "..", and the manual the app puts there).</summary>
+        private static readonly string[] ImportFromDownload = { "click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel", "item filePickerList 3", "item filePickerList 2", "click filePickerOk", "wait 1500" };
+
         /// <summary>
         /// The My List switch of the active model's profile shows the dashboard's My List; the
         /// entries ticked in its configuration (the helicopter's dual rates and mixing) are listed and
@@ -75,6 +78,25 @@ namespace Tests.Jobs
 
             Assert.True(File.Exists(Sdcard(device, "Download", "AirWare", "Model.sollaza")));
             Assert.Equal(2, Models(device).Count(m => (string)m["Name"] == "Model"));
+        }
+
+        /// <summary>
+        /// On the IX12 a model file of the first version (the first model's file, as version 1) is
+        /// imported through the legacy loader and the version steps.
+        /// </summary>
+        [Fact]
+        public void AFirstVersionModelFileIsImportedOnTheIX12()
+        {
+            var device = new TestDevice("IX12");
+            device.Run(TestDevice.GiveOverlayPermission);
+            var model = Models(device).Single();
+            model["Version"] = 1;
+            model["Name"] = "Old One";
+            File.WriteAllText(Sdcard(device, "Download", "OldOne.ispm"), model.ToString());
+            device.Run(ImportFromDownload);
+
+            var imported = Models(device).Single(m => (string)m["Name"] == "Old One");
+            Assert.Equal((string)model["RawCache"], (string)imported["RawCache"]);
         }
     }
 }
