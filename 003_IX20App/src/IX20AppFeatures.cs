@@ -38,7 +38,7 @@ namespace IX20App
 		/// </summary>
 		public bool LegacySOLLAZAExportSupported { get; set; }
 		public bool iSOLLAZA_v1_ImportSupported { get; set; }
-		public bool NSPM_ImportSupported { get; set; }
+		public bool NSPM_ImportSupported { get; set; } = true;
 
 		public bool CameraSupported { get; set; }
 		public string Generator { get; set; }

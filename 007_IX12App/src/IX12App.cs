@@ -775,7 +775,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CameraSupported
         {

@@ -98,5 +98,21 @@ namespace Tests.Jobs
             var imported = Models(device).Single(m => (string)m["Name"] == "Old One");
             Assert.Equal((string)model["RawCache"], (string)imported["RawCache"]);
         }
+
+        /// <summary>An NSPM model file brings its image, note and flight mode names into a new model.</summary>
+        [Fact]
+        public void AnNspmModelFileIsImported()
+        {
+            var device = _base.Copy();
+            var heli = Models(device).Single(m => (string)m["Name"] == TwoModelDevice.Heli);
+            var nspm = new JObject { ["Version"] = 1, ["Type"] = 1, ["Name"] = "Nx Heli", ["RawCache"] = heli["RawCache"],
+                ["Gui"] = new JObject { ["Comment"] = "Check CG", ["FMode_Names"] = new JObject { ["fmName"] = new JArray("Hover", "Idle Up") } } };
+            File.WriteAllText(Sdcard(device, "Download", "NxHeli.NSPM"), nspm.ToString());
+            device.Run(ImportFromDownload);
+
+            var imported = Models(device).Single(m => (string)m["Name"] == "Nx Heli");
+            Assert.Equal("Check CG", (string)imported["ModelNoteText"]);
+            Assert.Equal("Idle Up", (string)imported["FlightModeDisplayName"]["1"]);
+        }
     }
 }
