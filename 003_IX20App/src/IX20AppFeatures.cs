@@ -53,7 +53,7 @@ namespace IX20App
 		public bool SmartDashboardSupported { get; set; }
 		public bool ExtendedFlightModesSupported { get; set; }
 		public bool ExtendedAssignedCurvesSupported { get; set; }
-		public bool DarkModeSupported { get; set; }
+		public bool DarkModeSupported { get; set; } = true;
 		public bool SRXL2ThroughModufaceSupported { get; set; }
 		public bool ServoMode14at22Supported { get; set; }
 		public bool AileronSupportedOnFlapScreen { get; set; }

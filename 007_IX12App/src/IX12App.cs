@@ -859,7 +859,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool SRXL2ThroughModufaceSupported
         {

@@ -114,5 +114,16 @@ namespace Tests.Jobs
             Assert.Equal("Check CG", (string)imported["ModelNoteText"]);
             Assert.Equal("Idle Up", (string)imported["FlightModeDisplayName"]["1"]);
         }
+
+        /// <summary>System Configuration offers dark mode, which stays on after a restart (the theme it gives is not in the runner's view tree).</summary>
+        [Fact]
+        public void DarkModeIsOfferedAndStaysOn()
+        {
+            var device = _base.Copy();
+            device.Run("click DashboardSettingsButton", "item GridView 0", "check switchDarkMode", "back");
+            var output = device.Run("click DashboardSettingsButton", "item GridView 0", "screen");
+
+            Assert.Contains("switchDarkMode Switch \"\" checked\n    switchDarkModeLayout LinearLayout\n", output);
+        }
     }
 }
