@@ -67,7 +67,7 @@ namespace IX20App
 		public bool CustomCategoriesSupported { get; set; } = true;
 		public bool ColorQoSSupported { get; set; }
 		public bool ShowWifiOnQuickSleep { get; set; }
-		public bool ToggleFullScreenSupported { get; set; }
+		public bool ToggleFullScreenSupported { get; set; } = true;
 		public bool BluetoothTelemetrySupported { get; set; }
 		public bool ComboSwitchesSupported { get; set; }
 		public bool BatteryAlarmUsesTimers { get; set; }

@@ -942,7 +942,7 @@ namespace IX12App
         public bool ToggleFullScreenSupported
         {
             get;set;
-        }
+        } = true;
 
         public bool BluetoothTelemetrySupported
         {

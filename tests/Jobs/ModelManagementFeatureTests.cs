@@ -125,5 +125,16 @@ namespace Tests.Jobs
 
             Assert.Contains("switchDarkMode Switch \"\" checked\n    switchDarkModeLayout LinearLayout\n", output);
         }
+
+        [Fact]
+        public void FullScreenHidesTheDashboardsRowsAndShowsThemAgain()
+        {
+            var output = _base.Copy().Run("click FullScreenButton", "screen", "click FullScreenButton", "screen");
+
+            var full = output.Substring(output.IndexOf("screen:"), output.LastIndexOf("screen:") - output.IndexOf("screen:"));
+            Assert.Contains("TopRowLayout LinearLayout gone", full);
+            Assert.Contains("BottomRowLayout LinearLayout gone", full);
+            Assert.Contains("TopRowLayout LinearLayout\n", output.Substring(output.LastIndexOf("screen:")));
+        }
     }
 }
