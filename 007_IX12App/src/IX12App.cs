@@ -787,7 +787,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = "IX12";
 
         public bool TelemetryGaugesSupported
         {
