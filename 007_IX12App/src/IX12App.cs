@@ -751,7 +751,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool MenuAutoPopulateSupported
         {
@@ -763,19 +763,19 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool iSOLLAZA_v1_ImportSupported
         {
             get;
             set;
-        }
+        } = true;
 
         public bool NSPM_ImportSupported
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CameraSupported
         {
@@ -787,7 +787,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = "IX12";
 
         public bool TelemetryGaugesSupported
         {
@@ -817,7 +817,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CanardTailTypeSupported
         {
@@ -859,7 +859,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool SRXL2ThroughModufaceSupported
         {
@@ -925,7 +925,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ColorQoSSupported
         {
@@ -942,7 +942,7 @@ namespace IX12App
         public bool ToggleFullScreenSupported
         {
             get;set;
-        }
+        } = true;
 
         public bool BluetoothTelemetrySupported
         {

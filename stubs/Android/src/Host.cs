@@ -158,9 +158,10 @@ namespace AndroidStandIn
         public static void Check(string idName, bool value) => Input(() => { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); });
         /// <summary>Drags a seek bar to progress (FromUser), with start and stop tracking.</summary>
         public static void Progress(string idName, int progress) => Input(() => { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; });
-        /// <summary>Clicks the item at position of a list or grid.</summary>
+        /// <summary>Clicks the item at position of a list, grid or recycler view.</summary>
         public static void Item(string idName, int position) =>
-            Input(() => { if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position); });
+            Input(() => { if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position);
+                else if (Find(idName) is AndroidX.RecyclerView.Widget.RecyclerView r) r.GetChildAt(position)?.PerformClick(); });
         /// <summary>Selects the tab at index of a TabLayout.</summary>
         public static void Tab(string idName, int index) => Input(() => (Find(idName) as Google.Android.Material.Tabs.TabLayout)?.GetTabAt(index)?.Select());
         /// <summary>Picks the item with this id in the popup menu shown last.</summary>
