@@ -30,7 +30,7 @@ namespace IX20App
 		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; }
 		public bool HorizontalTrimsSupported { get; set; }
-		public bool MyListSupported { get; set; }
+		public bool MyListSupported { get; set; } = true;
 		public bool MenuAutoPopulateSupported { get; set; }
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace IX20App
 		/// </summary>
 		public bool LegacySOLLAZAExportSupported { get; set; }
 		public bool iSOLLAZA_v1_ImportSupported { get; set; }
-		public bool NSPM_ImportSupported { get; set; }
+		public bool NSPM_ImportSupported { get; set; } = true;
 
 		public bool CameraSupported { get; set; }
 		public string Generator { get; set; }
@@ -46,14 +46,14 @@ namespace IX20App
 		public bool HasTouchEvents { get; set; }
 		public bool TelemetryServiceSupported { get; set; }
 		public bool ConfigurablePowerButtonSupported { get; set; }
-		public bool AdvancedModelRecoverySupported { get; set; }
+		public bool AdvancedModelRecoverySupported { get; set; } = true;
 		public bool CanardTailTypeSupported { get; set; }
 		public bool GaugeLayoutSecondRowSupported { get; set; }
 		public bool SmartGaugeSupported { get; set; }
 		public bool SmartDashboardSupported { get; set; }
 		public bool ExtendedFlightModesSupported { get; set; }
 		public bool ExtendedAssignedCurvesSupported { get; set; }
-		public bool DarkModeSupported { get; set; }
+		public bool DarkModeSupported { get; set; } = true;
 		public bool SRXL2ThroughModufaceSupported { get; set; }
 		public bool ServoMode14at22Supported { get; set; }
 		public bool AileronSupportedOnFlapScreen { get; set; }
@@ -64,10 +64,10 @@ namespace IX20App
 		public bool UseSAFForImportExport { get; set; }
 		public bool SmartRxBatterySupported { get; set; }
 		public bool HelpFeatureSupported { get; set; }
-		public bool CustomCategoriesSupported { get; set; }
+		public bool CustomCategoriesSupported { get; set; } = true;
 		public bool ColorQoSSupported { get; set; }
 		public bool ShowWifiOnQuickSleep { get; set; }
-		public bool ToggleFullScreenSupported { get; set; }
+		public bool ToggleFullScreenSupported { get; set; } = true;
 		public bool BluetoothTelemetrySupported { get; set; }
 		public bool ComboSwitchesSupported { get; set; }
 		public bool BatteryAlarmUsesTimers { get; set; }

@@ -752,7 +752,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool MenuAutoPopulateSupported
         {
@@ -764,19 +764,19 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool iSOLLAZA_v1_ImportSupported
         {
             get;
             set;
-        }
+        } = true;
 
         public bool NSPM_ImportSupported
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CameraSupported
         {
@@ -788,7 +788,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = "IX12";
 
         public bool TelemetryGaugesSupported
         {
@@ -818,7 +818,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool CanardTailTypeSupported
         {
@@ -860,7 +860,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool SRXL2ThroughModufaceSupported
         {
@@ -926,7 +926,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ColorQoSSupported
         {
@@ -943,7 +943,7 @@ namespace IX12App
         public bool ToggleFullScreenSupported
         {
             get;set;
-        }
+        } = true;
 
         public bool BluetoothTelemetrySupported
         {
