@@ -734,7 +734,7 @@ namespace IX12App
         {
             get;
             set;
-        } = true;
+        }
 
         public bool MultiEngineSupported
         {

@@ -1,0 +1,33 @@
+using System;
+using System.Linq;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// In-flight adjustment on the IX12 and a programmable mix's flap trim source (issue 14, items
+    /// 6 and 7), each tried as a user does on a new IX12.
+    /// </summary>
+    public class OtfAndMixSourceTests
+    {
+        private readonly TestDevice _device = new TestDevice("IX12");
+
+        /// <summary>
+        /// The airplane's differential on the IX12 offers no trimmer for in-flight adjustment: the
+        /// IX12's CP records have no room for one and its CP sends no adjustment events (the screen
+        /// offered one, and the trimmer picked was gone when the screen opened again).
+        /// </summary>
+        [Fact]
+        public void TheIX12OffersNoTrimmerItCannotKeep()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 2",
+                "click WingLayout", "item GridView 5", "click TailLayout", "item GridView 1", "back", "back", "wait 500",
+                "click DashboardModelSetupButton", "item GridView 5", "click leftTrimmerText", "screen" }).ToArray());
+
+            Assert.Contains("screen: AirWare.UI.Views.AcroDifferentialActivity", output);
+            Assert.Contains("otfControl OtfSelectorControl2 gone", output);
+            Assert.DoesNotContain("OtfSelectorActivity", output);
+        }
+    }
+}
