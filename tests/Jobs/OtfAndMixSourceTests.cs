@@ -29,5 +29,24 @@ namespace Tests.Jobs
             Assert.Contains("otfControl OtfSelectorControl2 gone", output);
             Assert.DoesNotContain("OtfSelectorActivity", output);
         }
+
+        /// <summary>
+        /// A normal mix with the 4th source, the flap trim, shows it in the mixing list and when it
+        /// is opened again (its id was a number no device map codes, so the CP stored Inhibit: the
+        /// list showed INH and the mix opened on the mix type picker, as an unused one).
+        /// </summary>
+        [Fact]
+        public void MixFromTheFlapTrimKeepsItsSource()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSetupButton", "item GridView 4",
+                "item MixingListView 3", "click btnNormal", "click MixSourceSpinner/AirWareSpinnerText", "item SpinnerOptions 4",
+                "click MixTargetSpinner/AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 1000", "screen",
+                "item MixingListView 3", "wait 500", "screen" }).ToArray());
+            var reopened = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
+
+            Assert.Contains("CellTitle TextView \"Programmable_Mix 2: AirWare_19761_23654 > ", output);
+            Assert.StartsWith("screen: AirWare.UI.Views.NormalMixingActivity", reopened);
+            Assert.Contains("AirWareSpinnerText TextView \"AirWare_19761_23654\"", reopened.Substring(reopened.IndexOf("MixSourceSpinner ")));
+        }
     }
 }

@@ -1491,8 +1491,12 @@ namespace IXInterface.Constants
         VIRTUAL1,
         TRIM_AFR_POS,
         TRIM_DIFF_POS,
-        TRIM_FLAP_POS,
-        TRIM_5TH_POS,
+        /// <summary>
+        /// The mix table's flap trim is the flap trim device (ID_TRIM_FLAP, InputDeviceId.TrimFlap),
+        /// which both device maps code; the trims after it keep their values.
+        /// </summary>
+        TRIM_FLAP_POS = ID_TRIM_FLAP,
+        TRIM_5TH_POS = TRIM_DIFF_POS + 2,
         TRIM_6TH_POS,
         TRIM_7TH_POS,
         TRIM_8TH_POS,
