@@ -45,7 +45,7 @@ namespace IX20App
 		public bool TelemetryGaugesSupported { get; set; }
 		public bool HasTouchEvents { get; set; }
 		public bool TelemetryServiceSupported { get; set; }
-		public bool ConfigurablePowerButtonSupported { get; set; }
+		public bool ConfigurablePowerButtonSupported { get; set; } = true;
 		public bool AdvancedModelRecoverySupported { get; set; } = true;
 		public bool CanardTailTypeSupported { get; set; }
 		public bool GaugeLayoutSecondRowSupported { get; set; }

@@ -136,5 +136,20 @@ namespace Tests.Jobs
             Assert.Contains("BottomRowLayout LinearLayout gone", full);
             Assert.Contains("TopRowLayout LinearLayout\n", output.Substring(output.LastIndexOf("screen:")));
         }
+
+        /// <summary>
+        /// The sleep-mode trigger chosen in System Configuration (single click) is kept, and after a
+        /// restart a single click of the power button opens sleep mode (with the IX20's flag off the
+        /// trigger stayed a double click, and the single click put the screen to sleep).
+        /// </summary>
+        [Fact]
+        public void TheChosenPowerButtonTriggerOpensSleepMode()
+        {
+            var device = _base.Copy();
+            device.Run("click DashboardSettingsButton", "item GridView 0", "click sleepModeTriggerSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "back", "back");
+            var output = device.Run("wait 1000", "power click", "wait 1000");
+
+            Assert.Contains("activity: start AirWare.UI.Views.RFStateActivity", output);
+        }
     }
 }
