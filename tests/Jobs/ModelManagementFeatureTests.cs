@@ -151,5 +151,18 @@ namespace Tests.Jobs
 
             Assert.Contains("activity: start AirWare.UI.Views.RFStateActivity", output);
         }
+
+        /// <summary>
+        /// The IX12, whose flag is off, hides System Configuration's sleep-mode trigger row with its
+        /// spinner (the spinner stood beside the hidden row, so a trigger was offered that its power
+        /// button never follows).
+        /// </summary>
+        [Fact]
+        public void TheIx12HidesThePowerButtonTrigger()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 0", "screen" }).ToArray());
+
+            Assert.Contains("sleepModeTriggerLayout LinearLayout gone\n      sleepModeTriggerSpinner", output);
+        }
     }
 }
