@@ -356,7 +356,8 @@ namespace AirWare.UI.Util
         public static string GetEnumName(Type enumType, object value)
         {
             // This turns an enum identifier into words by inserting a space before every uppercase
-            // letter or digit after the first character. Example: "SliderA" becomes "Slider A",
+            // letter or digit after the first character, except a digit after an uppercase letter.
+            // Example: "SliderA" becomes "Slider A", "SwitchD2" "Switch D2" (the key of its name),
             // and "Aux12" becomes "Aux 1 2". idx counts the spaces already inserted, which keeps
             // positions aligned with the growing string. If the value is not a defined member,
             // GetName returns null and ToCharArray throws.
@@ -370,7 +371,7 @@ namespace AirWare.UI.Util
                     srtVal = srtVal.Insert(i + idx, " ");
                     ++idx;
                 }
-                else if (chars[i] >= '0' && chars[i] <= '9')
+                else if (chars[i] >= '0' && chars[i] <= '9' && !(chars[i - 1] >= 'A' && chars[i - 1] <= 'Z'))
                 {
                     srtVal = srtVal.Insert(i + idx, " ");
                     ++idx;
