@@ -69,9 +69,9 @@ namespace IX20App
 		public bool ShowWifiOnQuickSleep { get; set; }
 		public bool ToggleFullScreenSupported { get; set; }
 		public bool BluetoothTelemetrySupported { get; set; }
-		public bool ComboSwitchesSupported { get; set; }
+		public bool ComboSwitchesSupported { get; set; } = true;
 		public bool BatteryAlarmUsesTimers { get; set; }
-		public bool LogicalSwitchesSupported { get; set; }
+		public bool LogicalSwitchesSupported { get; set; } = true;
 		public bool PreferUIBatteryPercentage { get; set; }
 
 

@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// The model setup, mixing, switch and telemetry jobs that a feature flag of the app turns on,
+    /// each done on a new device from the dashboard as the user does.
+    /// </summary>
+    public class ModelSetupFeatureTests
+    {
+        /// <summary>
+        /// Gives the overlay permission on a new device and returns the commands that open the
+        /// model setup menu entry with this title.
+        /// </summary>
+        private static string[] Open(TestDevice device, string title)
+        {
+            var titles = Regex.Matches(device.Run(TestDevice.GiveOverlayPermission.Append("click DashboardRadioSetupButton").Append("screen").ToArray()),
+                "CellTitle TextView \"(.*)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.Contains(title, titles);
+            return new[] { "click DashboardRadioSetupButton", "item GridView " + titles.IndexOf(title) };
+        }
+
+        /// <summary>The text of the view at this path of id names (each inside the one before) on the last screen shown.</summary>
+        private static string Shown(string output, params string[] path)
+        {
+            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
+            int i = 0, depth = -1;
+            foreach (var name in path)
+            {
+                while (!(lines[i].TrimStart().StartsWith(name + " ") && lines[i].Length - lines[i].TrimStart().Length > depth)) i++;
+                depth = lines[i].Length - lines[i].TrimStart().Length;
+            }
+            return lines[i].Trim();
+        }
+
+        /// <summary>
+        /// A combo switch made on the IX20 (switch A and B, their positions, the relation and a
+        /// name) is in the model and shows again after a restart. Catches the combo switch entry
+        /// missing from the model setup menu, or a combo switch that the model does not keep.
+        /// </summary>
+        [Fact]
+        public void ComboSwitchMadeShowsAgainAfterARestart()
+        {
+            var device = new TestDevice("IX20");
+            var pick = new[] { "clickin switchSpinner/AirWareSpinnerText", "item SpinnerOptions 1" };
+            var open = Open(device, "Title_ComboSwitchSetup");
+            device.Run(open.Concat(pick).Concat(new[] { "clickin comboSwitch1Selector/AirWareSpinnerText", "item SpinnerOptions 2",
+                "clickin comboSwitch1Selector/SwitchValue1/ToggleButton", "clickin RelationSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "text nameEditText/EditText Gear", "back", "wait 1000", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Concat(pick).Append("screen").ToArray());
+            Assert.Contains("\"AirWare_21221_27113\"", Shown(output, "comboSwitch1Selector", "AirWareSpinnerText"));
+            Assert.EndsWith("\"1\" checked", Shown(output, "comboSwitch1Selector", "SwitchValue1", "ToggleButton"));
+            Assert.Contains("\"AirWare_21083_26747\"", Shown(output, "RelationSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"Gear\"", Shown(output, "nameEditText", "EditText"));
+        }
+    }
+}
