@@ -57,5 +57,27 @@ namespace Tests.Jobs
             Assert.Contains("\"AirWare_21083_26747\"", Shown(output, "RelationSpinner", "AirWareSpinnerText"));
             Assert.Contains("\"Gear\"", Shown(output, "nameEditText", "EditText"));
         }
+
+        /// <summary>
+        /// A logical switch made on the IX20 (its two switches, an output in its table and a name)
+        /// shows again after a restart. Catches a logical switch screen whose selector offers the
+        /// transmitter's switches in place of the logical switches, so none can be made.
+        /// </summary>
+        [Fact]
+        public void LogicalSwitchMadeShowsAgainAfterARestart()
+        {
+            var device = new TestDevice("IX20");
+            var pick = new[] { "clickin switchSpinner/AirWareSpinnerText", "item SpinnerOptions 1" };
+            var open = Open(device, "Title_LogicalSwitchSetup");
+            device.Run(open.Concat(pick).Concat(new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 3",
+                "clickin SwitchBSelector/AirWareSpinnerText", "item SpinnerOptions 3", "click POS_1_2", "item SpinnerOptions 1",
+                "text NameEditText/EditText Flaps", "back", "wait 1000", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Concat(pick).Append("screen").ToArray());
+            Assert.Contains("\"Name_LogicalSwitch1\"", Shown(output, "switchSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_21223_27123\"", Shown(output, "SwitchBSelector", "AirWareSpinnerText"));
+            Assert.Contains("\"1\"", Shown(output, "POS_1_2"));
+            Assert.Contains("\"Flaps\"", Shown(output, "NameEditText", "EditText"));
+        }
     }
 }
