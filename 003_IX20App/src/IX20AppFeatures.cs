@@ -28,7 +28,7 @@ namespace IX20App
 		public bool XPlusSupported { get; set; }
 		public bool PMixCurvePerSwitchSupported { get; set; }
 		public bool OtfSupported { get; set; } = true;
-		public bool MultiEngineSupported { get; set; }
+		public bool MultiEngineSupported { get; set; } = true;
 		public bool HorizontalTrimsSupported { get; set; }
 		public bool MyListSupported { get; set; }
 		public bool MenuAutoPopulateSupported { get; set; }

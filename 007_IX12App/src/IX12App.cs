@@ -739,7 +739,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool HorizontalTrimsSupported
         {

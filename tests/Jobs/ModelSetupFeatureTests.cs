@@ -79,5 +79,22 @@ namespace Tests.Jobs
             Assert.Contains("\"1\"", Shown(output, "POS_1_2"));
             Assert.Contains("\"Flaps\"", Shown(output, "NameEditText", "EditText"));
         }
+
+        /// <summary>
+        /// Two engines set in the plane's aircraft options, and a name typed for the second engine,
+        /// show again on the throttle names tab after a restart. Catches the engine count row and
+        /// the multi-engine tabs hidden, or an engine name that the model does not keep.
+        /// </summary>
+        [Fact]
+        public void SecondEnginesNameStays()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "Aircraft_type");
+            device.Run(open.Concat(new[] { "click AircraftOptionsText", "clickin EngineCountSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "click ThrottleNamesText", "text Throttle2Long/EditText Left motor", "back", "wait 1000", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Concat(new[] { "click ThrottleNamesText", "screen" }).ToArray());
+            Assert.Contains("\"Left motor\"", Shown(output, "Throttle2Long", "EditText"));
+        }
     }
 }
