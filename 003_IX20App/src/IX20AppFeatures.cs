@@ -43,7 +43,7 @@ namespace IX20App
 		public bool CameraSupported { get; set; }
 		public string Generator { get; set; }
 		public bool TelemetryGaugesSupported { get; set; }
-		public bool HasTouchEvents { get; set; }
+		public bool HasTouchEvents { get; set; } = true;
 		public bool TelemetryServiceSupported { get; set; }
 		public bool ConfigurablePowerButtonSupported { get; set; }
 		public bool AdvancedModelRecoverySupported { get; set; }

@@ -96,5 +96,19 @@ namespace Tests.Jobs
             var output = device.Run(open.Concat(new[] { "click ThrottleNamesText", "screen" }).ToArray());
             Assert.Contains("\"Left motor\"", Shown(output, "Throttle2Long", "EditText"));
         }
+
+        /// <summary>
+        /// The touch switch sensitivity, opened from the IX20's calibration screen, is set on the
+        /// channel processor and read back from it when the screen is opened again. Catches the
+        /// calibration screen's touch button hidden.
+        /// </summary>
+        [Fact]
+        public void TouchSwitchSensitivitySetIsReadBack()
+        {
+            var output = new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 2",
+                "click TouchConfigButton", "progress touchSensitivitySeekBar/slider 30", "back", "click TouchConfigButton", "screen" }).ToArray());
+
+            Assert.Contains("\"31\"", Shown(output, "touchSensitivitySeekBar", "FirstValue"));
+        }
     }
 }
