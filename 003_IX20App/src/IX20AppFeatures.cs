@@ -29,7 +29,7 @@ namespace IX20App
 		public bool PMixCurvePerSwitchSupported { get; set; }
 		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; } = true;
-		public bool HorizontalTrimsSupported { get; set; }
+		public bool HorizontalTrimsSupported { get; set; } = true;
 		public bool MyListSupported { get; set; }
 		public bool MenuAutoPopulateSupported { get; set; }
 

@@ -110,5 +110,22 @@ namespace Tests.Jobs
 
             Assert.Contains("\"31\"", Shown(output, "touchSensitivitySeekBar", "FirstValue"));
         }
+
+        /// <summary>
+        /// The step count chosen for the IX20's left top (horizontal) trim on the trim setup screen
+        /// is in the model and shows again after a restart. Catches the top trims hidden on the
+        /// trim setup screen.
+        /// </summary>
+        [Fact]
+        public void TopTrimStepsChosenStay()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "Trim_Setup");
+            device.Run(open.Concat(new[] { "clickin leftTopControl/stepSizeSpinner/AirWareSpinnerText", "item SpinnerOptions 3",
+                "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"AirWare_21827_28012\"", Shown(output, "leftTopControl", "stepSizeSpinner", "AirWareSpinnerText"));
+        }
     }
 }
