@@ -12,12 +12,15 @@ namespace Tests.Jobs
     public class ModelSetupFeatureTests
     {
         /// <summary>
-        /// Gives the overlay permission on a new device and returns the commands that open the
-        /// model setup menu entry with this title.
+        /// Gives the overlay permission on a new device, runs the first commands, and returns the
+        /// commands that open the model setup menu entry with this title.
         /// </summary>
-        private static string[] Open(TestDevice device, string title)
+        private static string[] Open(TestDevice device, string title, params string[] first)
         {
-            var titles = Regex.Matches(device.Run(TestDevice.GiveOverlayPermission.Append("click DashboardRadioSetupButton").Append("screen").ToArray()),
+            device.Run(TestDevice.GiveOverlayPermission);
+            if (first.Length > 0)
+                device.Run(first);
+            var titles = Regex.Matches(device.Run("click DashboardRadioSetupButton", "screen"),
                 "CellTitle TextView \"(.*)\"").Select(m => m.Groups[1].Value).ToList();
             Assert.Contains(title, titles);
             return new[] { "click DashboardRadioSetupButton", "item GridView " + titles.IndexOf(title) };
@@ -126,6 +129,24 @@ namespace Tests.Jobs
 
             var output = device.Run(open.Append("screen").ToArray());
             Assert.Contains("\"AirWare_21827_28012\"", Shown(output, "leftTopControl", "stepSizeSpinner", "AirWareSpinnerText"));
+        }
+
+        /// <summary>
+        /// A sailplane's flight modes with switch A and switch C chosen, and switch B inhibited,
+        /// show the second group of flight modes that switch C selects. Catches "no switch" read
+        /// as a device of its own, so an inhibited switch B counted no positions and the second
+        /// group stayed blank.
+        /// </summary>
+        [Fact]
+        public void SailplaneSwitchCShowsTheSecondGroupOfFlightModes()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "Flight_Mode_Setup", "click DashboardModelSelect", "click HeaderBarMoreButton", "menu AddANewModel",
+                "click ModelProfileSelectDefaultModelButton", "item GridView 2", "click DialogButtonRight", "wait 500");
+
+            var output = device.Run(open.Concat(new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 2",
+                "clickin SwitchCSelector/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "screen" }).ToArray());
+            Assert.Contains("\"Flig\"", Shown(output, "FM4"));
         }
     }
 }

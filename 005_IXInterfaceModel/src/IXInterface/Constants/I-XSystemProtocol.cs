@@ -1903,7 +1903,7 @@ namespace IXInterface.Constants
         DEVID_INPUT_TRIM_8,
         DEVID_IND1_CH3,
         TC_FMODE = ID_ACTUAL_FLIGHT_MODE,
-        GND = 1113,
+        GND = ID_INHIBIT,
         LOGICAL0 = ID_LOGSWITCH_1,
         COMBO0 = ID_COMBOSW_1,
         FLIGHT_MODE_NS = ID_ACTUAL_FLIGHT_MODE,
