@@ -51,7 +51,7 @@ namespace IX20App
 		public bool GaugeLayoutSecondRowSupported { get; set; }
 		public bool SmartGaugeSupported { get; set; }
 		public bool SmartDashboardSupported { get; set; }
-		public bool ExtendedFlightModesSupported { get; set; }
+		public bool ExtendedFlightModesSupported { get; set; } = true;
 		public bool ExtendedAssignedCurvesSupported { get; set; }
 		public bool DarkModeSupported { get; set; }
 		public bool SRXL2ThroughModufaceSupported { get; set; }

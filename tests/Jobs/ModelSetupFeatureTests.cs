@@ -148,5 +148,23 @@ namespace Tests.Jobs
                 "clickin SwitchCSelector/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "screen" }).ToArray());
             Assert.Contains("\"Flig\"", Shown(output, "FM4"));
         }
+
+        /// <summary>
+        /// An IX20 plane's flight modes with switch A and switch C chosen have the second group of
+        /// flight modes (6 to 10) that switch C selects, and keep it after a restart. Catches
+        /// switch C hidden on a plane, or reset to none when the screen opens.
+        /// </summary>
+        [Fact]
+        public void PlaneSwitchCGivesTheSecondGroupOfFlightModes()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "Flight_Mode_Setup");
+            device.Run(open.Concat(new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 2",
+                "clickin SwitchCSelector/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"FM6\"", Shown(output, "FM4"));
+            Assert.Contains("\"FM8\"", Shown(output, "FM16"));
+        }
     }
 }
