@@ -52,7 +52,7 @@ namespace IX20App
 		public bool SmartGaugeSupported { get; set; }
 		public bool SmartDashboardSupported { get; set; }
 		public bool ExtendedFlightModesSupported { get; set; } = true;
-		public bool ExtendedAssignedCurvesSupported { get; set; }
+		public bool ExtendedAssignedCurvesSupported { get; set; } = true;
 		public bool DarkModeSupported { get; set; }
 		public bool SRXL2ThroughModufaceSupported { get; set; }
 		public bool ServoMode14at22Supported { get; set; }

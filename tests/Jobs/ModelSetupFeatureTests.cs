@@ -166,5 +166,25 @@ namespace Tests.Jobs
             Assert.Contains("\"FM6\"", Shown(output, "FM4"));
             Assert.Contains("\"FM8\"", Shown(output, "FM16"));
         }
+
+        /// <summary>
+        /// On the IX20's dual rate and expo screen, the eighth curve assigned to a switch position
+        /// and its rate are in the model and show again after a restart. Catches the curves beyond
+        /// the fourth missing from the curve choice.
+        /// </summary>
+        [Fact]
+        public void EighthDualRateCurveAssignedStays()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission);
+            var open = new[] { "click DashboardModelSetupButton", "item GridView 1" };
+            device.Run(open.Concat(new[] { "clickin switchCurveControl/SelectedSwitchSpinner/AirWareSpinnerText", "item SpinnerOptions 3",
+                "clickin switchCurveControl/curveSpinner/AirWareSpinnerText", "item SpinnerOptions 7", "clickin switchCurveControl/SwitchValue0/ToggleButton",
+                "progress DualRateSetting/FirstSeekBar/slider 80", "wait 300", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"7\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"80\"", Shown(output, "DualRateSetting", "FirstValue"));
+        }
     }
 }
