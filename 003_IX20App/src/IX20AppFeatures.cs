@@ -26,7 +26,7 @@ namespace IX20App
 		public int NumPMixesDisplayed { get; set; } = 24;
 		public int NumCurvablePMixes { get; set; }
 		public bool XPlusSupported { get; set; }
-		public bool PMixCurvePerSwitchSupported { get; set; }
+		public bool PMixCurvePerSwitchSupported { get; set; } = true;
 		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; } = true;
 		public bool HorizontalTrimsSupported { get; set; } = true;

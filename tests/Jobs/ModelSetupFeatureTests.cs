@@ -186,5 +186,27 @@ namespace Tests.Jobs
             Assert.Contains("\"7\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
             Assert.Contains("\"80\"", Shown(output, "DualRateSetting", "FirstValue"));
         }
+
+        /// <summary>
+        /// An IX20 programmable mix with a switch whose first position takes the mix's third curve
+        /// at 50 % keeps that curve and rate after a restart. Catches the curve choice of each
+        /// switch position hidden, which left every position on the first curve.
+        /// </summary>
+        [Fact]
+        public void MixCurveChosenForASwitchPositionStays()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission);
+            var open = new[] { "click DashboardModelSetupButton", "item GridView 4", "item MixingListView 2" };
+            device.Run(open.Concat(new[] { "click btnNormal", "click MixSourceSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "click MixTargetSpinner/AirWareSpinnerText", "item SpinnerOptions 3", "clickin switchCurveControl/SelectedSwitchSpinner/AirWareSpinnerText",
+                "item SpinnerOptions 3", "clickin switchCurveControl/curveSpinner/AirWareSpinnerText", "item SpinnerOptions 2",
+                "clickin switchCurveControl/SwitchValue0/ToggleButton", "click rateSeekBar/FirstValue", "progress rateSeekBar/FirstSeekBar/slider 175",
+                "click rateSeekBar/OkButton", "wait 300", "back", "wait 1000", "back", "wait 1000", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"2\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"50%\"", Shown(output, "rateSeekBar", "FirstValue"));
+        }
     }
 }
