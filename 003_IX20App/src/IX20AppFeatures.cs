@@ -54,7 +54,7 @@ namespace IX20App
 		public bool ExtendedFlightModesSupported { get; set; } = true;
 		public bool ExtendedAssignedCurvesSupported { get; set; } = true;
 		public bool DarkModeSupported { get; set; }
-		public bool SRXL2ThroughModufaceSupported { get; set; }
+		public bool SRXL2ThroughModufaceSupported { get; set; } = true;
 		public bool ServoMode14at22Supported { get; set; }
 		public bool AileronSupportedOnFlapScreen { get; set; }
 		public bool MultiSpeedFlapsSupported { get; set; }

@@ -865,7 +865,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ServoMode14at22Supported
         {

@@ -208,5 +208,20 @@ namespace Tests.Jobs
             Assert.Contains("\"2\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
             Assert.Contains("\"50%\"", Shown(output, "rateSeekBar", "FirstValue"));
         }
+
+        /// <summary>
+        /// SRXL2 through the module interface, chosen as the IX20's serial port protocol, is in
+        /// the model and shows again after a restart. Catches SRXL2 missing from the protocols.
+        /// </summary>
+        [Fact]
+        public void Srxl2SerialProtocolChosenStays()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "Serial_Port_Setup");
+            device.Run(open.Concat(new[] { "click AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"AirWare_32858_104284\"", Shown(output, "serialPort", "AirWareSpinnerText"));
+        }
     }
 }
