@@ -55,7 +55,7 @@ namespace IX20App
 		public bool ExtendedAssignedCurvesSupported { get; set; } = true;
 		public bool DarkModeSupported { get; set; }
 		public bool SRXL2ThroughModufaceSupported { get; set; } = true;
-		public bool ServoMode14at22Supported { get; set; }
+		public bool ServoMode14at22Supported { get; set; } = true;
 		public bool AileronSupportedOnFlapScreen { get; set; }
 		public bool MultiSpeedFlapsSupported { get; set; }
 		public bool OriginMixSupported { get; set; }

@@ -223,5 +223,26 @@ namespace Tests.Jobs
             var output = device.Run(open.Append("screen").ToArray());
             Assert.Contains("\"AirWare_32858_104284\"", Shown(output, "serialPort", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// With 14 channels at 22 ms chosen as the IX20's frame rate (the model setup menu's first
+        /// entry) and 14 channels in the model profile, the channel input screen has the 13th
+        /// channel, whose input chosen stays after a restart. Catches the 14 channel frame rate
+        /// missing, which kept the model at 12 channels.
+        /// </summary>
+        [Fact]
+        public void ThirteenthChannelsInputStaysAt14ChannelsAt22Ms()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "AirWare_30309_75375");
+            device.Run("click DashboardRadioSetupButton", "item GridView 0", "click AirWareSpinnerText", "item SpinnerOptions 2", "back", "wait 700", "back",
+                "wait 1000", "click DashboardModelSelect", "item ModelSelectGridView 0", "clickin monitorChannelCount/AirWareSpinnerText", "item SpinnerOptions 7",
+                "back", "wait 700", "back", "wait 1000");
+            device.Run(open.Concat(new[] { "click leftInputLayout/6/AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            var input = Regex.Match(output.Substring(output.LastIndexOf("screen:")), "\"InputLabel_Aux13\"[^\"]*AirWareSpinnerText TextView (\".*\")");
+            Assert.Equal("\"AirWare_21222_27118\"", input.Groups[1].Value);
+        }
     }
 }
