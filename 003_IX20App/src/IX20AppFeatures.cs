@@ -57,7 +57,7 @@ namespace IX20App
 		public bool SRXL2ThroughModufaceSupported { get; set; } = true;
 		public bool ServoMode14at22Supported { get; set; } = true;
 		public bool AileronSupportedOnFlapScreen { get; set; }
-		public bool MultiSpeedFlapsSupported { get; set; }
+		public bool MultiSpeedFlapsSupported { get; set; } = true;
 		public bool OriginMixSupported { get; set; }
 		public bool AsyncLayoutSupported { get; set; }
 		public bool SmartDashboardCurvedGraphs { get; set; }

@@ -244,5 +244,26 @@ namespace Tests.Jobs
             var input = Regex.Match(output.Substring(output.LastIndexOf("screen:")), "\"InputLabel_Aux13\"[^\"]*AirWareSpinnerText TextView (\".*\")");
             Assert.Equal("\"AirWare_21222_27118\"", input.Groups[1].Value);
         }
+
+        /// <summary>
+        /// On the flap system of an IX20 plane with four ailerons, flap speeds made independent of
+        /// each other, with 1 s set for the switch's first position, stay after a restart. Catches
+        /// the speed link choice hidden, which kept one speed for every flap position.
+        /// </summary>
+        [Fact]
+        public void IndependentFlapSpeedStays()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission);
+            device.Run("click DashboardRadioSetupButton", "item GridView 2", "click WingLayout", "item GridView 9", "back", "wait 700", "back", "wait 1000");
+            var open = new[] { "click DashboardModelSetupButton", "item GridView 4" };
+            device.Run(open.Concat(new[] { "clickin SwitchSelectorControl/AirWareSpinnerText", "item SpinnerOptions 2",
+                "clickin SpeedLinkSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "click Speed/FirstValue", "progress Speed/FirstSeekBar/slider 10",
+                "wait 300", "click Speed/OkButton", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"IndependentLabel\"", Shown(output, "SpeedLinkSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"1.0s\"", Shown(output, "Speed", "FirstValue"));
+        }
     }
 }
