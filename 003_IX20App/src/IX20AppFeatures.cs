@@ -56,7 +56,7 @@ namespace IX20App
 		public bool DarkModeSupported { get; set; }
 		public bool SRXL2ThroughModufaceSupported { get; set; } = true;
 		public bool ServoMode14at22Supported { get; set; } = true;
-		public bool AileronSupportedOnFlapScreen { get; set; }
+		public bool AileronSupportedOnFlapScreen { get; set; } = true;
 		public bool MultiSpeedFlapsSupported { get; set; } = true;
 		public bool OriginMixSupported { get; set; }
 		public bool AsyncLayoutSupported { get; set; }
