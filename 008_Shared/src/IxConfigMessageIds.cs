@@ -158,8 +158,8 @@ namespace Shared
         WING_A1_4AIL_4FLAP,
         WING_A1_EXT_2AIL_4FLAP,
         WING_A1_EXT_4AIL_4FLAP,
-        WingType_4Servo,
-        WingType_6Servo,
+        WingType_4Servo = FourAil,
+        WingType_6Servo = SixAil,
 
         /// <summary>
         /// The same wing types under the names of the channel name tables, in the order above.

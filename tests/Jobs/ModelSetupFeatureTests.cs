@@ -265,5 +265,25 @@ namespace Tests.Jobs
             Assert.Contains("\"IndependentLabel\"", Shown(output, "SpeedLinkSpinner", "AirWareSpinnerText"));
             Assert.Contains("\"1.0s\"", Shown(output, "Speed", "FirstValue"));
         }
+
+        /// <summary>
+        /// On the flap system of an IX20 plane with four ailerons, the aileron (crow) travel set
+        /// for the first flap position stays after a restart. Catches the aileron column hidden on
+        /// the four and six aileron wings, whose "4 servo" and "6 servo" names stood for no wing
+        /// type.
+        /// </summary>
+        [Fact]
+        public void CrowAileronTravelOfAFlapPositionStays()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission);
+            device.Run("click DashboardRadioSetupButton", "item GridView 2", "click WingLayout", "item GridView 9", "back", "wait 700", "back", "wait 1000");
+            var open = new[] { "click DashboardModelSetupButton", "item GridView 4" };
+            device.Run(open.Concat(new[] { "click Pos0/ThirdValue", "progress Pos0/ThirdSeekBar/slider 30", "wait 300", "click Pos0/OkButton",
+                "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Equal("ThirdValue TextView \"30\"", Shown(output, "Pos0", "ThirdValue"));
+        }
     }
 }
