@@ -24,7 +24,7 @@ namespace Tests.Jobs
 
         /// <summary>A new device's first start, then RF on from the model setup menu's sleep mode screen.</summary>
         private static readonly string[] StartWithRfOn = TestDevice.GiveOverlayPermission
-            .Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton" }).ToArray();
+            .Concat(new[] { "click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton" }).ToArray();
 
         private static string Run(TestDevice device, params string[] commands) => device.Run(StartWithRfOn.Concat(commands).ToArray());
 
@@ -94,7 +94,7 @@ namespace Tests.Jobs
             var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = Volts } };
             device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 0", "check switchTelemetryWarningPopup" }).ToArray());
 
-            var output = device.Run("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "wait 1000", "item GridView 4", "item GridView 0",
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "wait 1000", "item GridView 4", "item GridView 0",
                 "item GridView 0", "text maxControl/nteEditText 10", "done maxControl/nteEditText", "click SaveButton", "back", "back", "wait 7000", "screen");
 
             Assert.Contains("speak: VOLTAGE 12", output);
@@ -141,7 +141,7 @@ namespace Tests.Jobs
         [Fact]
         public void SleepModeTurnsRfAndWithItTheTelemetryPagesOnAndOff()
         {
-            var output = Run(new TestDevice("IX20"), "back", "wait 2500", "screen", "click DashboardRadioSetupButton", "item GridView 15", "click RfOffButton", "back", "screen");
+            var output = Run(new TestDevice("IX20"), "back", "wait 2500", "screen", "click DashboardRadioSetupButton", "item GridView 17", "click RfOffButton", "back", "screen");
 
             var screens = output.Split("screen: ");
             Assert.Contains("DashboardTabLayout TabLayout [*Untranslated_26, AirWare_28414_65640, Telemetry, Untranslated_31, Untranslated_29]", screens[1]);

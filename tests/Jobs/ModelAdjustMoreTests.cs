@@ -171,7 +171,7 @@ namespace Tests.Jobs
         {
             // An AS3X receiver's gains packet (rate 40/50/60 %, heading 10/20/30 %, active 1/0/1 %), sent while RF is on.
             var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "1F0028323C0A141E0100010000000000" } };
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton",
                 "wait 2000", "back", "back", "wait 2000", "click DashboardModelSetupButton", "screen", "item GridView 7", "wait 1500", "screen" }).ToArray());
             var screens = output.Split("screen: ").Skip(1).ToArray();
 

@@ -12,7 +12,7 @@ namespace Tests.Jobs
     {
         private readonly TestDevice _device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "0100B004000000000000000000000000" } };
 
-        private static readonly string[] RfOn = { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton" };
+        private static readonly string[] RfOn = { "click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton" };
 
         /// <summary>
         /// A voltage warning repeated every 30 s, last spoken 62 s ago, speaks at the next reading
