@@ -62,7 +62,7 @@ namespace IX20App
 		public bool AsyncLayoutSupported { get; set; }
 		public bool SmartDashboardCurvedGraphs { get; set; }
 		public bool UseSAFForImportExport { get; set; }
-		public bool SmartRxBatterySupported { get; set; }
+		public bool SmartRxBatterySupported { get; set; } = true;
 		public bool HelpFeatureSupported { get; set; }
 		public bool CustomCategoriesSupported { get; set; }
 		public bool ColorQoSSupported { get; set; }

@@ -913,7 +913,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool HelpFeatureSupported
         {

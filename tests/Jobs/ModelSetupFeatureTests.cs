@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Tests.Apps;
 using Xunit;
 
@@ -284,6 +286,22 @@ namespace Tests.Jobs
 
             var output = device.Run(open.Append("screen").ToArray());
             Assert.Equal("ThirdValue TextView \"30\"", Shown(output, "Pos0", "ThirdValue"));
+        }
+
+        /// <summary>
+        /// A smart receiver battery put in the first sensor slot of the IX20's telemetry screen is
+        /// in the model file with its receiver battery warnings. Catches the smart receiver battery
+        /// missing from the sensor types.
+        /// </summary>
+        [Fact]
+        public void SmartReceiverBatteryPutInASlotIsInTheModelFile()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(Open(device, "Telemetry").Concat(new[] { "item GridView 0", "item GridView 12", "click SaveButton", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var sensor = JObject.Parse(File.ReadAllText(Directory.GetFiles(device.Files("ISPM"), "*.json").Single()))["telemetryConfiguration"]["SensorConfigurations"][0];
+            Assert.Equal(43, (int)sensor["SensorType"]);
+            Assert.Equal("Receiver Battery OVERCHARGED", (string)sensor["Configuration"]["VoltageMax"]["Macro"]);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Tests.Jobs
         public void UserDefinedSensorsThirtyTwoBitWarningShowsItsInterval()
         {
             var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] {
-                "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 20", "click SaveButton", "wait 500",
+                "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 21", "click SaveButton", "wait 500",
                 "back", "wait 500", "item GridView 6", "item GridView 6",
                 "click listTelemetryWarnings/10/telemetryWarningAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 5",
                 "back", "back", "wait 700", "item GridView 4", "item GridView 0", "screen" }).ToArray());
