@@ -17,17 +17,23 @@
 #define GROUP_CP_UTILITY            0xD5
 #define GROUP_2CPU_GENERAL          0x99
 #define GROUP_FORWARD_PROGRAMMING   0xB4
+#define GROUP_DEBUG_MEMORY_ACCESS   0xD3
 
 /* IXInterface.Constants.SubGroupId (005); CpPullSubGroupId (005) and CPGROUPSFG (004) take the
  * same values for the model image fields */
 #define SUB_IDENT_FW_MAJOR          0x04    /* then minor 0x05, build 0x06 */
 #define SUB_STAT_BIND_STATUS        0x01
 #define SUB_STAT_BIND_TYPE          0x02
+#define SUB_STAT_GLUE_DATA          0x04    /* CurModelContainer.GetGlueData (006) */
+#define SUB_STAT_OUTPUT_VALUE       0x07    /* IdDefinitions.DeviceAttributes (008): at the device's number */
+#define SUB_STAT_POSITION           0x08
 #define SUB_STAT_RUNTIME_MONITOR    0x0B
 #define SUB_STAT_RF_MODE            0x12
 #define SUB_STAT_PROCESSING_STATE   0x13
 #define SUB_STAT_OPS_STATE          0x14    /* ModelLib.Common.OpsState (006) */
 #define SUB_STAT_PREFLIGHT_DONE     0x15    /* CurModel.SetPreflightDone (006) */
+#define SUB_STAT_POSITION_EXT       0x1A    /* the position of a device from number 256 up */
+#define SUB_STAT_CUR_SWITCHES       0x10    /* IdDefinitions.ProgramAttributes.CurSwitches (008) */
 #define SUB_CPROC_DUMP              0x02    /* BLOCKINFO/BLOCKSTORE: chunk n at SubGroupIndex n */
 #define SUB_CPROC_APPLY_DUMP        0x03    /* PUSH_COMPLETE, BLOCKSTOREFINISH */
 #define SUB_CPROC_GET_DUMP_CRC      0x04    /* CALCULATE_CRC, BLOCKCRCSTORE */
@@ -36,10 +42,17 @@
 #define SUB_CPROC_GET_DEF_PULL_CRC  0x07    /* CRCCHECK */
 #define SUB_CM2CPU_GEN_CP_CRC       0x05    /* BLOCKCRC: the model CRC */
 #define SUB_FWDPGM_SIMPLE_MESSAGE   0x02
+#define SUB_FACTORY_TEST_DONE       0x02    /* CpSubField.LrPeriod (005): 1 once the factory test's Continue is pressed */
 
 /* AirWare.ChannelProcessor.Protocol.Events.EventId (008) */
+#define EVENT_TRIM_CLICK            1
+#define EVENT_BUTTON_CLICK          4
 #define EVENT_AIR_RUNTIME_DATA      6
+#define EVENT_POWER_DOUBLE_CLICK    8
 #define EVENT_AIR_G3_RUNTIME_DATA   9
+#define EVENT_BUTTON_CLICK_EX       10
+#define EVENT_TOUCH                 11
+#define EVENT_POWER_BUTTON          13
 
 /* IXInterface.Constants.PacketId (005) */
 #define PACKET_QOS                  0x7F
@@ -47,6 +60,8 @@
 /* IXInterface.Constants.OpsState (005): the operating state after the start-up warnings and the
  * preflight checklist (PacketTypes warn2point4 and chklst, 008) */
 #define OPS_FRONT_END               1
+#define OPS_WARNINGS                3
+#define OPS_CHECKLIST               5
 
 /* AirWare.ChannelProcessor.Protocol.FWMode (008) */
 #define FW_MODE_APPLICATION         0
@@ -60,10 +75,31 @@
 #define BIND_STATE_BOUND            2
 #define BIND_TYPE_DSM3_2048_11      0xB2
 
-/* AirWare.ChannelProcessor.FwdPgm: FwdPgmTx.Cmd and FwdPgmRx.Cmd (008) */
-#define FWD_TX_TERM                 13
+/* AirWare.ChannelProcessor.FwdPgm: FwdPgmTx.Cmd, FwdPgmRx.Cmd and FwdPgmRx.Mode (008); a reply
+ * packet's id is PacketId.Fprx (005). The receiver (rx.c) answers a message with up to RX_REPLIES
+ * packets, one after another in answers, and returns how many. */
+#define FWD_TX_NOCMD                0
+#define FWD_TX_TERM                 3
+#define FWD_TX_REQSES               17
+#define FWD_TX_ACKSES               18
+#define FWD_TX_PRCVD                19
+#define FWD_TX_LRCVD                20
+#define FWD_TX_VRCVD                21
+#define FWD_TX_NAV                  22
+#define FWD_TX_FV                   24
 #define FWD_RX_HEART                0
+#define FWD_RX_INITACK              1
+#define FWD_RX_NEWPAGE              2
+#define FWD_RX_FIELDINFO            3
+#define FWD_RX_FIELDVALUE           4
+#define FWD_RX_CAPABILITIES         6
 #define FWD_RX_TERM                 7
+#define FWD_MODE_UNITS              0x00
+#define FWD_MODE_LIST               0x10
+#define FWD_MODE_JUMP               0x14
+#define PACKET_FPRX                 0x09
+#define RX_REPLIES                  2
+int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 
 /* Model image: IX12_CHANPROC (002, CpUtilities.GetCpSize) and IX20_CHANPROC (004,
  * IX20Utilities.GetCpSize); a legacy model file carries the IX12 image
@@ -94,9 +130,53 @@
 #ifdef SG3V2
 #define RUNTIME_EVENT               EVENT_AIR_RUNTIME_DATA
 #define CHANNEL_CENTRE              2048
+#define OUTPUT_FULL                 2047
 #else
 #define RUNTIME_EVENT               EVENT_AIR_G3_RUNTIME_DATA
 #define CHANNEL_CENTRE              1024
+#define OUTPUT_FULL                 1023
+#endif
+
+/* The transmitter's controls as the host runner moves them (stubs/AndroidHost): moveControl(control,
+ * the device's number in DevIdMap of 002 or 004, value) */
+#define CONTROL_STICK               0       /* a stick, knob or slider to value % (-100..100) */
+#define CONTROL_SWITCH              1       /* a switch to position value */
+#define CONTROL_TRIM                2       /* a trim to value clicks from its centre */
+#define CONTROL_BUTTON              3       /* a button (or a switch's touch sensor) pressed (1) or released (0) */
+#define CONTROL_POWER               4       /* the power button: 0 click, 1 hold, 2 double click */
+
+/* The devices' numbers (DevIdMap, 002 and 004) of the first analog input (ID_ANALOG_BASE), switch
+ * (ID_SWITCH_BASE) and trim (IX12: ID_TRIM_BASE, IX20: TRIM1, the DEV_OUT1 the IX20 reads trims
+ * from); the analogs follow the order of ID_THROTTLE_STICK.. (throttle, aileron, elevator, rudder,
+ * left and right knob, sliders) */
+#ifdef SG3V2
+#define DEVICE_FIRST_ANALOG         96
+#define DEVICE_FIRST_SWITCH         120
+#define DEVICE_FIRST_TRIM           64
+#define DEVICE_FIRST_TOUCH          388     /* ID_TOUCH_SWITCH_BASE: the switches' touch sensors, in their order */
+#else
+#define DEVICE_FIRST_ANALOG         64
+#define DEVICE_FIRST_SWITCH         82
+#define DEVICE_FIRST_TRIM           108
+#endif
+
+/* The raw value of an analog input in the glue data: 7 words (right knob, left stick vertical and
+ * horizontal, right stick vertical and horizontal, left and right slider: CalibrateFragment, 001),
+ * centre 8000, 60 a percent */
+#define GLUE_WORDS                  7
+#define GLUE_CENTRE                 8000
+#define GLUE_PER_PERCENT            60
+
+/* The model's switch warnings (IX12Warnings, 002: 32 of condition (u8), spare, position mask (u16);
+ * IX20Warnings, 004: the condition a u16) */
+#define GROUP_SWITCH_WARNING        0x9C
+#define SWITCH_WARNINGS             32
+#ifdef SG3V2
+#define SUB_SWITCH_WARNINGS         0x84
+#define SWITCH_WARNING_SIZE         5
+#else
+#define SUB_SWITCH_WARNINGS         0x82
+#define SWITCH_WARNING_SIZE         4
 #endif
 
 /* TxSystemConfigRecord (008): the system configuration record (171/0x80) and the fields of it

@@ -77,6 +77,24 @@ namespace AndroidStandIn
             return Top;
         }
 
+        /// <summary>
+        /// Starts an activity that the app's manifest declares, by its class name, with string extras
+        /// ("KEY=VALUE"), as the activity manager does for a start from outside the app.
+        /// </summary>
+        public static Activity Start(string className, params string[] extras)
+        {
+            bool declared = Manifest()?.Descendants("activity").Any(e => (string)e.Attribute(AndroidName("name")) == className) == true;
+            var type = declared ? FindType(className) : null;
+            if (type == null) { Record("host: " + className + " is no activity of the app"); return null; }
+            var intent = new Intent(App, type).AddFlags(ActivityFlags.NewTask);
+            foreach (var extra in extras)
+            {
+                int eq = extra.IndexOf('=');
+                if (eq > 0) intent.PutExtra(extra[..eq], extra[(eq + 1)..]);
+            }
+            return StartActivity(type, intent);
+        }
+
         /// <summary>Runs every post that is due now, including those they post, until none is left.</summary>
         public static void RunUntilIdle() => Looper.MainLooper.RunUntilIdle();
         /// <summary>Moves the virtual clock on by ms, running the posts that fall due in order.</summary>
@@ -84,8 +102,26 @@ namespace AndroidStandIn
         /// <summary>Waits ms of real time, running posts as they come (from timers and other threads).</summary>
         public static void Wait(int ms) => Looper.MainLooper.Wait(ms);
 
-        /// <summary>The root of what the user sees: the top dialog shown, else the top activity's window.</summary>
-        public static View Screen => ShownDialogs.LastOrDefault()?.Window.DecorView ?? Top?.Window.DecorView;
+        /// <summary>
+        /// The root of what the user sees, the top window: the last dialog shown over the top activity
+        /// (or over all, when no activity holds it), else the top activity's window. A dialog of an
+        /// activity below the top one lies under the top activity.
+        /// </summary>
+        public static View Screen => TopDialog?.Window.DecorView ?? Top?.Window.DecorView;
+
+        static Dialog TopDialog => ShownDialogs.LastOrDefault(d => { var a = ActivityOf(d.OwnerActivity ?? d.Context); return a == null || a == Top; });
+
+        static Activity ActivityOf(Context c)
+        {
+            while (c is not Activity && c is ContextWrapper w) c = w.BaseContext;
+            return c as Activity;
+        }
+
+        /// <summary>
+        /// Runs the user's input on the looper, as Android delivers input events, so an exception in a
+        /// handler reaches the app's unhandled-exception handler; then runs what it posted.
+        /// </summary>
+        public static void Input(Action input) { Looper.MainLooper.Post(input); RunUntilIdle(); }
 
         /// <summary>
         /// The view with this id name on the screen (a shown one first). A path finds a view inside
@@ -105,8 +141,8 @@ namespace AndroidStandIn
         }
 
         /// <summary>Clicks a view the user can reach: shown and enabled. False if there is none or nothing handled it.</summary>
-        public static bool Click(string idName) { var v = Reachable(idName); bool r = v?.PerformClick() ?? false; RunUntilIdle(); return r; }
-        public static bool LongClick(string idName) { var v = Reachable(idName); bool r = v?.PerformLongClick() ?? false; RunUntilIdle(); return r; }
+        public static bool Click(string idName) { var v = Reachable(idName); bool r = false; Input(() => r = v?.PerformClick() ?? false); return r; }
+        public static bool LongClick(string idName) { var v = Reachable(idName); bool r = false; Input(() => r = v?.PerformLongClick() ?? false); return r; }
 
         static View Reachable(string idName)
         {
@@ -117,26 +153,29 @@ namespace AndroidStandIn
         }
 
         /// <summary>Types a text into an edit field (replacing it), as the user would.</summary>
-        public static void Text(string idName, string value) { if (Find(idName) is TextView t) t.Text = value; RunUntilIdle(); }
+        public static void Text(string idName, string value) => Input(() => { if (Find(idName) is TextView t) t.Text = value; });
         /// <summary>Sets a check box / switch / radio button by clicking it when it differs.</summary>
-        public static void Check(string idName, bool value) { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); RunUntilIdle(); }
+        public static void Check(string idName, bool value) => Input(() => { if (Find(idName) is CompoundButton b && b.Checked != value) b.PerformClick(); });
         /// <summary>Drags a seek bar to progress (FromUser), with start and stop tracking.</summary>
-        public static void Progress(string idName, int progress) { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; RunUntilIdle(); }
-        /// <summary>Clicks the item at position of a list or grid.</summary>
-        public static void Item(string idName, int position)
-        {
-            if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position);
-            RunUntilIdle();
-        }
+        public static void Progress(string idName, int progress) => Input(() => { if (Find(idName) is SeekBar s) s.Drag(progress); else if (Find(idName) is ProgressBar p) p.Progress = progress; });
+        /// <summary>Clicks the item at position of a list, grid or recycler view.</summary>
+        public static void Item(string idName, int position) =>
+            Input(() => { if (Find(idName) is AdapterView a) a.PerformItemClick(a.GetChildAt(position), position, a.AdapterCore?.GetItemId(position) ?? position);
+                else if (Find(idName) is AndroidX.RecyclerView.Widget.RecyclerView r) r.GetChildAt(position)?.PerformClick(); });
         /// <summary>Selects the tab at index of a TabLayout.</summary>
-        public static void Tab(string idName, int index) { (Find(idName) as Google.Android.Material.Tabs.TabLayout)?.GetTabAt(index)?.Select(); RunUntilIdle(); }
+        public static void Tab(string idName, int index) => Input(() => (Find(idName) as Google.Android.Material.Tabs.TabLayout)?.GetTabAt(index)?.Select());
         /// <summary>Picks the item with this id in the popup menu shown last.</summary>
-        public static void Menu(string itemIdName) { Popups.LastOrDefault()?.Pick(Android.Content.Res.ResourceTable.IdOf("id", itemIdName)); RunUntilIdle(); }
+        public static void Menu(string itemIdName) => Input(() => Popups.LastOrDefault()?.Pick(Android.Content.Res.ResourceTable.IdOf("id", itemIdName)));
         /// <summary>Sends a broadcast as the system would (e.g. BOOT_COMPLETED, or a sticky BATTERY_CHANGED).</summary>
         public static void Broadcast(Intent intent, bool sticky = false) { BroadcastRegistry.Global.Send(Application.Context, intent, sticky); RunUntilIdle(); }
 
-        /// <summary>Permissions the user has granted; when DenyPermissions is set the user denies the next requests.</summary>
-        internal static readonly HashSet<string> Granted = new HashSet<string>();
+        /// <summary>
+        /// Permissions the user has granted, kept in the device's system folder across app starts as
+        /// Android keeps them; when DenyPermissions is set the user denies the next requests.
+        /// </summary>
+        static ISharedPreferences Grants => SharedPreferences.Open(Dir("system"), "permissions");
+        internal static void Grant(string permission) => Grants.Edit().PutBoolean(permission, true).Commit();
+        internal static bool IsGranted(string permission) => Grants.GetBoolean(permission, false);
         public static bool DenyPermissions { get; set; }
 
         static readonly Queue<string> _picks = new Queue<string>();
@@ -144,13 +183,12 @@ namespace AndroidStandIn
         public static void Pick(params string[] paths) { lock (_picks) foreach (var p in paths) _picks.Enqueue(p); }
         internal static List<string> TakePicks(int max) { lock (_picks) { var l = new List<string>(); while (_picks.Count > 0 && l.Count < max) l.Add(_picks.Dequeue()); return l; } }
 
-        /// <summary>Back key: cancels the top dialog, else calls OnBackPressed of the top activity.</summary>
-        public static void Back()
+        /// <summary>Back key: cancels the dialog of the top window, else calls OnBackPressed of the top activity.</summary>
+        public static void Back() => Input(() =>
         {
-            var d = ShownDialogs.LastOrDefault();
+            var d = TopDialog;
             if (d != null) d.OnBackPressed(); else Top?.OnBackPressed();
-            RunUntilIdle();
-        }
+        });
 
         /// <summary>The view tree, one line a view: id name, type, text, checked, visibility.</summary>
         public static string Dump(View root = null)
@@ -172,7 +210,6 @@ namespace AndroidStandIn
             Stack.Clear(); Services.Clear(); ShownDialogs.Clear(); Popups.Clear(); BroadcastRegistry.Clear();
             lock (_log) _log.Clear();
             lock (_picks) _picks.Clear();
-            lock (Granted) Granted.Clear();
             DenyPermissions = false;
             App = null; AppAssembly = null;
             Looper.MainLooper.Clear();
