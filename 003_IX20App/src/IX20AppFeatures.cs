@@ -25,7 +25,7 @@ namespace IX20App
 		public int NumSequencersDisplayed { get; set; } = 8;
 		public int NumPMixesDisplayed { get; set; } = 24;
 		public int NumCurvablePMixes { get; set; }
-		public bool XPlusSupported { get; set; }
+		public bool XPlusSupported { get; set; } = true;
 		public bool PMixCurvePerSwitchSupported { get; set; } = true;
 		public bool OtfSupported { get; set; } = true;
 		public bool MultiEngineSupported { get; set; } = true;

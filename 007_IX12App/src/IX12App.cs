@@ -721,7 +721,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool PMixCurvePerSwitchSupported
         {

@@ -303,5 +303,27 @@ namespace Tests.Jobs
             Assert.Equal(43, (int)sensor["SensorType"]);
             Assert.Equal("Receiver Battery OVERCHARGED", (string)sensor["Configuration"]["VoltageMax"]["Macro"]);
         }
+
+        /// <summary>
+        /// A plane imported from an NSPM file with X-Plus access on, once selected, has the X-Plus
+        /// channel tab on the channel input screen, and the input chosen for the first X-Plus
+        /// channel stays after a restart. Catches the X-Plus tab hidden.
+        /// </summary>
+        [Fact]
+        public void XPlusChannelsInputStays()
+        {
+            var device = new TestDevice("IX20");
+            var open = Open(device, "AirWare_30309_75375").Append("click XplusInputConfigText");
+            var plane = JObject.Parse(File.ReadAllText(Directory.GetFiles(device.Files("ISPM"), "*.json").Single()));
+            var download = Directory.CreateDirectory(Path.Combine(device.Folder, "sdcard", "Download")).FullName;
+            File.WriteAllText(Path.Combine(download, "XPlane.NSPM"), new JObject { ["Version"] = 1, ["Type"] = plane["Type"], ["Name"] = "X Plane",
+                ["RawCache"] = plane["RawCache"], ["EnableXPlusAccess"] = 1 }.ToString());
+            device.Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel", "item filePickerList 3", "item filePickerList 2",
+                "click filePickerOk", "wait 1500", "item ModelSelectGridView 1", "click ModelProfileSelectModelButton", "wait 2500", "back", "back", "wait 1000");
+            device.Run(open.Concat(new[] { "click leftXPlusLayout/0/AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 700", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run(open.Append("screen").ToArray());
+            Assert.Contains("\"AirWare_21222_27118\"", Shown(output, "leftXPlusLayout", "AirWareSpinnerText"));
+        }
     }
 }
