@@ -68,7 +68,7 @@ namespace IX20App
 		public bool ColorQoSSupported { get; set; }
 		public bool ShowWifiOnQuickSleep { get; set; }
 		public bool ToggleFullScreenSupported { get; set; } = true;
-		public bool BluetoothTelemetrySupported { get; set; }
+		public bool BluetoothTelemetrySupported { get; set; } = true;
 		public bool ComboSwitchesSupported { get; set; } = true;
 		public bool BatteryAlarmUsesTimers { get; set; }
 		public bool LogicalSwitchesSupported { get; set; } = true;

@@ -948,7 +948,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ComboSwitchesSupported
         {
