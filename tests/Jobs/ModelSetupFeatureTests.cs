@@ -325,5 +325,22 @@ namespace Tests.Jobs
             var output = device.Run(open.Append("screen").ToArray());
             Assert.Contains("\"AirWare_21222_27118\"", Shown(output, "leftXPlusLayout", "AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// Bluetooth telemetry turned on in the IX20's system settings: at the next start the
+        /// dashboard asks to turn Bluetooth on and, allowed, starts relaying telemetry. Catches the
+        /// setting hidden, or the request to turn Bluetooth on left unanswered.
+        /// </summary>
+        [Fact]
+        public void BluetoothTelemetryStartsAtTheNextStart()
+        {
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 0", "check switchBluetoothTelem",
+                "back", "wait 1000", "back", "wait 1000" }).ToArray());
+
+            var output = device.Run("wait 1000");
+            Assert.Contains("activity: external android.bluetooth.adapter.action.REQUEST_ENABLE", output);
+            Assert.Contains("toast: Notice_BluetoothTelemetryEnabled", output);
+        }
     }
 }

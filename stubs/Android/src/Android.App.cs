@@ -179,18 +179,21 @@ namespace Android.App
                 // Another app's screen (viewer, share, settings, file picker): recorded, nothing opens.
                 // A screen started for a result answers with the host's pick (as a file URI), else cancelled.
                 Host.Record("activity: external " + intent.Action + (intent.Data != null ? " " + intent.Data : ""));
-                // The system pages for overlay and write-settings access and the device-admin page: the user allows
-                // unless the host denies. The device-admin page answers Ok when the admin is made active.
+                // The system pages for overlay and write-settings access, the device-admin page and the request to turn
+                // Bluetooth on: the user allows unless the host denies. The device-admin page answers Ok when the admin
+                // is made active, the Bluetooth request when Bluetooth is turned on.
                 bool admin = intent.Action == Android.App.Admin.DevicePolicyManager.ActionAddDeviceAdmin;
+                bool bluetooth = intent.Action == Android.Bluetooth.BluetoothAdapter.ActionRequestEnable;
                 var special = intent.Action == "android.settings.action.MANAGE_OVERLAY_PERMISSION" ? Android.Provider.Settings.OverlayPermission
                     : intent.Action == Android.Provider.Settings.ActionManageWriteSettings ? Android.Provider.Settings.WriteSettingsPermission
-                    : admin && Android.App.Admin.DevicePolicyManager.Declared(intent) ? intent.Action : null;
+                    : admin && Android.App.Admin.DevicePolicyManager.Declared(intent) || bluetooth ? intent.Action : null;
                 bool allowed = special != null && !Host.DenyPermissions;
                 if (allowed) Host.Grant(special);
+                if (allowed && bluetooth) Android.Bluetooth.BluetoothAdapter.DefaultAdapter.Enable();
                 if (caller != null && requestCode >= 0)
                     Looper.MainLooper.Post(() =>
                     {
-                        if (admin) { caller.PerformActivityResult(requestCode, allowed ? Result.Ok : Result.Canceled, null); return; }
+                        if (admin || bluetooth) { caller.PerformActivityResult(requestCode, allowed ? Result.Ok : Result.Canceled, null); return; }
                         var pick = Host.TakePicks(1);
                         var data = pick.Count == 0 ? null : new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(pick[0])));
                         caller.PerformActivityResult(requestCode, data == null ? Result.Canceled : Result.Ok, data);
