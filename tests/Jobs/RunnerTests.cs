@@ -106,7 +106,7 @@ namespace Tests.Jobs
         [Fact]
         public void TheModelListOverTheDashboardsDialogTakesTheTaps()
         {
-            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "back",
+            var output = _device.Run(FirstStart("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "back",
                 "click DashboardModelSelect", "longclick DialogButtonRight", "item ModelSelectGridView 0"));
 
             Assert.Contains("activity: start AirWare.UI.Views.ModelProfileActivity", output);

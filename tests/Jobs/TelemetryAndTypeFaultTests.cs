@@ -20,7 +20,7 @@ namespace Tests.Jobs
         [Fact]
         public void ASuccessfulBindIsNotFirstReportedAsFailed()
         {
-            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 14",
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 16",
                 "longclick DialogButtonRight", "wait 6000" }).ToArray());
 
             Assert.Contains("speak: BIND COMPLETE", output);
@@ -54,7 +54,7 @@ namespace Tests.Jobs
         {
             var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "1200070A000000000000000000000000,11004800000000000000000000000000" } };
 
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton",
                 "wait 1000", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton", "click HeaderBarBackButton", "wait 1500",
                 "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
 

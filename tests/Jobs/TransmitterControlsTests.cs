@@ -102,7 +102,7 @@ namespace Tests.Jobs
         public void AStartWarningClearsWhenItsSwitchIsMoved()
         {
             var device = new TestDevice("IX20") { Hardware = { ["SG3_OPS_STATE"] = "3" } };
-            device.Run(TestDevice.GiveOverlayPermission.Concat(Setup(12)).Concat(new[] { "click SwitchButton", "click imgAddSwitchWarning",
+            device.Run(TestDevice.GiveOverlayPermission.Concat(Setup(14)).Concat(new[] { "click SwitchButton", "click imgAddSwitchWarning",
                 "clickin switchSelectorSwitchWarning/AirWareSpinnerText", "item SpinnerOptions 3", "click switchSelectorSwitchWarning/SwitchValue0/ToggleButton",
                 "back", "back", "back", "back" }).ToArray());
 
