@@ -98,7 +98,8 @@ namespace AirWare.UI.Views
 
         /// <summary>
         /// The selected model (the first one when the saved slot holds none; CreateModel makes one
-        /// when there is none at all) is pushed to the CP the way the model screens load it.
+        /// when there is none at all) is pushed to the CP the way the model screens load it, with
+        /// its video transmitter settings as a model switch sends them.
         /// </summary>
         private void OpenDashboard()
         {
@@ -116,6 +117,11 @@ namespace AirWare.UI.Views
 
                 ModelUtils.CopyModelToCache(Globals.GetGenericModel(), model);
                 loaded = Globals.GetGenericModel().LoadModel();
+                // A model whose video transmitter was never set up (0, unset) leaves the CP's.
+                if (loaded && model.VtxModel?.SelectedBand > 0)
+                {
+                    VtxUtils.SetVtxParameters(model.VtxModel);
+                }
             }
             catch (ModelUseCaseBase.ModelCorruptedException)
             {
