@@ -105,7 +105,7 @@ namespace Tests.Jobs
         [Fact]
         public void TheDashboardsRfOffDialogClosesWhenRfIsTurnedOff()
         {
-            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton", "back", "wait 1000",
+            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "back", "wait 1000",
                 "click DashboardModelSelect", "longclick DialogButtonRight", "wait 500", "back", "wait 500", "screen");
 
             var screen = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
