@@ -25,11 +25,11 @@ namespace IX20App
 		public int NumSequencersDisplayed { get; set; } = 8;
 		public int NumPMixesDisplayed { get; set; } = 24;
 		public int NumCurvablePMixes { get; set; }
-		public bool XPlusSupported { get; set; }
-		public bool PMixCurvePerSwitchSupported { get; set; }
+		public bool XPlusSupported { get; set; } = true;
+		public bool PMixCurvePerSwitchSupported { get; set; } = true;
 		public bool OtfSupported { get; set; } = true;
-		public bool MultiEngineSupported { get; set; }
-		public bool HorizontalTrimsSupported { get; set; }
+		public bool MultiEngineSupported { get; set; } = true;
+		public bool HorizontalTrimsSupported { get; set; } = true;
 		public bool MyListSupported { get; set; } = true;
 		public bool MenuAutoPopulateSupported { get; set; }
 
@@ -43,7 +43,7 @@ namespace IX20App
 		public bool CameraSupported { get; set; }
 		public string Generator { get; set; }
 		public bool TelemetryGaugesSupported { get; set; }
-		public bool HasTouchEvents { get; set; }
+		public bool HasTouchEvents { get; set; } = true;
 		public bool TelemetryServiceSupported { get; set; }
 		public bool ConfigurablePowerButtonSupported { get; set; } = true;
 		public bool AdvancedModelRecoverySupported { get; set; } = true;
@@ -51,27 +51,27 @@ namespace IX20App
 		public bool GaugeLayoutSecondRowSupported { get; set; }
 		public bool SmartGaugeSupported { get; set; }
 		public bool SmartDashboardSupported { get; set; }
-		public bool ExtendedFlightModesSupported { get; set; }
-		public bool ExtendedAssignedCurvesSupported { get; set; }
+		public bool ExtendedFlightModesSupported { get; set; } = true;
+		public bool ExtendedAssignedCurvesSupported { get; set; } = true;
 		public bool DarkModeSupported { get; set; } = true;
-		public bool SRXL2ThroughModufaceSupported { get; set; }
-		public bool ServoMode14at22Supported { get; set; }
-		public bool AileronSupportedOnFlapScreen { get; set; }
-		public bool MultiSpeedFlapsSupported { get; set; }
+		public bool SRXL2ThroughModufaceSupported { get; set; } = true;
+		public bool ServoMode14at22Supported { get; set; } = true;
+		public bool AileronSupportedOnFlapScreen { get; set; } = true;
+		public bool MultiSpeedFlapsSupported { get; set; } = true;
 		public bool OriginMixSupported { get; set; }
 		public bool AsyncLayoutSupported { get; set; }
 		public bool SmartDashboardCurvedGraphs { get; set; }
 		public bool UseSAFForImportExport { get; set; }
-		public bool SmartRxBatterySupported { get; set; }
+		public bool SmartRxBatterySupported { get; set; } = true;
 		public bool HelpFeatureSupported { get; set; }
 		public bool CustomCategoriesSupported { get; set; } = true;
 		public bool ColorQoSSupported { get; set; }
 		public bool ShowWifiOnQuickSleep { get; set; }
 		public bool ToggleFullScreenSupported { get; set; } = true;
-		public bool BluetoothTelemetrySupported { get; set; }
-		public bool ComboSwitchesSupported { get; set; }
+		public bool BluetoothTelemetrySupported { get; set; } = true;
+		public bool ComboSwitchesSupported { get; set; } = true;
 		public bool BatteryAlarmUsesTimers { get; set; }
-		public bool LogicalSwitchesSupported { get; set; }
+		public bool LogicalSwitchesSupported { get; set; } = true;
 		public bool PreferUIBatteryPercentage { get; set; }
 
 

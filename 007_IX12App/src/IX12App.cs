@@ -722,7 +722,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool PMixCurvePerSwitchSupported
         {
@@ -740,7 +740,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool HorizontalTrimsSupported
         {
@@ -866,7 +866,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ServoMode14at22Supported
         {
@@ -914,7 +914,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool HelpFeatureSupported
         {
@@ -949,7 +949,7 @@ namespace IX12App
         {
             get;
             set;
-        }
+        } = true;
 
         public bool ComboSwitchesSupported
         {
