@@ -50,6 +50,18 @@ namespace Tests.Apps
         /// </summary>
         public string Run(params string[] commands)
         {
+            var (exit, output) = RunToTheEnd(commands);
+            Assert.Equal(0, exit);
+            Assert.DoesNotContain("Exception", output);
+            return output;
+        }
+
+        /// <summary>
+        /// Runs the app as Run does, for a run that ends the app or logs an exception it caught:
+        /// fails only if the app hangs, and returns its exit code and what it printed.
+        /// </summary>
+        public (int Exit, string Output) RunToTheEnd(params string[] commands)
+        {
             var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", App, Folder, StartedBy }.Where(a => a != null))
             {
                 WorkingDirectory = AppContext.BaseDirectory,
@@ -65,9 +77,22 @@ namespace Tests.Apps
             if (!ended)
                 process.Kill(true);
             Assert.True(ended, "the app hung: " + string.Join(", ", commands));
-            Assert.Equal(0, process.ExitCode);
-            Assert.DoesNotContain("Exception", output.Result);
-            return output.Result;
+            return (process.ExitCode, output.Result);
         }
+
+        /// <summary>The line of the last screen shown for the view at this path of id names (each inside the one before).</summary>
+        public static string Shown(string output, params string[] path)
+        {
+            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
+            int i = 0, depth = -1;
+            foreach (var name in path)
+            {
+                while (!(lines[i].TrimStart().StartsWith(name + " ") && Indent(lines[i]) > depth)) i++;
+                depth = Indent(lines[i]);
+            }
+            return lines[i].Trim();
+        }
+
+        private static int Indent(string line) => line.Length - line.TrimStart().Length;
     }
 }

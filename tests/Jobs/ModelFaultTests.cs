@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -24,25 +23,6 @@ namespace Tests.Jobs
         {
             var screen = output.Substring(output.LastIndexOf("screen: ", StringComparison.Ordinal));
             return screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !l.StartsWith(view + " ")).First(l => l.Contains(text));
-        }
-
-        /// <summary>
-        /// Runs the app as TestDevice.Run does, for a job whose own log names the exception it
-        /// caught (TestDevice.Run fails on that).
-        /// </summary>
-        private static string RunLoggingAnError(TestDevice device, params string[] commands)
-        {
-            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", device.App, device.Folder })
-            {
-                WorkingDirectory = AppContext.BaseDirectory,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            };
-            using var process = Process.Start(start);
-            process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
-            var output = process.StandardOutput.ReadToEndAsync();
-            Assert.True(process.WaitForExit(TestDevice.Timeout));
-            return output.Result;
         }
 
         /// <summary>
@@ -91,7 +71,7 @@ namespace Tests.Jobs
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "not a model");
 
-            var output = RunLoggingAnError(device, "click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel",
+            var (_, output) = device.RunToTheEnd("click DashboardModelSelect", "click HeaderBarMoreButton", "menu ImportModel",
                 "item filePickerList 1", "item filePickerList 1", "click filePickerOk", "wait 1500");
 
             var toast = output.Split('\n').Select(l => l.TrimEnd('\r')).SkipWhile(l => !l.StartsWith("toast: File Parsing Error... ")).Take(2).ToArray();

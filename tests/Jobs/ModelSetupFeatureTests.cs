@@ -28,19 +28,6 @@ namespace Tests.Jobs
             return new[] { "click DashboardRadioSetupButton", "item GridView " + titles.IndexOf(title) };
         }
 
-        /// <summary>The text of the view at this path of id names (each inside the one before) on the last screen shown.</summary>
-        private static string Shown(string output, params string[] path)
-        {
-            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
-            int i = 0, depth = -1;
-            foreach (var name in path)
-            {
-                while (!(lines[i].TrimStart().StartsWith(name + " ") && lines[i].Length - lines[i].TrimStart().Length > depth)) i++;
-                depth = lines[i].Length - lines[i].TrimStart().Length;
-            }
-            return lines[i].Trim();
-        }
-
         /// <summary>
         /// A combo switch made on the IX20 (switch A and B, their positions, the relation and a
         /// name) is in the model and shows again after a restart. Catches the combo switch entry
@@ -57,10 +44,10 @@ namespace Tests.Jobs
                 "text nameEditText/EditText Gear", "back", "wait 1000", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Concat(pick).Append("screen").ToArray());
-            Assert.Contains("\"AirWare_21221_27113\"", Shown(output, "comboSwitch1Selector", "AirWareSpinnerText"));
-            Assert.EndsWith("\"1\" checked", Shown(output, "comboSwitch1Selector", "SwitchValue1", "ToggleButton"));
-            Assert.Contains("\"AirWare_21083_26747\"", Shown(output, "RelationSpinner", "AirWareSpinnerText"));
-            Assert.Contains("\"Gear\"", Shown(output, "nameEditText", "EditText"));
+            Assert.Contains("\"AirWare_21221_27113\"", TestDevice.Shown(output, "comboSwitch1Selector", "AirWareSpinnerText"));
+            Assert.EndsWith("\"1\" checked", TestDevice.Shown(output, "comboSwitch1Selector", "SwitchValue1", "ToggleButton"));
+            Assert.Contains("\"AirWare_21083_26747\"", TestDevice.Shown(output, "RelationSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"Gear\"", TestDevice.Shown(output, "nameEditText", "EditText"));
         }
 
         /// <summary>
@@ -79,10 +66,10 @@ namespace Tests.Jobs
                 "text NameEditText/EditText Flaps", "back", "wait 1000", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Concat(pick).Append("screen").ToArray());
-            Assert.Contains("\"Name_LogicalSwitch1\"", Shown(output, "switchSpinner", "AirWareSpinnerText"));
-            Assert.Contains("\"AirWare_21223_27123\"", Shown(output, "SwitchBSelector", "AirWareSpinnerText"));
-            Assert.Contains("\"1\"", Shown(output, "POS_1_2"));
-            Assert.Contains("\"Flaps\"", Shown(output, "NameEditText", "EditText"));
+            Assert.Contains("\"Name_LogicalSwitch1\"", TestDevice.Shown(output, "switchSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_21223_27123\"", TestDevice.Shown(output, "SwitchBSelector", "AirWareSpinnerText"));
+            Assert.Contains("\"1\"", TestDevice.Shown(output, "POS_1_2"));
+            Assert.Contains("\"Flaps\"", TestDevice.Shown(output, "NameEditText", "EditText"));
         }
 
         /// <summary>
@@ -99,7 +86,7 @@ namespace Tests.Jobs
                 "click ThrottleNamesText", "text Throttle2Long/EditText Left motor", "back", "wait 1000", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Concat(new[] { "click ThrottleNamesText", "screen" }).ToArray());
-            Assert.Contains("\"Left motor\"", Shown(output, "Throttle2Long", "EditText"));
+            Assert.Contains("\"Left motor\"", TestDevice.Shown(output, "Throttle2Long", "EditText"));
         }
 
         /// <summary>
@@ -113,7 +100,7 @@ namespace Tests.Jobs
             var output = new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 2",
                 "click TouchConfigButton", "progress touchSensitivitySeekBar/slider 30", "back", "click TouchConfigButton", "screen" }).ToArray());
 
-            Assert.Contains("\"31\"", Shown(output, "touchSensitivitySeekBar", "FirstValue"));
+            Assert.Contains("\"31\"", TestDevice.Shown(output, "touchSensitivitySeekBar", "FirstValue"));
         }
 
         /// <summary>
@@ -130,7 +117,7 @@ namespace Tests.Jobs
                 "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"AirWare_21827_28012\"", Shown(output, "leftTopControl", "stepSizeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_21827_28012\"", TestDevice.Shown(output, "leftTopControl", "stepSizeSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -148,7 +135,7 @@ namespace Tests.Jobs
 
             var output = device.Run(open.Concat(new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 2",
                 "clickin SwitchCSelector/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "screen" }).ToArray());
-            Assert.Contains("\"Flig\"", Shown(output, "FM4"));
+            Assert.Contains("\"Flig\"", TestDevice.Shown(output, "FM4"));
         }
 
         /// <summary>
@@ -165,8 +152,8 @@ namespace Tests.Jobs
                 "clickin SwitchCSelector/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"FM6\"", Shown(output, "FM4"));
-            Assert.Contains("\"FM8\"", Shown(output, "FM16"));
+            Assert.Contains("\"FM6\"", TestDevice.Shown(output, "FM4"));
+            Assert.Contains("\"FM8\"", TestDevice.Shown(output, "FM16"));
         }
 
         /// <summary>
@@ -185,8 +172,8 @@ namespace Tests.Jobs
                 "progress DualRateSetting/FirstSeekBar/slider 80", "wait 300", "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"7\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
-            Assert.Contains("\"80\"", Shown(output, "DualRateSetting", "FirstValue"));
+            Assert.Contains("\"7\"", TestDevice.Shown(output, "curveSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"80\"", TestDevice.Shown(output, "DualRateSetting", "FirstValue"));
         }
 
         /// <summary>
@@ -207,8 +194,8 @@ namespace Tests.Jobs
                 "click rateSeekBar/OkButton", "wait 300", "back", "wait 1000", "back", "wait 1000", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"2\"", Shown(output, "curveSpinner", "AirWareSpinnerText"));
-            Assert.Contains("\"50%\"", Shown(output, "rateSeekBar", "FirstValue"));
+            Assert.Contains("\"2\"", TestDevice.Shown(output, "curveSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"50%\"", TestDevice.Shown(output, "rateSeekBar", "FirstValue"));
         }
 
         /// <summary>
@@ -223,7 +210,7 @@ namespace Tests.Jobs
             device.Run(open.Concat(new[] { "click AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"AirWare_32858_104284\"", Shown(output, "serialPort", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_32858_104284\"", TestDevice.Shown(output, "serialPort", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -264,8 +251,8 @@ namespace Tests.Jobs
                 "wait 300", "click Speed/OkButton", "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"IndependentLabel\"", Shown(output, "SpeedLinkSpinner", "AirWareSpinnerText"));
-            Assert.Contains("\"1.0s\"", Shown(output, "Speed", "FirstValue"));
+            Assert.Contains("\"IndependentLabel\"", TestDevice.Shown(output, "SpeedLinkSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"1.0s\"", TestDevice.Shown(output, "Speed", "FirstValue"));
         }
 
         /// <summary>
@@ -285,7 +272,7 @@ namespace Tests.Jobs
                 "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Equal("ThirdValue TextView \"30\"", Shown(output, "Pos0", "ThirdValue"));
+            Assert.Equal("ThirdValue TextView \"30\"", TestDevice.Shown(output, "Pos0", "ThirdValue"));
         }
 
         /// <summary>
@@ -323,7 +310,7 @@ namespace Tests.Jobs
             device.Run(open.Concat(new[] { "click leftXPlusLayout/0/AirWareSpinnerText", "item SpinnerOptions 3", "back", "wait 700", "back", "wait 1000" }).ToArray());
 
             var output = device.Run(open.Append("screen").ToArray());
-            Assert.Contains("\"AirWare_21222_27118\"", Shown(output, "leftXPlusLayout", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_21222_27118\"", TestDevice.Shown(output, "leftXPlusLayout", "AirWareSpinnerText"));
         }
 
         /// <summary>

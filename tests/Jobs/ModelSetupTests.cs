@@ -58,21 +58,6 @@ namespace Tests.Jobs
         private string[] Reopen(string type, string title) =>
             new[] { "back", "wait 700", $"item GridView {_devices.Menus[type].IndexOf(title)}", "screen" };
 
-        /// <summary>The line of the last screen shown for the view at this path of id names (each inside the one before).</summary>
-        private static string Shown(string output, params string[] path)
-        {
-            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
-            int i = 0, depth = -1;
-            foreach (var name in path)
-            {
-                while (!(lines[i].TrimStart().StartsWith(name + " ") && Indent(lines[i]) > depth)) i++;
-                depth = Indent(lines[i]);
-            }
-            return lines[i].Trim();
-        }
-
-        private static int Indent(string line) => line.Length - line.TrimStart().Length;
-
         private JObject ModelFile(string type) =>
             JObject.Parse(File.ReadAllText(Directory.GetFiles(_devices.Devices[type].Files("ISPM"), "*.json")
                 .Select(f => (f, JObject.Parse(File.ReadAllText(f)))).OrderByDescending(m => (string)m.Item2["StartTime"]).First().f));
@@ -83,7 +68,7 @@ namespace Tests.Jobs
             var output = Setup("plane", "Frame_Rate", new[] { "click AirWareSpinnerText", "item SpinnerOptions 1" }
                 .Concat(Reopen("plane", "Frame_Rate")).ToArray());
 
-            Assert.Contains("\"AirWare_14868_10218\"", Shown(output, "frameRateSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_14868_10218\"", TestDevice.Shown(output, "frameRateSpinner", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -91,8 +76,8 @@ namespace Tests.Jobs
         {
             var output = Setup("plane", "Aircraft_type", "click WingLayout", "item GridView 1", "click TailLayout", "item GridView 1", "screen");
 
-            Assert.Contains("\"AirWare_3699_12255\"", Shown(output, "WingTypeLabel"));
-            Assert.Contains("\"AirWare_31003_85785\"", Shown(output, "TailTypeLabel"));
+            Assert.Contains("\"AirWare_3699_12255\"", TestDevice.Shown(output, "WingTypeLabel"));
+            Assert.Contains("\"AirWare_31003_85785\"", TestDevice.Shown(output, "TailTypeLabel"));
         }
 
         [Fact]
@@ -101,8 +86,8 @@ namespace Tests.Jobs
             var output = Setup("sail", "Sail_Plane_Type", new[] { "click WingLayout", "item GridView 1",
                 "clickin SwitchSelector/AirWareSpinnerText", "item SpinnerOptions 1" }.Concat(Reopen("sail", "Sail_Plane_Type")).ToArray());
 
-            Assert.Contains("\"AirWare_3699_12255\"", Shown(output, "WingTypeLabel"));
-            Assert.DoesNotContain("\"AirWare_16853_13370\"", Shown(output, "SwitchSelector", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_3699_12255\"", TestDevice.Shown(output, "WingTypeLabel"));
+            Assert.DoesNotContain("\"AirWare_16853_13370\"", TestDevice.Shown(output, "SwitchSelector", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -111,8 +96,8 @@ namespace Tests.Jobs
             var output = Setup("multi", "Aircraft_type", new[] { "clickin RotorTypeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
                 "check FPVRacerSwitch" }.Concat(Reopen("multi", "Aircraft_type")).ToArray());
 
-            Assert.Contains("\"Quad_rotors\"", Shown(output, "RotorTypeSpinner", "AirWareSpinnerText"));
-            Assert.Contains("checked", Shown(output, "FPVRacerSwitch"));
+            Assert.Contains("\"Quad_rotors\"", TestDevice.Shown(output, "RotorTypeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("checked", TestDevice.Shown(output, "FPVRacerSwitch"));
         }
 
         [Fact]
@@ -120,8 +105,8 @@ namespace Tests.Jobs
         {
             var output = Setup("heli", "Swash_Plate_Type", new[] { "check SwashTypeRadio1" }.Concat(Reopen("heli", "Swash_Plate_Type")).ToArray());
 
-            Assert.EndsWith("\"\" checked", Shown(output, "SwashTypeRadio1"));
-            Assert.EndsWith("unchecked", Shown(output, "SwashTypeRadio0"));
+            Assert.EndsWith("\"\" checked", TestDevice.Shown(output, "SwashTypeRadio1"));
+            Assert.EndsWith("unchecked", TestDevice.Shown(output, "SwashTypeRadio0"));
         }
 
         [Fact]
@@ -195,7 +180,7 @@ namespace Tests.Jobs
             var output = Setup("plane", "Trim_Setup", new[] { "clickin aileronControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1" }
                 .Concat(Reopen("plane", "Trim_Setup")).ToArray());
 
-            Assert.Contains("\"AirWare_4261_12221\"", Shown(output, "aileronControl", "modeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_4261_12221\"", TestDevice.Shown(output, "aileronControl", "modeSpinner", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -204,7 +189,7 @@ namespace Tests.Jobs
             var output = Setup("heli", "Trim_Setup", new[] { "clickin hovThrTrim/AirWareSpinnerText", "item SpinnerOptions 4" }
                 .Concat(Reopen("heli", "Trim_Setup")).ToArray());
 
-            Assert.Contains("\"Left Knob\"", Shown(output, "hovThrTrim", "AirWareSpinnerText"));
+            Assert.Contains("\"Left Knob\"", TestDevice.Shown(output, "hovThrTrim", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -213,8 +198,8 @@ namespace Tests.Jobs
             var output = Setup("multi", "TrimConfig", new[] { "check rollSwitch", "clickin rollAirWareSpinner2/AirWareSpinnerText", "item SpinnerOptions 1" }
                 .Concat(Reopen("multi", "TrimConfig")).ToArray());
 
-            Assert.Contains("\"Altitude Trim\"", Shown(output, "rollAirWareSpinner2", "AirWareSpinnerText"));
-            Assert.EndsWith("\"\" checked", Shown(output, "rollSwitch"));
+            Assert.Contains("\"Altitude Trim\"", TestDevice.Shown(output, "rollAirWareSpinner2", "AirWareSpinnerText"));
+            Assert.EndsWith("\"\" checked", TestDevice.Shown(output, "rollSwitch"));
         }
 
         [Theory]
@@ -225,7 +210,7 @@ namespace Tests.Jobs
             var output = Setup(type, "Flight_Mode_Setup", new[] { "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 2" }
                 .Concat(Reopen(type, "Flight_Mode_Setup")).ToArray());
 
-            Assert.DoesNotContain("\"AirWare_16853_13370\"", Shown(output, "SwitchASelector", "AirWareSpinnerText"));
+            Assert.DoesNotContain("\"AirWare_16853_13370\"", TestDevice.Shown(output, "SwitchASelector", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -244,7 +229,7 @@ namespace Tests.Jobs
             var output = Setup("plane", "Analog_Switch_Setup", new[] { "progress aileAnalogSwitch/FirstSeekBar/slider 150", "wait 300" }
                 .Concat(Reopen("plane", "Analog_Switch_Setup")).ToArray());
 
-            Assert.Contains("\"50\"", Shown(output, "aileAnalogSwitch", "FirstValue"));
+            Assert.Contains("\"50\"", TestDevice.Shown(output, "aileAnalogSwitch", "FirstValue"));
         }
 
         [Fact]
@@ -254,7 +239,7 @@ namespace Tests.Jobs
             var output = Setup("plane", "Digital_Switch_Setup", pickSwitch.Append("progress Position0Setting/slider 80")
                 .Concat(Reopen("plane", "Digital_Switch_Setup")).Concat(pickSwitch).Append("screen").ToArray());
 
-            Assert.Contains("80/100", Shown(output, "Position0Setting", "slider"));
+            Assert.Contains("80/100", TestDevice.Shown(output, "Position0Setting", "slider"));
         }
 
         [Fact]
@@ -263,8 +248,8 @@ namespace Tests.Jobs
             var output = Setup("plane", "Serial_Port_Setup", new[] { "click AirWareSpinnerText", "item SpinnerOptions 1", "check SwitchExtPwr" }
                 .Concat(Reopen("plane", "Serial_Port_Setup")).ToArray());
 
-            Assert.Contains("\"CrossFire\"", Shown(output, "serialPort", "AirWareSpinnerText"));
-            Assert.EndsWith("\"\" checked", Shown(output, "SwitchExtPwr"));
+            Assert.Contains("\"CrossFire\"", TestDevice.Shown(output, "serialPort", "AirWareSpinnerText"));
+            Assert.EndsWith("\"\" checked", TestDevice.Shown(output, "SwitchExtPwr"));
         }
 
         [Fact]
@@ -273,7 +258,7 @@ namespace Tests.Jobs
             var output = Setup("plane", "Trainer", "item TrainerListView 0", "clickin trainerAirWareSpinner1/AirWareSpinnerText",
                 "item SpinnerOptions 1", "back", "wait 700", "item TrainerListView 0", "screen");
 
-            Assert.Contains("\"ProgrammableMaster\"", Shown(output, "trainerAirWareSpinner1", "AirWareSpinnerText"));
+            Assert.Contains("\"ProgrammableMaster\"", TestDevice.Shown(output, "trainerAirWareSpinner1", "AirWareSpinnerText"));
         }
 
         [Fact]
@@ -291,7 +276,7 @@ namespace Tests.Jobs
         {
             var output = Setup("heli", "Bind", "longclick DialogButtonRight", "wait 6000", "screen");
 
-            Assert.Contains("AirWare_33756_108792", Shown(output, "DialogMessage"));
+            Assert.Contains("AirWare_33756_108792", TestDevice.Shown(output, "DialogMessage"));
         }
     }
 }

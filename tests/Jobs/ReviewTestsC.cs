@@ -36,19 +36,6 @@ namespace Tests.Jobs
             return new[] { "click DashboardRadioSetupButton", $"item GridView {titles.IndexOf(title)}" };
         }
 
-        /// <summary>The line of the last screen shown for the view at this path of id names (each inside the one before).</summary>
-        private static string Shown(string output, params string[] path)
-        {
-            var lines = output.Substring(output.LastIndexOf("screen:")).Split('\n');
-            int i = 0, depth = -1;
-            foreach (var name in path)
-            {
-                while (!(lines[i].TrimStart().StartsWith(name + " ") && lines[i].Length - lines[i].TrimStart().Length > depth)) i++;
-                depth = lines[i].Length - lines[i].TrimStart().Length;
-            }
-            return lines[i].Trim();
-        }
-
         /// <summary>
         /// A throttle trim on an analog knob set to Reversed and back to Normal shows Normal on the
         /// trim setup screen opened anew (the choice was XORed into the stored direction, so Normal never
@@ -64,7 +51,7 @@ namespace Tests.Jobs
                 "clickin throttleControl/typeSpinner/AirWareSpinnerText", "item SpinnerOptions 0", "wait 500",
                 "back", "wait 700", open[1], "screen" }).ToArray());
 
-            Assert.Contains("\"Normal\"", Shown(output, "throttleControl", "typeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"Normal\"", TestDevice.Shown(output, "throttleControl", "typeSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -75,13 +62,13 @@ namespace Tests.Jobs
         public void TrimsModePickedAgainStays()
         {
             var open = Open("Trim_Setup");
-            var shown = Shown(_plane.Run(open.Append("screen").ToArray()), "trimsAirWareSpinner", "AirWareSpinnerText");
+            var shown = TestDevice.Shown(_plane.Run(open.Append("screen").ToArray()), "trimsAirWareSpinner", "AirWareSpinnerText");
             var position = shown.Contains("\"AirWare_17087_14223\"") ? 0 : 1;
             var output = _plane.Run(open.Concat(new[] {
                 "clickin trimsAirWareSpinner/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 500",
                 "back", "wait 700", open[1], "screen" }).ToArray());
 
-            Assert.Equal(shown, Shown(output, "trimsAirWareSpinner", "AirWareSpinnerText"));
+            Assert.Equal(shown, TestDevice.Shown(output, "trimsAirWareSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -99,7 +86,7 @@ namespace Tests.Jobs
                 "clickin throttleControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "wait 500",
                 "back", "wait 700", open[1], "screen" }).ToArray());
 
-            Assert.Contains("\"AirWare_4261_12222\"", Shown(output, "throttleControl", "modeSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"AirWare_4261_12222\"", TestDevice.Shown(output, "throttleControl", "modeSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -111,13 +98,13 @@ namespace Tests.Jobs
         {
             var heli = _devices.Heli.Value;
             var open = Open("Trim_Setup", heli);
-            var shown = Shown(heli.Run(open.Append("screen").ToArray()), "trimsTypeAirWareSpinner", "AirWareSpinnerText");
+            var shown = TestDevice.Shown(heli.Run(open.Append("screen").ToArray()), "trimsTypeAirWareSpinner", "AirWareSpinnerText");
             var position = shown.Contains("\"AirWare_4260_12222\"") ? 0 : 1;
             var output = heli.Run(open.Concat(new[] {
                 "clickin trimsTypeAirWareSpinner/AirWareSpinnerText", $"item SpinnerOptions {position}", "wait 500",
                 "back", "wait 700", open[1], "screen" }).ToArray());
 
-            Assert.Equal(shown, Shown(output, "trimsTypeAirWareSpinner", "AirWareSpinnerText"));
+            Assert.Equal(shown, TestDevice.Shown(output, "trimsTypeAirWareSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>
@@ -133,7 +120,7 @@ namespace Tests.Jobs
             var output = _plane.Run(open.Append("item TrainerListView 0").Concat(pick("trainerAirWareSpinner1", 3)).Concat(pick("ModeSpinner", 0))
                 .Concat(pick("DirectionSpinner", 0)).Append("screen").ToArray());
 
-            Assert.Contains("\"Normal\"", Shown(output, "DirectionSpinner", "AirWareSpinnerText"));
+            Assert.Contains("\"Normal\"", TestDevice.Shown(output, "DirectionSpinner", "AirWareSpinnerText"));
         }
 
         /// <summary>An altitude gauge, to read the text it draws for a value.</summary>

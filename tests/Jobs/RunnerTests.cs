@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using Tests.Apps;
 using Xunit;
@@ -16,25 +15,6 @@ namespace Tests.Jobs
         private readonly TestDevice _device = new TestDevice("IX20");
 
         private static string[] FirstStart(params string[] commands) => TestDevice.GiveOverlayPermission.Concat(commands).ToArray();
-
-        /// <summary>Runs the app on the device as TestDevice.Run does, for a run that ends the app: its exit code and what it printed.</summary>
-        private (int Exit, string Output) RunUntilTheAppEnds(params string[] commands)
-        {
-            var start = new ProcessStartInfo("dotnet", new[] { "AndroidHost.dll", _device.App, _device.Folder })
-            {
-                WorkingDirectory = AppContext.BaseDirectory,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            };
-            using var process = Process.Start(start);
-            process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
-            var output = process.StandardOutput.ReadToEndAsync();
-            bool ended = process.WaitForExit(TestDevice.Timeout);
-            if (!ended)
-                process.Kill(true);
-            Assert.True(ended, "the app hung: " + string.Join(", ", commands));
-            return (process.ExitCode, output.Result);
-        }
 
         /// <summary>
         /// The service screen, which nothing in the app opens, is started by name; its save writes the
@@ -93,7 +73,7 @@ namespace Tests.Jobs
         [Fact]
         public void AnExceptionInAClickHandlerReachesTheAppsHandler()
         {
-            var (exit, output) = RunUntilTheAppEnds(FirstStart("start AirWare.UI.Views.Dialogs.DbgExceptionDialog MESSAGE_STRING=BOOM", "click DialogButtonRight"));
+            var (exit, output) = _device.RunToTheEnd(FirstStart("start AirWare.UI.Views.Dialogs.DbgExceptionDialog MESSAGE_STRING=BOOM", "click DialogButtonRight"));
 
             Assert.Contains("Exception caught(", output);
             Assert.Equal(10, exit);
