@@ -47,7 +47,7 @@ namespace Tests.Jobs
             var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = string.Join(",", Turbine, Alpha6, Gyro) } };
 
             var output = Run(device, "wait 1000", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton",
-                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1000", "screen", "tab DashboardTabLayout 7", "wait 1000", "screen");
+                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 2500", "screen", "tab DashboardTabLayout 7", "wait 2500", "screen");
 
             foreach (var reading in new[] { "RPMLabel TextView \"120000\"", "PackLabel TextView \"8.4 V\"", "FuelLabel TextView \"1500 mL\"",
                 "FlowLabel TextView \"250 mL/M\"", "RollGainLabel TextView \"40 H\"", "PitchGainLabel TextView \"50\"",
