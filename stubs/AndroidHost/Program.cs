@@ -12,7 +12,7 @@ using System.Runtime.InteropServices;
 using AndroidStandIn;
 using IXInterface.Constants;
 
-string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:", "speak:" };
+string[] shown = { "activity:", "dialog:", "toast:", "popup:", "kill process", "exit", "host:", "picker:", "analytics:", "speak:", "sound:", "vibrate" };
 Host.Recorded += line => { if (shown.Any(line.StartsWith)) Console.WriteLine(line); };
 string app = args.Length > 0 ? args[0] : "IX12";
 Host.Root = args.Length > 1 ? args[1] : Path.Combine(Host.Root, app);

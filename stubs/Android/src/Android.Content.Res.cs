@@ -205,7 +205,7 @@ namespace Android.Content.Res
             ms.Position = 0;
             return ms;
         }
-        public AssetFileDescriptor OpenRawResourceFd(int id) => new AssetFileDescriptor(OpenRawResource(id));
+        public AssetFileDescriptor OpenRawResourceFd(int id) => new AssetFileDescriptor(OpenRawResource(id)) { Name = ResourceTable.NameOf(id).name };
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
         public Configuration Configuration { get; } = new Configuration();
@@ -307,7 +307,9 @@ namespace Android.Content.Res
     {
         internal AssetFileDescriptor(Stream s) { Stream = s; Length = s.Length; }
         internal readonly Stream Stream;
-        public Java.IO.FileDescriptor FileDescriptor => new Java.IO.FileDescriptor(Stream);
+        /// <summary>The raw resource's name, for what a player records.</summary>
+        internal string Name;
+        public Java.IO.FileDescriptor FileDescriptor => new Java.IO.FileDescriptor(Stream) { Name = Name };
         public long StartOffset => 0;
         public long Length { get; }
         public void Close() => Stream.Dispose();
@@ -404,6 +406,7 @@ namespace Java.IO
     public class FileDescriptor : Java.Lang.Object
     {
         internal readonly System.IO.Stream Stream;
+        internal string Name;
         internal FileDescriptor(System.IO.Stream s) { Stream = s; }
     }
 }

@@ -127,7 +127,7 @@ namespace Android.Media
         public bool Looping { get; set; }
         public bool IsPlaying { get; private set; }
         public void SetDataSource(string path) => _source = path;
-        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) => _source = "descriptor";
+        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) => _source = fd.Name;
         public void SetAudioStreamType(Stream streamtype) { }
         public void SetVolume(float leftVolume, float rightVolume) { }
         public void SetOnPreparedListener(IOnPreparedListener listener) => _prepared = listener;
