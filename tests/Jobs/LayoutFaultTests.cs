@@ -25,5 +25,20 @@ namespace Tests.Jobs
             Assert.EndsWith(" gone", TestDevice.Shown(output, "leftTopControl"));
             Assert.EndsWith(" gone", TestDevice.Shown(output, "rightTopControl"));
         }
+
+        /// <summary>
+        /// On the IX20, the logical switch output table is hidden until a logical switch is chosen,
+        /// so no cell can be tapped (a tap ended the app), and the compliance screen's antenna and
+        /// protocol spinners are hidden with their rows (they showed and opened their pickers).
+        /// </summary>
+        [Fact]
+        public void ViewsOfHiddenRowsCannotBeTapped()
+        {
+            var device = _devices.IX20;
+
+            Assert.Contains("host: POS_1_2 not clickable", device.Run("click DashboardRadioSetupButton", "item GridView 13", "click POS_1_2", "back", "back"));
+            Assert.DoesNotContain("SpinnerActivity", device.Run("start IX20App.IX20ComplianceActivity",
+                "click antennaSpinner/AirWareSpinnerText", "click protocolSpinner/AirWareSpinnerText"));
+        }
     }
 }
