@@ -40,5 +40,17 @@ namespace Tests.Jobs
             Assert.DoesNotContain("SpinnerActivity", device.Run("start IX20App.IX20ComplianceActivity",
                 "click antennaSpinner/AirWareSpinnerText", "click protocolSpinner/AirWareSpinnerText"));
         }
+
+        /// <summary>
+        /// The preflight checklist with no items shows no item's switch, delete button or label
+        /// (a switch and a delete button that did nothing showed beside the list).
+        /// </summary>
+        [Fact]
+        public void AnEmptyPreflightChecklistShowsNoItemControls()
+        {
+            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 11", "screen");
+
+            Assert.DoesNotContain("SwitchPre", output.Substring(output.LastIndexOf("screen:")));
+        }
     }
 }
