@@ -6,7 +6,7 @@
  * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
  * type being the one its app ships), bind, RF, processing state and firmware commands and the
  * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
- * done (unless SG3_UNTESTED is set), and has a thread
+ * done (unless SG3_UNTESTED is set) and the switches' numbers of positions, and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
  * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
  * forward programming message. The transmitter's controls (sticks, switches, trims, buttons) are
@@ -146,6 +146,7 @@ static uint8_t *chunk(uint8_t *image, uint32_t id, uint32_t length)
 
 int readField(uint32_t fieldID, void *data, uint32_t dataLen, uint32_t timeoutMs)
 {
+    static const uint8_t switch_positions[] = SWITCH_POSITIONS;
     const uint8_t *source = NULL;
     uint32_t have = 0, crc;
     struct field *f;
@@ -169,6 +170,10 @@ int readField(uint32_t fieldID, void *data, uint32_t dataLen, uint32_t timeoutMs
                     : (fieldID >> 16 & 0xFF) == SUB_CPROC_GET_DUMP_CRC ? dump : defaults, IMAGE_SIZE);
         source = (const uint8_t *)&crc;
         have = sizeof crc;
+        break;
+    case FIELD(GROUP_DIGITAL, SUB_DIGITAL_POSITIONS):
+        source = switch_positions;
+        have = sizeof switch_positions;
         break;
     default:
         if ((f = find(fieldID))) {

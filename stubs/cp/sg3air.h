@@ -160,6 +160,13 @@ int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 #define DEVICE_FIRST_TRIM           108
 #endif
 
+/* The switches' numbers of positions (ConfigGroup.SWITCHES, SwitchConfigGroup.DIGITAL_VALUE, 005:
+ * a byte a switch from the first, ID_SWITCH_BASE), as SwitchSelectorData.SwitchValueDictionary (001)
+ * has them for DEVID_A1, A2, B1, B2, C1, C2, D1, D2, the two lever buttons (none), D3, D4, E */
+#define GROUP_DIGITAL               0x65
+#define SUB_DIGITAL_POSITIONS       0x01
+#define SWITCH_POSITIONS            { 2, 3, 3, 3, 2, 2, 3, 3, 0, 0, 3, 2, 2 }
+
 /* The raw value of an analog input in the glue data: 7 words (right knob, left stick vertical and
  * horizontal, right stick vertical and horizontal, left and right slider: CalibrateFragment, 001),
  * centre 8000, 60 a percent */

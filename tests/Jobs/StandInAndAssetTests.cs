@@ -31,6 +31,26 @@ namespace Tests.Jobs
                     JObject.Parse(File.ReadAllText(Path.Combine(device.Folder, "sdcard", "AirWareData", "def" + type + ".json")))["Data"]);
         }
 
+        /// <summary>
+        /// The factory test of an untested transmitter shows switch A's two positions and switch
+        /// B's three (the CP never told the switches' numbers of positions, so every position
+        /// button stayed hidden and each switch counted as tested).
+        /// </summary>
+        [Theory]
+        [InlineData("IX12", "switchTestControl0", "switchTestControl1")]
+        [InlineData("IX20", "SwitchAControl", "SwitchBControl")]
+        public void TheFactoryTestShowsEachSwitchsPositions(string app, string switchA, string switchB)
+        {
+            var device = new TestDevice(app);
+            device.Hardware["SG3_UNTESTED"] = "1";
+
+            var output = device.Run("wait 500", "screen");
+
+            Assert.Equal("SwitchValue1 FactoryTestButton disabled", TestDevice.Shown(output, switchA, "SwitchValue1"));
+            Assert.Equal("SwitchValue2 FactoryTestButton gone disabled", TestDevice.Shown(output, switchA, "SwitchValue2"));
+            Assert.Equal("SwitchValue2 FactoryTestButton disabled", TestDevice.Shown(output, switchB, "SwitchValue2"));
+        }
+
         private static string RepoFolder([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "..", "..");
     }
 }
