@@ -104,8 +104,8 @@ namespace Tests.Jobs
         public void APicturePickedFromTheGalleryIsTheModelsPicture(string app)
         {
             var device = _devices[app];
-            var picture = Path.Combine(device.Folder, "plane.jpg");
-            File.WriteAllText(picture, "picture");
+            var picture = Path.Combine(device.Folder, "plane.png");
+            File.WriteAllBytes(picture, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
 
             device.Run("click DashboardModelSelect", "item ModelSelectGridView 0", "click ModelImageView", "pick " + picture, "click imageFromGallary", "wait 1000");
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using Tests.Apps;
@@ -49,6 +50,31 @@ namespace Tests.Jobs
             Assert.Equal("SwitchValue1 FactoryTestButton disabled", TestDevice.Shown(output, switchA, "SwitchValue1"));
             Assert.Equal("SwitchValue2 FactoryTestButton gone disabled", TestDevice.Shown(output, switchA, "SwitchValue2"));
             Assert.Equal("SwitchValue2 FactoryTestButton disabled", TestDevice.Shown(output, switchB, "SwitchValue2"));
+        }
+
+        /// <summary>
+        /// A PNG picked from the gallery as the model's picture is kept as a JPEG of that picture,
+        /// which the model's export carries (the bitmap's compression wrote nothing: the kept
+        /// picture was an empty file and the exported ImageData empty).
+        /// </summary>
+        [Fact]
+        public void APickedPictureIsKeptAndExported()
+        {
+            var device = new TestDevice("IX12");
+            var picture = Path.Combine(device.Folder, "plane.png");
+            using (var file = File.Create(picture))
+                new StbImageWriteSharp.ImageWriter().WritePng(Enumerable.Repeat(new byte[] { 255, 0, 0 }, 12).SelectMany(p => p).ToArray(), 4, 3,
+                    StbImageWriteSharp.ColorComponents.RedGreenBlue, file);
+
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "item ModelSelectGridView 0", "click ModelImageView",
+                "pick " + picture, "click imageFromGallary", "wait 1000", "back", "click HeaderBarMoreButton", "menu ExportModel", "check ChKSeleceAll",
+                "click DialogButtonCenter", "wait 1000" }).ToArray());
+
+            var exported = JObject.Parse(File.ReadAllText(Path.Combine(device.Folder, "sdcard", "Download", "AirWare", "Model.ispm")));
+            var data = System.Convert.FromBase64String((string)exported["ImageData"]);
+            var image = StbImageSharp.ImageResult.FromMemory(data);
+            Assert.Equal((4, 3, true), (image.Width, image.Height, image.Data[0] > 240 && image.Data[1] < 15));
+            Assert.Equal(File.ReadAllBytes(device.Files("img", exported["Image"] + ".jpg")), data);
         }
 
         private static string RepoFolder([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "..", "..");

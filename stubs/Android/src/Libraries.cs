@@ -194,7 +194,11 @@ namespace Square.Picasso
         public RequestCreator CenterCrop() => this;
         public RequestCreator OnlyScaleDown() => this;
         public RequestCreator Resize(int targetWidth, int targetHeight) { _width = targetWidth; _height = targetHeight; return this; }
-        public Bitmap Get() => _file.Exists() ? (_width > 0 ? Bitmap.CreateBitmap(_width, _height, Bitmap.Config.Rgb565) : BitmapFactory.DecodeFile(_file.Path)) : null;
+        public Bitmap Get()
+        {
+            var image = BitmapFactory.DecodeFile(_file.Path);
+            return image != null && _width > 0 ? Bitmap.CreateScaledBitmap(image, _width, _height, true) : image;
+        }
         public void Into(ImageView target) { if (Get() is Bitmap b) target.SetImageBitmap(b); }
     }
 }
