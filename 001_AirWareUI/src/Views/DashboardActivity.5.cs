@@ -133,15 +133,17 @@ namespace AirWare.UI.Views
             {
                 if (SwitchSelectorData.IsStickKnobSlider(_fullTelemetryConfiguration.FileLoggingConfiguration.SwitchSource))
                 {
-                    // Buttons K1..K4 map to channels 0..3 through the named stick entries, so no
-                    // K4 entry exists and channel 4 is never used here. A SwitchSource outside
-                    // this table throws KeyNotFoundException.
+                    // Each stick, knob and slider maps to its analog slot, in the order of the
+                    // analog device ids: throttle 0, aileron 1, elevator 2, rudder 3, left knob 4,
+                    // right knob 5, sliders 6 and 7. A SwitchSource outside this table throws
+                    // KeyNotFoundException.
                     Dictionary<DEVID, byte> buttonToChanMap = new Dictionary<DEVID, byte>
                     {
-                        {DEVID.RCV_BUTPOS_PITCH, 0},
+                        {DEVID.RCV_BUTPOS_PITCH, 2},
                         {DEVID.RCV_BUTPOS_ROLL, 1},
-                        {DEVID.RCV_BUTPOS_YAW, 2},
-                        {DEVID.RCV_BUTPOS_THROTTLE, 3},
+                        {DEVID.RCV_BUTPOS_YAW, 3},
+                        {DEVID.RCV_BUTPOS_THROTTLE, 0},
+                        {DEVID.DEVID_LKNOB, 4},
                         {DEVID.RCV_BUTPOS_K5, 5},
                         {DEVID.RCV_BUTPOS_K6, 6},
                         {DEVID.RCV_BUTPOS_K7, 7},
