@@ -27,5 +27,26 @@ namespace Tests.Jobs
             Assert.Contains("SDLogIndicator ImageView\n", screens[1]);
             Assert.Contains("SDLogIndicator ImageView gone", screens[2]);
         }
+
+        /// <summary>
+        /// A maximum set on the altimeter's, the airspeed sensor's or the current sensor's screen
+        /// below what the sensor sends: back on the dashboard the warning is spoken and shown (the
+        /// screens set it on attributes the warning processor never checked).
+        /// </summary>
+        [Theory]
+        [InlineData(8, "1200D204000000000000000000000000", "ALTITUDE", "404.9")]
+        [InlineData(7, "11004800000000000000000000000000", "AIRSPEED", "44.7")]
+        [InlineData(2, "0300E803000000000000000000000000", "CURRENT", "10")]
+        public void AReadingOverTheMaximumSetIsSpokenAndShown(int sensorType, string packet, string name, string reading)
+        {
+            var device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = packet } };
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardSettingsButton", "item GridView 0", "check switchTelemetryWarningPopup" }).ToArray());
+
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "wait 1000", "item GridView 4", "item GridView 0",
+                "item GridView " + sensorType, "text maxControl/nteEditText 1", "done maxControl/nteEditText", "click SaveButton", "back", "back", "wait 7000", "screen");
+
+            Assert.Contains("speak: " + name + " " + reading, output);
+            Assert.Contains("warningText TextView \"" + name + " : " + reading, output);
+        }
     }
 }
