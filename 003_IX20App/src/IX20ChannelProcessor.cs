@@ -38,6 +38,7 @@ namespace IX20App
         public event EventHandler CheckWarningsHandler;
         public event EventHandler EnterHibernateHandler;
         public event EventHandler LeaveHibernateHandler;
+        public event EventHandler<bool> RfStateChangedHandler;
         public bool IsInTestMode { get; set; }
 
         private System.Timers.Timer _channelMonitorTimer;
@@ -688,6 +689,9 @@ namespace IX20App
                 retVal = (int) LibSg3v2Protocol.enableRFCommunications(enabled);
                 if (retVal == (int) Constants.SG3Error.kXmitTimeout)
                     retVal = (int) LibSg3v2Protocol.enableRFCommunications(enabled);
+                // On success the listeners hear of the new RF state (the dashboard's automatic log).
+                if (retVal == (int) Constants.SG3Error.kNoError)
+                    RfStateChangedHandler?.Invoke(true, enabled);
                 if (enabled)
                 {
                     // Waits 250 ms after enabling RF, then raises CheckWarningsHandler with the

@@ -48,5 +48,20 @@ namespace Tests.Jobs
             Assert.Contains("speak: " + name + " " + reading, output);
             Assert.Contains("warningText TextView \"" + name + " : " + reading, output);
         }
+
+        /// <summary>
+        /// On the IX20, the radio the comms service turns on as the screen comes on starts the
+        /// automatic log (the IX20's channel processor never told the dashboard of the new RF state).
+        /// </summary>
+        [Fact]
+        public void RfTurnedOnAtScreenOnStartsTheIX20sAutomaticLog()
+        {
+            var output = new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "screen", "broadcast android.intent.action.SCREEN_OFF",
+                "wait 2000", "broadcast android.intent.action.SCREEN_ON", "wait 2000", "screen" }).ToArray());
+
+            var screens = output.Split("screen: ");
+            Assert.Contains("SDLogIndicator ImageView gone", screens[1]);
+            Assert.Contains("SDLogIndicator ImageView\n", screens[2]);
+        }
     }
 }
