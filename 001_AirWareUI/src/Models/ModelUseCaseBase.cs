@@ -55,6 +55,12 @@ namespace AirWare.UI.Models
         private static List<TemplateDesc> _templateCacheInfo;
         private static Dictionary<int, Model> _templateCache;
 
+        /// <summary>
+        /// Models are saved from the UI and from the CP's event threads; one write at a time, so a
+        /// shorter write never leaves the tail of a longer one in the file.
+        /// </summary>
+        private static readonly object _writeLock = new object();
+
         protected static Dictionary<int, Model> ModelCache
         {
             get
@@ -202,10 +208,13 @@ namespace AirWare.UI.Models
 
         private static string WriteModel(string folder, Model model)
         {
-            Directory.CreateDirectory(folder);
-            string path = ModelFilePath(folder, model.Id);
-            File.WriteAllText(path, JsonConvert.SerializeObject(model));
-            return path;
+            lock (_writeLock)
+            {
+                Directory.CreateDirectory(folder);
+                string path = ModelFilePath(folder, model.Id);
+                File.WriteAllText(path, JsonConvert.SerializeObject(model));
+                return path;
+            }
         }
 
         protected void AddModelFile(Model model)

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using AirWare.UI;
+using AirWare.UI.Models;
+using ModelLib.GenericModel;
+using Newtonsoft.Json;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// Faults of the model file's saves, the servo setup tabs, the menus' screens that need RF off
+    /// and the receiver port screen, each tried as a user does.
+    /// </summary>
+    public class ModelStoreAndMenuFaultTests : IClassFixture<StartedDevices>
+    {
+        private readonly StartedDevices _devices;
+
+        public ModelStoreAndMenuFaultTests(StartedDevices devices) { _devices = devices; }
+
+        /// <summary>
+        /// A save of the model from a CP event thread (forward programming) while the UI saves it
+        /// leaves a file the next start reads (the two writes overlapped: the shorter one left the
+        /// tail of the longer one after its closing brace, and every start showed that the model
+        /// failed to load).
+        /// </summary>
+        [Fact]
+        public void OverlappingSavesOfAModelLeaveAReadableFile()
+        {
+            string kept = Globals.CacheStoragePath, folder = Directory.CreateTempSubdirectory("airware-ISPM").FullName;
+            Globals.CacheStoragePath = folder;
+            try
+            {
+                var cache = new GetModelCache();
+                var longer = new Model { Id = "m", ModelNoteText = new string('n', 4 << 20) };
+                for (int round = 0; round < 5; round++)
+                {
+                    bool saved = false;
+                    var events = Task.Run(() => { do cache.updateModelFile(new Model { Id = "m" }); while (!Volatile.Read(ref saved)); });
+                    cache.updateModelFile(longer);
+                    Volatile.Write(ref saved, true);
+                    events.Wait();
+                    Assert.Equal("m", JsonConvert.DeserializeObject<Model>(File.ReadAllText(Path.Combine(folder, "m.json"))).Id);
+                }
+            }
+            finally
+            {
+                Globals.CacheStoragePath = kept;
+            }
+        }
+    }
+}
