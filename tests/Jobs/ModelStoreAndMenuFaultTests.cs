@@ -52,5 +52,19 @@ namespace Tests.Jobs
                 Globals.CacheStoragePath = kept;
             }
         }
+
+        /// <summary>
+        /// A row of the servo setup's Travel tab closed and opened again, and Sub-Trim tapped at
+        /// once, opens Sub-Trim (the scroll to the opened row, posted after the Travel screen had
+        /// gone, ended the app with a NullReferenceException).
+        /// </summary>
+        [Fact]
+        public void SubTrimTappedRightAfterATravelRowOpensOpensSubTrim()
+        {
+            var output = _devices.IX12.Run("click DashboardModelSetupButton", "item GridView 0", "click TravelText",
+                "click ChannelDualSliderOkButton", "click ChannelDualSliderHighValue", "click SubTrimText", "wait 500", "screen");
+
+            Assert.Contains("screen: AirWare.UI.Views.NewChannelSubTrim", output);
+        }
     }
 }

@@ -162,7 +162,8 @@ namespace AirWare.UI.Controls
                 // read when the post runs, so the latest SetSelection wins.
                 _expandTimer.Elapsed += (sender, args) => {
                     Application.SynchronizationContext.Post(_ => {
-                        Util.Utils.ScrollToView(this, _scrollTarget, _halfMmargin);
+                        if (_scrollTarget != null)
+                            Util.Utils.ScrollToView(this, _scrollTarget, _halfMmargin);
                         _scrollTarget = null;
                     }, null);
                 };
@@ -175,7 +176,7 @@ namespace AirWare.UI.Controls
 
             if (_expandTimer != null) {
                 // A scroll already posted can still run after this. It then finds _scrollTarget
-                // null.
+                // null and does not scroll.
                 _expandTimer.Stop();
                 _expandTimer = null;
             }
