@@ -66,5 +66,20 @@ namespace Tests.Jobs
 
             Assert.Contains("screen: AirWare.UI.Views.NewChannelSubTrim", output);
         }
+
+        /// <summary>
+        /// With RF on, System Settings' Calibration asks to turn RF off first and opens on the long
+        /// press that does it, as the model list of the first commit does (the menu opened the
+        /// screen with RF on).
+        /// </summary>
+        [Fact]
+        public void CalibrationFromSystemSettingsAsksToTurnRfOff()
+        {
+            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "back", "wait 1000",
+                "click DashboardSettingsButton", "item GridView 2", "longclick DialogButtonRight", "wait 300");
+
+            var opened = output.Substring(output.IndexOf("activity: start AirWare.UI.Views.SettingsMenuActivity", StringComparison.Ordinal));
+            Assert.InRange(opened.IndexOf("dialog: show AirWareDialog"), 0, opened.IndexOf("activity: start AirWare.UI.Views.CalibrateActivity"));
+        }
     }
 }

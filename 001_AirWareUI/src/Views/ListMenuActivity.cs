@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -5,6 +7,7 @@ using AirWare.UI.BaseClass;
 using AirWare.UI.Controls;
 using AirWare.UI.Util;
 using AirWare.UI.Views.Adapters;
+using IXInterface.Constants;
 using MenuItem = AirWare.UI.Controls.MenuItem;
 
 namespace AirWare.UI.Views
@@ -13,10 +16,23 @@ namespace AirWare.UI.Views
     /// Base of the menu screens that show a list of entries in a grid. A subclass gives the title
     /// and the adapter, and may set LayoutResourceId and the column count before base.OnCreate;
     /// its layout then holds the same HeaderBar, GridView and SoundButton views. A tap on an entry
-    /// opens the manual for a dialog entry, else runs its function or starts its screen.
+    /// opens the manual for a dialog entry, else runs its function or starts its screen as
+    /// MyListActivity does.
     /// </summary>
     public abstract class ListMenuActivity : AirWareActivity
     {
+        /// <summary>
+        /// The screens that need the radio processing switched to polling and the RF link off
+        /// before they open (those of MyListActivity).
+        /// </summary>
+        private static readonly Type[] TurnOffCPProcessingMenus =
+        {
+            typeof(CalibrateActivity), typeof(FrameRateActivity), typeof(AircraftTypeActivity), typeof(SailPlaneTypeActivity),
+            typeof(FlightModeSetupActivity), typeof(ChannelInputConfig), typeof(MultiRotorChannelInputConfig),
+            typeof(ChannelAssignActivity), typeof(ModelMatchID), typeof(SwashPlateTypeActivity),
+            typeof(SerialPortSetUpActivity), typeof(TrimSetupActivity), typeof(TrimSetUpHeliActivity)
+        };
+
         private GridView _gridView;
         private int _columnNumber = 2;
         private long _lastClickTime;
@@ -101,8 +117,47 @@ namespace AirWare.UI.Views
             }
             else if (menuItem.TargetActivity != null)
             {
-                StartActivity(menuItem.TargetActivity);
+                if (!TurnOffCPProcessingMenus.Contains(menuItem.TargetActivity))
+                {
+                    Globals.ixCp.SetProcessingState(ProcessingState.CPDEFAULT);
+                    StartActivity(menuItem.TargetActivity);
+                }
+                // With RF on, the user must confirm first. Otherwise the screen opens straight
+                // away with RF state selection locked.
+                else if (Utils.IsRFEnabled())
+                {
+                    ShowRFOffDialog(menuItem.TargetActivity);
+                }
+                else
+                {
+                    Globals.IsRFStateSelectionDisabled = true;
+                    Globals.ixCp.SetProcessingState(ProcessingState.CPPOLL);
+                    StartActivity(menuItem.TargetActivity);
+                }
             }
+        }
+
+        private void ShowRFOffDialog(Type targetActivity)
+        {
+            var dialog = new AirWareDialog(this);
+            dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
+            dialog.SetContentView(LayoutInflater.From(this).Inflate(Resource.Layout.RFOffOnDialog, null));
+            Utils.SetWindowLayout(dialog.Window, 367, 200);
+            dialog.FindViewById<Button>(Resource.Id.DialogButtonLeft).Click += (sender, e) => dialog.Dismiss();
+            // Needs a long press, so the link is not switched off by an accidental tap.
+            dialog.FindViewById<Button>(Resource.Id.DialogButtonRight).LongClick += (sender, e) =>
+            {
+                Globals.IsRFStateSelectionDisabled = true;
+                Utils.TurnOffRfDeck();
+                // Records that RF was switched off automatically.
+                Globals.IsAutoRFOn = true;
+                Globals.ixCp.SetProcessingState(ProcessingState.CPPOLL);
+                dialog.Dismiss();
+                StartActivity(targetActivity);
+            };
+            dialog.SetCanceledOnTouchOutside(false);
+            dialog.SetCancelable(true);
+            dialog.Show();
         }
     }
 }
