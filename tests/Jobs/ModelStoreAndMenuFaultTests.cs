@@ -81,5 +81,19 @@ namespace Tests.Jobs
             var opened = output.Substring(output.IndexOf("activity: start AirWare.UI.Views.SettingsMenuActivity", StringComparison.Ordinal));
             Assert.InRange(opened.IndexOf("dialog: show AirWareDialog"), 0, opened.IndexOf("activity: start AirWare.UI.Views.CalibrateActivity"));
         }
+
+        /// <summary>
+        /// On the Port tab, port 1 given port 2's channel shows port 1's old channel on port 2 at
+        /// once (port 2's spinner kept its old channel until the screen was opened again).
+        /// </summary>
+        [Fact]
+        public void APortSwapShowsOnTheOtherPort()
+        {
+            var output = _devices.IX12.Run("click DashboardRadioSetupButton", "item GridView 9", "click PortAssignText", "screen",
+                "clickin portSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "screen", "back", "wait 500", "back", "wait 1000");
+
+            string[] ports(int screen) => output.Split("screen:")[screen].Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("AirWareSpinnerText")).ToArray();
+            Assert.Equal(ports(1)[0], ports(2)[5]);
+        }
     }
 }

@@ -11,10 +11,13 @@ namespace AirWare.UI.Controls
     /// <summary>
     /// Assigns a receiver port (a servo output) the channel it puts out. The spinner lists the
     /// channels by name with their v-source as value; picking one swaps v-source and name with the
-    /// port that put it out so far, so every channel stays on exactly one port.
+    /// port that put it out so far, so every channel stays on exactly one port; every port on the
+    /// screen then shows its channel anew.
     /// </summary>
     internal class PortAssignControl : LinearLayout
     {
+        private static event Action PortsSwapped;
+
         private readonly int _port;
         private readonly int _portCount;
         private AirWareSpinner _spinner;
@@ -33,6 +36,18 @@ namespace AirWare.UI.Controls
             _spinner.Title = label;
             LoadOptions();
             _spinner.ItemSelected += (sender, args) => HandleSelectionChanged(args.Value);
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            PortsSwapped += LoadOptions;
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            PortsSwapped -= LoadOptions;
         }
 
         private void LoadOptions()
@@ -66,6 +81,7 @@ namespace AirWare.UI.Controls
                     (other.Name, servo.Name) = (servo.Name, other.Name);
                     ChannelUtils.SaveServo(other, i);
                     ChannelUtils.SaveServo(servo, _port);
+                    PortsSwapped?.Invoke();
                     break;
                 }
             }
