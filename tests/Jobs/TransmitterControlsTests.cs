@@ -41,7 +41,7 @@ namespace Tests.Jobs
         {
             var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "trim ID_TRIM_AILERON 10", "screen" }).ToArray());
 
-            Assert.Contains("CenterLeftTrimLabel TextView \"-10\"", output);
+            Assert.Contains("BottomRightTrimLabel TextView \"-10\"", output);
         }
 
         /// <summary>

@@ -53,17 +53,19 @@ namespace Shared.DataStructures
         /// <summary>
         /// The names the channel processors and the screens use. TrimN is trim number N of the list above
         /// (the four stick trims, then Left, Right, ...); Aux1 to Aux4 are the side trims Left, Right,
-        /// LeftHor and RightHor.
+        /// LeftHor and RightHor. The RevE_TRA_* names are the trims by their logical places in the trim
+        /// map of the trim monitor (TELE_DEVICE_TRIM_*): L_V throttle, L_H aileron, R_V elevator, R_H
+        /// rudder, L and R the side trims, L_A and R_A the horizontal ones.
         /// </summary>
-        RevE_TRA_TRIM_L = 15,
-        RevE_TRA_TRIM_L_A,
-        RevE_TRA_TRIM_L_H,
-        RevE_TRA_TRIM_L_V,
-        RevE_TRA_TRIM_R,
-        RevE_TRA_TRIM_R_A,
-        RevE_TRA_TRIM_R_H,
-        RevE_TRA_TRIM_R_V,
-        Trim_Pitch,
+        RevE_TRA_TRIM_L = Left,
+        RevE_TRA_TRIM_L_A = LeftHor,
+        RevE_TRA_TRIM_L_H = Aileron,
+        RevE_TRA_TRIM_L_V = Throttle,
+        RevE_TRA_TRIM_R = Right,
+        RevE_TRA_TRIM_R_A = RightHor,
+        RevE_TRA_TRIM_R_H = Rudder,
+        RevE_TRA_TRIM_R_V = Elevator,
+        Trim_Pitch = 23,
         Trim_Pitch_tw,
         Trim_Roll,
         Trim_Roll_tw,

@@ -1,0 +1,39 @@
+using System.Linq;
+using Tests.Apps;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// The trims on the dashboard (issue 20, items 1 and 9), moved with the runner's trim command
+    /// on a new IX20 (stick mode 1: elevator left, throttle and aileron right).
+    /// </summary>
+    public class TrimFaultTests
+    {
+        private static string[] Run(params string[] steps) =>
+            new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Concat(steps).ToArray()).Split("screen: ");
+
+        /// <summary>
+        /// With 100 steps on the elevator and aileron trims (a step a percent), the elevator trim
+        /// moves the left vertical bar up and the aileron trim the right horizontal bar, reversed as
+        /// horizontal bars are, and both stay there when the dashboard is left and opened again (the
+        /// CPs' trims Trim1..Trim12 had no place in the trim map, so every trim moved the one same
+        /// bar, its sign flipped, and at open the bars read no trim).
+        /// </summary>
+        [Fact]
+        public void EachTrimMovesItsOwnBarAndStaysThereOnReopening()
+        {
+            var screens = Run("click DashboardRadioSetupButton", "item GridView 7",
+                "clickin elevatorControl/stepSizeSpinner/AirWareSpinnerText", "item SpinnerOptions 7",
+                "clickin aileronControl/stepSizeSpinner/AirWareSpinnerText", "item SpinnerOptions 7", "back", "back",
+                "trim TRIM3 9", "trim TRIM2 7", "screen", "click DashboardModelSetupButton", "back", "wait 1000", "screen");
+
+            foreach (var screen in screens.Skip(1))
+            {
+                Assert.Contains("CenterLeftTrimLabel TextView \"+9\"", screen);
+                Assert.Contains("BottomRightTrimLabel TextView \"-7\"", screen);
+                Assert.Contains("CenterRightTrimLabel TextView \"0\"", screen);
+            }
+        }
+    }
+}
