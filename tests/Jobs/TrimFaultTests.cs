@@ -35,5 +35,23 @@ namespace Tests.Jobs
                 Assert.Contains("CenterRightTrimLabel TextView \"0\"", screen);
             }
         }
+
+        /// <summary>
+        /// A trim report set for the aileron trim (up ToneVibe, down Vibe) vibrates as the aileron
+        /// trim moves up and down, and the elevator trim keeps its own report, a tone with no sample
+        /// (the dashboard read the stick trims' reports by place in the list: the aileron trim the
+        /// throttle's row, the elevator trim the aileron's).
+        /// </summary>
+        [Fact]
+        public void ATrimMoveGivesItsOwnRowsReport()
+        {
+            var screens = Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 1", "click trimReportBValue",
+                "click rvaControlUp/AirWareSpinnerText", "item SpinnerOptions 2", "click rvaControlDown/AirWareSpinnerText", "item SpinnerOptions 1",
+                "back", "back", "back", "back", "screen", "trim TRIM3 3", "wait 500", "screen", "trim TRIM2 3", "wait 500", "screen", "trim TRIM2 -2", "wait 500", "screen");
+
+            Assert.DoesNotContain("vibrate", screens[1]);
+            Assert.Contains("vibrate 200", screens[2]);
+            Assert.Contains("vibrate 200", screens[3]);
+        }
     }
 }

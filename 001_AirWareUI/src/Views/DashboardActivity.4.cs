@@ -795,6 +795,9 @@ namespace AirWare.UI.Views
             // the queue receives a copy of the struct each time it is enqueued.
             await Task.Run(() =>
             {
+                // A stick trim's report is the entry of its trim device, as TrimReportsActivity
+                // finds it (the list runs throttle, aileron, elevator, rudder).
+                var trimReport = _localTrimReportCache.Find(p => p.AssociatedTrim.EventId == (int)Util.TrimUtils.MapTrimToDevId(TrimId));
                 switch (TrimId)
                 {
                     case Trim.Aile:
@@ -802,7 +805,7 @@ namespace AirWare.UI.Views
                             // For the aileron trim, the repeat flag follows the switch even when
                             // the report is disabled. The other trims update it only when their
                             // report is enabled.
-                            if (_localTrimReportCache[0].EnableDisableSwitch)
+                            if (trimReport.EnableDisableSwitch)
                             {
                                 _postTrimEvent = true;
                             }
@@ -810,9 +813,9 @@ namespace AirWare.UI.Views
                             {
                                 _postTrimEvent = false;
                             }
-                            if (((GenericReport)_localTrimReportCache[0]).Enable)
+                            if (((GenericReport)trimReport).Enable)
                             {
-                                dummyTrimEvt.iContent = _localTrimReportCache[0].TrimReports[TrimState];
+                                dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
                                 dummyTrimEvt.trimState = TrimState;
                                 TrimAlarmQueue.Enqueue(dummyTrimEvt);
                             }
@@ -821,14 +824,14 @@ namespace AirWare.UI.Views
 
                     case Trim.Elevator:
                         {
-                            if (((GenericReport)_localTrimReportCache[1]).Enable)
+                            if (((GenericReport)trimReport).Enable)
                             {
-                                dummyTrimEvt.iContent = _localTrimReportCache[1].TrimReports[TrimState];
+                                dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
 
                                 dummyTrimEvt.trimState = TrimState;
                                 TrimAlarmQueue.Enqueue(dummyTrimEvt);
 
-                                if (_localTrimReportCache[1].EnableDisableSwitch)
+                                if (trimReport.EnableDisableSwitch)
                                 {
                                     _postTrimEvent = true;
                                 }
@@ -841,7 +844,7 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Rudder:
                         {
-                            if (((GenericReport)_localTrimReportCache[2]).Enable)
+                            if (((GenericReport)trimReport).Enable)
                             {
                                 if (TrimState != 2)
                                 {
@@ -851,12 +854,12 @@ namespace AirWare.UI.Views
                                     TrimState = TrimState == 1 ? 0 : 1;
                                 }
 
-                                dummyTrimEvt.iContent = _localTrimReportCache[2].TrimReports[TrimState];
+                                dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
 
                                 dummyTrimEvt.trimState = TrimState;
                                 TrimAlarmQueue.Enqueue(dummyTrimEvt);
 
-                                if (_localTrimReportCache[2].EnableDisableSwitch)
+                                if (trimReport.EnableDisableSwitch)
                                 {
                                     _postTrimEvent = true;
                                 }
@@ -869,14 +872,14 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Throttle:
                         {
-                            if (((GenericReport)_localTrimReportCache[3]).Enable)
+                            if (((GenericReport)trimReport).Enable)
                             {
-                                dummyTrimEvt.iContent = _localTrimReportCache[3].TrimReports[TrimState];
+                                dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
 
                                 dummyTrimEvt.trimState = TrimState;
                                 TrimAlarmQueue.Enqueue(dummyTrimEvt);
 
-                                if (_localTrimReportCache[3].EnableDisableSwitch)
+                                if (trimReport.EnableDisableSwitch)
                                 {
                                     _postTrimEvent = true;
                                 }
