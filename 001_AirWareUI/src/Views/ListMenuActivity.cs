@@ -21,18 +21,6 @@ namespace AirWare.UI.Views
     /// </summary>
     public abstract class ListMenuActivity : AirWareActivity
     {
-        /// <summary>
-        /// The screens that need the radio processing switched to polling and the RF link off
-        /// before they open (those of MyListActivity).
-        /// </summary>
-        private static readonly Type[] TurnOffCPProcessingMenus =
-        {
-            typeof(CalibrateActivity), typeof(FrameRateActivity), typeof(AircraftTypeActivity), typeof(SailPlaneTypeActivity),
-            typeof(FlightModeSetupActivity), typeof(ChannelInputConfig), typeof(MultiRotorChannelInputConfig),
-            typeof(ChannelAssignActivity), typeof(ModelMatchID), typeof(SwashPlateTypeActivity),
-            typeof(SerialPortSetUpActivity), typeof(TrimSetupActivity), typeof(TrimSetUpHeliActivity)
-        };
-
         private GridView _gridView;
         private int _columnNumber = 2;
         private long _lastClickTime;
@@ -117,7 +105,7 @@ namespace AirWare.UI.Views
             }
             else if (menuItem.TargetActivity != null)
             {
-                if (!TurnOffCPProcessingMenus.Contains(menuItem.TargetActivity))
+                if (!MyListActivity.TurnOffCPProcessingMenus.Contains(menuItem.TargetActivity))
                 {
                     Globals.ixCp.SetProcessingState(ProcessingState.CPDEFAULT);
                     StartActivity(menuItem.TargetActivity);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Graphics.Drawables;
@@ -389,6 +390,18 @@ namespace AirWare.UI.Views
 
         public void onItemDismiss(int position) { }
 
+        /// <summary>
+        /// These screens need the radio processing switched to polling and the RF link off before
+        /// they open.
+        /// </summary>
+        internal static readonly Type[] TurnOffCPProcessingMenus =
+        {
+            typeof(CalibrateActivity), typeof(FrameRateActivity), typeof(AircraftTypeActivity), typeof(SailPlaneTypeActivity),
+            typeof(FlightModeSetupActivity), typeof(ChannelInputConfig), typeof(MultiRotorChannelInputConfig),
+            typeof(ChannelAssignActivity), typeof(ModelMatchID), typeof(SwashPlateTypeActivity),
+            typeof(SerialPortSetUpActivity), typeof(TrimSetupActivity), typeof(TrimSetUpHeliActivity)
+        };
+
         private void MAdapter_ItemClick(object sender, int e)
         {
             if (_checkedMenuItems[e].IsDialog && secondClick)
@@ -418,21 +431,7 @@ namespace AirWare.UI.Views
                     var targetActivity = TargetActivityDict[_checkedMenuItems[e].Id];
                     var menuItemWithTitlesAndDrawables = (MyListItems)_checkedMenuItems[e];
 
-                    // These screens need the radio processing switched to polling and the RF link
-                    // off before they open.
-                    var turnOffCPProcessingMenus = (targetActivity == typeof(CalibrateActivity) ||
-                        targetActivity == typeof(FrameRateActivity) ||
-                        targetActivity == typeof(AircraftTypeActivity) ||
-                        targetActivity == typeof(SailPlaneTypeActivity) ||
-                        targetActivity == typeof(FlightModeSetupActivity) ||
-                        targetActivity == typeof(ChannelInputConfig) ||
-                        targetActivity == typeof(MultiRotorChannelInputConfig) ||
-                        targetActivity == typeof(ChannelAssignActivity) ||
-                        targetActivity == typeof(ModelMatchID) ||
-                        targetActivity == typeof(SwashPlateTypeActivity) ||
-                        targetActivity == typeof(SerialPortSetUpActivity) ||
-                        targetActivity == typeof(TrimSetupActivity) ||
-                        targetActivity == typeof(TrimSetUpHeliActivity));
+                    var turnOffCPProcessingMenus = TurnOffCPProcessingMenus.Contains(targetActivity);
                     if (targetActivity != null)
                     {
                         if (turnOffCPProcessingMenus)
