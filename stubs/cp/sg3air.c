@@ -308,6 +308,10 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     if (!initialized)
         return SG3_NOT_INITIALIZED;
     pthread_mutex_lock(&lock);
+    /* a trim's record (its device the group index) is that record of the model */
+    if ((id & 0x00FF00FF) == FIELD(GROUP_TRIM, SUB_TRIM_RECORD) && (id >> 8 & 0xFF) - TRIM_RECORD_FIRST < TRIM_RECORDS
+        && length == TRIM_RECORD_SIZE)
+        memcpy(live + TRIM_RECORDS_AT + ((id >> 8 & 0xFF) - TRIM_RECORD_FIRST) * TRIM_RECORD_SIZE, data, length);
     switch (id & 0x00FFFFFF) {
     case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DUMP):
         target = chunk(dump, id, length);
@@ -732,8 +736,9 @@ static uint32_t device_field(uint8_t sub, uint32_t device)
  * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
  * the fields the app reads (position, output value, switch status, the raw values the calibration
  * reads) and the event the CP sends (ButtonClickArgs, ButtonClickArgsEx from number 256 up,
- * TouchEventArgs, TrimEventArgs, packed as EventArgs.cs of 008 says; a trim click is a percent). The
- * channels stay centred (nothing is mixed) and an analog input is no switch.
+ * TouchEventArgs, TrimEventArgs, packed as EventArgs.cs of 008 says; a trim's percent is its clicks
+ * of its step in the model image). The channels stay centred (nothing is mixed) and an analog input
+ * is no switch.
  */
 int moveControl(int control, uint32_t device, int value)
 {
@@ -782,6 +787,10 @@ int moveControl(int control, uint32_t device, int value)
         slot = device - DEVICE_FIRST_TRIM;
         if (slot < RT_TRIMS)
             runtime.trims[slot] = (uint8_t)value;
+        if (slot < TRIM_RECORDS) {
+            word = live[TRIM_RECORDS_AT + slot * TRIM_RECORD_SIZE + TRIM_STEP_IN];
+            trim[2] = (int16_t)(value * (word >= TRIM_FIXED_STEPS ? TRIM_TRAVEL : word * TRIM_STEP_SCALE) * 100 / TRIM_TRAVEL);
+        }
         bytes[0] = (uint8_t)device;
         memcpy(bytes + 1, trim, sizeof trim);
         queue_event(EVENT_TRIM_CLICK, bytes, sizeof bytes);

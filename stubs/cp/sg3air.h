@@ -109,6 +109,30 @@ int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 #else
 #define IMAGE_SIZE                  7296
 #endif
+/* The trims' records in the image (IX12_INPUT_TRIM, IX20_INPUT_TRIM), in the order of their
+ * devices from the first SetTrim writes (IX12: ID_TRIM_BASE, IX20: ID_TRIM_BASE of 005), as it
+ * writes them (GroupId.SG3_ID_TRIM, SubGroupId.SG3_SUBID_GENERAL_G3RECORD): a record's step, which
+ * the IX12 keeps on the 2048 scale, steps from 253 being the fixed positions. A click moves the
+ * trim by its step of the full travel (TrimSetupConstants.TrimLimit[1], 005). */
+#ifdef SG3V2
+#define TRIM_RECORDS_AT             0x426
+#define TRIM_RECORDS                12
+#define TRIM_RECORD_SIZE            14
+#define TRIM_STEP_IN                8
+#define TRIM_STEP_SCALE             1
+#define TRIM_RECORD_FIRST           150
+#else
+#define TRIM_RECORDS_AT             0x1B2
+#define TRIM_RECORDS                10
+#define TRIM_RECORD_SIZE            38
+#define TRIM_STEP_IN                32
+#define TRIM_STEP_SCALE             2
+#define TRIM_RECORD_FIRST           108
+#endif
+#define GROUP_TRIM                  0x66
+#define SUB_TRIM_RECORD             0x83
+#define TRIM_FIXED_STEPS            253
+#define TRIM_TRAVEL                 600
 #define LEGACY_CP_SIZE              7296
 #define LEGACY_TRIM_SIZE            200
 

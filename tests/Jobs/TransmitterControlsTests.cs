@@ -39,7 +39,7 @@ namespace Tests.Jobs
         [Fact]
         public void AnIx12TrimMovedShowsOnTheDashboard()
         {
-            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "trim ID_TRIM_AILERON 10", "screen" }).ToArray());
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "trim ID_TRIM_AILERON 5", "screen" }).ToArray());
 
             Assert.Contains("BottomRightTrimLabel TextView \"-10\"", output);
         }

@@ -14,8 +14,8 @@ namespace Tests.Jobs
             new TestDevice("IX20").Run(TestDevice.GiveOverlayPermission.Concat(steps).ToArray()).Split("screen: ");
 
         /// <summary>
-        /// With 100 steps on the elevator and aileron trims (a step a percent), the elevator trim
-        /// moves the left vertical bar up and the aileron trim the right horizontal bar, reversed as
+        /// A new model's trims move 2 % a click (50 clicks of step 12): the elevator trim moves the
+        /// left vertical bar up and the aileron trim the right horizontal bar, reversed as
         /// horizontal bars are, and both stay there when the dashboard is left and opened again (the
         /// CPs' trims Trim1..Trim12 had no place in the trim map, so every trim moved the one same
         /// bar, its sign flipped, and at open the bars read no trim).
@@ -23,15 +23,12 @@ namespace Tests.Jobs
         [Fact]
         public void EachTrimMovesItsOwnBarAndStaysThereOnReopening()
         {
-            var screens = Run("click DashboardRadioSetupButton", "item GridView 7",
-                "clickin elevatorControl/stepSizeSpinner/AirWareSpinnerText", "item SpinnerOptions 7",
-                "clickin aileronControl/stepSizeSpinner/AirWareSpinnerText", "item SpinnerOptions 7", "back", "back",
-                "trim TRIM3 9", "trim TRIM2 7", "screen", "click DashboardModelSetupButton", "back", "wait 1000", "screen");
+            var screens = Run("trim TRIM3 9", "trim TRIM2 7", "screen", "click DashboardModelSetupButton", "back", "wait 1000", "screen");
 
             foreach (var screen in screens.Skip(1))
             {
-                Assert.Contains("CenterLeftTrimLabel TextView \"+9\"", screen);
-                Assert.Contains("BottomRightTrimLabel TextView \"-7\"", screen);
+                Assert.Contains("CenterLeftTrimLabel TextView \"+18\"", screen);
+                Assert.Contains("BottomRightTrimLabel TextView \"-14\"", screen);
                 Assert.Contains("CenterRightTrimLabel TextView \"0\"", screen);
             }
         }
