@@ -110,10 +110,11 @@ int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 #define IMAGE_SIZE                  7296
 #endif
 /* The trims' records in the image (IX12_INPUT_TRIM, IX20_INPUT_TRIM), in the order of their
- * devices from the first SetTrim writes (IX12: ID_TRIM_BASE, IX20: ID_TRIM_BASE of 005), as it
- * writes them (GroupId.SG3_ID_TRIM, SubGroupId.SG3_SUBID_GENERAL_G3RECORD): a record's step, which
- * the IX12 keeps on the 2048 scale, steps from 253 being the fixed positions. A click moves the
- * trim by its step of the full travel (TrimSetupConstants.TrimLimit[1], 005). */
+ * devices from the first at which SetTrim writes one (GroupId.SG3_ID_TRIM, the device the group
+ * index, SubGroupId.SG3_SUBID_GENERAL_G3RECORD; IX12: DEVID_TRIM1, IX20: ID_TRIM_BASE, their
+ * numbers in each DevIdMap): a record's step, which the IX12 keeps on the 2048 scale, steps from
+ * 253 being the fixed positions. A click moves the trim by its step of the full travel
+ * (TrimSetupConstants.TrimLimit[1], 005). */
 #ifdef SG3V2
 #define TRIM_RECORDS_AT             0x426
 #define TRIM_RECORDS                12
