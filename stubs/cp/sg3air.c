@@ -312,6 +312,10 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     if ((id & 0x00FF00FF) == FIELD(GROUP_TRIM, SUB_TRIM_RECORD) && (id >> 8 & 0xFF) - TRIM_RECORD_FIRST < TRIM_RECORDS
         && length == TRIM_RECORD_SIZE)
         memcpy(live + TRIM_RECORDS_AT + ((id >> 8 & 0xFF) - TRIM_RECORD_FIRST) * TRIM_RECORD_SIZE, data, length);
+    /* so is a stick's centre report */
+    if ((id & 0x00FF00FF) == FIELD(GROUP_CENTER_REPORT, SUB_CENTER_REPORT_RECORD)
+        && (id >> 8 & 0xFF) - DEVICE_FIRST_ANALOG < CENTER_REPORTS && length == CENTER_REPORT_SIZE)
+        memcpy(live + CENTER_REPORTS_AT + ((id >> 8 & 0xFF) - DEVICE_FIRST_ANALOG) * CENTER_REPORT_SIZE, data, length);
     switch (id & 0x00FFFFFF) {
     case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DUMP):
         target = chunk(dump, id, length);
@@ -732,6 +736,15 @@ static uint32_t device_field(uint8_t sub, uint32_t device)
     return FIELD(GROUP_STATUS_INFO, sub) | (device & 0xFF) << 24;
 }
 
+/* An analog input (slot from the first) moved to output to: one whose centre report's alarm is set
+   in the model reports passing through its centre (from one side to the other, or onto it). */
+static void centre_report(uint32_t slot, int16_t to)
+{
+    int16_t from = slot < CENTER_REPORTS ? runtime.outputs[slot] : 0;
+    if (from && (!to || (from < 0) != (to < 0)) && live[CENTER_REPORTS_AT + slot * CENTER_REPORT_SIZE])
+        queue_event(EVENT_CENTER_REPORT, &(uint8_t){ DEVICE_FIRST_ANALOG + slot }, 1);
+}
+
 /*
  * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
  * the fields the app reads (position, output value, switch status, the raw values the calibration
@@ -752,6 +765,7 @@ int moveControl(int control, uint32_t device, int value)
     case CONTROL_STICK:
         slot = device - DEVICE_FIRST_ANALOG;
         word = (int16_t)(value * OUTPUT_FULL / 100);
+        centre_report(slot, word);
         if (slot < RT_OUTPUTS)
             runtime.outputs[slot] = word;
         if (slot < sizeof glue_word && glue_word[slot] >= 0) {

@@ -47,6 +47,7 @@
 /* AirWare.ChannelProcessor.Protocol.Events.EventId (008) */
 #define EVENT_TRIM_CLICK            1
 #define EVENT_BUTTON_CLICK          4
+#define EVENT_CENTER_REPORT         5
 #define EVENT_AIR_RUNTIME_DATA      6
 #define EVENT_POWER_DOUBLE_CLICK    8
 #define EVENT_AIR_G3_RUNTIME_DATA   9
@@ -134,6 +135,20 @@ int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 #define SUB_TRIM_RECORD             0x83
 #define TRIM_FIXED_STEPS            253
 #define TRIM_TRAVEL                 600
+/* The centre reports' records in the image (IX12_CENTER_REPORT, IX20_CENTER_REPORT: alarm, action,
+ * position alert, three position actions), one for each analog input from the first, as
+ * SetCenterReport writes them (GroupId.SG3_ID_CENTERREPORT, the device the group index,
+ * SubGroupId.SG3_SUBID_GENERAL_G3RECORD); a stick whose alarm is set reports its centre
+ * (CenterReportArgs: the device's number) */
+#ifdef SG3V2
+#define CENTER_REPORTS_AT           0x89F9
+#else
+#define CENTER_REPORTS_AT           0x15F2
+#endif
+#define CENTER_REPORTS              13
+#define CENTER_REPORT_SIZE          6
+#define GROUP_CENTER_REPORT         0x6D
+#define SUB_CENTER_REPORT_RECORD    0x83
 #define LEGACY_CP_SIZE              7296
 #define LEGACY_TRIM_SIZE            200
 
