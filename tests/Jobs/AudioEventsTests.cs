@@ -46,7 +46,7 @@ namespace Tests.Jobs
         {
             Run(7, Steps("click rvaAlertControlAil/AirWareSpinnerText", "item SpinnerOptions 1", Type("rvaAlertControlAil/rvaVoiceAlertEditText", "CENTER"), "back", "back"));
 
-            var tone = AudioEvent["CenterTones"][1]["ReportData"];
+            var tone = AudioEvent["CenterTones"][3]["ReportData"];
             Assert.Equal(2, (int)tone["type"]);
             Assert.Equal("CENTER", (string)tone["data"]);
         }
@@ -191,6 +191,24 @@ namespace Tests.Jobs
 
             var output = _device.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 13", "click SoundButton", "screen");
             Assert.Contains("VolumeSeekBar SeekBar 45/100", output);
+        }
+
+        /// <summary>
+        /// A centre tone set for the aileron (spoken) and the rudder (a vibration) sounds as its own
+        /// stick passes through its centre (the CP stand-in sent no centre report, and the screen
+        /// kept the aileron's row where the tones' list has the rudder's).
+        /// </summary>
+        [Fact]
+        public void CenterToneSoundsForItsOwnStick()
+        {
+            var moves = Run(7, Steps("click rvaAlertControlAil/AirWareSpinnerText", "item SpinnerOptions 1", Type("rvaAlertControlAil/rvaVoiceAlertEditText", "AILERON CENTER"),
+                "click rvaAlertControlRudder/AirWareSpinnerText", "item SpinnerOptions 2", "back", "back", "back", "screen",
+                "stick ID_AILERON_STICK 40", "stick ID_AILERON_STICK -40", "wait 500", "screen", "stick ID_RUDDER_STICK 40", "stick ID_RUDDER_STICK 0", "wait 500", "screen")).Split("screen: ");
+
+            Assert.Contains("speak: AILERON CENTER", moves[1]);
+            Assert.DoesNotContain("vibrate", moves[1]);
+            Assert.Contains("vibrate 200", moves[2]);
+            Assert.DoesNotContain("speak: AILERON", moves[2]);
         }
     }
 }

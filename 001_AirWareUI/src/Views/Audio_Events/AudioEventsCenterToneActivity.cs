@@ -124,19 +124,19 @@ namespace AirWare.UI.Views.Audio_Events
         {
             Model _selectedModel = Globals.GlobalModelCache.getSelectedModel();
 
-            // Index 0 is the throttle control, 1 aileron, 2 elevator, 3 rudder, 4 to 6 the lever
+            // Index 0 is the throttle control, 1 rudder, 2 elevator, 3 aileron, 4 to 6 the lever
             // and knob controls. This mapping must stay in step with LoadReportData.
             _selectedModel.AudioEvent.CenterTones[0].ReportData.type = (WarningReportTypes)_rvaAlertControlThro.GetSpinnerValue.Value;
             _selectedModel.AudioEvent.CenterTones[0].ReportData.data= _rvaAlertControlThro.GetEditTextValue;
 
-            _selectedModel.AudioEvent.CenterTones[1].ReportData.type = (WarningReportTypes)_rvaAlertControlAil.GetSpinnerValue.Value;
-            _selectedModel.AudioEvent.CenterTones[1].ReportData.data = _rvaAlertControlAil.GetEditTextValue;
+            _selectedModel.AudioEvent.CenterTones[1].ReportData.type = (WarningReportTypes)_rvaAlertControlRudder.GetSpinnerValue.Value;
+            _selectedModel.AudioEvent.CenterTones[1].ReportData.data = _rvaAlertControlRudder.GetEditTextValue;
 
             _selectedModel.AudioEvent.CenterTones[2].ReportData.type = (WarningReportTypes)_rvaAlertControlEle.GetSpinnerValue.Value;
             _selectedModel.AudioEvent.CenterTones[2].ReportData.data = _rvaAlertControlEle.GetEditTextValue;
 
-            _selectedModel.AudioEvent.CenterTones[3].ReportData.type = (WarningReportTypes)_rvaAlertControlRudder.GetSpinnerValue.Value;
-            _selectedModel.AudioEvent.CenterTones[3].ReportData.data = _rvaAlertControlRudder.GetEditTextValue;
+            _selectedModel.AudioEvent.CenterTones[3].ReportData.type = (WarningReportTypes)_rvaAlertControlAil.GetSpinnerValue.Value;
+            _selectedModel.AudioEvent.CenterTones[3].ReportData.data = _rvaAlertControlAil.GetEditTextValue;
 
             _selectedModel.AudioEvent.CenterTones[4].ReportData.type = (WarningReportTypes)_rvaAlertControlllev.GetSpinnerValue.Value;
             _selectedModel.AudioEvent.CenterTones[4].ReportData.data = _rvaAlertControlllev.GetEditTextValue;
@@ -182,17 +182,17 @@ namespace AirWare.UI.Views.Audio_Events
                 _rvaAlertControlThro.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[0].ReportData.type);
                 _rvaAlertControlThro.SetSelectedText(_selectedModel.AudioEvent.CenterTones[0].ReportData.data);
 
-                _rvaAlertControlAil.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[1].ReportData.dictValueStorage);
-                _rvaAlertControlAil.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[1].ReportData.type);
-                _rvaAlertControlAil.SetSelectedText(_selectedModel.AudioEvent.CenterTones[1].ReportData.data);
+                _rvaAlertControlRudder.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[1].ReportData.dictValueStorage);
+                _rvaAlertControlRudder.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[1].ReportData.type);
+                _rvaAlertControlRudder.SetSelectedText(_selectedModel.AudioEvent.CenterTones[1].ReportData.data);
 
                 _rvaAlertControlEle.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[2].ReportData.dictValueStorage);
                 _rvaAlertControlEle.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[2].ReportData.type);
                 _rvaAlertControlEle.SetSelectedText(_selectedModel.AudioEvent.CenterTones[2].ReportData.data);
 
-                _rvaAlertControlRudder.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[3].ReportData.dictValueStorage);
-                _rvaAlertControlRudder.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[3].ReportData.type);
-                _rvaAlertControlRudder.SetSelectedText(_selectedModel.AudioEvent.CenterTones[3].ReportData.data);
+                _rvaAlertControlAil.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[3].ReportData.dictValueStorage);
+                _rvaAlertControlAil.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[3].ReportData.type);
+                _rvaAlertControlAil.SetSelectedText(_selectedModel.AudioEvent.CenterTones[3].ReportData.data);
 
                 _rvaAlertControlllev.SetDictionary(ref _selectedModel.AudioEvent.CenterTones[4].ReportData.dictValueStorage);
                 _rvaAlertControlllev.SetSelectedSpinner((int)_selectedModel.AudioEvent.CenterTones[4].ReportData.type);
