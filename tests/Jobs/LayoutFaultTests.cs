@@ -52,5 +52,25 @@ namespace Tests.Jobs
 
             Assert.DoesNotContain("SwitchPre", output.Substring(output.LastIndexOf("screen:")));
         }
+
+        /// <summary>
+        /// With RF on, a model setup screen that needs RF off asks for it in a dialog that has a
+        /// title, a message and named buttons, and holds none of the test screen's views (its four
+        /// views were blank, and the test screen's buttons, progress bar, label and number field
+        /// showed below them).
+        /// </summary>
+        [Fact]
+        public void TheRfOffDialogHasTextAndNoTestScreenViews()
+        {
+            var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 17", "click RfOnButton", "wait 1000",
+                "item GridView 0", "screen", "longclick DialogButtonRight", "wait 500", "back", "wait 500", "back", "wait 500");
+
+            var dialog = output.Split("screen:")[1];
+            Assert.Contains("DialogTitle TextView \"RF_Off\"", dialog);
+            Assert.Contains("DialogMessage TextView \"PRESS_AND_HOLD\"", dialog);
+            Assert.Contains("DialogButtonLeft Button \"Untranslated_7\"", dialog);
+            Assert.Contains("DialogButtonRight Button \"RF_Off\"", dialog);
+            Assert.DoesNotContain("GenDefaultsBtn", dialog);
+        }
     }
 }
