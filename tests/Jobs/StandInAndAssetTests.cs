@@ -77,6 +77,24 @@ namespace Tests.Jobs
             Assert.Equal(File.ReadAllBytes(device.Files("img", exported["Image"] + ".jpg")), data);
         }
 
+        /// <summary>
+        /// A BNF model of the app's fleet (BNF_ISPMS.zip), added and selected, moves its trim 2 % a
+        /// click, as a new model does (its image's trims held 0 clicks of no step, so a trim moved
+        /// no bar).
+        /// </summary>
+        [Theory]
+        [InlineData("IX12", "ID_TRIM_AILERON")]
+        [InlineData("IX20", "TRIM2")]
+        public void ABnfModelsTrimMovesItsBar(string app, string aileronTrim)
+        {
+            var output = new TestDevice(app).Run(TestDevice.GiveOverlayPermission.Concat(new[] { "wait 500", "click DashboardModelSelect", "click HeaderBarMoreButton",
+                "menu AddANewModel", "click ModelProfileSelectBNFModelButton", "item BnfGridView 0", "wait 1000", "item ModelSelectGridView 1",
+                "click ModelProfileSelectModelButton", "wait 6000", "back", "back", "trim " + aileronTrim + " 5", "screen" }).ToArray());
+
+            Assert.Contains("DashboardModelSelect TextView \"BNF Airplane\"", output);
+            Assert.Contains("BottomRightTrimLabel TextView \"-10\"", output);
+        }
+
         private static string RepoFolder([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "..", "..");
     }
 }
