@@ -50,5 +50,18 @@ namespace Tests.Jobs
             Assert.Contains("vibrate 200", screens[2]);
             Assert.Contains("vibrate 200", screens[3]);
         }
+
+        /// <summary>
+        /// The trim setup's left top row is the left horizontal trim (TRIM11): set to 200 clicks,
+        /// that trim moves 0.5 % a click (the row wrote the flap trim's record, so TRIM11 kept 2 %).
+        /// </summary>
+        [Fact]
+        public void TheLeftTopRowSetsTheLeftHorizontalTrimsStep()
+        {
+            var screens = Run("click DashboardRadioSetupButton", "item GridView 7", "clickin leftTopControl/stepSizeSpinner/AirWareSpinnerText",
+                "item SpinnerOptions 9", "back", "back", "wait 500", "trim TRIM11 4", "wait 500", "screen");
+
+            Assert.Contains("ExtraLeftTrimLabel TextView \"+2\"", screens[1]);
+        }
     }
 }
