@@ -94,5 +94,20 @@ namespace Tests.Jobs
             Assert.Contains("TailTypeLabel TextView \"AirWare_31004_85800\"", screens[1]);
             Assert.Contains("TailTypeLabel TextView \"AirWare_3706_12262\"", screens[2]);
         }
+
+        /// <summary>
+        /// In Metric units, the altitude sensor's screen shows its limits in metres: the default
+        /// maximum of 400 ft as 121.9 m (it showed 400 with no unit, the unit it passes being known
+        /// to neither the label nor the conversion).
+        /// </summary>
+        [Fact]
+        public void TheAltitudeSensorScreenShowsMetresInMetric()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 4", "click SettingsButton",
+                "clickin UnitsAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "back", "item GridView 0", "item GridView 8", "screen" }).ToArray());
+
+            Assert.Contains("nteEditText EditText \"121.9\"", output);
+            Assert.Contains("unitLabel TextView \"m\"", output);
+        }
     }
 }

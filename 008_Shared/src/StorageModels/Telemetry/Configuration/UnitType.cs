@@ -28,8 +28,8 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// Names the rest of the program uses; one for a member above has its value,
         /// the others are numbered on.
         /// </summary>
-        AirSpeed = 17,
-        Altitude,
+        AirSpeed = Velocity_hour,
+        Altitude = 18,
         AMP,
         Amp,
         Ampere_hour,
@@ -50,8 +50,8 @@ namespace Shared.StorageModels.Telemetry.Configuration
         KilogramsPerSecond,
         Knots,
         LENGTH,
-        Length,
-        LiftSinkOption,
+        Length = Distance,
+        LiftSinkOption = 40,
         LipoVoltage,
         Mah,
         Meters_x10_DEPRECATED,
