@@ -192,5 +192,18 @@ namespace Tests.Jobs
             var output = _device.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 13", "click SoundButton", "screen");
             Assert.Contains("VolumeSeekBar SeekBar 45/100", output);
         }
+
+        /// <summary>
+        /// The IX12, which has no touch switches, lists no touch reports in its Audio Events menu
+        /// (it listed them, and they never fired).
+        /// </summary>
+        [Fact]
+        public void TheIX12ListsNoTouchReports()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 6", "screen" }).ToArray());
+
+            Assert.Contains("Timer_Reports", output);
+            Assert.DoesNotContain("Touch_Reports", output);
+        }
     }
 }

@@ -21,13 +21,12 @@ namespace AirWare.UI.Views
 
         protected override List<MenuItem> GetMenuItems()
         {
-            return new List<MenuItem>
+            var items = new List<MenuItem>
             {
                 Item(Resource.String.Timer_Reports, typeof(TimerReportsActivity)),
                 Item(Resource.String.Trim_Reports_Title, typeof(TrimReportsActivity)),
                 Item(Resource.String.Switch_Change_Reports, typeof(AudioEventSwitchChangeReportActivity)),
                 Item(Resource.String.Stepping_Reports, typeof(AudioEventSteppingReportActivity)),
-                Item(Resource.String.Touch_Reports, typeof(AudioEventTouchReportActivity)),
                 Item(Resource.String.Custom_Reports, typeof(AudioEventsCustomReportActivity)),
                 Item(Resource.String.Telemetry_Warnings, typeof(TelemetryWarnings)),
                 Item(Resource.String.Center_Tones, typeof(AudioEventsCenterToneActivity)),
@@ -38,6 +37,11 @@ namespace AirWare.UI.Views
                 Item(Resource.String.Model_Start_Warnings, typeof(ModelStartAlertsActivity)),
                 Item(Resource.String.System_Sounds, typeof(SystemSoundsActivity)),
             };
+
+            // Touch reports only where the transmitter has touch switches, as calibration offers them.
+            if (Globals.Features.HasTouchEvents)
+                items.Insert(4, Item(Resource.String.Touch_Reports, typeof(AudioEventTouchReportActivity)));
+            return items;
         }
 
         private MenuItem Item(int titleResId, System.Type targetActivity)
