@@ -210,5 +210,18 @@ namespace Tests.Jobs
             Assert.Contains("vibrate 200", moves[2]);
             Assert.DoesNotContain("speak: AILERON", moves[2]);
         }
+
+        /// <summary>
+        /// The IX12, which has no touch switches, lists no touch reports in its Audio Events menu
+        /// (it listed them, and they never fired).
+        /// </summary>
+        [Fact]
+        public void TheIX12ListsNoTouchReports()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 6", "screen" }).ToArray());
+
+            Assert.Contains("Timer_Reports", output);
+            Assert.DoesNotContain("Touch_Reports", output);
+        }
     }
 }
