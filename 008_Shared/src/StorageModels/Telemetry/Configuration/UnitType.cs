@@ -28,13 +28,10 @@ namespace Shared.StorageModels.Telemetry.Configuration
         /// Names the rest of the program uses; one for a member above has its value,
         /// the others are numbered on.
         /// </summary>
-        AirSpeed = Velocity_hour,
-        Altitude = 18,
+        Altitude,
         AMP,
         Amp,
         Ampere_hour,
-        AMPHOUR,
-        AMPS,
         Baseline,
         CELL_VOLTAGE,
         Celsius_DEPRECATED,
@@ -50,9 +47,6 @@ namespace Shared.StorageModels.Telemetry.Configuration
         KilogramsPerSecond,
         Knots,
         LENGTH,
-        Length = Distance,
-        LiftSinkOption = 40,
-        LipoVoltage,
         Mah,
         Meters_x10_DEPRECATED,
         MetersPerSecond_x10,
@@ -68,7 +62,6 @@ namespace Shared.StorageModels.Telemetry.Configuration
         PERCENT,
         Retrieved_From_Sensor,
         RotationsPerMinute,
-        Rpm,
         Scalar,
         SPEED,
         TeleVoltage,
@@ -78,7 +71,6 @@ namespace Shared.StorageModels.Telemetry.Configuration
         UserDefinedReadings,
         V,
         VOLTAGE,
-        VOLTS,
         VoltsPerCell,
         FuelFlow = FlowRate,
         Gravity = Acceleration,
@@ -105,6 +97,14 @@ namespace Shared.StorageModels.Telemetry.Configuration
         Temp = Temperature,
         Temperature1 = Temperature,
         Velocity = Velocity_hour,
-        Volts = Voltage
+        Volts = Voltage,
+        AirSpeed = Velocity_hour,
+        AMPHOUR = Capacity,
+        AMPS = Current,
+        Length = Distance,
+        LiftSinkOption = Velocity_second,
+        LipoVoltage = Voltage,
+        Rpm = RPM,
+        VOLTS = Voltage
     };
 }
