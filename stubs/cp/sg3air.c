@@ -6,7 +6,8 @@
  * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
  * type being the one its app ships), bind, RF, processing state and firmware commands and the
  * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
- * done (unless SG3_UNTESTED is set) and the switches' numbers of positions, and has a thread
+ * done (unless SG3_UNTESTED is set), the switches' numbers of positions and the flight mode the
+ * model's flight mode setup gives at their positions, and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
  * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
  * forward programming message. The transmitter's controls (sticks, switches, trims, buttons) are
@@ -301,6 +302,8 @@ void keepFieldsIn(const char *folder)
     fclose(file);
 }
 
+static void flight_mode_now(void);
+
 static int write_field(uint32_t id, const void *data, uint32_t length)
 {
     const uint8_t *bytes = data;
@@ -312,6 +315,9 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     if ((id & 0x00FF00FF) == FIELD(GROUP_TRIM, SUB_TRIM_RECORD) && (id >> 8 & 0xFF) - TRIM_RECORD_FIRST < TRIM_RECORDS
         && length == TRIM_RECORD_SIZE)
         memcpy(live + TRIM_RECORDS_AT + ((id >> 8 & 0xFF) - TRIM_RECORD_FIRST) * TRIM_RECORD_SIZE, data, length);
+    /* so is the flight mode record */
+    if ((id & 0x00FFFFFF) == FIELD(GROUP_FMODE, SUB_FMODE_RECORD) && length == FMODE_SIZE)
+        memcpy(live + FMODE_AT, data, length);
     switch (id & 0x00FFFFFF) {
     case FIELD(GROUP_CP_UTILITY, SUB_CPROC_DUMP):
         target = chunk(dump, id, length);
@@ -348,6 +354,7 @@ static int write_field(uint32_t id, const void *data, uint32_t length)
     put(id, data, length);
     if (kept(id))
         store();
+    flight_mode_now();
     pthread_mutex_unlock(&lock);
     return SG3_SUCCESS;
 }
@@ -733,6 +740,33 @@ static uint32_t device_field(uint8_t sub, uint32_t device)
 }
 
 /*
+ * The flight mode the model's flight mode setup in the image gives at the switches' positions; the
+ * lock is held. When it changes, it is the flight mode's position and its event is sent.
+ */
+static void flight_mode_now(void)
+{
+    static uint8_t reported;
+    const uint8_t *record = live + FMODE_AT;
+    int at[4], mode;
+    /* each switch's position, the third for any past it; -1 for no switch */
+    for (int i = 0; i < 4; i++) {
+        uint32_t slot = (FMODE_SWITCH_SIZE == 2 ? record[2 * i] | record[2 * i + 1] << 8 : record[i]) - DEVICE_FIRST_SWITCH;
+        at[i] = slot < RT_SWITCHES ? (runtime.switches[slot] < 2 ? runtime.switches[slot] : 2) : -1;
+    }
+    mode = record[FMODE_TABLE_IN + (at[0] > 0 ? at[0] : 0) * FMODE_COLUMNS + (at[1] > 0 ? at[1] : 0)
+                  + (live[0] != MODEL_HELI && at[2] > 0 ? 3 : 0)];
+    if (live[0] == MODEL_HELI && at[2] >= 0 && (record[FMODE_ACTIVE_IN] | record[FMODE_ACTIVE_IN + 1] << 8) >> at[2] & 1)
+        mode = 0;
+    if (live[0] == MODEL_SAIL && at[3] >= 0 && record[FMODE_PRIORITY_IN + at[3]] != FMODE_NO_PRIORITY)
+        mode = record[FMODE_PRIORITY_IN + at[3]];
+    if (mode != reported) {
+        reported = (uint8_t)mode;
+        put(device_field(SUB_STAT_POSITION, FMODE_DEVICE), &reported, 1);
+        queue_event(EVENT_FLIGHT_MODE_CHANGED, &reported, 1);
+    }
+}
+
+/*
  * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
  * the fields the app reads (position, output value, switch status, the raw values the calibration
  * reads) and the event the CP sends (ButtonClickArgs, ButtonClickArgsEx from number 256 up,
@@ -799,6 +833,8 @@ int moveControl(int control, uint32_t device, int value)
         queue_event(value == 2 ? EVENT_POWER_DOUBLE_CLICK : EVENT_POWER_BUTTON, &(uint8_t){ value }, 1);
         break;
     }
+    if (control == CONTROL_SWITCH)
+        flight_mode_now();
     pthread_mutex_unlock(&lock);
     return SG3_SUCCESS;
 }

@@ -211,6 +211,38 @@ int rx_answer(const uint8_t *message, uint32_t length, uint8_t *answers);
 #define SWITCH_WARNING_SIZE         4
 #endif
 
+/* The flight mode record in the image (IX12_FMODE, 002; IX20_FMODE, 004), as SetFlightMode writes
+ * it (GroupId.SG3_ID_FLIGHTMODE, SubGroupId.SG3_SUBID_GENERAL_G3RECORD): switches A..D (their
+ * numbers in DevIdMap), one priority mode a position of switch D (255 none), the output table (6
+ * a position of switch A: switch B's positions, then theirs with switch C off its first), a spare
+ * byte and switch C's active positions (a bit each). The mode is the table's cell at the switches'
+ * positions (a third for any past it); a helicopter's (ModelType, 005, the image's first byte)
+ * switch C at an active position gives mode 0 and a sailplane's switch D its priority mode
+ * (FlightModeSetupActivity and SwitchSelectorData.GetTotalAvailableFlightModes, 001). The CP
+ * tells it as the position of ID_ACTUAL_FLIGHT_MODE (CPSIDS_12, CPSIDS_20) and by the event
+ * EventId.FlightModeChanged (008), a byte. */
+#ifdef SG3V2
+#define FMODE_AT                    0xED0
+#define FMODE_SIZE                  74
+#define FMODE_SWITCH_SIZE           2
+#define FMODE_DEVICE                195
+#else
+#define FMODE_AT                    0x4A
+#define FMODE_SIZE                  36
+#define FMODE_SWITCH_SIZE           1
+#define FMODE_DEVICE                145
+#endif
+#define GROUP_FMODE                 0x03
+#define SUB_FMODE_RECORD            0x83
+#define FMODE_PRIORITY_IN           (4 * FMODE_SWITCH_SIZE)
+#define FMODE_TABLE_IN              (FMODE_PRIORITY_IN + 3)
+#define FMODE_ACTIVE_IN             (FMODE_PRIORITY_IN + 22)
+#define FMODE_COLUMNS               6
+#define FMODE_NO_PRIORITY           0xFF
+#define MODEL_HELI                  1
+#define MODEL_SAIL                  2
+#define EVENT_FLIGHT_MODE_CHANGED   7
+
 /* TxSystemConfigRecord (008): the system configuration record (171/0x80) and the fields of it
  * SystemSettingsActivity (001) writes one at a time: stick mode, user name (20 bytes), language */
 #define GROUP_TX_SYSTEM_CONFIG      0xAB

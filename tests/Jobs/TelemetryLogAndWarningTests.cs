@@ -63,5 +63,23 @@ namespace Tests.Jobs
             Assert.Contains("SDLogIndicator ImageView gone", screens[1]);
             Assert.Contains("SDLogIndicator ImageView\n", screens[2]);
         }
+
+        /// <summary>
+        /// On the IX12, switch D set as Flight Mode Setup's switch A and its position 1 given flight
+        /// mode 2: moved there and back, the dashboard names flight mode 2, then 1 (the CP stand-in
+        /// worked out no flight mode and sent no change, so only flight mode 1 was ever named).
+        /// </summary>
+        [Fact]
+        public void AFlightModeSwitchMovedChangesTheDashboardsFlightMode()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 8",
+                "clickin SwitchASelector/AirWareSpinnerText", "item SpinnerOptions 4", "switch DEVID_B2 1", "wait 300",
+                "clickin DesiredFlightModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "wait 300", "back", "back", "wait 1000",
+                "switch DEVID_B2 0", "wait 1000", "screen", "switch DEVID_B2 1", "wait 1000", "screen" }).ToArray());
+
+            var screens = output.Split("screen: ");
+            Assert.Contains("FlightMode TextView \"Flight_Mode_1_Name\"", screens[1]);
+            Assert.Contains("FlightMode TextView \"Flight_Mode_2_Name\"", screens[2]);
+        }
     }
 }
