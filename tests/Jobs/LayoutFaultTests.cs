@@ -1,3 +1,4 @@
+using System.Linq;
 using Tests.Apps;
 using Xunit;
 
@@ -51,6 +52,24 @@ namespace Tests.Jobs
             var output = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 11", "screen");
 
             Assert.DoesNotContain("SwitchPre", output.Substring(output.LastIndexOf("screen:")));
+        }
+
+        /// <summary>
+        /// The IX12's helicopter trim setup offers no top trims, which the IX12 does not have
+        /// (their two spinners stood beside their rows, unnamed, and a tap ended the app).
+        /// </summary>
+        [Fact]
+        public void TheIX12HeliTrimSetupOffersNoTopTrims()
+        {
+            var device = new TestDevice("IX12");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(TwoModelDevice.AddModel).Concat(new[]
+                { "click ModelProfileSelectDefaultModelButton", "item GridView 1", "click DialogButtonRight", "wait 6000" }).ToArray());
+
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 7",
+                "click leftTopTrimmerAirWareSpinner1/AirWareSpinnerText", "click rightTopTrimmerAirWareSpinner1/AirWareSpinnerText");
+
+            Assert.Contains("host: leftTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
+            Assert.Contains("host: rightTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
         }
     }
 }
