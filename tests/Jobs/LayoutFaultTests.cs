@@ -71,5 +71,27 @@ namespace Tests.Jobs
             Assert.Contains("host: leftTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
             Assert.Contains("host: rightTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
         }
+
+        /// <summary>
+        /// Views that the code shows only with their container are hidden with it: the IX12
+        /// aileron-rudder mix's curve choice (the IX12 keeps one curve, and curve 3 ended the app),
+        /// the profile's sub-category spinner for a category without any (a tap ended the app), a
+        /// logical switch's name and inputs before one is chosen (a name typed went to logical
+        /// switch 0), and the factory test rows' touch buttons (every row showed two).
+        /// </summary>
+        [Fact]
+        public void ViewsOfHiddenContainersAreHiddenWithThem()
+        {
+            var ix12 = _devices.IX12.Run("click DashboardModelSetupButton", "item GridView 4", "item MixingListView 1",
+                "click switchCurveControl/curveSpinner/AirWareSpinnerText", "back", "back", "back",
+                "click DashboardModelSelect", "item ModelSelectGridView 0", "click subcategory/AirWareSpinnerText", "back", "back",
+                "start IX12App.IX12FactoryTestActivity", "screen");
+            var ix20 = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 13", "click NameEditText/EditText");
+
+            Assert.Contains("host: switchCurveControl/curveSpinner/AirWareSpinnerText not clickable", ix12);
+            Assert.Contains("host: subcategory/AirWareSpinnerText not clickable", ix12);
+            Assert.Matches(@"touchLayout LinearLayout gone\n +TouchValue0", ix12);
+            Assert.Contains("host: NameEditText/EditText not clickable", ix20);
+        }
     }
 }
