@@ -93,5 +93,20 @@ namespace Tests.Jobs
             Assert.Matches(@"touchLayout LinearLayout gone\n +TouchValue0", ix12);
             Assert.Contains("host: NameEditText/EditText not clickable", ix20);
         }
+
+        /// <summary>
+        /// The IX12 offers no controls for hardware it lacks that stood beside the rows its screens
+        /// hide: the calibration's touch sensitivity button (it showed and did nothing) and the
+        /// reports of the horizontal trims G and H (their switches showed).
+        /// </summary>
+        [Fact]
+        public void TheIX12OffersNoControlsForHardwareItLacks()
+        {
+            var output = _devices.IX12.Run("click DashboardSettingsButton", "item GridView 2", "click TouchConfigButton", "back", "back",
+                "click DashboardRadioSetupButton", "item GridView 6", "item GridView 1", "click TrimReportEnableDisableSwitchSeven");
+
+            Assert.Contains("host: TouchConfigButton not clickable", output);
+            Assert.Contains("host: TrimReportEnableDisableSwitchSeven not clickable", output);
+        }
     }
 }
