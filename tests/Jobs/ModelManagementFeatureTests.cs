@@ -123,7 +123,7 @@ namespace Tests.Jobs
             device.Run("click DashboardSettingsButton", "item GridView 0", "check switchDarkMode", "back");
             var output = device.Run("click DashboardSettingsButton", "item GridView 0", "screen");
 
-            Assert.Contains("switchDarkMode Switch \"\" checked\n    switchDarkModeLayout LinearLayout\n", output);
+            Assert.Contains("switchDarkModeLayout LinearLayout\n      switchDarkMode Switch \"\" checked\n", output);
         }
 
         [Fact]
