@@ -1,3 +1,4 @@
+using System.Linq;
 using Tests.Apps;
 using Xunit;
 
@@ -71,6 +72,61 @@ namespace Tests.Jobs
             Assert.Contains("DialogButtonLeft Button \"Untranslated_7\"", dialog);
             Assert.Contains("DialogButtonRight Button \"RF_Off\"", dialog);
             Assert.DoesNotContain("GenDefaultsBtn", dialog);
+        }
+
+        /// <summary>
+        /// The IX12's helicopter trim setup offers no top trims, which the IX12 does not have
+        /// (their two spinners stood beside their rows, unnamed, and a tap ended the app).
+        /// </summary>
+        [Fact]
+        public void TheIX12HeliTrimSetupOffersNoTopTrims()
+        {
+            var device = new TestDevice("IX12");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(TwoModelDevice.AddModel).Concat(new[]
+                { "click ModelProfileSelectDefaultModelButton", "item GridView 1", "click DialogButtonRight", "wait 6000" }).ToArray());
+
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 7",
+                "click leftTopTrimmerAirWareSpinner1/AirWareSpinnerText", "click rightTopTrimmerAirWareSpinner1/AirWareSpinnerText");
+
+            Assert.Contains("host: leftTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
+            Assert.Contains("host: rightTopTrimmerAirWareSpinner1/AirWareSpinnerText not clickable", output);
+        }
+
+        /// <summary>
+        /// Views that the code shows only with their container are hidden with it: the IX12
+        /// aileron-rudder mix's curve choice (the IX12 keeps one curve, and curve 3 ended the app),
+        /// the profile's sub-category spinner for a category without any (a tap ended the app), a
+        /// logical switch's name and inputs before one is chosen (a name typed went to logical
+        /// switch 0), and the factory test rows' touch buttons (every row showed two).
+        /// </summary>
+        [Fact]
+        public void ViewsOfHiddenContainersAreHiddenWithThem()
+        {
+            var ix12 = _devices.IX12.Run("click DashboardModelSetupButton", "item GridView 4", "item MixingListView 1",
+                "click switchCurveControl/curveSpinner/AirWareSpinnerText", "back", "back", "back",
+                "click DashboardModelSelect", "item ModelSelectGridView 0", "click subcategory/AirWareSpinnerText", "back", "back",
+                "start IX12App.IX12FactoryTestActivity", "screen");
+            var ix20 = _devices.IX20.Run("click DashboardRadioSetupButton", "item GridView 13", "click NameEditText/EditText");
+
+            Assert.Contains("host: switchCurveControl/curveSpinner/AirWareSpinnerText not clickable", ix12);
+            Assert.Contains("host: subcategory/AirWareSpinnerText not clickable", ix12);
+            Assert.Matches(@"touchLayout LinearLayout gone\n +TouchValue0", ix12);
+            Assert.Contains("host: NameEditText/EditText not clickable", ix20);
+        }
+
+        /// <summary>
+        /// The IX12 offers no controls for hardware it lacks that stood beside the rows its screens
+        /// hide: the calibration's touch sensitivity button (it showed and did nothing) and the
+        /// reports of the horizontal trims G and H (their switches showed).
+        /// </summary>
+        [Fact]
+        public void TheIX12OffersNoControlsForHardwareItLacks()
+        {
+            var output = _devices.IX12.Run("click DashboardSettingsButton", "item GridView 2", "click TouchConfigButton", "back", "back",
+                "click DashboardRadioSetupButton", "item GridView 6", "item GridView 1", "click TrimReportEnableDisableSwitchSeven");
+
+            Assert.Contains("host: TouchConfigButton not clickable", output);
+            Assert.Contains("host: TrimReportEnableDisableSwitchSeven not clickable", output);
         }
     }
 }
