@@ -223,5 +223,36 @@ namespace Tests.Jobs
             Assert.Contains("Timer_Reports", output);
             Assert.DoesNotContain("Touch_Reports", output);
         }
+
+        /// <summary>A centre tone of kind Tone plays the plain beep (Processing1 had no sample, so it was silent).</summary>
+        [Fact]
+        public void CenterToneOfKindToneBeeps()
+        {
+            var moves = Run(7, "click rvaAlertControlAil/AirWareSpinnerText", "item SpinnerOptions 0", "back", "back", "back", "screen",
+                "stick ID_AILERON_STICK 40", "stick ID_AILERON_STICK -40", "wait 500").Split("screen: ")[1];
+
+            Assert.Contains("sound: play beep", moves);
+        }
+
+        /// <summary>The stored volume is used from the start (reports were spoken at stream volume 0 until the Volume screen opened).</summary>
+        [Fact]
+        public void ReportsAreSpokenAtTheStoredVolumeAfterARestart()
+        {
+            Run(7, Steps("click rvaAlertControlAil/AirWareSpinnerText", "item SpinnerOptions 1", Type("rvaAlertControlAil/rvaVoiceAlertEditText", "AILERON CENTER"),
+                "back", "back", "back", "click DashboardSoundButton", "progress VolumeSeekBar 60", "back"));
+
+            var moves = _device.Run("screen", "stick ID_AILERON_STICK 40", "stick ID_AILERON_STICK -40", "wait 500").Split("screen: ")[1];
+            Assert.Contains("sound: volume Music 9", moves);
+            Assert.Contains("speak: AILERON CENTER", moves);
+        }
+
+        /// <summary>The trim reports list names each kind by its own name (it showed an alias, such as PLAYSOUND).</summary>
+        [Fact]
+        public void TrimReportsListNamesEachKindByItsOwnName()
+        {
+            var output = Run(1, "click trimReportBValue", "click rvaControlUp/AirWareSpinnerText", "item SpinnerOptions 1", "back", "screen");
+
+            Assert.Contains("trimReportBValue TextView \"VIBE | TONE | TONE\"", output);
+        }
     }
 }

@@ -197,6 +197,7 @@ namespace AirWare.UI.Util
 			_soundIds = new int[,]
 			{
 				{(int)AlertSound.Beep, Resource.Raw.beep},
+				{(int)AlertSound.Processing1, Resource.Raw.beep},
 				{(int)AlertSound.Simple, Resource.Raw.FREQ_2K4},
 				{(int)AlertSound.WarningTones, Resource.Raw.FREQ_2K4},
 				{(int)AlertSound.InterferenceAlert, Resource.Raw.FREQ_3K1},

@@ -36,6 +36,7 @@ namespace AirWare.UI.Views
 
             Globals.IsSplashStarted = true;
             Globals.VarioPlayer ??= new VarioTonePlayer(ApplicationContext);
+            Utils.GetVolume();
             Globals.ServiceFactory.StartService(this);
             Globals.ServiceFactory.BindToService(this);
             new Handler().Post(WaitForService);

@@ -333,9 +333,9 @@ namespace AirWare.UI.Views.Audio_Events
             if (_trimReportA != null)
             {
                 // Each entry is read as three TrimReports, indexes 0 to 2.
-                String timeIn = Utils.GetSwitchLangValue(_trimReportA.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String energyIn = Utils.GetSwitchLangValue(_trimReportA.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String peakLeq = Utils.GetSwitchLangValue(_trimReportA.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportA.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String energyIn = Utils.GetSwitchLangValue(KindName(_trimReportA.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String peakLeq = Utils.GetSwitchLangValue(KindName(_trimReportA.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 // Items are shown in the order 0, 2, 1. For example, items "x", "y", "z" at
                 // indexes 0, 1, 2 display as "X | Z | Y".
                 String result = CheckAndReplace(timeIn) + " | " + CheckAndReplace(peakLeq) + " | " + CheckAndReplace(energyIn);
@@ -353,9 +353,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportB != null)
             {
-                String timeIn = Utils.GetSwitchLangValue(_trimReportB.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String energyIn = Utils.GetSwitchLangValue(_trimReportB.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String peakLeq = Utils.GetSwitchLangValue(_trimReportB.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportB.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String energyIn = Utils.GetSwitchLangValue(KindName(_trimReportB.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String peakLeq = Utils.GetSwitchLangValue(KindName(_trimReportB.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(timeIn) + " | " + CheckAndReplace(peakLeq) + " | " + CheckAndReplace(energyIn);
                 txtTrimReportB.Text = result;
                 switchTrimReportB.Checked = _trimReportB.Enable;
@@ -370,9 +370,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportC != null)
             {
-                String timeIn = Utils.GetSwitchLangValue(_trimReportC.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String energyIn = Utils.GetSwitchLangValue(_trimReportC.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String lcPeak = Utils.GetSwitchLangValue(_trimReportC.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportC.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String energyIn = Utils.GetSwitchLangValue(KindName(_trimReportC.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String lcPeak = Utils.GetSwitchLangValue(KindName(_trimReportC.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(timeIn) + " | " + CheckAndReplace(lcPeak) + " | " + CheckAndReplace(energyIn);
                 txtTrimReportC.Text = result;
                 switchTrimReportC.Checked = _trimReportC.Enable;
@@ -387,9 +387,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportD != null)
             {
-                String peakIn = Utils.GetSwitchLangValue(_trimReportD.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String peakLeq = Utils.GetSwitchLangValue(_trimReportD.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String lcPeak = Utils.GetSwitchLangValue(_trimReportD.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String peakIn = Utils.GetSwitchLangValue(KindName(_trimReportD.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String peakLeq = Utils.GetSwitchLangValue(KindName(_trimReportD.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String lcPeak = Utils.GetSwitchLangValue(KindName(_trimReportD.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(peakIn) + " | " + CheckAndReplace(lcPeak) + " | " + CheckAndReplace(peakLeq);
                 txtTrimReportD.Text = result;
                 switchTrimReportD.Checked = _trimReportD.Enable;
@@ -404,9 +404,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportE != null)
             {
-                String peakIn = Utils.GetSwitchLangValue(_trimReportE.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String peakLeq = Utils.GetSwitchLangValue(_trimReportE.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String timeIn = Utils.GetSwitchLangValue(_trimReportE.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String peakIn = Utils.GetSwitchLangValue(KindName(_trimReportE.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String peakLeq = Utils.GetSwitchLangValue(KindName(_trimReportE.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportE.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(peakIn) + " | " + CheckAndReplace(timeIn) + " | " + CheckAndReplace(peakLeq);
                 txtTrimReportE.Text = result;
                 switchTrimReportE.Checked = _trimReportE.Enable;
@@ -421,9 +421,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportF != null)
             {
-                String peakIn = Utils.GetSwitchLangValue(_trimReportF.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String lcPeak = Utils.GetSwitchLangValue(_trimReportF.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String timeIn = Utils.GetSwitchLangValue(_trimReportF.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String peakIn = Utils.GetSwitchLangValue(KindName(_trimReportF.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String lcPeak = Utils.GetSwitchLangValue(KindName(_trimReportF.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportF.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(peakIn) + " | " + CheckAndReplace(timeIn) + " | " + CheckAndReplace(lcPeak);
                 txtTrimReportF.Text = result;
                 switchTrimReportF.Checked = _trimReportF.Enable;
@@ -438,9 +438,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportG != null)
             {
-                String lcTime = Utils.GetSwitchLangValue(_trimReportG.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String leqTime = Utils.GetSwitchLangValue(_trimReportG.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String timeIn = Utils.GetSwitchLangValue(_trimReportG.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String lcTime = Utils.GetSwitchLangValue(KindName(_trimReportG.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String leqTime = Utils.GetSwitchLangValue(KindName(_trimReportG.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportG.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(lcTime) + " | " + CheckAndReplace(timeIn) + " | " + CheckAndReplace(leqTime);
                 txtTrimReportG.Text = result;
                 switchTrimReportG.Checked = _trimReportG.Enable;
@@ -455,9 +455,9 @@ namespace AirWare.UI.Views.Audio_Events
             }
             if (_trimReportH != null)
             {
-                String lcPeak = Utils.GetSwitchLangValue(_trimReportH.TrimReports[0].type.ToString(),Java.Util.Locale.Default.Language);
-                String lcTime = Utils.GetSwitchLangValue(_trimReportH.TrimReports[1].type.ToString(),Java.Util.Locale.Default.Language);
-                String timeIn = Utils.GetSwitchLangValue(_trimReportH.TrimReports[2].type.ToString(),Java.Util.Locale.Default.Language);
+                String lcPeak = Utils.GetSwitchLangValue(KindName(_trimReportH.TrimReports[0].type),Java.Util.Locale.Default.Language);
+                String lcTime = Utils.GetSwitchLangValue(KindName(_trimReportH.TrimReports[1].type),Java.Util.Locale.Default.Language);
+                String timeIn = Utils.GetSwitchLangValue(KindName(_trimReportH.TrimReports[2].type),Java.Util.Locale.Default.Language);
                 String result = CheckAndReplace(lcPeak) + " | " + CheckAndReplace(timeIn) + " | " + CheckAndReplace(lcTime);
                 txtTrimReportH.Text = result;
                 switchTrimReportH.Checked = _trimReportH.Enable;
@@ -533,6 +533,12 @@ namespace AirWare.UI.Views.Audio_Events
                 }
             }
         }
+
+        /// <summary>
+        /// A kind's own name, the first declared for its value (ToString gives any of its aliases).
+        /// </summary>
+        private static string KindName(WarningReportTypes type) =>
+            Array.Find(typeof(WarningReportTypes).GetFields(), f => f.IsLiteral && type.Equals(f.GetValue(null))).Name;
 
         /// <summary>
         /// Makes a label fit a row: slashes are removed, then text over 10 characters is cut to 9
