@@ -128,5 +128,24 @@ namespace Tests.Jobs
             Assert.Contains("host: TouchConfigButton not clickable", output);
             Assert.Contains("host: TrimReportEnableDisableSwitchSeven not clickable", output);
         }
+
+        /// <summary>
+        /// The servo setup's travel rows start closed, with "Both" hidden; a tap on Low opens that
+        /// row only, High then unchecks Low, and OK closes the row and clears its radio (every row
+        /// started open, and Low and High both stayed checked).
+        /// </summary>
+        [Fact]
+        public void ServoTravelRowsOpenOnTheirRadioAndCloseOnOk()
+        {
+            string[] screens = _devices.IX12.Run("click DashboardModelSetupButton", "item GridView 0", "click TravelText", "screen",
+                "click ChannelDualSliderLowValue", "click ChannelDualSliderHighValue", "screen", "click ChannelDualSliderOkButton", "screen",
+                "back", "back").Split("screen:");
+
+            Assert.DoesNotMatch(@"ManipulationLayout LinearLayout\n|Both RadioButton """, screens[1]);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(screens[2], @"ManipulationLayout LinearLayout\n"));
+            Assert.Contains("ChannelDualSliderHighValue RadioButton \"100\" checked", screens[2]);
+            Assert.DoesNotMatch(@"LowValue RadioButton ""[^""]*"" checked", screens[2]);
+            Assert.DoesNotMatch(@"ManipulationLayout LinearLayout\n|RadioButton ""[^""]*"" checked", screens[3]);
+        }
     }
 }
