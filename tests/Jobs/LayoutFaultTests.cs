@@ -128,5 +128,21 @@ namespace Tests.Jobs
             Assert.Contains("host: TouchConfigButton not clickable", output);
             Assert.Contains("host: TrimReportEnableDisableSwitchSeven not clickable", output);
         }
+
+        /// <summary>
+        /// The lap timer's switch picker, mode, time and max laps show only with the rows the
+        /// telemetry choice and the mode show: none with No Telemetry (they showed and could be
+        /// set), and with Manual in countdown the max laps but not the time.
+        /// </summary>
+        [Fact]
+        public void TheLapTimerShowsOnlyTheRowsOfItsTelemetryAndMode()
+        {
+            var output = _devices.IX12.Run("start AirWare.UI.Views.ModelAdjustLapTimerActivity", "click ModeSpinner/AirWareSpinnerText",
+                "click TelemetrySpinner/AirWareSpinnerText", "item SpinnerOptions 3", "wait 500", "click TimeMinSeekBar/OkButton", "click MaxLapEditText/EditText");
+
+            Assert.Contains("host: ModeSpinner/AirWareSpinnerText not clickable", output);
+            Assert.Contains("host: TimeMinSeekBar/OkButton not clickable", output);
+            Assert.DoesNotContain("host: MaxLapEditText/EditText not clickable", output);
+        }
     }
 }
