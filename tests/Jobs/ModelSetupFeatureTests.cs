@@ -329,5 +329,23 @@ namespace Tests.Jobs
             Assert.Contains("activity: external android.bluetooth.adapter.action.REQUEST_ENABLE", output);
             Assert.Contains("toast: Notice_BluetoothTelemetryEnabled", output);
         }
+
+        /// <summary>
+        /// The three-axis gyro turned on in the IX12's aircraft options: its screen hides the
+        /// channel row with the switch on Inhibit and shows it with a switch chosen (the screen's
+        /// "no switch" was numbered apart from the selector's Inhibit, so the row always showed).
+        /// </summary>
+        [Fact]
+        public void ThreeAxisGyroShowsItsChannelRowOnlyWithASwitch()
+        {
+            var device = new TestDevice("IX12");
+            var open = new[] { "click DashboardModelSetupButton", "item GridView 4" };
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 2",
+                "click AircraftOptionsText", "check Gyro3AxisSwitch", "wait 500", "back", "back", "wait 500" }).ToArray());
+
+            Assert.EndsWith(" gone", TestDevice.Shown(device.Run(open.Append("screen").ToArray()), "ChanLinearLayout3"));
+            var output = device.Run(open.Concat(new[] { "clickin switchAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "wait 800", "screen" }).ToArray());
+            Assert.Equal("ChanLinearLayout3 LinearLayout", TestDevice.Shown(output, "ChanLinearLayout3"));
+        }
     }
 }

@@ -100,5 +100,20 @@ namespace Tests.Jobs
 
             Assert.Contains("cpStatusLabel TextView \"Pull Succeeded\"", output);
         }
+
+        /// <summary>
+        /// A wired trainer (programmable master) with the trainer reports on: the trainer button
+        /// pressed speaks the no-signal report and released the instructor's (the dashboard waited
+        /// for a trainer device numbered apart from the trainer switch, so none ever came).
+        /// </summary>
+        [Fact]
+        public void TheTrainerButtonSpeaksTheTrainerReports()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 5",
+                "item TrainerListView 0", "clickin trainerAirWareSpinner1/AirWareSpinnerText", "item SpinnerOptions 1", "wait 700", "back",
+                "wait 700", "back", "back", "wait 700", "press TRAINER", "wait 1000", "release TRAINER", "wait 1000" }).ToArray());
+
+            Assert.Matches("speak: No Student Signal\n[\\s\\S]*speak: Instructor Control\n", output);
+        }
     }
 }

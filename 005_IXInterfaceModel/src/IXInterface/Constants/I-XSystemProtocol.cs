@@ -1355,8 +1355,8 @@ namespace IXInterface.Constants
         TRIMMER_7,
         TRIMMER_8,
         Null = ID_INHIBIT,
-        DEVID_OFF = 512,
-        DEVID_IS_POS,
+        DEVID_OFF = ID_INHIBIT,
+        DEVID_IS_POS = 513,
         DEVID_GEAR,
         CH1 = ID_CHANOUT_THR,
         CH6 = CH1 + 5,
@@ -1836,7 +1836,7 @@ namespace IXInterface.Constants
         TRIM6_MINUS,
         TRIM1_PLUS,
         TRIM2_PLUS,
-        TRAINER,
+        TRAINER = ID_SWITCH_TRAINER,
         /// <summary>
         /// The manual telemetry log's stick, knob and slider triggers: the sticks the selectors
         /// offer, and K5..K7 the controls at analog slots 5..7 (right knob, left and right slider).
@@ -1849,7 +1849,7 @@ namespace IXInterface.Constants
         RCV_BUTPOS_K5 = DEVID_KNOB,
         RCV_BUTPOS_K6 = DEVID_LSLD,
         RCV_BUTPOS_K7 = DEVID_RSLD,
-        RCV_BUTPOS_K8 = TRAINER + 8,
+        RCV_BUTPOS_K8 = TRIM2_PLUS + 9,
         RCV_BUTPOS_K9,
         RCV_BUTPOS_K10,
         RCV_BUTPOS_K11,
