@@ -109,5 +109,39 @@ namespace Tests.Jobs
             Assert.Contains("nteEditText EditText \"121.9\"", output);
             Assert.Contains("unitLabel TextView \"m\"", output);
         }
+
+        /// <summary>
+        /// IX12, Metric units: the altitude maximum typed as 100 m, the altimeter sending 120.0 m:
+        /// the warning is spoken (the reading's unit, Feet, was a value of its own, so the stored
+        /// limit, 328.1 ft, was compared with 120 m unconverted).
+        /// </summary>
+        [Fact]
+        public void AnAltitudeOverItsMetricMaximumIsSpoken()
+        {
+            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "1200B004000000000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click SettingsButton",
+                "clickin UnitsAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "back", "item GridView 0", "item GridView 8",
+                "click maxControl/nteEditText", "text target 100", "done target", "click SaveButton", "back", "back", "wait 7000" }).ToArray());
+
+            Assert.Contains("speak: ALTITUDE 120", output);
+        }
+
+        /// <summary>
+        /// A temperature sensor sending 95.0 °C, US units: the dashboard's page shows 203 °F (it
+        /// showed the Celsius number, "95 °F").
+        /// </summary>
+        [Fact]
+        public void ATemperatureShowsInFahrenheitInUsUnits()
+        {
+            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "0200B603000000000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 1", "click SaveButton",
+                "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("tempLabel TextView \"203 °F\"", output);
+        }
     }
 }

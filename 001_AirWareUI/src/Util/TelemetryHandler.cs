@@ -705,7 +705,8 @@ namespace AirWare.UI.Util
         /// <summary>
         /// Altitude, airspeed and current go to the combined altitude/speed/current readings (the
         /// altitude and airspeed in the current unit system, as a unit change converts them);
-        /// volts and temperature to the RPM sensor's readings.
+        /// volts and temperature to the RPM sensor's readings (the temperature in the current unit
+        /// system).
         /// </summary>
         private void ProcessSingleValue(SingleValueTelemetryPacket pkt, bool us)
         {
@@ -734,7 +735,7 @@ namespace AirWare.UI.Util
                     OnRpmPropertyChanged(oRpmVoltsTemp);
                     break;
                 case TelemetrySensor.SensorType.Temperature:
-                    oRpmVoltsTemp.Temperature = pkt.Value;
+                    oRpmVoltsTemp.Temperature = us ? UnitConversion.CelciusToFarhrenheit(pkt.Value) : pkt.Value;
                     oRpmVoltsTemp.ValidTemperature = true;
                     OnRpmPropertyChanged(oRpmVoltsTemp);
                     break;
