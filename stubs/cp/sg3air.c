@@ -5,7 +5,8 @@
  * written (zero-filled otherwise), runs the firmware its app bundles (or the older one that
  * SG3_FIRMWARE names, until it is updated), holds the model image fields (the default model of a
  * type being the one its app ships), bind, RF, processing state and firmware commands and the
- * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
+ * operating state (the one SG3_OPS_STATE names until the preflight is done), a student's
+ * transmitter linked to the trainer port (if SG3_STUDENT is 1), the factory test
  * done (unless SG3_UNTESTED is set), the switches' numbers of positions and the flight mode the
  * model's flight mode setup gives at their positions, and has a thread
  * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
@@ -471,7 +472,7 @@ static void report_firmware(void)
 
 static int start(event_cb events, event_cb telemetry)
 {
-    const char *older = getenv("SG3_FIRMWARE"), *state = getenv("SG3_OPS_STATE");
+    const char *older = getenv("SG3_FIRMWARE"), *state = getenv("SG3_OPS_STATE"), *student = getenv("SG3_STUDENT");
     on_event = events;
     on_telemetry = telemetry;
     initialized = 1;
@@ -485,6 +486,12 @@ static int start(event_cb events, event_cb telemetry)
     if (state) {
         pthread_mutex_lock(&lock);
         put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ atoi(state) }, 1);
+        pthread_mutex_unlock(&lock);
+    }
+    /* a student's transmitter linked to the trainer port: the trainer status reads 1 */
+    if (student && atoi(student) == 1) {
+        pthread_mutex_lock(&lock);
+        put(FIELD(GROUP_STATUS_INFO, SUB_STAT_TRAINER_STATUS), &(uint8_t){ 1 }, 1);
         pthread_mutex_unlock(&lock);
     }
     /* a device that passed its factory test, unless SG3_UNTESTED is set */

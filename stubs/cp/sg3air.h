@@ -25,6 +25,7 @@
 #define SUB_STAT_BIND_STATUS        0x01
 #define SUB_STAT_BIND_TYPE          0x02
 #define SUB_STAT_GLUE_DATA          0x04    /* CurModelContainer.GetGlueData (006) */
+#define SUB_STAT_TRAINER_STATUS     0x05    /* DashboardActivity._trainerStatusFieldId (001): 1, a student linked */
 #define SUB_STAT_OUTPUT_VALUE       0x07    /* IdDefinitions.DeviceAttributes (008): at the device's number */
 #define SUB_STAT_POSITION           0x08
 #define SUB_STAT_RUNTIME_MONITOR    0x0B
