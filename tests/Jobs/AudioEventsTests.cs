@@ -254,5 +254,20 @@ namespace Tests.Jobs
 
             Assert.Contains("trimReportBValue TextView \"VIBE | TONE | TONE\"", output);
         }
+
+        /// <summary>
+        /// On the IX12, a centre tone set to Voice with a text and then to Tone beeps (the field kept
+        /// the Voice text, saved as the Tone's sound file name, so the tone was silent).
+        /// </summary>
+        [Fact]
+        public void CenterToneSetToToneAfterAVoiceTextBeeps()
+        {
+            var moves = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(Steps("click DashboardRadioSetupButton", "item GridView 6", "item GridView 6",
+                "click rvaAlertControlRudder/AirWareSpinnerText", "item SpinnerOptions 1", Type("rvaAlertControlRudder/rvaVoiceAlertEditText", "MID STICK"), "wait 500",
+                "click rvaAlertControlRudder/AirWareSpinnerText", "item SpinnerOptions 0", "back", "back", "back", "screen",
+                "stick ID_RUDDER_STICK 50", "stick ID_RUDDER_STICK 0", "wait 500")).ToArray()).Split("screen: ")[1];
+
+            Assert.Contains("sound: play beep", moves);
+        }
     }
 }

@@ -71,13 +71,10 @@ namespace AirWare.UI.Controls
 
             _spinner.ItemSelected += (sender, item) =>
             {
-                // The typed text stays with the type it was typed for; a type with stored text
-                // shows that text.
+                // The typed text stays with the type it was typed for; the new type shows its own
+                // stored text, empty where it has none.
                 _dictionary[_previousType] = _editText.Text;
-                if (_dictionary.TryGetValue(item.Value, out string text) && !string.IsNullOrEmpty(text))
-                {
-                    _editText.Text = text;
-                }
+                _editText.Text = _dictionary.TryGetValue(item.Value, out string text) ? text : "";
                 _previousType = item.Value;
                 SelectedSpinnerChanged?.Invoke(this, item);
             };
