@@ -242,6 +242,7 @@ namespace AirWare.UI.Views
 
             noticeMessage.Text = this.Resources.GetString(Resource.String.ImportAudioErrorMsg);
             noticeTitle.Text = this.Resources.GetString(Resource.String.AirWare_32218_98359);
+            buttonRight.Text = this.Resources.GetString(Resource.String.AirWare_33151_106814);
             buttonLeft.Visibility = ViewStates.Gone;
 
             // Acknowledging the error closes both the dialog and this screen.
