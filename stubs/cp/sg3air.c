@@ -8,8 +8,9 @@
  * operating state (the one SG3_OPS_STATE names until the preflight is done), the factory test
  * done (unless SG3_UNTESTED is set), the switches' numbers of positions and the flight mode the
  * model's flight mode setup gives at their positions, and has a thread
- * that sends runtime data while monitoring is on, telemetry while RF is on (link quality, and the
- * packets of the sensors on the model that SG3_TELEMETRY holds), and a receiver's reply to each
+ * that sends runtime data while monitoring is on, telemetry while RF is on, as a completed bind
+ * leaves it (link quality, and the packets of the sensors on the model that SG3_TELEMETRY holds),
+ * and a receiver's reply to each
  * forward programming message. The transmitter's controls (sticks, switches, trims, buttons) are
  * moved by the host runner through moveControl, and the fields the CP keeps (all but its status,
  * utility and forward programming groups) and the model saved to flash outlive the process in the
@@ -55,7 +56,7 @@ static event_cb on_event, on_telemetry;
 static fwdpgm_cb on_fwdpgm;
 static pthread_t device;
 static volatile int running;
-static int initialized, fw_mode, bind_ticks;
+static int initialized, fw_mode, bind_ticks, link_ticks;
 static double monitor_until;
 static uint8_t fwd_replies[FWD_QUEUE][PACKET_LENGTH];
 static unsigned fwd_head, fwd_tail;
@@ -412,7 +413,11 @@ static void *device_main(void *unused)
             uint8_t state = BIND_STATE_BOUND, type = BIND_TYPE_DSM3_2048_11;
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_STATUS), &state, 1);
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_TYPE), &type, 1);
+            link_ticks = BIND_TICKS;
         }
+        /* the bound receiver's link is up a second later: RF is on, so its packets flow */
+        if (link_ticks && --link_ticks == 0)
+            put(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE), &(uint8_t){ 1 }, 1);
         /* the start-up warnings end, for the checklist, once none of the model's switch warnings holds */
         warnings = find(FIELD(GROUP_SWITCH_WARNING, SUB_SWITCH_WARNINGS));
         if (get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE)) == OPS_WARNINGS && warnings && !switch_warning_holds(warnings))
