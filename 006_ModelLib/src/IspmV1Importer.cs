@@ -153,9 +153,9 @@ namespace ModelLib
                     // The attribute behind each warning decides which conversion its threshold
                     // gets.
                     var teleAttr = (TeleAttributes)telemetryEvent.AssociatedAttribute.EventId;
-                    // Attributes not listed in the switch keep Speed. GetProperValue has no case
-                    // for Speed, so their thresholds stay unchanged.
-                    var unitType = UnitType.Speed;
+                    // Attributes not listed in the switch keep None. GetProperValue has no case
+                    // for None, so their thresholds stay unchanged.
+                    var unitType = UnitType.None;
 
                     switch (teleAttr)
                     {
@@ -185,7 +185,7 @@ namespace ModelLib
                         case TeleAttributes.AirSpeed:
                         case TeleAttributes.GpsSpeed:
                             {
-                                unitType = UnitType.Distance;
+                                unitType = UnitType.Speed;
                                 break;
                             }
                         // Altitude, vertical-rate and height attributes convert as metres to feet.
@@ -232,9 +232,9 @@ namespace ModelLib
                         var conf
                             = (AirspeedSensorConfiguration)tempSensorConfiguration[i].Configuration;
 
-                        var newVal = GetProperValue(conf.MinVal, UnitType.Distance);
+                        var newVal = GetProperValue(conf.MinVal, UnitType.Speed);
                         conf.MinVal = newVal;
-                        newVal = GetProperValue(conf.MaxVal, UnitType.Distance);
+                        newVal = GetProperValue(conf.MaxVal, UnitType.Speed);
                         conf.MaxVal = newVal;
 
                         // The element is rebuilt from the converted configuration, so the stored
@@ -512,10 +512,10 @@ namespace ModelLib
             {
                 foreach (TelemetryWarning telemetryEvent in newTemplate.AudioEvent.TelemetryWarnings)
                 {
-                    // Attributes that match no case keep Speed and so pass through GetProperValue
+                    // Attributes that match no case keep None and so pass through GetProperValue
                     // unchanged.
                     var teleAttr = (TeleAttributes)telemetryEvent.AssociatedAttribute.EventId;
-                    var unitType = UnitType.Speed;
+                    var unitType = UnitType.None;
 
                     switch (teleAttr)
                     {
@@ -542,7 +542,7 @@ namespace ModelLib
                         case TeleAttributes.AirSpeed:
                         case TeleAttributes.GpsSpeed:
                             {
-                                unitType = UnitType.Distance;
+                                unitType = UnitType.Speed;
                                 break;
                             }
                         case TeleAttributes.Altitude:
@@ -585,9 +585,9 @@ namespace ModelLib
                         var conf
                             = (AirspeedSensorConfiguration)tempSensorConfiguration[i].Configuration;
 
-                        var newVal = GetProperValue(conf.MinVal, UnitType.Distance);
+                        var newVal = GetProperValue(conf.MinVal, UnitType.Speed);
                         conf.MinVal = newVal;
-                        newVal = GetProperValue(conf.MaxVal, UnitType.Distance);
+                        newVal = GetProperValue(conf.MaxVal, UnitType.Speed);
                         conf.MaxVal = newVal;
 
                         tempSensorConfiguration[i]
@@ -741,15 +741,15 @@ namespace ModelLib
         }
 
         /// <summary>
-        /// Converts a metric value to imperial by unit type. Speed and any other type not listed
-        /// come back unchanged.
+        /// Converts a metric value to imperial by unit type. Any type not listed comes back
+        /// unchanged.
         /// </summary>
         public static float GetProperValue(float value, UnitType type)
         {
             float tempVal = value;
             switch (type)
             {
-                case UnitType.Distance:
+                case UnitType.Speed:
                     {
                         // Speeds and distances are treated as kilometres, so 100 becomes about
                         // 62.1.

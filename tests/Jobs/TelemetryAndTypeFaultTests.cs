@@ -143,5 +143,23 @@ namespace Tests.Jobs
 
             Assert.Contains("tempLabel TextView \"203 °F\"", output);
         }
+
+        /// <summary>
+        /// A flight pack sensor sending 12.5 A and 1600 mAh: the dashboard's flight pack page shows
+        /// both with their units (its unit names, milli_Ampere and Ampere_hour, were values of their
+        /// own, so it showed "12.5 " and "1600 ").
+        /// </summary>
+        [Fact]
+        public void TheFlightPackPageShowsAmpsAndMah()
+        {
+            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "34007D004006FA000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 13", "click SaveButton",
+                "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("minLabel1 TextView \"12.5 A\"", output);
+            Assert.Contains("minLabel2 TextView \"1600 mAh\"", output);
+        }
     }
 }

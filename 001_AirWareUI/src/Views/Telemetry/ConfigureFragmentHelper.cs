@@ -121,7 +121,6 @@ namespace AirWare.UI.Views.Telemetry
                 case UnitType.Gravity: return "g";
                 case UnitType.Capacity: return "mAh";
                 case UnitType.Current: return "A";
-                case UnitType.Altitude:
                 case UnitType.Distance: return isMetric ? "m" : "ft";
                 case UnitType.FuelFlow: return "mL/M";
                 case UnitType.RPM: return "RPM";

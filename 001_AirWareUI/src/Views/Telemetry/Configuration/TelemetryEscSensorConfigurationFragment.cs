@@ -74,8 +74,8 @@ namespace AirWare.UI.Views.Telemetry.Configuration
         private void SetWarningModelValues()
         {
             _ampControl.UnitLabel = ConfigureFragmentHelper.GetUnitLabel(UnitType.Amps);
-            // The temperature control is labelled and converted as Fahrenheit, both here and in
-            // Configure.
+            // The temperature limit is kept in Fahrenheit and shown in the chosen units (°C in
+            // Metric), both here and in Configure.
             _fetControl.UnitLabel = ConfigureFragmentHelper.GetUnitLabel(UnitType.Farenheit);
             _voltControl.UnitLabel = ConfigureFragmentHelper.GetUnitLabel(UnitType.Voltage);
 
