@@ -1253,6 +1253,9 @@ namespace ModelLib.Audio_Events
                                     // Async
 
                                     race = 0;
+                                    // The gate closes before the pass starts, so SyncWarnings,
+                                    // which opens it when the pass completes, always lands last.
+                                    WarningSync = false;
                                     if (TelemetryWarningProcessor != null)
                                     {
                                         var tempPacket = RawPacket;
@@ -1265,12 +1268,6 @@ namespace ModelLib.Audio_Events
                                             .ContinueWith(SyncWarnings);
                                     }
                                 }
-
-                                // The gate closes again after every packet. This line runs on the
-                                // observer thread and can race with SyncWarnings, which runs on a
-                                // pool thread. So whether dispatching is enabled depends on which
-                                // write lands last.
-                                WarningSync = false;
                             }
                             catch (Exception)
                             {
