@@ -135,11 +135,7 @@ namespace Tests.Jobs
         [Fact]
         public void ATemperatureShowsInFahrenheitInUsUnits()
         {
-            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "0200B603000000000000000000000000" } };
-
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
-                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 1", "click SaveButton",
-                "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+            var output = SensorPageOnTheDashboard("0200B603000000000000000000000000", 1);
 
             Assert.Contains("tempLabel TextView \"203 °F\"", output);
         }
@@ -152,14 +148,19 @@ namespace Tests.Jobs
         [Fact]
         public void TheFlightPackPageShowsAmpsAndMah()
         {
-            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "34007D004006FA000000000000000000" } };
-
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
-                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0", "item GridView 13", "click SaveButton",
-                "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+            var output = SensorPageOnTheDashboard("34007D004006FA000000000000000000", 13);
 
             Assert.Contains("minLabel1 TextView \"12.5 A\"", output);
             Assert.Contains("minLabel2 TextView \"1600 mAh\"", output);
         }
+
+        /// <summary>
+        /// A new IX12 with RF on and the sensor sending the packet: the sensor chosen (its position
+        /// in the sensor types) in the first slot, and the dashboard's telemetry page shown.
+        /// </summary>
+        private static string SensorPageOnTheDashboard(string packet, int sensor) =>
+            new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = packet } }.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton",
+                "item GridView 15", "click RfOnButton", "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0",
+                "item GridView " + sensor, "click SaveButton", "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
     }
 }
