@@ -92,9 +92,12 @@ namespace AndroidX.Core.Content
 
     public class FileProvider : Java.Lang.Object
     {
-        /// <summary>A content URI under the authority that carries the file's path.</summary>
+        /// <summary>A content URI under the authority that carries the file's path; as on Android, it
+        /// throws unless the app's manifest declares a provider with that authority.</summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) =>
-            Android.Net.Uri.Parse("content://" + authority + new System.Uri(file.AbsolutePath).AbsolutePath);
+            Host.Manifest()?.Descendants("provider").Any(p => ((string)p.Attribute(Host.AndroidName("authorities")))?.Split(';').Contains(authority) == true) == true
+                ? Android.Net.Uri.Parse("content://" + authority + new System.Uri(file.AbsolutePath).AbsolutePath)
+                : throw new Java.Lang.Exception("Couldn't find meta-data for provider with authority " + authority);
     }
 }
 
