@@ -162,5 +162,23 @@ namespace Tests.Jobs
             new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = packet } }.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton",
                 "item GridView 15", "click RfOnButton", "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0",
                 "item GridView " + sensor, "click SaveButton", "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+        /// <summary>
+        /// IX12, RF on, a GPS sending its location and status packets: auto-configuration fills a
+        /// slot with the GPS, whose dashboard page shows the position (the GPS's fix was looked for
+        /// under no packet class, so the GPS was never placed).
+        /// </summary>
+        [Fact]
+        public void AutoConfigurationTakesAGps()
+        {
+            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "16003021601C589A15B7370284030C00,1700FA008029B3020900000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton",
+                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("valLat TextView \"47.6062\"", output);
+            Assert.Contains("valLon TextView \"-122.3321\"", output);
+        }
     }
 }

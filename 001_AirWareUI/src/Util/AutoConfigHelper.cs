@@ -151,6 +151,9 @@ namespace AirWare.UI.Util
                     int deviceAddress = InvalidDeviceAddress;
                     Type sensorPacketType = TelemetryParser.GetDataStructureTypeFromId(
                         (Constants.PacketId)sensorConfigId);
+                    // The GPS's location and status packets reach the collection as one fix.
+                    if (nextCfgToAdd == TelemetrySensor.SensorType.GPS)
+                        sensorPacketType = typeof(RawGPSPacket);
 
                     // The selected device address is assumed to appear in the latest packets.
                     // Misreads are still possible if the sensor is attached after the autoconfig process.
@@ -365,6 +368,8 @@ namespace AirWare.UI.Util
                     return 22;
                 case TelemetrySensor.SensorType.GpsStatus:
                     return 23;
+                case TelemetrySensor.SensorType.GPS:
+                    return (int)Constants.PacketId.PT_GPS;
                 case TelemetrySensor.SensorType.DualEnergy:
                     return 24;
                 case TelemetrySensor.SensorType.JetCat2:
