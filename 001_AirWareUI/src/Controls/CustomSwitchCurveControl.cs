@@ -361,6 +361,8 @@ namespace AirWare.UI.Controls
 
             warning.Text = Resources.GetString(Resource.String.Reset_Custom_Setup);
             confirmation.Text = Resources.GetString(Resource.String.Warning_Title);
+            yes.Text = Resources.GetString(Resource.String.Untranslated_18);
+            no.Text = Resources.GetString(Resource.String.Untranslated_7);
 
             yes.Click += (a, b) =>
             {

@@ -358,6 +358,8 @@ namespace AirWare.UI.Controls
 
 			message.Text = this.Resources.GetString(Resource.String.Reset_Custom_Setup);
 			title.Text = this.Resources.GetString(Resource.String.Warning_Title);
+			leftBtn.Text = this.Resources.GetString(Resource.String.Untranslated_18);
+			rightBtn.Text = this.Resources.GetString(Resource.String.Untranslated_7);
 
 			leftBtn.Click += (a, b) =>
 			{

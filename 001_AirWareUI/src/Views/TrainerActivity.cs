@@ -317,6 +317,7 @@ namespace AirWare.UI.Views
 
             lDialogMessageText.Text = Resources.GetString(Resource.String.StopStudentMode);
             lDialogTitleText.Text = Resources.GetString(Resource.String.Warning_Title);
+            lRightButton.Text = Resources.GetString(Resource.String.AirWare_33151_106814);
 
             lLeftButton.Visibility = ViewStates.Invisible;
             lDividerView.Visibility = ViewStates.Invisible;

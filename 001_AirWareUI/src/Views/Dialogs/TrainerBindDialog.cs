@@ -44,11 +44,8 @@ namespace AirWare.UI.Views.Dialogs
 
             Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
-            // Runs before the button is looked up, so the button text is first set only on later
-            // state changes.
-            SetupDialogFromConfiguration();
-
             DialogButtonRight = FindViewById<Button>(Resource.Id.DialogButtonRight);
+            SetupDialogFromConfiguration();
             DialogButtonRight.HapticFeedbackEnabled = false;
             // Binding starts on a long press, not a tap; the tap handler only covers the state
             // reached after binding.

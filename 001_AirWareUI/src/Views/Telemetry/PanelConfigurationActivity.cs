@@ -453,6 +453,7 @@ namespace AirWare.UI.Views.Telemetry
 
 			message.Text = Resources.GetString( Resource.String.GaugeAddError );
 			title.Text   = Resources.GetString( Resource.String.Warning_Title );
+			button2.Text = Resources.GetString( Resource.String.AirWare_33151_106814 );
 
 			button1.Visibility = ViewStates.Invisible;
 			divider.Visibility = ViewStates.Invisible;
