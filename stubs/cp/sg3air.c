@@ -9,9 +9,9 @@
  * transmitter linked to the trainer port (if SG3_STUDENT is 1), the factory test
  * done (unless SG3_UNTESTED is set), the switches' numbers of positions and the flight mode the
  * model's flight mode setup gives at their positions, and has a thread
- * that sends runtime data while monitoring is on, telemetry while RF is on, as a completed bind
- * leaves it (link quality, and the packets of the sensors on the model that SG3_TELEMETRY holds),
- * and a receiver's reply to each
+ * that sends runtime data while monitoring is on, telemetry while RF is on and no bind runs, as a
+ * completed bind leaves it (link quality, and the packets of the sensors on the model that
+ * SG3_TELEMETRY holds), and a receiver's reply to each
  * forward programming message. The transmitter's controls (sticks, switches, trims, buttons) are
  * moved by the host runner through moveControl, and the fields the CP keeps (all but its status,
  * utility and forward programming groups) and the model saved to flash outlive the process in the
@@ -416,7 +416,7 @@ static void *device_main(void *unused)
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_BIND_TYPE), &type, 1);
             link_ticks = BIND_TICKS;
         }
-        /* the bound receiver's link is up a second later: RF is on, so its packets flow */
+        /* the receiver's link is down while it binds and up a second after: RF is on, so its packets flow */
         if (link_ticks && --link_ticks == 0)
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE), &(uint8_t){ 1 }, 1);
         /* the start-up warnings end, for the checklist, once none of the model's switch warnings holds */
@@ -424,7 +424,7 @@ static void *device_main(void *unused)
         if (get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE)) == OPS_WARNINGS && warnings && !switch_warning_holds(warnings))
             put(FIELD(GROUP_STATUS_INFO, SUB_STAT_OPS_STATE), &(uint8_t){ OPS_CHECKLIST }, 1);
         monitoring = now() < monitor_until;
-        rf = get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE));
+        rf = !bind_ticks && !link_ticks && get_byte(FIELD(GROUP_STATUS_INFO, SUB_STAT_RF_MODE));
         now_data = runtime;
         pthread_mutex_unlock(&lock);
 
