@@ -172,5 +172,26 @@ namespace Tests.Jobs
             Assert.Equal("FirstValue TextView \"35\"", Shown(plane, "Position1Setting", "FirstValue"));
             Assert.Equal("FirstValue TextView \"25\"", Shown(sail, "Position1Setting", "FirstValue"));
         }
+
+        /// <summary>
+        /// A programmable mix's reset, confirmed, puts its curve back to the defaults and keeps its
+        /// source, target and switch, on the mix screen (the reload ended the app: stack overflow).
+        /// </summary>
+        [Fact]
+        public void ProgrammableMixResetKeepsItsSourceTargetAndSwitch()
+        {
+            var output = _devices.Devices["plane"].Run(new[] { "click DashboardModelSetupButton", $"item GridView {_devices.Menus["plane"].IndexOf("Mixing")}",
+                "item MixingListView 2", "click btnNormal" }.Concat(Pick("MixSourceSpinner", 2)).Concat(Pick("MixTargetSpinner", 3))
+                .Concat(Pick("switchCurveControl/switchSelector", 2)).Concat(Set("rateSeekBar", 175)).Concat(Set("offsetSeekBar", 30))
+                .Concat(new[] { "screen", "click ResetMixButton", "click NoticeButtonRight", "wait 300", "screen" }).ToArray());
+            var screens = output.Split("screen: ").Skip(1).ToArray();
+
+            Assert.StartsWith("AirWare.UI.Views.NormalMixingActivity", screens[1]);
+            Assert.Equal("FirstValue TextView \"50%\"", Shown(screens[0], "rateSeekBar", "FirstValue"));
+            Assert.Equal("FirstValue TextView \"0%\"", Shown(screens[1], "rateSeekBar", "FirstValue"));
+            Assert.Equal("FirstValue TextView \"0\"", Shown(screens[1], "offsetSeekBar", "FirstValue"));
+            foreach (var selector in new[] { "MixSourceSpinner", "MixTargetSpinner", "switchSelector" })
+                Assert.Equal(Shown(screens[0], selector, "AirWareSpinnerText"), Shown(screens[1], selector, "AirWareSpinnerText"));
+        }
     }
 }

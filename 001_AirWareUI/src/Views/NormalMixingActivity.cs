@@ -659,6 +659,8 @@ namespace AirWare.UI.Views
 
 			centerMessage.Text = this.Resources.GetString(Resource.String.RESET_MIX_VALUES);
 			centerTitle.Text = this.Resources.GetString(Resource.String.Warning_Title);
+			leftButton.Text = this.Resources.GetString(Resource.String.Untranslated_7);
+			rightButton.Text = this.Resources.GetString(Resource.String.Untranslated_39);
 
 			leftButton.Click += (a, b) => {
 				CurrentDialog.Dismiss();
@@ -692,7 +694,8 @@ namespace AirWare.UI.Views
 		{
 			// Guard raised so that setting the seek bars below does not trigger the change
 			// handlers, which would save the curve being displayed into whichever curve was
-			// selected before.
+			// selected before; a guard raised by the caller stays up.
+			bool wasUpdating = _updateInProgress;
 			_updateInProgress = true;	// don't write the changes back when updating the UI
 
 			//rate seek bar curve
@@ -703,7 +706,7 @@ namespace AirWare.UI.Views
 			_offsetSeekBar.FirstValue = MathUtils.PositionToPercent(offsetAnalog);
 
 			//end
-			_updateInProgress = false;
+			_updateInProgress = wasUpdating;
 		}
 
 		/// <summary>
