@@ -193,5 +193,18 @@ namespace Tests.Jobs
             Assert.StartsWith("AirWare.UI.Views.EleFlpMixingActivity", screen);
             Assert.Equal("FirstValue TextView \"50%\"", Lines(screen, "FirstValue")[0]);
         }
+        [Fact]
+        public void ThreeAxisGyroChannelKeepsItsName()
+        {
+            // The three-axis gyro is turned on in the aircraft options; a switch, then the first channel offered, is picked.
+            var device = new TestDevice("IX20");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 2",
+                "click AircraftOptionsText", "check Gyro3AxisSwitch", "wait 500", "back", "back", "wait 500" }).ToArray());
+            var screens = Screens(device, "ThreeAxisGyro", "click switchAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 2", "wait 800",
+                "click ChanAirWareSpinner/AirWareSpinnerText", "item SpinnerOptions 1", "wait 500", "screen", "back", Again, "open", "screen", "back", "back", Again)
+                .Concat(Screens(device, "ThreeAxisGyro", "screen"));
+
+            Assert.All(screens, s => Assert.Equal("AirWareSpinnerText TextView \"AirWare_14996_10447\"", Lines(s, "AirWareSpinnerText")[0]));
+        }
     }
 }

@@ -1107,24 +1107,24 @@ namespace AirWare.UI.Util
                 }
             }
             // Gyro channels use the acro gyro names (indices 0, 1 and 2 for GVAR1, GVAR2 and
-            // GVAR4) and fall back to fixed strings for other model types.
+            // GVAR4) where set and fall back to fixed strings otherwise.
             if (sequencerName == ChName.GVAR1)
             {
-                if (Globals.CPCache.AircraftType == ModelType.Acro)
+                if (Globals.CPCache.AircraftType == ModelType.Acro && !string.IsNullOrEmpty(Globals.CPCache.Acro.GetGyro(0).ChanName))
                     return Globals.CPCache.Acro.GetGyro(0).ChanName;
                 return resources.GetString(Resource.String.AirWare_14996_10447);
             }
 
             if (sequencerName == ChName.GVAR2)
             {
-                if (Globals.CPCache.AircraftType == ModelType.Acro)
+                if (Globals.CPCache.AircraftType == ModelType.Acro && !string.IsNullOrEmpty(Globals.CPCache.Acro.GetGyro(1).ChanName))
                     return Globals.CPCache.Acro.GetGyro(1).ChanName;
                 return resources.GetString(Resource.String.AirWare_31175_88365);
             }
 
             if (sequencerName == ChName.GVAR4)
             {
-                if (Globals.CPCache.AircraftType == ModelType.Acro)
+                if (Globals.CPCache.AircraftType == ModelType.Acro && !string.IsNullOrEmpty(Globals.CPCache.Acro.GetGyro(2).ChanName))
                     return Globals.CPCache.Acro.GetGyro(2).ChanName;
                 return resources.GetString(Resource.String.AirWare_31176_88380);
             }

@@ -2,9 +2,9 @@ namespace IXInterface.Constants
 {
     /// <summary>
     /// Channel function names. Values are stored with the model (as int), so members keep their
-    /// place: new names are appended. CHNAME_INH to CHNAME_TH4, but for the sequencer outputs,
-    /// take the IX12 channel code as their value (so (ChName)(i + 1) is the i-th standard
-    /// channel); NONE, None and DB_ChName_INH are
+    /// place: new names are appended. CHNAME_INH to CHNAME_TH4, but for the sequencer outputs
+    /// and the gyros, take the IX12 channel code as their value (so (ChName)(i + 1) is the i-th
+    /// standard channel); NONE, None and DB_ChName_INH are
     /// the same value as CHNAME_INH, the default of an unassigned servo. The IX20 names
     /// DB_ChName_THR to DB_ChName_AX27 take their IX20 code, 1 to 32, which is also the channel
     /// number, so (ChName)n names channel n on either transmitter.
@@ -35,10 +35,7 @@ namespace IXInterface.Constants
         CHNAME_XP6,
         CHNAME_XP7,
         CHNAME_XP8,
-        CHNAME_GY1,
-        CHNAME_GY2,
-        CHNAME_GY3,
-        CHNAME_TBD24,
+        CHNAME_TBD24 = CHNAME_XP8 + 4,
         CHNAME_FLP,
         CHNAME_LAL,
         CHNAME_RAL,
@@ -309,10 +306,7 @@ namespace IXInterface.Constants
         AUX8 = AUX5 + 3,
         RELEV = AUX8 + 9,
         LELEV,
-        GVAR1 = LELEV + 2,
-        GVAR2,
-        GVAR3,
-        GVAR4,
+        GVAR3 = LELEV + 4,
         /// <summary>
         /// The sequencer outputs' channel names (SWITCHA sequencer 1 side A, SWITCHB its side B,
         /// ...) are the CP's (DB_ChName_SW_S1A ...).
@@ -333,7 +327,7 @@ namespace IXInterface.Constants
         SWITCHL = DB_ChName_SW_S6B,
         SWITCHN = DB_ChName_SW_S7B,
         SWITCHP = DB_ChName_SW_S8B,
-        CGAIL = GVAR4 + 17,
+        CGAIL = GVAR3 + 18,
         APTH,
         APTHA,
         APTHB,
@@ -469,8 +463,7 @@ namespace IXInterface.Constants
         CHANNEL_15,
         CHANNEL_16,
         CH_OFF,
-        CH_AS3X,
-        Input,
+        Input = CH_OFF + 2,
         P_PMIX_HELI_ROTOR,
         V_PMIXABS_HELI_ROTOR,
         SailPlaneMotor,
@@ -539,6 +532,18 @@ namespace IXInterface.Constants
         AUX13,
         AUX14,
         AUX15,
-        AUX16
+        AUX16,
+
+        /// <summary>
+        /// The gyro channels' names (GVAR1 gyro 1, GVAR2 gyro 2, GVAR4 gyro 3) are the CP's
+        /// (DB_ChName_GY1 ..., the IX12 table's CHNAME_GY1 ...); the three-axis gyro is gyro 1.
+        /// </summary>
+        CHNAME_GY1 = DB_ChName_GY1,
+        CHNAME_GY2 = DB_ChName_GY2,
+        CHNAME_GY3 = DB_ChName_GY3,
+        GVAR1 = DB_ChName_GY1,
+        GVAR2 = DB_ChName_GY2,
+        GVAR4 = DB_ChName_GY3,
+        CH_AS3X = GVAR1
     }
 }
