@@ -162,5 +162,26 @@ namespace Tests.Jobs
             new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = packet } }.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton",
                 "item GridView 15", "click RfOnButton", "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "item GridView 0",
                 "item GridView " + sensor, "click SaveButton", "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+
+        /// <summary>
+        /// IX12, an airspeed and an altimeter auto-configured and a smart battery picked: a new
+        /// overview panel's cell offers each of their readings by name (the airspeed's and the smart
+        /// battery's names were values of their own with no defaults entry, offered as "No Data",
+        /// and the smart battery's case named sensor types no configured sensor has).
+        /// </summary>
+        [Fact]
+        public void AnOverviewCellOffersTheConfiguredSensorsReadingsByName()
+        {
+            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "11006400000000000000000000000000,12003103000000000000000000000000" } };
+
+            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
+                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click AutoConfig", "wait 11000", "item GridView 4",
+                "item GridView 9", "click SaveButton", "wait 500", "click OverViewSetupButton", "click imageButtonPlusLayout",
+                "click ListView/1/imgviewArrow", "click previewRow1Col1", "screen" }).ToArray());
+
+            Assert.Contains("SensorNameText TextView \"Airspeed\"", output);
+            Assert.Contains("SensorNameText TextView \"Batt 1 Current\"", output);
+            Assert.DoesNotContain("SensorNameText TextView \"No Data\"", output);
+        }
     }
 }

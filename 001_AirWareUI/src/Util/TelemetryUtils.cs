@@ -211,12 +211,12 @@ namespace AirWare.UI.Util
 
                             AddSensorModel(sensorList, TeleAttributes.Curr);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartBattery_8006:
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartBattery_0508:
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartBattery_8007:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Battery_Cells:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Battery_Id:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Battery_Limits:
                         // All four smart battery variants add the same twelve entries, for both
                         // battery 1 and battery 2, whatever the number of packs actually fitted.
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartBattery_0509:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Battery_Realtime:
 
                             //Current (A), Cell Imb. (V), Temp(C), Voltage (V), Percent (%),Lowest Cell (V)
                             AddSensorModel(sensorList, TeleAttributes.Batt1Amps);
@@ -232,12 +232,12 @@ namespace AirWare.UI.Util
                             AddSensorModel(sensorList, TeleAttributes.Batt2Percent);
                             AddSensorModel(sensorList, TeleAttributes.Batt2LowestCell);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartRxBattery_8010:
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartRxBattery_0511:
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartRxBattery_8011:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.RXBattery_Cells:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.RXBattery_Id:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.RXBattery_Limits:
                         // All four smart receiver battery variants add ten entries. There is no
                         // lowest-cell entry, unlike the flight smart battery.
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.SmartRxBattery_0512:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.RXBattery_Realtime:
 
                             //Current (A), Cell Imb. (V), Temp(C), Voltage (V), Percent (%)
                             AddSensorModel(sensorList, TeleAttributes.RxBatt1Amps);
@@ -258,16 +258,16 @@ namespace AirWare.UI.Util
                             includeEsc = true;
                             AddSensorModel(sensorList, TeleAttributes.EscCurrent);
                             AddSensorModel(sensorList, TeleAttributes.EscVolt);
-                            AddSensorModel(sensorList, TeleAttributes.EscTemp);
+                            AddSensorModel(sensorList, TeleAttributes.ESC_tempFET);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.FlightBatteryCharge:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Fp_mah:
 
                             AddSensorModel(sensorList, TeleAttributes.Curr1);
                             AddSensorModel(sensorList, TeleAttributes.CapUsed1);
-                            AddSensorModel(sensorList, TeleAttributes.Temp1);
+                            AddSensorModel(sensorList, TeleAttributes.FlightPack_temp_A);
                             AddSensorModel(sensorList, TeleAttributes.Curr2);
                             AddSensorModel(sensorList, TeleAttributes.CapUsed2);
-                            AddSensorModel(sensorList, TeleAttributes.Temp2);
+                            AddSensorModel(sensorList, TeleAttributes.FlightPack_temp_B);
                             break;
                         case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.GForce:
 
@@ -285,7 +285,7 @@ namespace AirWare.UI.Util
                             AddSensorModel(sensorList, TeleAttributes.TurbineEGT);
                             AddSensorModel(sensorList, TeleAttributes.TurbineOffCond);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.LiPoMon7Cell:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Lipomon:
 
                             AddSensorModel(sensorList, TeleAttributes.Lipo7Volt);
                             AddSensorModel(sensorList, TeleAttributes.Lipo7Temp);
@@ -314,7 +314,7 @@ namespace AirWare.UI.Util
                             // A receiver sensor contributes the flight mode value only.
                             AddSensorModel(sensorList, TeleAttributes.FltMode);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Rx2SatRxPwr:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.Rx_mah:
 
                             AddSensorModel(sensorList, TeleAttributes.RxPackCurr1);
                             AddSensorModel(sensorList, TeleAttributes.RxPackCapUsed1);
@@ -331,7 +331,7 @@ namespace AirWare.UI.Util
 
                             AddSensorModel(sensorList, TeleAttributes.Volt);
                             break;
-                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.GpsLocation_800A:
+                        case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.GPS:
                             AddSensorModel(sensorList, TeleAttributes.GpsCourse);
                             break;
                         case Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.RecXLrsQOS:
