@@ -116,7 +116,7 @@ namespace AirWare.UI.Controls
             // Setting these before OnFinishInflate only stores them;
             // FindControlsAndInflateValuesFromAttributes applies them once the views exist.
             Title = attrsNew.GetString(Resource.Styleable.HeaderBarControl_headerTitle);
-            BackButtonLabel = attrsNew.GetString(Resource.Styleable.HeaderBarControl_backButtonLabel);
+            BackButtonLabel = attrsNew.GetString(Resource.Styleable.HeaderBarControl_backButtonLabel) ?? Resources.GetString(Resource.String.Back_Label);
             BackButtonVisible = attrsNew.GetBoolean(Resource.Styleable.HeaderBarControl_backButtonVisible, true);
             attrsNew.Recycle();
         }
