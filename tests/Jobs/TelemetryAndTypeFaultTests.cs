@@ -171,11 +171,8 @@ namespace Tests.Jobs
         [Fact]
         public void AutoConfigurationTakesAGps()
         {
-            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "16003021601C589A15B7370284030C00,1700FA008029B3020900000000000000" } };
-
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
-                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click AutoConfig", "wait 11000", "click HeaderBarBackButton",
-                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
+            var output = AutoConfigured("16003021601C589A15B7370284030C00,1700FA008029B3020900000000000000", "click HeaderBarBackButton",
+                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1500", "screen");
 
             Assert.Contains("valLat TextView \"47.6062\"", output);
             Assert.Contains("valLon TextView \"-122.3321\"", output);
@@ -190,16 +187,22 @@ namespace Tests.Jobs
         [Fact]
         public void AnOverviewCellOffersTheConfiguredSensorsReadingsByName()
         {
-            var device = new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = "11006400000000000000000000000000,12003103000000000000000000000000" } };
-
-            var output = device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 15", "click RfOnButton",
-                "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click AutoConfig", "wait 11000", "item GridView 4",
-                "item GridView 9", "click SaveButton", "wait 500", "click OverViewSetupButton", "click imageButtonPlusLayout",
-                "click ListView/1/imgviewArrow", "click previewRow1Col1", "screen" }).ToArray());
+            var output = AutoConfigured("11006400000000000000000000000000,12003103000000000000000000000000", "item GridView 4", "item GridView 9",
+                "click SaveButton", "wait 500", "click OverViewSetupButton", "click imageButtonPlusLayout", "click ListView/1/imgviewArrow",
+                "click previewRow1Col1", "screen");
 
             Assert.Contains("SensorNameText TextView \"Airspeed\"", output);
             Assert.Contains("SensorNameText TextView \"Batt 1 Current\"", output);
             Assert.DoesNotContain("SensorNameText TextView \"No Data\"", output);
         }
+
+        /// <summary>
+        /// A new IX12 with RF on and the sensors sending the packets: the telemetry screen's
+        /// auto-configuration run, then the steps.
+        /// </summary>
+        private static string AutoConfigured(string packets, params string[] steps) =>
+            new TestDevice("IX12") { Hardware = { ["SG3_TELEMETRY"] = packets } }.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton",
+                "item GridView 15", "click RfOnButton", "wait 1000", "back", "click DashboardRadioSetupButton", "item GridView 4", "click AutoConfig",
+                "wait 11000" }).Concat(steps).ToArray());
     }
 }
