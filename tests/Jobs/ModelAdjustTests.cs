@@ -103,5 +103,26 @@ namespace Tests.Jobs
 
             Assert.Equal(new[] { "FirstValue TextView \"100\"", "FirstValue TextView \"30\"" }, Lines(screen, "FirstValue TextView"));
         }
+
+        /// <summary>
+        /// IX12, the first right-hand channel reversed: its travel row shows the high limit first
+        /// and the low one second right after a drag of each slider, as after the screen is opened
+        /// again (the drags wrote the low limit into the first label and the high one into the second).
+        /// </summary>
+        [Fact]
+        public void AReversedChannelsTravelLabelsFollowTheReversal()
+        {
+            var output = new TestDevice("IX12").Run(TestDevice.GiveOverlayPermission.Concat(new[] { Menu, "item GridView 0",
+                "click RightChannelReverseSwitch", "wait 300", "click TravelText",
+                "click LeftLayout/1/ChannelDualSliderLowValue", "progress LeftLayout/1/ChannelLowDualSliderProgress 130",
+                "click LeftLayout/1/ChannelDualSliderHighValue", "progress LeftLayout/1/ChannelHighDualSliderProgress 120", "screen",
+                "click LeftLayout/1/ChannelDualSliderOkButton", "back", Again, "item GridView 0", Again, "click TravelText", "screen" }).ToArray());
+
+            foreach (var screen in output.Split("screen: ").Skip(1))
+            {
+                Assert.Contains("RadioButton \"120\"", Lines(screen, "ChannelDualSliderLowValue")[1]);
+                Assert.Contains("RadioButton \"-130\"", Lines(screen, "ChannelDualSliderHighValue")[1]);
+            }
+        }
     }
 }

@@ -380,7 +380,7 @@ namespace AirWare.UI.Controls
             {
                 // The label is refreshed before the ignore check, so silent updates still show the
                 // new value.
-                SetValueLabelText(_lowValueRadioButton, _servoLabels.FirstPrefix, LowRawValue);
+                SetLimitLabelText(true, LowRawValue);
                 
                 // ignore low progress change & this is silent
                 if (_ignoreLowProgressChange) 
@@ -411,7 +411,7 @@ namespace AirWare.UI.Controls
             HighProgressSubscriber = null;
             HighProgressSubscriber = HighProgressObservable.Subscribe(progressDelta =>
             {
-                SetValueLabelText(_highValueRadioButton, _servoLabels.SecondPrefix, HighRawValue);
+                SetLimitLabelText(false, HighRawValue);
 
                 // ignore high progress change & this is silent
                 if (_ignoreHighProgressChange) 
@@ -453,7 +453,7 @@ namespace AirWare.UI.Controls
             var progressUnchanged = _lowSeekBar.Progress == progress;
             _ignoreLowProgressChange = LowProgressSubscriber != null;
             _lowSeekBar.Progress = progress;
-            if (progressUnchanged) SetValueLabelText(_lowValueRadioButton, _servoLabels.FirstPrefix, LowRawValue);
+            if (progressUnchanged) SetLimitLabelText(true, LowRawValue);
         }
 
         private void SetHighProgressSilently(int progress)
@@ -461,7 +461,7 @@ namespace AirWare.UI.Controls
             var progressUnchanged = _highSeekBar.Progress == progress;
             _ignoreHighProgressChange = HighProgressSubscriber != null;
             _highSeekBar.Progress = progress;
-            if (progressUnchanged) SetValueLabelText(_highValueRadioButton, _servoLabels.SecondPrefix, HighRawValue);
+            if (progressUnchanged) SetLimitLabelText(false, HighRawValue);
         }
 
         private int ClampHighProgress(int progress)
@@ -566,6 +566,15 @@ namespace AirWare.UI.Controls
             _bothRadioButton.Visibility = ViewStates.Gone;
             _bothLabelLeftBorder.Visibility = ViewStates.Gone;
             Collapsed?.Invoke(this, EventArgs.Empty);
+        }
+
+        // Writes a limit into the label that the constructor gives it: a reversed servo shows its
+        // high limit in the first label and its low limit in the second.
+        private void SetLimitLabelText(bool low, int value)
+        {
+            var first = low != (GetChannel().Reverse == 1);
+            SetValueLabelText(first ? _lowValueRadioButton : _highValueRadioButton,
+                first ? _servoLabels.FirstPrefix : _servoLabels.SecondPrefix, value);
         }
 
         private void SetValueLabelText(TextView label, string prefix, int value)
