@@ -164,16 +164,20 @@ namespace Tests.Jobs
                 "item GridView " + sensor, "click SaveButton", "back", "back", "wait 2000", "tab DashboardTabLayout 5", "wait 1500", "screen" }).ToArray());
 
         /// <summary>
-        /// IX12, RF on, a GPS sending its location and status packets: auto-configuration fills a
-        /// slot with the GPS, whose dashboard page shows the position (the GPS's fix was looked for
-        /// under no packet class, so the GPS was never placed).
+        /// IX12, RF on, a GPS sending its location and status packets and a receiver pack its own:
+        /// auto-configuration fills a slot with each, whose dashboard pages show the receiver pack's
+        /// readings and the position (the GPS's fix was looked for under no packet class, and the
+        /// receiver pack's packet under no packet id, so neither was placed).
         /// </summary>
         [Fact]
-        public void AutoConfigurationTakesAGps()
+        public void AutoConfigurationTakesAGpsAndAReceiverPack()
         {
-            var output = AutoConfigured("16003021601C589A15B7370284030C00,1700FA008029B3020900000000000000", "click HeaderBarBackButton",
-                "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1500", "screen");
+            var output = AutoConfigured("16003021601C589A15B7370284030C00,1700FA008029B3020900000000000000,1800C8006E0190015E011001F4010000",
+                "click HeaderBarBackButton", "click HeaderBarBackButton", "wait 1500", "tab DashboardTabLayout 5", "wait 1500", "screen",
+                "tab DashboardTabLayout 6", "wait 1500", "screen");
 
+            Assert.Contains("capacityItem1 TextView \"366.0 mAh\"", output);
+            Assert.Contains("voltsItem2 TextView \"5.00 V\"", output);
             Assert.Contains("valLat TextView \"47.6062\"", output);
             Assert.Contains("valLon TextView \"-122.3321\"", output);
         }

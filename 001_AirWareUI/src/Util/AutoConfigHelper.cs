@@ -370,6 +370,7 @@ namespace AirWare.UI.Util
                     return 23;
                 case TelemetrySensor.SensorType.GPS:
                     return (int)Constants.PacketId.PT_GPS;
+                case TelemetrySensor.SensorType.Rx_mah:
                 case TelemetrySensor.SensorType.DualEnergy:
                     return 24;
                 case TelemetrySensor.SensorType.JetCat2:
