@@ -66,24 +66,10 @@ namespace AirWare.UI.Controls
             var rawLowValue = GetLowFromChannel(servo);
             var rawHighValue = GetHighFromChannel(servo);
 
-            int rawFirstValue,rawSecondValue;
-            // When reversed, the first label shows the high limit and the second shows the low
-            // one.
-            if (servo.Reverse == 1) // Servo reversed
-            {
-                rawFirstValue = rawHighValue;
-                rawSecondValue = rawLowValue;
-            }
-            else // Servo not reversed
-            {
-                rawFirstValue = rawLowValue;
-                rawSecondValue = rawHighValue;
-            }
-
             _servoLabels = ChannelUtils.GetServoLabels(Resources, servo);
             
-            SetValueLabelText(_lowValueRadioButton, _servoLabels.FirstPrefix, rawFirstValue);
-            SetValueLabelText(_highValueRadioButton, _servoLabels.SecondPrefix, rawSecondValue);
+            SetLimitLabelText(true, rawLowValue);
+            SetLimitLabelText(false, rawHighValue);
 
             // The low bar maps in reverse: progress 0 is MaxLow and progress Max is MinLow. This
             // matches the 180° rotation in InitializeSeekBars.
@@ -568,8 +554,8 @@ namespace AirWare.UI.Controls
             Collapsed?.Invoke(this, EventArgs.Empty);
         }
 
-        // Writes a limit into the label that the constructor gives it: a reversed servo shows its
-        // high limit in the first label and its low limit in the second.
+        // Writes a limit into its label: a reversed servo shows its high limit in the first label
+        // and its low limit in the second.
         private void SetLimitLabelText(bool low, int value)
         {
             var first = low != (GetChannel().Reverse == 1);
