@@ -202,9 +202,9 @@ namespace AirWare.UI.Controls
 		{
 			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
 
-			// Padding is added after ResolveSize, not included in the desired size.
-			int width = ResolveSize(this.CalculateDesiredWidth(), widthMeasureSpec) + this.PaddingLeft + PaddingRight;
-			int height = ResolveSize(this.CalculateDesiredHeight(), heightMeasureSpec) + this.PaddingTop + this.PaddingBottom;
+			// Padding is included in the desired size before ResolveSize.
+			int width = ResolveSize(this.CalculateDesiredWidth() + this.PaddingLeft + PaddingRight, widthMeasureSpec);
+			int height = ResolveSize(this.CalculateDesiredHeight() + this.PaddingTop + this.PaddingBottom, heightMeasureSpec);
 
 			this.SetMeasuredDimension(width, height);
 		}
