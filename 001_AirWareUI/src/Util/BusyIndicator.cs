@@ -21,11 +21,12 @@ namespace AirWare.UI.Util
     private static TextView TextStatusMessage;
 
     /// <summary>
-    /// Each call replaces CurrentDialog, so a dialog shown before it is no longer reachable by
-    /// DismissBusyIndicator.
+    /// Each call first dismisses a dialog already shown, then replaces CurrentDialog with the new
+    /// one.
     /// </summary>
     public static void showBusyIndicator(Activity activity, string message)
     {
+      DismissBusyIndicator();
       CurrentDialog = new BusyDialog(activity);
       CurrentDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
@@ -63,6 +64,7 @@ namespace AirWare.UI.Util
       if (title == "Please wait...") title = Application.Context.Resources.GetString(Resource.String.wait_msg);
       // The activity is kept so later updates from other threads can run on its UI thread.
       _activity = activity;
+      DismissHorizontalBusyIndicator();
       CurrentHorizontalDialog = new BusyDialog(activity);
 
       CurrentHorizontalDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
