@@ -151,6 +151,7 @@ namespace AirWare.UI.Views
         protected override void OnStop()
         {
             base.OnStop();
+            saveTimer();
             // The model, including edits made through saveTimer, is written to its file when the
             // screen is no longer visible.
             Util.Utils.HandleUpdateModelFile(this, this._selectedModel);
