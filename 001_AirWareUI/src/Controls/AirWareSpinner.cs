@@ -34,6 +34,7 @@ public class AirWareSpinner : FrameLayout
     private Dictionary<string, int> _options;
     private AirWareSpinnerItemChangedReceiver _itemChangedReceiver;
     private AirWareSpinnerCancelReceiver _cancelReceiver;
+    private bool _detachedFromWindow;
         
 
     public event EventHandler<KeyValuePair<string, int>> ItemSelected;
@@ -49,6 +50,8 @@ public class AirWareSpinner : FrameLayout
             base.Enabled = value; 
             // While disabled, the text shows a fixed string in place of the selected key. Enabling
             // it again restores the key.
+            if (_airwareSpinnerText == null)
+                return;
             _airwareSpinnerText.Text = value ? SelectedKey : Resources.GetString(Resource.String.AirWare_13736_8776);
             _airwareSpinnerText.Enabled = base.Enabled;
         }
@@ -86,8 +89,27 @@ public class AirWareSpinner : FrameLayout
 
     protected override void OnDetachedFromWindow()
     {
+        _detachedFromWindow = true;
         FreeResources();
         base.OnDetachedFromWindow();
+    }
+
+    protected override void OnAttachedToWindow()
+    {
+        base.OnAttachedToWindow();
+        if (!_detachedFromWindow)
+            return;
+        _detachedFromWindow = false;
+
+        _airwareSpinnerText = FindViewById<TextView>(Resource.Id.AirWareSpinnerText);
+        if (_airwareSpinnerText != null)
+        {
+            _airwareSpinnerText.Click += OnAirWareSpinnerTextOnClick;
+            _airwareSpinnerText.Text = Enabled ? SelectedKey : Resources.GetString(Resource.String.AirWare_13736_8776);
+            _airwareSpinnerText.Enabled = Enabled;
+        }
+        SetupItemChangeBroadcastReceiver();
+        SetupCancelBroadcastReceiver();
     }
 
     public void FreeResources()
