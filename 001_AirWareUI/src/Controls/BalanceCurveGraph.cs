@@ -241,6 +241,12 @@ namespace AirWare.UI.Controls
             _curvePath = new Path();
         }
 
+        protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
+        {
+            base.OnSizeChanged(w, h, oldw, oldh);
+            _bPathDirty = true;
+        }
+
         protected override void OnDraw(Canvas canvas)
         {
             // Order matters: the fill goes first so grid lines, curve and border paint over it,
