@@ -109,7 +109,7 @@ namespace AirWare.UI.Controls
             private void HandleSelectionChanged()
             {
                 // Disabled channels are never written, even if the picker raises an event.
-                if (!Enabled) { return; }
+                if (!Enabled || _inputChannel == null) { return; }
 
                 _inputChannel.SourceId = _inputSelector.SelectedSwitch;
 
