@@ -92,9 +92,9 @@ namespace AirWare.UI.Controls
         {
 
             if (channelNumber.HasValue) { _channelNumber = channelNumber.Value; }
-            // A null argument compares as false here, so only an explicit negative number returns
-            // early; a negative stored number still continues.
-            if (channelNumber < 0)
+            // Returns early while the stored number is negative, whether it came from the argument
+            // or from the layout.
+            if (_channelNumber < 0)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace AirWare.UI.Controls
             }
 
             // Channels are matched by text in the display name; a name that matches but with a
-            // type that fits no branch keeps its earlier stick range.
+            // type that fits no branch keeps its earlier stick range, or the full range if none was set.
             if (fullName.Contains("Ail") || fullName.Contains("Rud"))
             {
                 if (Type == ChannelType.Right)
@@ -162,6 +162,12 @@ namespace AirWare.UI.Controls
                 }
             }
             else
+            {
+                MinimumStickPosition = -2047;
+                MaximumStickPosition = 2047;
+            }
+
+            if (MinimumStickPosition == MaximumStickPosition)
             {
                 MinimumStickPosition = -2047;
                 MaximumStickPosition = 2047;
