@@ -145,8 +145,8 @@ namespace AirWare.UI.Controls {
         }
 
         /// <summary>
-        /// Tears down the timer and both subscriptions. Resume only recreates the timer, so the
-        /// slider no longer updates the label or saves to the hardware after a pause.
+        /// Tears down the timer and both subscriptions. Resume recreates the timer and both
+        /// subscriptions.
         /// </summary>
         public override void Pause() {
 
@@ -169,6 +169,7 @@ namespace AirWare.UI.Controls {
         public override void Resume() {
             // The recreated timer stays stopped until a long press starts it.
             InitializeTimer();
+            SaveValueToHardwareContinuously();
             base.Resume();
         }
 
