@@ -189,6 +189,10 @@ namespace AirWare.UI.Controls
             _advancedSwitch.Checked = IsCustomSetup;
             _advancedSwitch.CheckedChange += (sender, args) =>
             {
+                if (_updateInProgress)
+                {
+                    return;
+                }
                 if (_advancedSwitch.Checked)
                 {
                     IsCustomSetup = true;
@@ -272,8 +276,8 @@ namespace AirWare.UI.Controls
             // only up to the shorter array.
             this.IsCustomSetup = this.CheckCustomSetup(this._viewModel);
             this._activePosCtrl.SetActivePositionEnable(IsCustomSetup);
-            // This can raise CheckedChange; if the setup is not custom, the confirmation dialog
-            // opens even though this is a programmatic change.
+            // This can raise CheckedChange; the handler ignores it while an update is in
+            // progress, so no confirmation dialog opens for this programmatic change.
             this._advancedSwitch.Checked = IsCustomSetup;
 
             var newSelectedSwitch = _switchSelector.SetSelectedSwitch(_viewModel.ConditionId, true);
@@ -391,6 +395,11 @@ namespace AirWare.UI.Controls
                 CurrentDialog.Dismiss();
             };
 
+            // Back keeps the custom setup, as Yes does, so the switch is checked again.
+            CurrentDialog.CancelEvent += (a, b) =>
+            {
+                this._advancedSwitch.Checked = IsCustomSetup;
+            };
             CurrentDialog.SetCanceledOnTouchOutside(false);
             CurrentDialog.SetCancelable(true);
             CurrentDialog.Show();
