@@ -171,6 +171,7 @@ namespace AirWare.UI.Controls
                     FromUser = args.FromUser,
                     Delta = this.Value - this._previousValue
                 });
+                this._previousValue = this._value;
             };
         }
 
