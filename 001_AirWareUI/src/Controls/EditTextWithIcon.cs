@@ -52,6 +52,7 @@ namespace AirWare.UI.Controls {
         protected override void OnFinishInflate() {
             base.OnFinishInflate();
             EditText = FindViewById<EditText>(Resource.Id.EditText);
+            _pencilIcon = FindViewById<ImageView>(Resource.Id.EditIcon);
             if (_isFirstOnScreen) {
                 // On the first field of a screen, InputType is Null so the keyboard does not pop
                 // up on arrival. The real type is applied only when the field is first tapped.
@@ -74,9 +75,7 @@ namespace AirWare.UI.Controls {
         private void NormalSetup() {
             _normalSetupComplete = true;
             EditText.InputType = _initialInputType;
-            _pencilIcon = FindViewById<ImageView>(Resource.Id.EditIcon);
-            // Assigning Enabled to itself syncs the icon visibility after the icon is looked up.
-            // Before that, _pencilIcon is null and the setter cannot run.
+            // Assigning Enabled to itself syncs the icon visibility.
             var e = Enabled;
             Enabled = e; // makes the visibility of the icon Correct  
         }
