@@ -121,7 +121,10 @@ namespace AirWare.UI.Controls
                 _secondSeekBar.DragInterval = interval;
             }
 
-            UpdateButtons();
+            if (_smallIncButton != null && _smallDecButton != null)
+            {
+                UpdateButtons();
+            }
         }
 
         private bool _enabled = true;
@@ -487,25 +490,25 @@ namespace AirWare.UI.Controls
 
             _minusButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(0 - _dragInterval);
+                Post(() => IncrementValues(0 - _dragInterval));
             };
             _minusButton.SetBackgroundResource(buttonBgDrawable);
 
             _plusButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(_dragInterval);
+                Post(() => IncrementValues(_dragInterval));
             };
             _plusButton.SetBackgroundResource(buttonBgDrawable);
 
             _smallDecButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(-1);
+                Post(() => IncrementValues(-1));
             };
             _smallDecButton.SetBackgroundResource(buttonBgDrawable);
 
             _smallIncButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(1);
+                Post(() => IncrementValues(1));
             };
             _smallIncButton.SetBackgroundResource(buttonBgDrawable);
         }
@@ -546,6 +549,10 @@ namespace AirWare.UI.Controls
         {
             // While expanded, taps on the value texts are ignored for a single bar or locked bars,
             // so the saved restore point is not overwritten mid-edit.
+            if (!Enabled)
+            {
+                return;
+            }
             if (_isSingle && _isExpanded)
             {
                 return;
@@ -569,8 +576,11 @@ namespace AirWare.UI.Controls
 
             // These saved values are what Cancel restores, so they are taken before any editing
             // happens in the expanded state.
-            _savedFirstValue = _firstSeekBar.Value;
-            _savedSecondValue = _secondSeekBar.Value;
+            if (!_isExpanded)
+            {
+                _savedFirstValue = _firstSeekBar.Value;
+                _savedSecondValue = _secondSeekBar.Value;
+            }
             // Locking is applied only on the first expansion; a later tap while already expanded
             // leaves the user's lock choice alone.
             SeekBarsLocked = _isLockedByDefault && !_isExpanded;
