@@ -38,7 +38,7 @@ namespace AirWare.UI.Controls
             : base(context, attrs)
         {
             // The layout is inflated before the attributes are read, but titleTextView is still
-            // null here, so a title given in XML is only stored and is not shown.
+            // null here, so a title given in XML is only stored until OnFinishInflate applies it.
             InitializeViews(context);
 
             TypedArray a = context.ObtainStyledAttributes(
@@ -65,6 +65,10 @@ namespace AirWare.UI.Controls
         protected void FindControlsAndInflateValuesFromAttributes()
         {
             this.titleTextView = FindViewById<TextView>(Resource.Id.HeaderBackTitle);
+            if (title != null)
+            {
+                Title = title;
+            }
         }
 
         protected void SetupBackButton()
