@@ -57,7 +57,6 @@ namespace AirWare.UI.Controls
             _cellKid.Visibility = ViewStates.Visible;
             _cellFlag.Visibility = ViewStates.Visible;
             _cellTitle.Visibility = ViewStates.Visible;
-            _cellTitle.Visibility = ViewStates.Gone;
             // IsSelected drives three things together: the flag colour, the border drawable and
             // checkbox visibility. Change them as a set.
             _cellFlag.SetBackgroundResource(IsSelected ? Resource.Color.BurntOrange : backgroundResource);
