@@ -97,7 +97,8 @@ namespace AirWare.UI.Controls
                         }
                         break;
                     case MotionEventActions.Up:
-                        // Only Up resets the state; any other action, including Cancel, leaves the
+                    case MotionEventActions.Cancel:
+                        // Only Up or Cancel resets the state; any other action leaves the
                         // timers running.
                         state = States.Inactive;
                         initialDelayTimer.Stop();
