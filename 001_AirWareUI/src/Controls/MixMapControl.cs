@@ -117,10 +117,11 @@ namespace AirWare.UI.Controls
                         {
                             if (!isSeqBState || ((int)entry.InputId - (int)DEVID.SequencerBState0) < Globals.Features.NumSequencersDisplayed)
                             {
+                                ChName entryName = entry.Name;
                                 if (AircraftType == ModelType.Helicopter && entry.InputId == DEVID.Sw7)
-                                    entry.Name = ChName.IdleDown; // Idle down
+                                    entryName = ChName.IdleDown; // Idle down
 
-                                var key = ChannelNameUtils.GetDefaultShortName(Resources, entry.Name);
+                                var key = ChannelNameUtils.GetDefaultShortName(Resources, entryName);
                                 if (!key.IsEmpty() && !result.ContainsKey(key))
                                 {
                                     result.Add(key, (int)entry.InputId);
@@ -222,8 +223,11 @@ namespace AirWare.UI.Controls
             GuiMixTable.TableEntry entry = GuiMixTable.GetEntryForInputId(id);
             if (entry != null)
             {
+                ChName entryName = entry.Name;
+                if (AircraftType == ModelType.Helicopter && id == DEVID.Sw7)
+                    entryName = ChName.IdleDown; // Idle down
                 _sourceSpinner.SetSelectedItem(
-                    new KeyValuePair<string, int>(ChannelNameUtils.GetDefaultShortName(Resources, entry.Name), (int)id),
+                    new KeyValuePair<string, int>(ChannelNameUtils.GetDefaultShortName(Resources, entryName), (int)id),
                     true
                 );
             }
