@@ -137,6 +137,15 @@ namespace AirWare.UI.Controls
 			};
 		}
 
+		protected override void OnAttachedToWindow()
+		{
+			base.OnAttachedToWindow();
+			if (_itemChangedReceiver == null)
+			{
+				SetupItemChangeBroadcastReceiver();
+			}
+		}
+
 		protected override void OnDetachedFromWindow()
 		{
 			// Unregisters before detaching; without this the static broadcast manager keeps the
@@ -165,7 +174,7 @@ namespace AirWare.UI.Controls
 			var activity = BaseClass.AirWareActivityManager.CurrentActivity;
 			// The keypad screen is closed only when it is the current activity, then the value is
 			// applied to this field.
-			if (activity.GetType() == typeof(UI.Views.CustomKeyboardActivity))
+			if (activity.GetType() == typeof(UI.Views.NumberKeyboardActivity))
 			{
 				activity.Finish();
 			}
