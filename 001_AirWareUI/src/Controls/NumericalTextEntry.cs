@@ -54,9 +54,9 @@ namespace AirWare.UI.Controls
 				{
 					// Checks the text as it would read after the insertion; with dest "1" at 1 and
 					// source "5", that is "15".
-					var text = dest.ToString().Insert(dstart, source.ToString());
+					var text = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
 					var isDouble = double.TryParse(text, out var newVal);
-					if (isDouble && IsInRange(_minValue, _maxValue, newVal))
+					if (text.Length == 0 || isDouble && (IsInRange(_minValue, _maxValue, newVal) || IsPartialEntry(newVal)))
 					{ 	
 						return null;
 					}
@@ -65,9 +65,18 @@ namespace AirWare.UI.Controls
 				{
 					Shared.SollazaLogger.WriteLine("FilterFormatted Error: " + e.Message);
 				}
-				// Anything that fails to parse or falls outside the range is rejected, including a
-				// lone "-" or separator while typing.
-				return new Java.Lang.String(string.Empty);
+				// Anything else that fails to parse or can no longer reach the range is rejected,
+				// including a lone "-" or separator while typing; clearing the field is allowed.
+				// Returning the replaced span keeps the text as it was, for deletions too.
+				return new Java.Lang.String(dest.ToString().Substring(dstart, dend - dstart));
+			}
+
+			private bool IsPartialEntry(double c)
+			{
+				var lo = Math.Min(_minValue, _maxValue);
+				var hi = Math.Max(_minValue, _maxValue);
+				// A value nearer zero than a range lying wholly on one side of zero may still grow into it.
+				return (lo > 0 && c >= 0 && c < lo) || (hi < 0 && c <= 0 && c > hi);
 			}
 
 			private bool IsInRange(double a, double b, double c)
