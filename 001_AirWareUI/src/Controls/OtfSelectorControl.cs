@@ -268,7 +268,11 @@ namespace AirWare.UI.Controls
                 DoSwitchAssignment(side);
             };
             // Touching outside the dialog does not dismiss it, but the back key does. When back is
-            // used, neither button handler runs and the selector keeps the unconfirmed lever.
+            // used, the selector is put back to the last confirmed lever, as with the no button.
+            CurrentDialog.CancelEvent += delegate {
+                var selector = side == Side.Left ? LeftSwitchSelector : RightSwitchSelector;
+                selector.SetSelectedSwitch(_switches[side], false);
+            };
             CurrentDialog.SetCanceledOnTouchOutside(false);
             CurrentDialog.SetCancelable(true);
             CurrentDialog.Show();
