@@ -196,9 +196,18 @@ namespace AirWare.UI.Controls
             SetupCancelBroadcastReceiver();
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+
+            if (_otfBroadcastReceiver == null) { SetupOtfBroadcastReceiver(); }
+            if (_rangeBroadcastReceiver == null) { SetupRangeBroadcastReceiver(); }
+            if (_cancelBroadcastReceiver == null) { SetupCancelBroadcastReceiver(); }
+        }
+
         /// <summary>
         /// Receivers are unregistered when the view leaves the window, so broadcasts stop reaching
-        /// this control.
+        /// this control until OnAttachedToWindow registers them again.
         /// </summary>
         protected override void OnDetachedFromWindow()
         {
