@@ -48,7 +48,7 @@ namespace AirWare.UI.Controls
 
 		public ModelType AircraftType;
 
-		bool IsSail      => AircraftType == ModelType.LAND;
+		bool IsSail      => AircraftType == ModelType.SAIL;
 		bool IsHeli      => AircraftType == ModelType.HELI;
 		bool IsAcro      => AircraftType == ModelType.ACRO;
 		bool IsMulti     => AircraftType == ModelType.MULTICOPTER;
