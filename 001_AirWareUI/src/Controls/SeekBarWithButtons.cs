@@ -198,7 +198,7 @@ namespace AirWare.UI.Controls
 
                     if (DragInterval > 1)
                     {
-                        progress = RoundToMultiple(progress, DragInterval);
+                        progress = Math.Min(RoundToMultiple(progress, DragInterval), _seekBar.Max);
                     }
 
                     // Maps seek bar progress back to the value range.
@@ -207,11 +207,11 @@ namespace AirWare.UI.Controls
                 }
             };
 
-            // Long-press ticks arrive on timer threads, so Value and the views are updated from
-            // those threads.
-            _plusButton.LongPressTick += (sender, args) => { IncrementValue(1); };
+            // Long-press ticks arrive on timer threads, so they are posted to the UI thread before
+            // Value and the views are updated.
+            _plusButton.LongPressTick += (sender, args) => { Post(() => IncrementValue(1)); };
 
-            _minusButton.LongPressTick += (sender, args) => { IncrementValue(-1); };
+            _minusButton.LongPressTick += (sender, args) => { Post(() => IncrementValue(-1)); };
         }
 
         public void IncrementValue(int amount)
