@@ -375,6 +375,14 @@ namespace AirWare.UI.Controls
             _inOutArrowPath.LineTo(pt4.X, pt4.Y);
         }
 
+        protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
+        {
+            base.OnSizeChanged(w, h, oldw, oldh);
+
+            // The cached path is in screen coordinates, so a new size needs a rebuild.
+            _bPathDirty = true;
+        }
+
         // --------------------------------------------------------------------------------
         // This method is called when the OS decides to draw the control.
         // --------------------------------------------------------------------------------
