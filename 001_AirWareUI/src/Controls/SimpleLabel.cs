@@ -102,10 +102,10 @@ namespace AirWare.UI.Controls
             // These bounding boxes are invariant, calculate size only once
             Rect outBounds = GetTextBounds(outString, _valuePaint);
 
-            // The padding is added after ResolveSize, so the result can exceed an exact or at-most
+            // The padding is added before ResolveSize, so the result stays within an exact or at-most
             // size that the parent gave.
-            int minw = ResolveSize(outBounds.Width(), widthMeasureSpec) + _padding + _padding;
-            int minh = ResolveSize(outBounds.Height(), heightMeasureSpec) + _padding + _padding;
+            int minw = ResolveSize(outBounds.Width() + _padding + _padding, widthMeasureSpec);
+            int minh = ResolveSize(outBounds.Height() + _padding + _padding, heightMeasureSpec);
 
             SetMeasuredDimension(minw, minh);
         }
