@@ -328,9 +328,12 @@ namespace AirWare.UI.Controls
 
         public void AddSwitch(DEVID id, string text)
         {
-            // Dictionary.Add throws if the name is already present; callers here check the id
-            // first, not the name.
-            _options.Add(text, (int)id);
+            // A name already present keeps its first id, as in SetOptions; callers here check the
+            // id first, not the name.
+            if (!_options.ContainsKey(text))
+            {
+                _options.Add(text, (int)id);
+            }
 
             _spinner.SetOptions(_options, true);
         }
