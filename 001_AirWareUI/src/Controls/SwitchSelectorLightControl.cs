@@ -171,8 +171,8 @@ namespace AirWare.UI.Controls
         }
 
         /// <summary>
-        /// Changing the screen rebuilds the subscription and the ignore list from scratch, which
-        /// drops the fixed SELECT1/CPBUTTON entries. It then re-adds options for the new screen.
+        /// Changing the screen rebuilds the subscription and the external range of the ignore
+        /// list, keeping the fixed SELECT1/CPBUTTON entries. It then re-adds options for the new screen.
         /// Setting the same screen again does nothing.
         /// </summary>
         public void SetScreenName(ScreenName scrName) {
@@ -180,9 +180,8 @@ namespace AirWare.UI.Controls
                 _screenName = scrName;
                 _observable?.Dispose();
                 _observable = null;
-                // Clearing the list removes the initial button entries too; only the external
-                // range is added back below.
-                _buttonsToIgnore.Clear();
+                // Only the external range is removed; it is added back below for non-touch screens.
+                _buttonsToIgnore.RemoveAll(b => b >= DEVID.EXTERNAL0 && b < DEVID.EXTERNAL19);
 
                 if (_screenName == ScreenName.TouchSwitch) {
                     _observable = Globals.cpEvents.GetTouchEventObservable()
@@ -414,7 +413,8 @@ namespace AirWare.UI.Controls
             }
 
             // Runs for every event, open or not, so Position keeps following the selected switch.
-            UpdateSwitchValueIndicators(id, position);
+            DEVID eventId = id;
+            Application.SynchronizationContext.Post(_ => UpdateSwitchValueIndicators(eventId, position), null);
         }
 
         public void UnsubscribeSwitchEvent()
