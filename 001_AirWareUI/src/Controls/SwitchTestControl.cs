@@ -167,7 +167,7 @@ namespace AirWare.UI.Controls
 
             foreach (var button in _touchToggleButtons)
             {
-                if (((LinearLayout)button).Visibility == ViewStates.Visible) //only look at the visible buttons
+                if (_touchLayout.Visibility == ViewStates.Visible && ((LinearLayout)button).Visibility == ViewStates.Visible) //only look at the visible buttons
                 {
                     if (button.Checked == false)
                     {
