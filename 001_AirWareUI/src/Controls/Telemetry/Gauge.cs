@@ -76,7 +76,7 @@ namespace AirWare.UI.Controls.Telemetry
           {
             // 3D g-force gauges are not invalidated on each value change. A SystemException from
             // the redraw request is swallowed so a telemetry update cannot crash the UI.
-            if (_gaugeModel.Gauge != GaugeType.GForce3D)
+            if (_gaugeModel == null || _gaugeModel.Gauge != GaugeType.GForce3D)
               Invalidate();
           }
           catch (SystemException ex)
