@@ -30,16 +30,16 @@ namespace AirWare.UI.Controls.Telemetry
             get
             {
                 // Two samples per second of window, so 30 s gives 60 points; anything above 300
-                // points is capped at 300 and the raw count becomes the update interval in ms
-                // instead.
+                // points is capped at 300 and the update interval in ms becomes the window length
+                // spread over those 300 points instead.
                 int result = (window_mins * 60 + window_secs) * 2;
                 // Example: 3 min 0 s gives (180 + 0) * 2 = 360 > 300, so the graph keeps 300
-                // points and shifts once every 360 ms.
+                // points and shifts once every 180000 / 300 = 600 ms.
                 if (result > 300)
                 { 
                     // Reading this property has a side effect; below the cap gaugeUpdateRate keeps
                     // its previous value, which is 0 until a large window is set once.
-                    gaugeUpdateRate = result;
+                    gaugeUpdateRate = (window_mins * 60 + window_secs) * 1000 / 300;
                     result = 300;
                 }
                 
@@ -51,6 +51,8 @@ namespace AirWare.UI.Controls.Telemetry
 
         // variable to manage gauge update rate.
         private int gaugeUpdateRate;
+        // Stopwatch time in ms at which the next sample shift is due.
+        private long nextShiftTime;
         private bool rescale;
 
         private SensorType sensorType;
@@ -413,10 +415,9 @@ namespace AirWare.UI.Controls.Telemetry
             graphLimitNeg = (box.Height() - box.Height() * 0.07F) - lineY;
             float tempMax = _currentMax * density;
             float tempMin = _currentMin * density;
-            // Pixels per unit above the baseline; if _currentMax is 0 this divides by zero and
-            // gives infinity.
-            yDensity = graphLimit / tempMax;
-            yDensityNeg = graphLimitNeg / Math.Abs(tempMin);
+            // Pixels per unit above the baseline; a zero max or min gives a scale of 0.
+            yDensity = tempMax != 0 ? graphLimit / tempMax : 0;
+            yDensityNeg = tempMin != 0 ? graphLimitNeg / Math.Abs(tempMin) : 0;
             
 
             // explicitly making rescale calc when graph size is changed
@@ -497,9 +498,9 @@ namespace AirWare.UI.Controls.Telemetry
                 Reset(false);
             }
 
-            // Shift one sample at a time, at most once per gaugeUpdateRate ms; with a rate of 0
+            // Shift one sample at a time, once per gaugeUpdateRate ms on average; with a rate of 0
             // this happens on every call.
-            if (stopwatch.ElapsedMilliseconds > gaugeUpdateRate)
+            if (stopwatch.ElapsedMilliseconds >= nextShiftTime)
             {
                 // Drop the oldest sample by shifting everything left; the newest always goes in
                 // the last slot.
@@ -511,7 +512,10 @@ namespace AirWare.UI.Controls.Telemetry
                 yPoints[yPoints.Length - 1] = Value >= 0 ? Value * yDensity : Value * yDensityNeg;
                 actualYPoints[yPoints.Length - 1] = Value;
 
-                stopwatch.Restart();
+                // The next shift is due one interval after this one was due, not after this call,
+                // so a caller's timer that does not divide the interval still fills the window in
+                // its configured time.
+                nextShiftTime = Math.Max(nextShiftTime, stopwatch.ElapsedMilliseconds - gaugeUpdateRate) + gaugeUpdateRate;
             }
 
             intiGraph();
