@@ -218,8 +218,8 @@ namespace AirWare.UI.Controls.Telemetry
 
             // Example: a range of 100 and a value of 37 give floor(1.85) = 1, or 3 when reversed.
             // A value of 100 gives 5, which is capped to 4, or gives -1 when reversed, which is
-            // clamped to 0. The value is not offset by the minimum.
-            i = System.Math.Abs((int)System.Math.Floor((_step * value) / range));
+            // clamped to 0. The value is offset by the minimum, and values below it give 0.
+            i = System.Math.Max(0, (int)System.Math.Floor((_step * (value - _minRange)) / range));
             if (isReverse)
             {
                 i = 4 - i;
