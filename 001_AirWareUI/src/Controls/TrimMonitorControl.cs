@@ -138,12 +138,14 @@ namespace AirWare.UI.Controls
 					if (!_otfMapping.IsAssigned(DEVID.LRTRIM) && ShowExtras)
 					{
 						progressBar = _leftHorProgressBar;
+						invert = ShouldInvertTrimForProgressBar(progressBar);
                     }
                     break;
                 case 7:
 					if (!_otfMapping.IsAssigned(DEVID.RRTRIM)  && ShowExtras)
 					{
 						progressBar = _rightHorProgressBar;
+						invert = ShouldInvertTrimForProgressBar(progressBar);
 						
                     }
                     break;
@@ -198,15 +200,15 @@ namespace AirWare.UI.Controls
 			// left
 			WireProgressToLabel(4, Resource.Id.TopLeftTrimProgressBar, Resource.Id.TopLeftTrimLabel);
 			// inner left
-			WireProgressToLabel(1, Resource.Id.CenterLeftTrimProgressBar, Resource.Id.CenterLeftTrimLabel);
+			WireProgressToLabel(0, Resource.Id.CenterLeftTrimProgressBar, Resource.Id.CenterLeftTrimLabel);
 			// bottom left
-			WireProgressToLabel(0, Resource.Id.BottomLeftTrimProgressBar, Resource.Id.BottomLeftTrimLabel);
+			WireProgressToLabel(1, Resource.Id.BottomLeftTrimProgressBar, Resource.Id.BottomLeftTrimLabel);
 			// right
 			WireProgressToLabel(5, Resource.Id.TopRightTrimProgressBar, Resource.Id.TopRightTrimLabel);
 			// inner right
-			WireProgressToLabel(3, Resource.Id.CenterRightTrimProgressBar, Resource.Id.CenterRightTrimLabel);
+			WireProgressToLabel(2, Resource.Id.CenterRightTrimProgressBar, Resource.Id.CenterRightTrimLabel);
 			// bottom right
-			WireProgressToLabel(2, Resource.Id.BottomRightTrimProgressBar, Resource.Id.BottomRightTrimLabel);
+			WireProgressToLabel(3, Resource.Id.BottomRightTrimProgressBar, Resource.Id.BottomRightTrimLabel);
 
             // horizontal left/right trims have their own screen control
             if (ShowExtras)
@@ -338,8 +340,8 @@ namespace AirWare.UI.Controls
 				
 				if (ShowExtras)
                 {
-					_leftHorProgressBar.Progress = leftHorPercent;
-					_rightHorProgressBar.Progress = rightHorPercent;
+					_leftHorProgressBar.Progress = ShouldInvertTrimForProgressBar(_leftHorProgressBar) ? -leftHorPercent : leftHorPercent;
+					_rightHorProgressBar.Progress = ShouldInvertTrimForProgressBar(_rightHorProgressBar) ? -rightHorPercent : rightHorPercent;
                 }
 			}, null);
 		}
