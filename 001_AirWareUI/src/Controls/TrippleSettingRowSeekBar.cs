@@ -13,7 +13,7 @@ namespace AirWare.UI.Controls
 {
 	/// <summary>
 	/// Row with three values. Tapping a value expands the editor with that slider selected. OK
-	/// keeps the changes, and Cancel restores the values captured at the tap or at the last OK.
+	/// keeps the changes, and Cancel restores the values captured when the row opened.
 	/// </summary>
 	internal class TrippleSettingRowSeekBar : ExpandableLayout
 	{
@@ -42,7 +42,7 @@ namespace AirWare.UI.Controls
 		private Button _resetButton;
 
 		/// <summary>
-		/// Snapshot written on each value tap and on OK, and read back by Cancel.
+		/// Snapshot written when the row opens and on OK, and read back by Cancel.
 		/// </summary>
 		private int _savedFirstValue;
 		private int _savedSecondValue;		
@@ -466,17 +466,18 @@ namespace AirWare.UI.Controls
 				: Resource.Drawable.button_box_dark;
 			
 			var minusButton = FindViewById<LongPressableButton>(Resource.Id.MinusButton);
-			// Each tick moves every selected slider by one step in the same direction.
+			// Each tick moves every selected slider by one step in the same direction. Ticks arrive
+			// on timer threads, so they are posted to the UI thread.
 			minusButton.LongPressTick += (sender, args) =>
 			{
-				IncrementValues(-1);
+				Post(() => IncrementValues(-1));
 			};
 			minusButton.SetBackgroundResource(buttonBackgroundColor);
 			
 			var plusButton = FindViewById<LongPressableButton>(Resource.Id.PlusButton);
 			plusButton.LongPressTick += (sender, args) =>
 			{
-				IncrementValues(+1);
+				Post(() => IncrementValues(+1));
 			};
 			plusButton.SetBackgroundResource(buttonBackgroundColor);
 		}
@@ -512,6 +513,11 @@ namespace AirWare.UI.Controls
 		/// </summary>
 		private void HandleTextViewClick(int seekBarIndex)
 		{
+			if (!Enabled)
+			{
+				return;
+			}
+
 			if (seekBarIndex == 1)
 			{
 				OptionAEnabled = true;
@@ -531,11 +537,14 @@ namespace AirWare.UI.Controls
 				OptionCEnabled = true;
 			}
 
-			// Overwritten on every tap, including a tap on another value while already expanded.
-			// Cancel therefore only undoes changes made since the last tap.
-			_savedFirstValue = _firstSeekBar.Value;
-			_savedSecondValue = _secondSeekBar.Value;
-			_savedThirdValue = _thirdSeekBar.Value;
+			// Taken only when the row opens, so a tap on another value while expanded keeps the
+			// values that Cancel restores.
+			if (!_isExpanded)
+			{
+				_savedFirstValue = _firstSeekBar.Value;
+				_savedSecondValue = _secondSeekBar.Value;
+				_savedThirdValue = _thirdSeekBar.Value;
+			}
 			
 			_isExpanded = true;
 			UpdateMainContainer();
