@@ -37,7 +37,7 @@ namespace AirWare.UI.Controls
                     // Returning null keeps the edit, and an empty string drops it. For example,
                     // with range 1..50 and text "4", typing "7" gives "47", which is kept, while
                     // "8" after "7" gives "78", which is dropped.
-                    string resultingTxt = destString.Insert(dstart, source.ToString());
+                    string resultingTxt = destString.Substring(0, dstart) + source.ToString().Substring(start, end - start) + destString.Substring(dend);
                     bool isValidParse = long.TryParse(resultingTxt, out var input);
                     if (isValidParse && IsInRange(_min, _max, input))
                     {
