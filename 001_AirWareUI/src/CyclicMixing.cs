@@ -209,10 +209,10 @@ namespace AirWare.UI
         {
             _currentSettings.RateLowAilThr = -GetValueForCP(_mixingSeekBarAil_thr.SecondValue);
             _currentSettings.RateHighAilThr = GetValueForCP(_mixingSeekBarAil_thr.FirstValue);
-            _currentSettings.RateLowEleThr = GetValueForCP(_mixingSeekBarEle_thr.SecondValue);
-            // Elevator carries its sign on the high rate, opposite to aileron and rudder, matching
-            // the initial load.
-            _currentSettings.RateHighEleThr = -GetValueForCP(_mixingSeekBarEle_thr.FirstValue);
+            _currentSettings.RateLowEleThr = -GetValueForCP(_mixingSeekBarEle_thr.FirstValue);
+            // Elevator reads its negated low rate from the first bar and its high rate from the
+            // second, opposite to aileron and rudder, matching the initial load.
+            _currentSettings.RateHighEleThr = GetValueForCP(_mixingSeekBarEle_thr.SecondValue);
             _currentSettings.RateLowRudThr = -GetValueForCP(_mixingSeekBarRud_Thr.SecondValue);
             _currentSettings.RateHighRudThr = GetValueForCP(_mixingSeekBarRud_Thr.FirstValue);
             _currentSettings.ConditionId = _switchSelectorControl.SelectedSwitch;
