@@ -13,9 +13,8 @@ namespace AirWare.UI.Models
 
         public Model getFirstModel()
         {
-            // Key 0 must exist, or the indexer throws KeyNotFoundException. Slot keys derived from
-            // a CRC are usually not 0.
-            return ModelCache[0];
+            // Slot keys derived from a CRC are usually not 0, so take the lowest existing key.
+            return ModelCache.Keys.OrderBy(x => x).Select(k => ModelCache[k]).FirstOrDefault();
         }
 
         internal IEnumerable<Model> GetModels()
