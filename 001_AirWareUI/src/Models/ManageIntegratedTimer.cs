@@ -28,7 +28,7 @@ namespace AirWare.UI.Models
             else
             {
                 StopAllButSelectedTimer(ModelSlotNumber);
-                workModel = ModelCache.FirstOrDefault(m => m.Key == ModelSlotNumber).Value;
+                workModel = ModelCache.Values.FirstOrDefault(m => m.ModelSlotNumber == ModelSlotNumber);
                 if (workModel != null)
                 {
                     // An existing StartTime is kept, so calling this again does not restart the
@@ -42,7 +42,7 @@ namespace AirWare.UI.Models
         private void ResetCurrentTimer(int r)
         {
             // An unknown slot gives a null Value, and the assignment below throws.
-            var workModel = ModelCache.FirstOrDefault (e => e.Key == r).Value;
+            var workModel = ModelCache.Values.FirstOrDefault (e => e.ModelSlotNumber == r);
             workModel.HistoricalTimeInSeconds = 0;
             workModel.StartTime = DateTime.Now;
             workModel.ToatalSleepSeconds = 0;
