@@ -81,6 +81,8 @@ namespace AirWare.UI.Models
             bool isOldImageDefaultForModel = false;
 
             var model = ModelCache.Values.FirstOrDefault(m => m.ModelSlotNumber == modelSlotNumber);
+            if (model == null)
+                return;
             if (model != null)
             {
                 oldImageId = model.Id;
@@ -127,8 +129,8 @@ namespace AirWare.UI.Models
                 model.CustomNames = new CustomSwitchNames();
             }
 
-            // This runs outside the null check, so an empty slot throws a NullReferenceException
-            // here. It relies on telemetryConfiguration having just been replaced by a new one.
+            // An empty slot has already returned above, so model is set here. It relies on
+            // telemetryConfiguration having just been replaced by a new one.
             model.telemetryConfiguration.TelemetryDashboard.Add(TelemetryUtils.GetDefaultTelemetryDashboardItems(), "");
 
             //Do not remove manual resetting of switchsource as its properties are set conditionally
