@@ -73,17 +73,23 @@ namespace AirWare.UI.Util
         public void QueueIdToSave(string id)
         {
             // Duplicate ids are ignored, so each model is written at most once per run.
-            if(!_idsToSave.Contains(id))
+            lock (_idsToSave)
             {
-                _idsToSave.Add(id);
+                if(!_idsToSave.Contains(id))
+                {
+                    _idsToSave.Add(id);
+                }
             }
         }
 
-        public int IdsAvailableToSave { get { return _idsToSave.Count; } }
+        public int IdsAvailableToSave { get { lock (_idsToSave) { return _idsToSave.Count; } } }
 
         public bool ContainsId(string id)
         {
-            return _idsToSave.Contains(id);
+            lock (_idsToSave)
+            {
+                return _idsToSave.Contains(id);
+            }
         }
 
         /// <summary>
@@ -103,7 +109,10 @@ namespace AirWare.UI.Util
 
             // The total is captured at launch and used as the percentage base; ids queued after
             // this can push the completed count below zero.
-            _totalIdsToSave = _idsToSave.Count;
+            lock (_idsToSave)
+            {
+                _totalIdsToSave = _idsToSave.Count;
+            }
 
             //Spin off a for saving the models
             System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback((o) => {
@@ -122,15 +131,23 @@ namespace AirWare.UI.Util
                 while (_idsToSave.Count > 0)
                 {
                     //Calcualte the percentage completed
-                    int currIdsComplete = _totalIdsToSave - _idsToSave.Count;
+                    int currIdsComplete = Math.Max(0, _totalIdsToSave - _idsToSave.Count);
                     // Reported before each save; for example, with 4 ids it gives 0, 25, 50 and
                     // 75, and the final 100 comes after the loop.
                     int percentage = (int)Math.Round((((float)currIdsComplete / (float)_totalIdsToSave) * 100.0));
                     UpdateStatusComplete(percentage);
 
                     //grab a model off the top of the queue
-                    string id = _idsToSave[0];
-                    _idsToSave.RemoveAt(0);
+                    string id;
+                    lock (_idsToSave)
+                    {
+                        if (_idsToSave.Count == 0)
+                        {
+                            break;
+                        }
+                        id = _idsToSave[0];
+                        _idsToSave.RemoveAt(0);
+                    }
 
                     //Save the model
                     SaveIndividualModel(id);
@@ -187,9 +204,9 @@ namespace AirWare.UI.Util
                     file.Close();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                SollazaLogger.WriteLine("BACKUP: Failed to save model " + id + ": " + ex.Message);
             }
         }
 
