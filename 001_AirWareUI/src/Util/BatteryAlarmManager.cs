@@ -62,7 +62,8 @@ namespace AirWare.UI.Util
                         }
                         catch (Exception ex)
                         {
-                            ex.ToString();
+                            SollazaLogger.WriteLine(ex.Message);
+                            SetAlarm(5);
                         }
                     }
                     else
@@ -74,6 +75,7 @@ namespace AirWare.UI.Util
             catch (Exception ex)
             {
                 SollazaLogger.WriteLine(ex.Message);
+                SetAlarm(60);
             }
         }
 
