@@ -322,8 +322,9 @@ namespace AirWare.UI.Util.Bluetooth
                     SollazaLogger.WriteLine( "BTM: " + this.Name + " listen() failed: " + e.Message );
                 }
                 serverSocket = tmp;
-                // The state becomes LISTEN as soon as the thread is built, before Run starts.
-                service._state = STATE_LISTEN;
+                // The state becomes LISTEN once the server socket exists, before Run starts.
+                if( tmp != null )
+                    service._state = STATE_LISTEN;
             }
 
             /// <summary>
@@ -336,7 +337,7 @@ namespace AirWare.UI.Util.Bluetooth
                 SollazaLogger.WriteLine( "BTM: " + this.Name + " Started" );
 
                 // Listen to the server socket if we're not connected
-                while( service.GetState() != STATE_CONNECTED )
+                while( serverSocket != null && service.GetState() != STATE_CONNECTED )
                 {
                     try
                     {
@@ -390,7 +391,7 @@ namespace AirWare.UI.Util.Bluetooth
                 try
                 {
                     SollazaLogger.WriteLine( "BTM: " + this.Name + " Canceled" );
-                    serverSocket.Close();
+                    serverSocket?.Close();
                 }
                 catch( Java.IO.IOException e )
                 {
@@ -455,9 +456,9 @@ namespace AirWare.UI.Util.Bluetooth
                         if( service._uiHandler != null )
                             service._uiHandler.ObtainMessage( MESSAGE_READ, bytes, MESSAGE_NOT_FOR_UI, recBuffer ).SendToTarget();
                     }
-                    catch( Java.IO.IOException e )
+                    catch( System.Exception e ) when ( e is Java.IO.IOException || e is System.IO.IOException )
                     {
-                        Log.Error( TAG, "disconnected", e );
+                        Log.Error( TAG, "disconnected: " + e.Message );
                         SollazaLogger.WriteLine( "BTM: ConnectedThread Disconnected");
                         // A read failure reports a lost connection, which resets the state and
                         // restarts listening.
@@ -488,9 +489,9 @@ namespace AirWare.UI.Util.Bluetooth
                     if( service._uiHandler != null && msgId != MESSAGE_NOT_FOR_UI )
                         service._uiHandler.ObtainMessage( msgId, MESSAGE_NOT_FOR_UI, MESSAGE_NOT_FOR_UI, buffer ).SendToTarget();
                 }
-                catch( Java.IO.IOException e )
+                catch( System.Exception e ) when ( e is Java.IO.IOException || e is System.IO.IOException )
                 {
-                    Log.Error( TAG, "Exception during write", e );
+                    Log.Error( TAG, "Exception during write: " + e.Message );
                 }
             }
 
