@@ -330,8 +330,9 @@ namespace AirWare.UI.Util
             var channels = new List<ChName>();
             channels.AddRange(available);
             // The X+ extension wins over the wide-display check: it adds AUX9 through AUX16, while
-            // the else branch adds only AUX9 and AUX10. GetChannelNamesAvailable may already end
-            // with AUX9 and AUX10 on a wide display, so the X+ path can list them twice.
+            // the else branch adds only AUX9 and AUX10, and only where the list lacks them.
+            // GetChannelNamesAvailable may already end with AUX9 and AUX10 on a wide display, so
+            // the X+ path can list them twice.
             var xPlusEnabled = Globals.Features.XPlusSupported && Globals.GlobalModelCache.getSelectedModel().EnableXPlusAccess == 1;
             if (xPlusEnabled)
             {
@@ -342,7 +343,7 @@ namespace AirWare.UI.Util
                     channels.Add(channel);
                 }
             }
-            else if (Utils.MaxChannelsDisplayed > 12)
+            else if (Utils.MaxChannelsDisplayed > 12 && !channels.Contains(ChName.AUX9))
             {
                 channels.Add(ChName.AUX9);
                 channels.Add(ChName.AUX10);
@@ -748,9 +749,9 @@ namespace AirWare.UI.Util
                 vsourceMap.Add(VSourceId.VRAUX8, ChName.AUX8);
             }
 
-            // AircraftType here is the static field last set by GetDefaultShortName or
-            // GetDefaultFullName, not read fresh from CPCache. It may therefore be stale or still
-            // at its default if no name has been looked up yet.
+            // AircraftType is refreshed from CPCache here so the renames below follow the model
+            // that is currently loaded.
+            AircraftType = Globals.CPCache.AircraftType;
             if (AircraftType == ModelType.Sail && Globals.CPCache.SubTypeC != 0)
             {
                 // SVA keeps its default RUDDER name only when no override renamed it. If it was
