@@ -306,7 +306,7 @@ namespace AirWare.UI.Util
                         }
                         else
                         {
-                            limits.maxLimit = float.MinValue;
+                            limits.maxLimit = float.MaxValue;
                         }
                         IsRxPack_CAPACITY_A = false;
                         IsRxPack_CAPACITY_B = true;
@@ -340,7 +340,7 @@ namespace AirWare.UI.Util
                         }
                         else
                         {
-                            limits.maxLimit = float.MinValue;
+                            limits.maxLimit = float.MaxValue;
                         }
                     }
                     break;
