@@ -153,7 +153,7 @@ namespace AirWare.UI.Util
             {
                 // Once the GForce path has seen an ESC, a later ESC packet removes these entries
                 // instead of adding voltage and capacity.
-                if (foundESC)
+                if (foundESC || foundSmartBattery)
                     RemoveRPMVoltsTemp();
                 else
                 {
