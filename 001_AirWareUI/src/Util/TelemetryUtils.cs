@@ -742,7 +742,7 @@ namespace AirWare.UI.Util
             Dictionary<Configuration.GaugeInputType, Range> ranges = new Dictionary<Configuration.GaugeInputType, Range>();
 
             //Transmitter battery percentage
-            AddSensorRange(ranges, Configuration.GaugeInputType.TxPercent, 0, 10);
+            AddSensorRange(ranges, Configuration.GaugeInputType.TxPercent, 0, 100);
 
             //Rest of the sensors
             for (int i = 0; i < configs.Length; i++) {
