@@ -32,9 +32,20 @@ namespace AirWare.UI.Util
 
 		/// <summary>
 		/// Set and cleared only inside the background vibration task, so a Vibrate call made while
-		/// a pattern is running does nothing and is not queued.
+		/// a pattern is running does nothing and is not queued; only numRepeats 0 still stops a
+		/// looped vibration.
 		/// </summary>
 		bool singleVibrateEvent = false;
+
+		/// <summary>
+		/// Token source of the running looped vibration, cancelled by Vibrate with numRepeats 0.
+		/// </summary>
+		CancellationTokenSource _vibrateTokenSource = null;
+
+		/// <summary>
+		/// Next handle given to a looped task; handles are never reused.
+		/// </summary>
+		int _nextHandle = 0;
 
 		/// <summary>
 		/// Maps each alert to the SoundPool sample ID returned by Load, which differs from the raw
@@ -241,8 +252,19 @@ namespace AirWare.UI.Util
 			var tokenSource = new CancellationTokenSource();
 			var ct = tokenSource.Token;
 
+			if (numRepeats == 0 && _vibrateTokenSource != null)
+			{
+				_vibrateTokenSource.Cancel();
+				_vibrateTokenSource = null;
+				_vibrator.Cancel();
+			}
+
 			if (singleVibrateEvent == false)
 			{
+				if (numRepeats == -1)
+				{
+					_vibrateTokenSource = tokenSource;
+				}
 				var vibrator = Task.Factory.StartNew(() =>
 				{
 					singleVibrateEvent = true;
@@ -299,10 +321,9 @@ namespace AirWare.UI.Util
 						Task.Delay(140).Wait();
 					}
 				}, ct);
-				// The handle is the current count, so once a lower handle is cancelled a new loop
-				// can receive an existing key and overwrite it in the dictionary, leaving the old
-				// loop without a handle.
-				handle = _loopedTasks.Count;
+				// Each loop gets a new handle that is never reused, so it cannot overwrite a live
+				// entry in the dictionary.
+				handle = _nextHandle++;
 				_loopedTasks[handle] = new Tuple<Task, CancellationTokenSource>(soundTask, tokenSource);
 			}
 			else
@@ -343,7 +364,7 @@ namespace AirWare.UI.Util
 						Task.Delay(140).Wait();
 					}
 				}, ct);
-				handle = _loopedTasks.Count;
+				handle = _nextHandle++;
 				_loopedTasks[handle] = new Tuple<Task, CancellationTokenSource>(soundTask, tokenSource);
 			}
 			else
@@ -435,7 +456,7 @@ namespace AirWare.UI.Util
 			int handle = -1;
 			if (numRepeats == -1)
 			{
-				handle = _loopedTasks.Count;
+				handle = _nextHandle++;
 				_loopedTasks[handle] = new Tuple<Task, CancellationTokenSource>(soundTask, tokenSource);
 			}
 			return handle;
@@ -473,7 +494,7 @@ namespace AirWare.UI.Util
 			int handle = -1;
 			if (numRepeats == -1)
 			{
-				handle = _loopedTasks.Count;
+				handle = _nextHandle++;
 				_loopedTasks[handle] = new Tuple<Task, CancellationTokenSource>(soundTask, tokenSource);
 			}
 			return handle;
