@@ -142,8 +142,8 @@ public class TxInputLogger
         sw |= (ulong)data.SwitchPositions[15] << 26;
         sw |= (ulong)data.SwitchPositions[16] << 28;
         sw |= (ulong)data.SwitchPositions[17] << 30;
-        sw |= (ulong)data.SwitchPositions[16] << 32;
-        sw |= (ulong)data.SwitchPositions[17] << 34;
+        sw |= (ulong)data.SwitchPositions[8] << 32;
+        sw |= (ulong)data.SwitchPositions[9] << 34;
         sw |= (ulong)data.SwitchPositions[18] << 36;
         sw |= (ulong)data.SwitchPositions[19] << 38;
         sw |= (ulong)data.SwitchPositions[20] << 40;
