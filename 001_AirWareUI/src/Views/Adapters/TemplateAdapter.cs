@@ -122,7 +122,8 @@ namespace AirWare.UI.Views.Adapters
 
             CurrentDialog.SetCanceledOnTouchOutside(false);
             // Back still dismisses the dialog, but outside taps do not. Dismissing this way skips
-            // both button handlers, so the delete icon stays disabled.
+            // both button handlers, so the cancel listener enables the delete icon again.
+            CurrentDialog.CancelEvent += (a, b) => holder.CellDeleteIcon.Enabled = true;
             CurrentDialog.SetCancelable(true);
             CurrentDialog.Show();
 
@@ -143,8 +144,8 @@ namespace AirWare.UI.Views.Adapters
         }
 
         /// <summary>
-        /// This runs on a worker thread, and both the cache delete and the list removal happen
-        /// there. The view is only notified after the await, back on the UI thread.
+        /// This runs on a worker thread for the cache delete. The list removal and its notify are
+        /// posted to the UI thread.
         /// </summary>
         void BackgroundOperationForDeleteTemplate(int position)
         {
@@ -152,7 +153,11 @@ namespace AirWare.UI.Views.Adapters
             Globals.GlobalModelCache.DeleteTemplate(template.Token);
             // The removal shifts every later index down by one, so positions captured earlier now
             // point at different templates.
-            _modelList.RemoveAt(position);
+            context.RunOnUiThread(() =>
+            {
+                _modelList.RemoveAt(position);
+                NotifyDataSetChanged();
+            });
         }
 
         void AfterBackground()
