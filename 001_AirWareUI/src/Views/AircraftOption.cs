@@ -407,6 +407,7 @@ namespace AirWare.UI.Views
               _gyro3AxisSwitch.Checked = false;
               ConfigureNormalGyro();
           }
+          BuildSubtypeC();
           ResetGyro(DEVID.TX3_GYRO_RATE_CH123_SRCID, GYRO_1_FLAG);
           BuildSubtypeC();
       };
@@ -427,8 +428,9 @@ namespace AirWare.UI.Views
               _gyroPitchCurveSwitch.Checked = false;
               ResetGyro(DEVID.CH1_CURVE_CH123_SRCID, GYRO_PITCH_FLAG);
           }
-          // This runs before BuildSubtypeC, so on an uncheck IsSet still sees the old flag and
-          // leaves the servos unchanged until a later rebuild.
+          // The cache is rebuilt first, so on an uncheck IsSet sees the cleared flag and the
+          // servos are reset.
+          BuildSubtypeC();
           ResetGyro(DEVID.TX3_GYRO_HOLD_CH123_SRCID, GYRO_2_FLAG);
           BuildSubtypeC();
        };
@@ -442,6 +444,7 @@ namespace AirWare.UI.Views
               _gyro3AxisSwitch.Checked = false;
               ConfigureNormalGyro();
           }
+          BuildSubtypeC();
           ResetGyro(DEVID.TX3_GYRO_HEADING_CH123_SRCID, GYRO_3_FLAG);
           BuildSubtypeC();
       };
@@ -456,6 +459,7 @@ namespace AirWare.UI.Views
               _gyroSecondSwitch.Checked = false;
               ResetGyro(DEVID.TX3_GYRO_HOLD_CH123_SRCID, GYRO_2_FLAG);
           }
+          BuildSubtypeC();
           ResetGyro(DEVID.CH1_CURVE_CH123_SRCID, GYRO_PITCH_FLAG);
           BuildSubtypeC();
       };
