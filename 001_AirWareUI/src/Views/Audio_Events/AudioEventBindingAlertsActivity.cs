@@ -63,6 +63,7 @@ namespace AirWare.UI.Views.Audio_Events
 				model.AudioEvent.BindingAlerts.Add(new BindingAlert());
 				model.AudioEvent.BindingAlerts.Add(new BindingAlert());
 				model.AudioEvent.BindingAlerts.Add(new BindingAlert());
+				LoadReportData();
 
 				// New alerts start off, so their report controls start disabled.
 				_rvaAlertControlBinding.IsEnabled = false;
