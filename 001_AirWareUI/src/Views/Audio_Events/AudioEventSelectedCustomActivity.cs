@@ -414,6 +414,8 @@ namespace AirWare.UI.Views.Audio_Events
             // Only entry 0 of CReports is edited on this screen. An empty list gets one entry
             // first, so the writes below have a target.
             var reports = _selectedModel.AudioEvent.CustomReports[_rptIndex].CReports;
+            if (reports == null)
+                reports = _selectedModel.AudioEvent.CustomReports[_rptIndex].CReports = new List<IContent>();
             if (reports.Count == 0)
                 reports.Add(new IContent());
             _selectedModel.AudioEvent.CustomReports[_rptIndex].CReports[0].type = (WarningReportTypes)_rvaCustomReport.GetSpinnerValue.Value;
@@ -463,7 +465,7 @@ namespace AirWare.UI.Views.Audio_Events
             var reports = _selectedModel.AudioEvent.CustomReports[_rptIndex].CReports;
             // The report control is filled only when an entry exists. It is handed the entry's own
             // dictionary by reference, so edits made in the control land in the model.
-            if (reports.Count > 0)
+            if (reports != null && reports.Count > 0)
             {
                 _rvaCustomReport.SetDictionary(ref _selectedModel.AudioEvent.CustomReports[_rptIndex].CReports[0].dictValueStorage);
                 _rvaCustomReport.SetSelectedSpinner((int)_selectedModel.AudioEvent.CustomReports[_rptIndex].CReports[0].type);
@@ -505,6 +507,8 @@ namespace AirWare.UI.Views.Audio_Events
             base.OnStop();
             // The model file is written every time the screen stops, which also covers leaving it
             // without another resume.
+            if (_frequencyAirWareSpinner != null)
+                SaveReportData();
             Utils.HandleUpdateModelFile(this, _selectedModel);
         }
     }
