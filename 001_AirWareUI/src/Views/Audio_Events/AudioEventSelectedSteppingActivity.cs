@@ -65,9 +65,8 @@ namespace AirWare.UI.Views.Audio_Events
             if ((model.AudioEvent.SteppingReports != null))
                 selectedSwitch = (DEVID)model.AudioEvent.SteppingReports[RptIndex].AssociatedSteppingSwitch.EventId;
             _switchSelector.SetSelectedSwitch(selectedSwitch);
-            // This indexes SteppingReports with no null check, so a model with no SteppingReports
-            // throws here even though the line above checks for it.
-            activePosition = model.AudioEvent.SteppingReports[RptIndex].ActiveSteppingPos;
+            // A model with no SteppingReports leaves activePosition null here.
+            activePosition = model.AudioEvent.SteppingReports?[RptIndex].ActiveSteppingPos;
             if (activePosition != null)
             {
                 _switchSelector.ActivePositions = activePosition;
@@ -150,7 +149,8 @@ namespace AirWare.UI.Views.Audio_Events
 
             // The associated event type is reset to no audio output each time the screen is
             // created.
-            Globals.GlobalModelCache.getSelectedModel().AudioEvent.SteppingReports[RptIndex].AssociatedSteppingSwitch.AssociatedEvent = ValidEventType.AudioOutputNone;
+            if (Globals.GlobalModelCache.getSelectedModel().AudioEvent.SteppingReports != null)
+                Globals.GlobalModelCache.getSelectedModel().AudioEvent.SteppingReports[RptIndex].AssociatedSteppingSwitch.AssociatedEvent = ValidEventType.AudioOutputNone;
         }
 
         void InitializeSwitchSelectorSubscription()
@@ -344,7 +344,7 @@ namespace AirWare.UI.Views.Audio_Events
         void LoadReportData()
         {
             Model model = Globals.GlobalModelCache.getSelectedModel();
-            List<IContent> _lstReports = model.AudioEvent.SteppingReports[RptIndex].SReports;
+            List<IContent> _lstReports = model.AudioEvent.SteppingReports?[RptIndex].SReports;
             if (_lstReports != null)
             {
                 for (int loopCount = 0; loopCount < _lstReports.Count; loopCount++)
@@ -439,7 +439,7 @@ namespace AirWare.UI.Views.Audio_Events
 
                 }
             }
-            if (_modulationSwitch != null)
+            if (_modulationSwitch != null && model.AudioEvent.SteppingReports != null)
             {
                 // The auto-cycle switch is set from the saved report after the handlers are
                 // attached, so its CheckedChange writes the same value back to the model.
