@@ -472,7 +472,7 @@ namespace AirWare.UI.Views.Audio_Events
          var positionResourceIds = SwitchSelectorData.GetToggleSwitchResourceIdsForSwitch(_switchId);
          for (int i = 0; i < positionResourceIds.Length; i++)
          {
-            if (_selectedModel.AudioEvent.SwitchReports[_rptIndex].Reports.Count <= i) continue;
+            if ((_selectedModel.AudioEvent.SwitchReports[_rptIndex].Reports?.Count ?? 0) <= i) continue;
             switch (i)
             {
                case 0:
