@@ -305,7 +305,7 @@ namespace AirWare.UI.Views.Audio_Events
             {
                 // The index is checked because stored reports can be fewer than the positions the
                 // switch now has.
-                if (_touchReport.Reports.Count > i)
+                if (_touchReport.Reports != null && _touchReport.Reports.Count > i)
                 {
                     // Restore the dictionary, spinner selection, and text input
                     _alertControls[i].SetDictionary(_touchReport.Reports[i].dictValueStorage);
