@@ -23,10 +23,11 @@ namespace AirWare.UI.Views.Audio_Events
         private List<AudioEventsSwitchChangedViewModel> list = new List<AudioEventsSwitchChangedViewModel>();
         private ImageButton SoundButton;
         /// <summary>
-        /// Minus one means no volume has been chosen on this screen yet; OnResume then reads it
-        /// from the model instead of writing it.
+        /// Minus one means no volume is known yet. Until one is chosen on this screen, OnResume
+        /// reads it from the model instead of writing it.
         /// </summary>
         private double volume = -1;
+        private bool volumeChosen = false;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -74,7 +75,7 @@ namespace AirWare.UI.Views.Audio_Events
 
                 // A volume picked on this screen is copied into every report; otherwise the last
                 // content's volume becomes the screen's value.
-                if (volume != -1)
+                if (volumeChosen)
                 {
                     if (itm.SReports.Count > 0)
                     {
@@ -124,15 +125,14 @@ namespace AirWare.UI.Views.Audio_Events
                 //update the model
                 Model selectedModel = Globals.GlobalModelCache.getSelectedModel();
                 selectedModel.AudioEvent.SteppingReports.Add(new ModelLib.Audio_Events.SteppingReport());
-                // Indexes the model by list count, which assumes every model report is shown; a
-                // skipped input puts this off by one.
-                selectedModel.AudioEvent.SteppingReports[list.Count - 1].Enable = true;
+                // The new report is the last one in the model.
+                selectedModel.AudioEvent.SteppingReports[selectedModel.AudioEvent.SteppingReports.Count - 1].Enable = true;
 
-                if (list.Count > 0 && selectedModel.AudioEvent.SteppingReports.Count > 0 && selectedModel.AudioEvent.SteppingReports[list.Count - 1].SReports.Count > 0)
+                if (list.Count > 0 && selectedModel.AudioEvent.SteppingReports.Count > 0 && selectedModel.AudioEvent.SteppingReports[selectedModel.AudioEvent.SteppingReports.Count - 1].SReports.Count > 0)
                 {
                     // The content index also uses the list count, so the try keeps an out-of-range
                     // index from ending the click.
-                    try { selectedModel.AudioEvent.SteppingReports[list.Count - 1].SReports[list.Count - 1].Volume = volume; }
+                    try { selectedModel.AudioEvent.SteppingReports[selectedModel.AudioEvent.SteppingReports.Count - 1].SReports[list.Count - 1].Volume = volume; }
                     catch (System.Exception) { } 
                 }
 
@@ -172,6 +172,7 @@ namespace AirWare.UI.Views.Audio_Events
                         // A missing or unparsable result is logged, and the earlier volume is
                         // kept.
                         volume = System.Convert.ToDouble(data.GetStringExtra("VOLUME"));
+                        volumeChosen = true;
                     }
                     catch (System.Exception exception)
                     {
