@@ -23,9 +23,11 @@ namespace AirWare.UI.Views.Audio_Events
         private AudioEventSwitchChangeAdapter _audioEventSwitchChangeAdapter;
         private List<AudioEventsSwitchChangedViewModel> list = new List<AudioEventsSwitchChangedViewModel>();
         /// <summary>
-        /// Minus one means no volume has been chosen here; OnResume then reads it from the reports.
+        /// Minus one means no volume is known yet. Until one is chosen here, OnResume reads it from
+        /// the reports.
         /// </summary>
         private double volume = -1;
+        private bool volumeChosen = false;
         private ImageButton SoundButton;
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -69,7 +71,7 @@ namespace AirWare.UI.Views.Audio_Events
 
                 // A chosen volume is pushed into every report; otherwise the last content's volume
                 // becomes the screen's value.
-                if (volume != -1)
+                if (volumeChosen)
                 {
                     foreach (ModelLib.Audio_Events.IContent content in itm.Reports)
                     {
@@ -155,6 +157,7 @@ namespace AirWare.UI.Views.Audio_Events
                     {
                         // A bad or missing result is logged, and the volume is left as it was.
                         volume = System.Convert.ToDouble(data.GetStringExtra("VOLUME"));
+                        volumeChosen = true;
                     }
                     catch (System.Exception exception) {
                         SollazaLogger.WriteLine(exception);
