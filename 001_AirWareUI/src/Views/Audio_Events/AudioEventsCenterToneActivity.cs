@@ -45,8 +45,8 @@ namespace AirWare.UI.Views.Audio_Events
 
             FindControls();
             HandleClickEvent();
-            // Runs before the seeding below, so on a model's first visit the list is empty and the
-            // controls keep their layout defaults.
+            // Runs before the seeding below; on a model's first visit the list is empty, so the
+            // controls are loaded again once the tones have been seeded.
             LoadReportData();
 
             // On every visit the alarm flag of all four centre reports is set to 1, whatever it
@@ -86,6 +86,7 @@ namespace AirWare.UI.Views.Audio_Events
                    DEVID.DEV_T_O, WarningReportTypes.Wref, _textValue));
                 selectedModel.AudioEvent.CenterTones.Add(new CenterTone(ValidEventType.Center_Tone,
                    DEVID.DEV_THR_TLR, WarningReportTypes.Wref, _textValue));
+                LoadReportData();
             }
         }
 
