@@ -25,6 +25,7 @@ namespace AirWare.UI.Views.Audio_Events
         /// </summary>
         List<AudioEventsSwitchChangedViewModel> list = new List<AudioEventsSwitchChangedViewModel>();
         double volume = -1;
+        bool volumeChosen = false;
         AudioEventCustomAdapter _audioEventCustomAdapter;
         Model selectedModel;
         ImageButton SoundButton;
@@ -82,7 +83,7 @@ namespace AirWare.UI.Views.Audio_Events
 
                     // A chosen volume is applied to every report of every listed switch. Otherwise
                     // the volume of the last report read is adopted.
-                    if (volume != -1)
+                    if (volumeChosen)
                     {
                         if (customReport.CReports.Count > 0)
                         {
@@ -143,17 +144,17 @@ namespace AirWare.UI.Views.Audio_Events
                 // Add a new custom report to selectedModel
                 selectedModel.AudioEvent.CustomReports.Add(new CustomReport());
                 // Set default RepeatEvent (without actual content) for the new custom report
-                selectedModel.AudioEvent.CustomReports[list.Count - 1].RepeatEvent = null;
+                selectedModel.AudioEvent.CustomReports[selectedModel.AudioEvent.CustomReports.Count - 1].RepeatEvent = null;
                 // Enable this custom report
-                selectedModel.AudioEvent.CustomReports[list.Count - 1].Enable = true;
+                selectedModel.AudioEvent.CustomReports[selectedModel.AudioEvent.CustomReports.Count - 1].Enable = true;
                 if (list.Count > 0 && selectedModel.AudioEvent.CustomReports.Count > 0
-                    && selectedModel.AudioEvent.CustomReports[list.Count - 1].CReports.Count > 0)
+                    && selectedModel.AudioEvent.CustomReports[selectedModel.AudioEvent.CustomReports.Count - 1].CReports.Count > 0)
                 {
                     try
                     {
                         // The report inside CReports is indexed by the row count as well; an
                         // out-of-range index is caught and ignored.
-                        selectedModel.AudioEvent.CustomReports[list.Count - 1].CReports[list.Count - 1].Volume = volume;
+                        selectedModel.AudioEvent.CustomReports[selectedModel.AudioEvent.CustomReports.Count - 1].CReports[list.Count - 1].Volume = volume;
                     }
                     catch (Exception)
                     {
@@ -198,6 +199,7 @@ namespace AirWare.UI.Views.Audio_Events
                     // An unparsable VOLUME extra is logged and the previous volume is kept. The
                     // new value is applied in OnResume.
                     volume = Convert.ToDouble(data.GetStringExtra("VOLUME"));
+                    volumeChosen = true;
                 }
                 catch (Exception ex)
                 {
