@@ -82,14 +82,17 @@ namespace AirWare.UI.Views.Audio_Events
             }
             // Spinner values run from 1 to 3, as set up in FindControls. Below 1, the stored
             // Execute value is kept.
-            if (_preCheckListSpinner.SelectedItem.Value >= 1)
+            if (_preflightCheckList != null && _preCheckListSpinner.SelectedItem.Value >= 1)
             {
                 _preflightCheckList.Execute = GetOptions(_preCheckListSpinner.SelectedItem.Value);
             }
 
             _preCheckListSpinner.ItemSelected += (sender, args) =>
             {
-                _preflightCheckList.Execute = GetOptions(args.Value);
+                if (_preflightCheckList != null)
+                {
+                    _preflightCheckList.Execute = GetOptions(args.Value);
+                }
                 // Besides the checklist's Execute value, the choice is also passed to the generic
                 // model as the raw spinner value (1 to 3).
                 Globals.GetGenericModel().SetWaitForPreflight(args.Value);
@@ -98,6 +101,10 @@ namespace AirWare.UI.Views.Audio_Events
             _modulationSwitch.CheckedChange += (senderSwitch, switchArgs) =>
             {
                 Model Test = Globals.GlobalModelCache.getSelectedModel();
+                if (Test.AudioEvent.PreflightCheckLists == null)
+                {
+                    return;
+                }
                 if (switchArgs.IsChecked)
                 {
                     Test.AudioEvent.PreflightCheckLists.Modulation = true;
@@ -113,7 +120,7 @@ namespace AirWare.UI.Views.Audio_Events
             };
 
             // Obtain Count of FlightRules
-            count = Globals.GlobalModelCache.getSelectedModel().AudioEvent.PreflightCheckLists.CReports.Count;
+            count = Globals.GlobalModelCache.getSelectedModel().AudioEvent.PreflightCheckLists?.CReports.Count ?? 0;
 
             // Adds a row to the screen and a matching ReportContent to the end of CReports. The
             // row's position in _container must equal its index in CReports.
@@ -276,6 +283,7 @@ namespace AirWare.UI.Views.Audio_Events
             // If splash screen not started no need to save
             if (!Globals.IsSplashStarted)
             {
+                base.OnDestroy();
                 return;
             }
             // before closing update into the original model.
