@@ -130,10 +130,9 @@ namespace AirWare.UI.Views.Audio_Events
         {
             TrainerStateReport report = _audioEvents.TrainerStateReport;
 
-            // A missing report is replaced by a new instance that is only read here and never
-            // stored in the model.
+            // A missing report is replaced by a new instance that is stored in the model.
             if (report == null)
-                report = new TrainerStateReport();
+                report = _audioEvents.TrainerStateReport = new TrainerStateReport();
 
             _tsrSwitchInstructor.Checked = report.InstructorSwitch;
             _tsrSwitchNoSignal.Checked = report.NoSignalSwitch;
@@ -213,10 +212,9 @@ namespace AirWare.UI.Views.Audio_Events
         {
             TrainerStateReport report = _audioEvents.TrainerStateReport;
 
-            // As in loading, a new report made here is not attached to the model, so the values
-            // written to it are lost.
+            // As in loading, a new report made here is attached to the model.
             if (report == null)
-                report = new TrainerStateReport();
+                report = _audioEvents.TrainerStateReport = new TrainerStateReport();
 
             report.InstructorSwitch = _tsrSwitchInstructor.Checked;
             // Event id minus one is written for all three reports each time.
