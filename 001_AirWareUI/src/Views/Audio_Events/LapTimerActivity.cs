@@ -325,6 +325,7 @@ namespace AirWare.UI.Views.Audio_Events
 
         protected override void OnPause()
         {
+            saveTimer();
             base.OnPause();
         }
         protected override void OnResume()
