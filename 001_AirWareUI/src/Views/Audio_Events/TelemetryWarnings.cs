@@ -245,6 +245,7 @@ namespace AirWare.UI.Views.Audio_Events
                             {
                                 warning.Warning.Volume = volume;
                             }
+                            Util.Utils.HandleUpdateModelFile(this, model);
                         }
                         else
                         {
