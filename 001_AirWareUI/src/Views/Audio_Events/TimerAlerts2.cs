@@ -149,6 +149,7 @@ namespace AirWare.UI.Views.Audio_Events
             base.OnStop();
             // The model file is written when the screen stops, so edits made through the controls
             // are kept.
+            saveTimer();
             Utils.HandleUpdateModelFile(this, _selectedModel);
 
         }
