@@ -258,9 +258,14 @@ namespace AirWare.UI.Views
             {
                 _selectedModel.AudioEvent.TimerReportList[selectedIndex] = timerReport;
             }
-            // The volume is shared across screens; -1 means it has not been set yet. When it is
-            // set, every stage takes that volume. When it is not, it is seeded from the start
-            // stage so later saves apply it to all stages.
+            // The volume is shared across screens and kept for one model; -1 means it has not been
+            // set yet. When it is set, every stage takes that volume. When it is not, it is seeded
+            // from the start stage so later saves apply it to all stages.
+            if (!ReferenceEquals(_selectedModel, Audio_Events.TimerReportsActivity._volumeModel))
+            {
+                Audio_Events.TimerReportsActivity.volume = -1;
+                Audio_Events.TimerReportsActivity._volumeModel = _selectedModel;
+            }
             if (AirWare.UI.Views.Audio_Events.TimerReportsActivity.volume != -1)
             {
                 timerReport.TimerStart._IContent.Volume = Audio_Events.TimerReportsActivity.volume;

@@ -263,8 +263,13 @@ namespace AirWare.UI.Views.Audio_Events
                 _selectedModel.AudioEvent.TimerReportList[indexModified] = timerForm;
             }
 
-            // A volume chosen on the timer reports screen is copied to every timer alert;
-            // otherwise the timer start volume becomes the shared value.
+            // A volume chosen on the timer reports screen for this model is copied to every timer
+            // alert; otherwise the timer start volume becomes the shared value.
+            if (!ReferenceEquals(_selectedModel, TimerReportsActivity._volumeModel))
+            {
+                TimerReportsActivity.volume = -1;
+                TimerReportsActivity._volumeModel = _selectedModel;
+            }
             if (TimerReportsActivity.volume != -1.0)
             {
                 timerForm.TimerStart._IContent.Volume = TimerReportsActivity.volume;

@@ -27,6 +27,11 @@ namespace AirWare.UI.Views.Audio_Events
         /// </summary>
         public static double volume = -1;
 
+        /// <summary>
+        /// The model that volume was chosen or loaded for.
+        /// </summary>
+        internal static Model _volumeModel;
+
         private List<MenuItem> _menuItems;
 
         protected override IListAdapter GetListAdapter()
@@ -112,6 +117,11 @@ namespace AirWare.UI.Views.Audio_Events
             });
 
             Model model = Globals.GlobalModelCache.getSelectedModel();
+            if (!ReferenceEquals(model, _volumeModel))
+            {
+                volume = -1;
+                _volumeModel = model;
+            }
             // Find returns null when the model has no Timer1 report, and the volume access below
             // then throws.
             TimerReport timerReport = model.AudioEvent.TimerReportList.Find(p => p.TimertAlertType == TimerAlertsType.Timer1);
