@@ -155,9 +155,10 @@ namespace AirWare.UI.Views.Audio_Events
 
         protected override void OnPause()
         {
-            // Saving again on pause covers leaving the screen; it also runs when OnCreate returned
+            // Saving again on pause covers leaving the screen; it is skipped when OnCreate returned
             // early, where the controls were never found.
-            SaveTrimReport();
+            if (rfvUp != null)
+                SaveTrimReport();
             base.OnPause();
         }
 
