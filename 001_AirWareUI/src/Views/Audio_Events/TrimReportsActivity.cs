@@ -200,12 +200,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportA.Checked == true)
             {
                 txtTrimReportA.Enabled = true;
-                trimReportAaaa.Enable = true;
+                if (trimReportAaaa != null)
+                    trimReportAaaa.Enable = true;
             }
             else
             {
                 txtTrimReportA.Enabled = false;
-                trimReportAaaa.Enable = false;
+                if (trimReportAaaa != null)
+                    trimReportAaaa.Enable = false;
             }
         }
         private void switchTrimReportB_CheckedChange(object sender, CheckedChangeEventArgs e)
@@ -214,12 +216,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportB.Checked == true)
             {
                 txtTrimReportB.Enabled = true;
-                trimSpeedBbbb.Enable = true;
+                if (trimSpeedBbbb != null)
+                    trimSpeedBbbb.Enable = true;
             }
             else
             {
                 txtTrimReportB.Enabled = false;
-                trimSpeedBbbb.Enable = false;
+                if (trimSpeedBbbb != null)
+                    trimSpeedBbbb.Enable = false;
             }
         }
         private void switchTrimReportC_CheckedChange(object sender, CheckedChangeEventArgs e)
@@ -228,12 +232,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportC.Checked == true)
             {
                 txtTrimReportC.Enabled = true;
-                trimReportCccc.Enable = true;
+                if (trimReportCccc != null)
+                    trimReportCccc.Enable = true;
             }
             else
             {
                 txtTrimReportC.Enabled = false;
-                trimReportCccc.Enable = false;
+                if (trimReportCccc != null)
+                    trimReportCccc.Enable = false;
             }
         }
         private void switchTrimReportD_CheckedChange(object sender, CheckedChangeEventArgs e)
@@ -242,12 +248,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportD.Checked == true)
             {
                 txtTrimReportD.Enabled = true;
-                trimReportDddd.Enable = true;
+                if (trimReportDddd != null)
+                    trimReportDddd.Enable = true;
             }
             else
             {
                 txtTrimReportD.Enabled = false;
-                trimReportDddd.Enable = false;
+                if (trimReportDddd != null)
+                    trimReportDddd.Enable = false;
             }
         }
 
@@ -257,12 +265,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportE.Checked == true)
             {
                 txtTrimReportE.Enabled = true;
-                trimReporteeee.Enable = true;
+                if (trimReporteeee != null)
+                    trimReporteeee.Enable = true;
             }
             else
             {
                 txtTrimReportE.Enabled = false;
-                trimReporteeee.Enable = false;
+                if (trimReporteeee != null)
+                    trimReporteeee.Enable = false;
             }
         }
         private void switchTrimReportF_CheckedChange(object sender, CheckedChangeEventArgs e)
@@ -271,12 +281,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportF.Checked == true)
             {
                 txtTrimReportF.Enabled = true;
-                trimReportFfff.Enable = true;
+                if (trimReportFfff != null)
+                    trimReportFfff.Enable = true;
             }
             else
             {
                 txtTrimReportF.Enabled = false;
-                trimReportFfff.Enable = false;
+                if (trimReportFfff != null)
+                    trimReportFfff.Enable = false;
             }
         }
 
@@ -286,12 +298,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportG.Checked == true)
             {
                 txtTrimReportG.Enabled = true;
-                trimReportGggg.Enable = true;
+                if (trimReportGggg != null)
+                    trimReportGggg.Enable = true;
             }
             else
             {
                 txtTrimReportG.Enabled = false;
-                trimReportGggg.Enable = false;
+                if (trimReportGggg != null)
+                    trimReportGggg.Enable = false;
             }
         }
         private void switchTrimReportH_CheckedChange(object sender, CheckedChangeEventArgs e)
@@ -300,12 +314,14 @@ namespace AirWare.UI.Views.Audio_Events
             if (switchTrimReportH.Checked == true)
             {
                 txtTrimReportH.Enabled = true;
-                trimReportHhhh.Enable = true;
+                if (trimReportHhhh != null)
+                    trimReportHhhh.Enable = true;
             }
             else
             {
                 txtTrimReportH.Enabled = false;
-                trimReportHhhh.Enable = false;
+                if (trimReportHhhh != null)
+                    trimReportHhhh.Enable = false;
             }
         }
 
@@ -476,7 +492,7 @@ namespace AirWare.UI.Views.Audio_Events
             {
                 SetSound();
             }
-            else
+            else if (_trimReportA != null)
             {
                 volume = _trimReportA.ExclusiveVoice.Volume;
             }
@@ -488,45 +504,61 @@ namespace AirWare.UI.Views.Audio_Events
         /// </summary>
         private void SetSound()
         {
-            _trimReportA.ExclusiveVoice.Volume = volume;
-            _trimReportB.ExclusiveVoice.Volume = volume;
-            _trimReportC.ExclusiveVoice.Volume = volume;
-            _trimReportD.ExclusiveVoice.Volume = volume;
-            _trimReportE.ExclusiveVoice.Volume = volume;
-            _trimReportF.ExclusiveVoice.Volume = volume;
+            if (_trimReportA != null)
+                _trimReportA.ExclusiveVoice.Volume = volume;
+            if (_trimReportB != null)
+                _trimReportB.ExclusiveVoice.Volume = volume;
+            if (_trimReportC != null)
+                _trimReportC.ExclusiveVoice.Volume = volume;
+            if (_trimReportD != null)
+                _trimReportD.ExclusiveVoice.Volume = volume;
+            if (_trimReportE != null)
+                _trimReportE.ExclusiveVoice.Volume = volume;
+            if (_trimReportF != null)
+                _trimReportF.ExclusiveVoice.Volume = volume;
             
+            if (_trimReportA != null)
             foreach (IContent content in _trimReportA.TrimReports)
             {
                 content.Volume = volume;
             }
+            if (_trimReportB != null)
             foreach (IContent content in _trimReportB.TrimReports)
             {
                 content.Volume = volume;
             }
+            if (_trimReportC != null)
             foreach (IContent content in _trimReportC.TrimReports)
             {
                 content.Volume = volume;
             }
+            if (_trimReportD != null)
             foreach (IContent content in _trimReportD.TrimReports)
             {
                 content.Volume = volume;
             }
+            if (_trimReportE != null)
             foreach (IContent content in _trimReportE.TrimReports)
             {
                 content.Volume = volume;
             }
+            if (_trimReportF != null)
             foreach (IContent content in _trimReportF.TrimReports)
             {
                 content.Volume = volume;
             }
 
             if (ShowExtras) {
-                _trimReportG.ExclusiveVoice.Volume = volume;
-                _trimReportH.ExclusiveVoice.Volume = volume;
+                if (_trimReportG != null)
+                    _trimReportG.ExclusiveVoice.Volume = volume;
+                if (_trimReportH != null)
+                    _trimReportH.ExclusiveVoice.Volume = volume;
+                if (_trimReportG != null)
                 foreach (IContent content in _trimReportG.TrimReports)
                 {
                     content.Volume = volume;
                 }
+                if (_trimReportH != null)
                 foreach (IContent content in _trimReportH.TrimReports)
                 {
                     content.Volume = volume;
