@@ -289,7 +289,7 @@ namespace AirWare.UI.Views
                 {
                     if (analogValue < MinValues[index]) MinValues[index] = analogValue;
                     if (analogValue > MaxValues[index]) MaxValues[index] = analogValue;
-                    _done[index] = IsChannelDone(index, analogValue);
+                    _done[index] = IsChannelDone(index, analogValue) || _done[index];
                     _calibrateControl[index].SetComplete(_done[index]);
                     _calibrateControl[index].Update(MinValues[index], analogValue, MaxValues[index]);
                 }
