@@ -162,9 +162,10 @@ namespace AirWare.UI.Views
             _cancelButton.Click += (sender, args) => { ResetValues(); };
 
             // Each tick moves the point by 2 here and IncrementValues doubles it again, so Y
-            // changes by 4 per tick. That shows as 2 in the halved display.
-            _minusButton.LongPressTick += (sender, args) => { IncrementValues(-2); };
-            _plusButton.LongPressTick += (sender, args) => { IncrementValues(2); };
+            // changes by 4 per tick. That shows as 2 in the halved display. Ticks arrive on timer
+            // threads, so they are run on the UI thread.
+            _minusButton.LongPressTick += (sender, args) => { RunOnUiThread(() => IncrementValues(-2)); };
+            _plusButton.LongPressTick += (sender, args) => { RunOnUiThread(() => IncrementValues(2)); };
         }
 
         /// <summary>
@@ -290,7 +291,9 @@ namespace AirWare.UI.Views
             // next write.
             var curve = _curCurve.Copy();
             var servo = Globals.CPCache.GetServo((uint) chNumber);
-            // Assumes the servo exists. Unlike GetChannelCurve, there is no null check here.
+            // Like GetChannelCurve, nothing is written when the cache has no servo for this channel.
+            if (servo == null)
+                return;
             servo.Balance.FromSupportCurve(curve);
             Globals.CPCache.SetServo(servo, (uint) chNumber);
         }
