@@ -451,8 +451,8 @@ namespace AirWare.UI.Views
         }
 
         /// <summary>
-        /// On the first save-state callback, a silent clip is created, and its prepared callback
-        /// triggers the startup tone. The flag limits this to once per instance.
+        /// On the first save-state callback, a silent clip is created, and once it is prepared
+        /// the startup tone is triggered. The flag limits this to once per instance.
         /// </summary>
         public void OnActivitySaveInstanceState(Android.App.Activity activity, Bundle outState)
         {
@@ -461,6 +461,7 @@ namespace AirWare.UI.Views
             {
                 mediaPlayer1 = MediaPlayer.Create(this, Resource.Raw.silence2);
                 mediaPlayer1.SetOnPreparedListener(this);
+                OnPrepared(mediaPlayer1);
 
                 _isFirstTimeForStartupTone = true;
             }
