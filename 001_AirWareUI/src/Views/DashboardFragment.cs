@@ -63,7 +63,12 @@ namespace AirWare.UI.Views
 
         void SetupTimers()
         {
-            // Replaces any timers from an earlier view; OnDestroy deregisters their events.
+            // Replaces any timers from an earlier view, first deregistering their events and those
+            // of the earlier timer views.
+            _dashboardTimer1?.DeRegisterEventsfromTimer();
+            _dashboardTimer2?.DeRegisterEventsfromTimer();
+            Globals.timer1?.DeRegisterEventsfromTimer();
+            Globals.timer2?.DeRegisterEventsfromTimer();
             Globals.timer1 = new CrouchingPilotHiddenTimer(this.Activity, 0);
 
             Globals.timer2 = new CrouchingPilotHiddenTimer(this.Activity, 1);
