@@ -255,7 +255,7 @@ namespace AirWare.UI.Views
         void ProcessTick(object sender, EventArgs e)
         {
             // Dispatch to UI thread
-            Handler.Post(() => 
+            Handler?.Post(() => 
             {
                 UpdateUi();
             });
