@@ -289,15 +289,15 @@ namespace AirWare.UI.Views.Dialogs
             var selectedModel = (Globals.GlobalModelCache.getSelectedModel());
 
             // Each state refresh can queue a voice alert. BindingAlerts is indexed 0 for binding,
-            // 1 for bind success, 2 for telemetry received and 3 for failure; only Count > 0 is
-            // checked, so these indexes assume all four entries exist.
+            // 1 for bind success, 2 for telemetry received and 3 for failure; each index is
+            // checked against Count.
             switch (DialogState)
             {
                 case BindDialogState.Initial:
                     return GetBindInitialDialogConfiguration();
                 case BindDialogState.Binding:
                     
-                    if (selectedModel.AudioEvent.BindingAlerts.Count > 0)
+                    if (selectedModel != null && selectedModel.AudioEvent.BindingAlerts.Count > 0)
                     {
                         if (selectedModel.AudioEvent.BindingAlerts[0].IsEnable)
                         {
@@ -310,7 +310,7 @@ namespace AirWare.UI.Views.Dialogs
 
                     return GetBindSuccessDialogConfiguration();
                 case BindDialogState.Failure:
-                    if (selectedModel.AudioEvent.BindingAlerts.Count > 0)
+                    if (selectedModel != null && selectedModel.AudioEvent.BindingAlerts.Count > 3)
                     {
                         if (selectedModel.AudioEvent.BindingAlerts[3].IsEnable)
                         {
@@ -320,7 +320,7 @@ namespace AirWare.UI.Views.Dialogs
 
                     return GetBindFailureDialogConfiguration();
                 default:
-                    if (selectedModel.AudioEvent.BindingAlerts.Count > 0)
+                    if (selectedModel != null && selectedModel.AudioEvent.BindingAlerts.Count > 3)
                     {
                         if (selectedModel.AudioEvent.BindingAlerts[3].IsEnable)
                         {
@@ -377,7 +377,7 @@ namespace AirWare.UI.Views.Dialogs
             //get Model
             var selectedModel = (Globals.GlobalModelCache.getSelectedModel());
 
-            if (selectedModel.AudioEvent.BindingAlerts.Count > 0)
+            if (selectedModel != null && selectedModel.AudioEvent.BindingAlerts.Count > 1)
             {
                 // The success alert plays only before telemetry has been seen; once telemetry
                 // arrives the telemetry alert plays instead.
@@ -389,7 +389,7 @@ namespace AirWare.UI.Views.Dialogs
             if (_isRecivingTelemetryData && _isBindingCompleted)
             {
 
-                if (selectedModel.AudioEvent.BindingAlerts.Count > 0 && selectedModel.AudioEvent.BindingAlerts[2].IsEnable)
+                if (selectedModel != null && selectedModel.AudioEvent.BindingAlerts.Count > 2 && selectedModel.AudioEvent.BindingAlerts[2].IsEnable)
                 {
                     AudioEventHandler.QueueInAudioEvent(selectedModel.AudioEvent.BindingAlerts[2].ReportData);
                 }
