@@ -157,6 +157,10 @@ namespace AirWare.UI.Views.Dialogs
                 catch (Exception ex)
                 {
                     string s = ex.Message;
+                    Shared.SollazaLogger.WriteLine(ex);
+                    var intent = new Android.Content.Intent(ApplicationContext, typeof(ModelUtilsMessageDialogActivity));
+                    intent.PutExtra(ModelUtilsMessageDialogActivity.MESSAGE_STRING, Resources.GetText(Resource.String.Model_Deleting_Failed_Msg));
+                    StartActivity(intent);
                 }
             }
 
