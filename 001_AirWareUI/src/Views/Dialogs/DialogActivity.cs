@@ -121,6 +121,12 @@ namespace AirWare.UI.Views.Dialogs
 			var newDrawable = new BitmapDrawable(Resources, Bitmap.CreateScaledBitmap(iconBitmap, 60, 60, true));
 			rightButtonTextView.SetCompoundDrawablesWithIntrinsicBounds(null, null, newDrawable, null);
 
+			if (ButtonClickHandlers.ContainsKey(buttonResourceId))
+			{
+				rightButton.Click -= ButtonClickHandlers[buttonResourceId];
+				ButtonClickHandlers.Remove(buttonResourceId);
+			}
+
 			if (ButtonLongClickHandlers.ContainsKey(buttonResourceId))
 			{
 				// Detaching the previous handler first stops a rebuilt dialog from running both
