@@ -36,8 +36,8 @@ namespace AirWare.UI.Views.Dialogs
         private static string _exportDirectoryPath = String.Empty;
 
         private List<String> _filepaths = new List<string>();
-        private byte[] _exportedFileBytes;
-        private bool fileFormattingComplete = false;
+        private volatile byte[] _exportedFileBytes;
+        private volatile bool fileFormattingComplete = false;
         private bool isActiveModelExist = false;
         #region Objects Declarations
         public class ExportModelDialogConfiguration
@@ -526,10 +526,9 @@ namespace AirWare.UI.Views.Dialogs
             }
             catch (Exception)
             {
-                // If the folder cannot be created, the method returns without writing anything.
-                // The caller's follow-up step still runs, so progress is dismissed and the
-                // activity finishes with no files.
-                return;
+                // If the folder cannot be created, the failure goes to the caller, which dismisses
+                // progress and finishes without reporting files.
+                throw;
             }
             int workDone = 0;
             int totalWork = _seletedCheckBoxes.Count;
@@ -571,7 +570,7 @@ namespace AirWare.UI.Views.Dialogs
                         var subscription = Globals.cpEvents.GetExportProgressObservable().Subscribe((OnProgressEvent));
                         ModelUseCaseBase.ApplyCenterTonesToCP(currentModel);
                         int retVal = Globals.ixCp.ExportLegacyModelFile(currentModel.RawCache, currentModel.alternativeTrimCache, currentModel.Name);
-                        System.Threading.Tasks.Task.Delay(100);
+                        System.Threading.SpinWait.SpinUntil(() => fileFormattingComplete, 100);
                         // Both conditions must hold: the native call returned 0, and a progress
                         // event reported completion with no error status. Otherwise no file
                         // contents or path are set for this model.
@@ -600,7 +599,10 @@ namespace AirWare.UI.Views.Dialogs
                         }
                     }
                     // The local path is collected for the share intent built later by ProcessFile.
-                    _filepaths.Add(fileExportPath); // used for Share option for even normal phones.
+                    if (!String.IsNullOrEmpty(fileExportPath))
+                    {
+                        _filepaths.Add(fileExportPath); // used for Share option for even normal phones.
+                    }
                     StreamWriter resultFile = new StreamWriter(fileExportPath);// Create the file.
                     resultFile.Write(ispmfileContents);
                     resultFile.Flush();
@@ -646,10 +648,19 @@ namespace AirWare.UI.Views.Dialogs
             // blocking call to show progress in UI thread.
             AirWare.UI.Util.BusyIndicator.ShowHorizontalBusyIndicator(this, Android.App.Application.Context.Resources.GetString(Resource.String.Export_Models), "Please wait...");
             AirWare.UI.Util.BusyIndicator.UpdateProgressBar(0);
-            await Task.Run(() =>
+            try
             {
-                ExportFilesInBkg(null);
-            });
+                await Task.Run(() =>
+                {
+                    ExportFilesInBkg(null);
+                });
+            }
+            catch (Exception)
+            {
+                AirWare.UI.Util.BusyIndicator.DismissHorizontalBusyIndicator();
+                Finish();
+                return;
+            }
 
             AfterExportFilesInBkgFinished();
         }
@@ -703,6 +714,7 @@ namespace AirWare.UI.Views.Dialogs
                 }
                 catch (Exception)
                 {
+                    AirWare.UI.Util.BusyIndicator.DismissHorizontalBusyIndicator();
                 }
                 // The activity finishes whether the export completed or threw. A cancelled folder
                 // pick also just closes the dialog.
@@ -725,10 +737,19 @@ namespace AirWare.UI.Views.Dialogs
             // blocking call to show progress in UI thread.
             AirWare.UI.Util.BusyIndicator.ShowHorizontalBusyIndicator(this, Android.App.Application.Context.Resources.GetString(Resource.String.Save_To_Disk), "Please wait...");
             AirWare.UI.Util.BusyIndicator.UpdateProgressBar(0);
-            await Task.Run(() =>
+            try
             {
-                ExportFilesInBkg(null);
-            });
+                await Task.Run(() =>
+                {
+                    ExportFilesInBkg(null);
+                });
+            }
+            catch (Exception)
+            {
+                AirWare.UI.Util.BusyIndicator.DismissHorizontalBusyIndicator();
+                Finish();
+                return;
+            }
 
             AfterSaveFilesInBkgFinished();
 
