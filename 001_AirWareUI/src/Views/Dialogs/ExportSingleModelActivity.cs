@@ -228,12 +228,11 @@ namespace AirWare.UI.Views.Dialogs
             }
             catch (Exception e)
             {
-                // Returning here leaves _filename at its previous value, yet the callers still
-                // carry on and report or share it.
-                return; //this will trigger the save failed alert
+                // Rethrowing here lets the callers report the failure instead of a file name.
+                throw; //this will trigger the save failed alert
             }
-            // The single space is what gets written if the legacy branch fails, since _filename
-            // and toExport keep their placeholder values.
+            // The single space stays in _filename if the legacy branch fails, which is checked
+            // before anything is written.
             string toExport = " ";             // holds the file content that will be saved to disk
             _filename = " ";
             Model model = Globals.GlobalModelCache.getSelectedModel();
@@ -284,6 +283,10 @@ namespace AirWare.UI.Views.Dialogs
                 // Unsubscribes after the export call so later progress events no longer write into
                 // this activity's fields.
                 progressSubscription?.Dispose();
+                if (string.IsNullOrWhiteSpace(_filename))
+                {
+                    throw new System.IO.IOException("Legacy export failed.");
+                }
             }
                         
             // The file is always written to the downloads folder first, even when SAF is used; the
@@ -326,8 +329,8 @@ namespace AirWare.UI.Views.Dialogs
         }
 
         /// <summary>
-        /// Any exception from the update or the export is swallowed and the activity still
-        /// finishes, so the busy indicator may be left open and no error is shown.
+        /// An exception from the update or the export dismisses the busy indicator and reports
+        /// the failure, as the other export paths do.
         /// </summary>
         protected override async void HandleBrowseForFolder(Result resultCode, Android.Net.Uri selectedFolder)
         {
@@ -346,9 +349,10 @@ namespace AirWare.UI.Views.Dialogs
 
                     BusyIndicator.DismissBusyIndicator();
                 }
-                catch (System.Exception exception)
+                catch (System.Exception)
                 {
-
+                    AfterExportFailed();
+                    return;
                 }
 
                 Finish();
@@ -364,9 +368,17 @@ namespace AirWare.UI.Views.Dialogs
             UpdateCurrentModel();
             BusyIndicator.showBusyIndicator(this, Android.App.Application.Context.Resources.GetString(Resource.String.Save_To_Disk));
 
-            await Task.Run(() => {
-                ExportFilesInBkg(null);
-            });
+            try
+            {
+                await Task.Run(() => {
+                    ExportFilesInBkg(null);
+                });
+            }
+            catch (Exception)
+            {
+                AfterExportFailed();
+                return;
+            }
 
             AfterSaveFileInBkgFinished();
         }
@@ -386,9 +398,24 @@ namespace AirWare.UI.Views.Dialogs
             UpdateCurrentModel();
 
             BusyIndicator.showBusyIndicator(this, Android.App.Application.Context.Resources.GetString(Resource.String.Export_Models));
-            await Task.Run(() => { ExportFilesInBkg(null); });
+            try
+            {
+                await Task.Run(() => { ExportFilesInBkg(null); });
+            }
+            catch (Exception)
+            {
+                AfterExportFailed();
+                return;
+            }
 
             AfterExportFileInBkgFinished();
+        }
+
+        private void AfterExportFailed()
+        {
+            BusyIndicator.DismissBusyIndicator();
+            Toast.MakeText(this, "Export failed", ToastLength.Long).Show();
+            this.Finish();
         }
 
         private void AfterExportFileInBkgFinished()
