@@ -132,9 +132,8 @@ namespace AirWare.UI.Views.Dialogs
 
                 case EDialogState.Failure:
                 default:
-                    // Only checks that the list is non-empty, so index 3 needs at least four
-                    // entries.
-                    if (curModel.AudioEvent.BindingAlerts.Count > 0 && curModel.AudioEvent.BindingAlerts[3].IsEnable)
+                    // Index 3 needs at least four entries.
+                    if (curModel.AudioEvent.BindingAlerts.Count > 3 && curModel.AudioEvent.BindingAlerts[3].IsEnable)
                         AudioEventHandler.QueueInAudioEvent(curModel.AudioEvent.BindingAlerts[3].ReportData);
                     return GetBindFailureDialogConfiguration();
             }
@@ -172,7 +171,7 @@ namespace AirWare.UI.Views.Dialogs
             Globals.BindMsg = successText;
             var model = Globals.GlobalModelCache.getSelectedModel();
             
-            if (model.AudioEvent.BindingAlerts.Count > 0 && model.AudioEvent.BindingAlerts[1].IsEnable)
+            if (model.AudioEvent.BindingAlerts.Count > 1 && model.AudioEvent.BindingAlerts[1].IsEnable)
                 AudioEventHandler.QueueInAudioEvent(model.AudioEvent.BindingAlerts[1].ReportData);
 
             var config = new TrainerBindDialogConfiguration
