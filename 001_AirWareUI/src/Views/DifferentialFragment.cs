@@ -96,6 +96,7 @@ namespace AirWare.UI.Views
         }
 
         private bool IsUIUpdating = false;
+        private int[] _appliedValues;
 
         private void FindControls(View view)
         {
@@ -232,6 +233,7 @@ namespace AirWare.UI.Views
 
             UpdateVisiblePosFields();
 
+            _appliedValues = GetSliderValues();
             IsUIUpdating = false;
             return modifiedModel;
         }
@@ -244,8 +246,18 @@ namespace AirWare.UI.Views
         /// </summary>
         private void HandleSeekbarChange()
         {
-            if (!IsUIUpdating)
-                ValueChanged?.Invoke(this, new[]{
+            if (IsUIUpdating)
+                return;
+            int[] values = GetSliderValues();
+            if (_appliedValues != null && values.SequenceEqual(_appliedValues))
+                return;
+            _appliedValues = null;
+            ValueChanged?.Invoke(this, values);
+        }
+
+        private int[] GetSliderValues()
+        {
+            return new[]{
                 _position0SeekBar.FirstValue,
                 _position1SeekBar.FirstValue,
                 _position2SeekBar.FirstValue,
@@ -256,7 +268,7 @@ namespace AirWare.UI.Views
                 _position7SeekBar.FirstValue,
                 _position8SeekBar.FirstValue,
                 _position9SeekBar.FirstValue
-            });
+            };
         }
 
         private void OnButtonEvent(ButtonClickEvent buttonClick)
