@@ -3,9 +3,11 @@ using AirWare.UI.Controls;
 using Android.App;
 using Android.OS;
 using Android.Widget;
+using IXInterface.Constants;
 using Microsoft.AppCenter.Analytics;
 using ModelLib;
 using System;
+using System.Linq;
 
 namespace AirWare.UI.Views
 {
@@ -88,29 +90,42 @@ namespace AirWare.UI.Views
         {
             _catCtrlAcro.CatInfoChanged += (s, e) =>
             {
-                // Assignment by index requires Categories to already hold at least four entries; a
-                // shorter list throws here.
+                // Missing entries up to this index are first added from the controls, so the
+                // assignment by index always has a slot.
+                EnsureCategoryCount(1);
                 _categoryConfiguration.Categories[0] = _catCtrlAcro.GetCatInfo();
                 WriteCategoryConfiguration();
             };
 
             _catCtrlHeli.CatInfoChanged += (s, e) =>
             {
+                EnsureCategoryCount(2);
                 _categoryConfiguration.Categories[1] = _catCtrlHeli.GetCatInfo();
                 WriteCategoryConfiguration();
             };
 
             _catCtrlSail.CatInfoChanged += (s, e) =>
             {
+                EnsureCategoryCount(3);
                 _categoryConfiguration.Categories[2] = _catCtrlSail.GetCatInfo();
                 WriteCategoryConfiguration();
             };
 
             _catCtrlMulti.CatInfoChanged += (s, e) =>
             {
+                EnsureCategoryCount(4);
                 _categoryConfiguration.Categories[3] = _catCtrlMulti.GetCatInfo();
                 WriteCategoryConfiguration();
             };
+        }
+
+        private void EnsureCategoryCount(int count)
+        {
+            var controls = new[] { _catCtrlAcro, _catCtrlHeli, _catCtrlSail, _catCtrlMulti };
+            while (_categoryConfiguration.Categories.Count < count)
+            {
+                _categoryConfiguration.Categories.Add(controls[_categoryConfiguration.Categories.Count].GetCatInfo());
+            }
         }
 
         
@@ -133,6 +148,15 @@ namespace AirWare.UI.Views
             if (_categoryConfiguration.Categories.Count >= 4)
             {
                 _catCtrlMulti.SetCatInfo(_categoryConfiguration.Categories[3]);
+            }
+            // A control without a stored entry gets an empty category of a type the list lacks,
+            // in the default order, so the entry its edit adds has a real category id.
+            var controls = new[] { _catCtrlAcro, _catCtrlHeli, _catCtrlSail, _catCtrlMulti };
+            var missingIds = new[] { ModelType.GlidingFixedWing, ModelType.PoweredFixedWing, ModelType.Helicopter, ModelType.Multirotor }
+                .Select(t => (int)t).Except(_categoryConfiguration.Categories.Select(c => c.CatId)).ToArray();
+            for (int i = _categoryConfiguration.Categories.Count; i < controls.Length; i++)
+            {
+                controls[i].SetCatInfo(new CategoryInfo(missingIds[i - _categoryConfiguration.Categories.Count]));
             }
 
         }
