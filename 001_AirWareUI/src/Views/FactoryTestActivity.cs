@@ -116,9 +116,9 @@ namespace AirWare.UI.Views
       {
          base.OnResume();
 
-         // Runs on every resume, so the saved trims are those present at the latest resume before
-         // exit.
-         if (_curCpState != OPS_FLIGHT)  //  Flight mode?
+         // Runs on every resume, but only the first resume saves the trims, so those present
+         // before the test are kept.
+         if (_curCpState != OPS_FLIGHT && _savedTrims == null)  //  Flight mode?
          {
             // These are the values before entering the factory test. They will be restored at exit
             _savedTrims = Globals.GetGenericModel().GetRuntimeTrims();
@@ -289,7 +289,7 @@ namespace AirWare.UI.Views
          for (int index = 0; index < _switchControls.Length; index++)
          {
             var s = _switchControls[index];
-            if (s.Id == resourceId)
+            if (s != null && s.Id == resourceId)
                return s;
          }
 
@@ -301,7 +301,7 @@ namespace AirWare.UI.Views
          for (int index = 0; index < _trimControls.Length; index++)
          {
             var t = _trimControls[index];
-            if (t.Id == resourceId)
+            if (t != null && t.Id == resourceId)
                return t;
          }
 
