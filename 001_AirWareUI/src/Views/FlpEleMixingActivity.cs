@@ -633,7 +633,7 @@ namespace AirWare.UI.Views
             // These guards repeat the visibility rules from UpdateChannelMonitorData. The button
             // state can lag the stick, so the points are checked again before the curve is
             // changed.
-            if (numPoints >= maxPoints || _afterPoint < 0 || _afterPoint >= numPoints - 1)
+            if (numPoints >= maxPoints || _nearPoint != -1 || _afterPoint < 0 || _afterPoint >= numPoints - 1)
             {
                 return;
             }
@@ -655,14 +655,15 @@ namespace AirWare.UI.Views
             // curve's shape unchanged at that position.
             _curveGraph.GetPointForStickPosition(_curStickPos, ref y);
             curve.Y[point] = (short)y;
-            // Maps the raw range -2047..2047 onto 0..100 for the reset default. For example, 0
-            // gives 50 and 2047 gives 100.
-            _defaultSeekBarValues[point] = _stickToPercentScaleMap.Transform(y);
+            // The reset default keeps the raw analog value, which the reset handlers convert
+            // to a seek bar index.
+            _defaultSeekBarValues[point] = y;
 
             curve.Points = (byte)(numPoints + 1);
             _viewModel.Curve[_selectedCurve].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             UpdateActiveCurve();
         }
 
@@ -673,7 +674,7 @@ namespace AirWare.UI.Views
             int maxPoints = 7;
             // Both end points are always protected; only an interior point near the stick can be
             // removed.
-            if (numPoints < 3 || _nearPoint <= 0 || _nearPoint >= numPoints - 1)
+            if (numPoints <= 3 || _nearPoint <= 0 || _nearPoint >= numPoints - 1)
             {
                 return;
             }
@@ -696,6 +697,7 @@ namespace AirWare.UI.Views
             _viewModel.Curve[_selectedCurve].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             UpdateActiveCurve();
         }
         #endregion
