@@ -300,7 +300,7 @@ namespace AirWare.UI.Views.FwdPgm
             LastSelected = position;
             byte mode = line.LineDetails.modeUnits;
 
-            switch ((FwdPgmRx.Mode)mode)
+            switch ((FwdPgmRx.Mode)(byte)(mode & 28))
             {
                 case FwdPgmRx.Mode.MODE_SLIDER:
                 case FwdPgmRx.Mode.MODE_SLIDER_LRCURVE:
@@ -406,7 +406,7 @@ namespace AirWare.UI.Views.FwdPgm
 
         /// <summary>
         /// If the splash has not started, the screen is left empty with no handlers. RefreshUi
-        /// would then hit null fields, so OnResume depends on this not happening.
+        /// would then hit null fields, so OnResume skips it in that case.
         /// </summary>
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -437,6 +437,10 @@ namespace AirWare.UI.Views.FwdPgm
         protected override void OnResume()
         {
             base.OnResume();
+            if (_fwdPgmManager == null)
+            {
+                return;
+            }
             RefreshUi();
         }
 
