@@ -129,8 +129,11 @@ namespace AirWare.UI.Views.FwdPgm
             base.OnPause();
             // Sends the value first, then stops the open-edit pulses, then sends the 27 messages
             // for this line.
-            NotifyUpdate();
+            if (_fwdPgmManager != null)
+                NotifyUpdate();
             StopOpenEditTimer();
+            if (_fwdPgmManager == null)
+                return;
             _fwdPgmManager.FwdSimple(27, 4, _line, 0);
             _fwdPgmManager.FwdSimple(27, 4, _line, 0);
         }
@@ -267,7 +270,7 @@ namespace AirWare.UI.Views.FwdPgm
         private void HandleOpenEditTimerExpire(object state)
         {
             // Pulse Open Edit if linenumber is valid
-            if (_line != 0xFFFF)
+            if (_line != 0xFFFF && _fwdPgmManager != null)
             {
                 _fwdPgmManager.FwdSimple(26, 4, _line, 0);
             }
