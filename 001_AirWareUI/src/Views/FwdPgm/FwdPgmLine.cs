@@ -68,7 +68,7 @@ namespace AirWare.UI.Views.FwdPgm
         public bool IsTwoElementList()
         {
             var returnValue = false;
-            if ((FwdPgmRx.Mode)_lineDetails.modeUnits == FwdPgmRx.Mode.pickAList)
+            if ((FwdPgmRx.Mode)(byte)(_lineDetails.modeUnits & 28) == FwdPgmRx.Mode.pickAList)
             {
                 returnValue = _lineDetails.maxValue == (_lineDetails.minValue + 1);
             }
@@ -83,7 +83,7 @@ namespace AirWare.UI.Views.FwdPgm
         public bool IsSelectable(ushort pageId)
         {
             var isSelectable = true;
-            switch ((FwdPgmRx.Mode)_lineDetails.modeUnits)
+            switch ((FwdPgmRx.Mode)(byte)(_lineDetails.modeUnits & 28))
             {
                 case FwdPgmRx.Mode.alphaNumeric:
                 case FwdPgmRx.Mode.khzDecimal:
