@@ -183,8 +183,9 @@ namespace AirWare.UI.Views.FwdPgm
         void HandleNavTimerExpire(object state)
         {
             Shared.SollazaLogger.WriteLine("Nav request timed out.  Resending");
-            if (_navMsg != null)
-                FwdSimple(_navMsg.reply, _navMsg.bytesUsed, _navMsg.field1, _navMsg.field2);
+            var navMsg = _navMsg;
+            if (navMsg != null)
+                FwdSimple(navMsg.reply, navMsg.bytesUsed, navMsg.field1, navMsg.field2);
         }
 
         public void UpdateInTimer(int dueTime)
@@ -725,8 +726,8 @@ namespace AirWare.UI.Views.FwdPgm
                     //Intentionally allow both the travel limit and fwd limit to go out on the same message
                     if ((requestMask & 0x04) != 0) {
                         // The low travel is sent negated, for example -100 becomes 100.
-                        field1 = (UInt16)(0 - servo.TravelLimitLow);
-                        field2 = (UInt16)(servo.TravelLimitHigh);
+                        field1 = (UInt16)(0 - travelMin);
+                        field2 = (UInt16)(travelMax);
                         FwdSimple(FwdPgmTx.CTGAN, 6, field1, field2);
                     }
 
@@ -746,7 +747,7 @@ namespace AirWare.UI.Views.FwdPgm
                             {
                                 field1 = ServoRangeMap.PulseTo2048(fwdMin);
                                 field2 = ServoRangeMap.PulseTo2048(fwdMax);
-                                FwdSimple(FwdPgmTx.CABST, 6, field1, flags);
+                                FwdSimple(FwdPgmTx.CABST, 6, field1, field2);
                             }
                             else {
                                 if ((flags & 1) != 0)//axis Aileron
@@ -860,7 +861,7 @@ namespace AirWare.UI.Views.FwdPgm
                         }
                     }
 
-                    if ((requestMask & 0x10) != 0) {
+                    if (((requestMask & 0x10) != 0) && (servo != null)) {
                         UInt32 fwdCurveData;
                         UInt16[] curveX = new UInt16[17];
                         UInt16[] curveY = new UInt16[17];
@@ -914,7 +915,7 @@ namespace AirWare.UI.Views.FwdPgm
                                 //No changing of X-value, is weighted by pos/neg axis
                                 if (hasTwoRules == 0) {
                                     for (UInt16 i1 = 1; i1 < (totalCurvePoints - 1); i1++) {
-                                        curveX[i1] = (UInt16)(cps_linearInterpolation(i1, -150, 0, 150, totalCurvePoints - 1));
+                                        curveX[i1] = (UInt16)(cps_linearInterpolation(i1, 0, -150, totalCurvePoints - 1, 150));
                                         curveY[i1] = curveX[i1];
                                     }
                                 }
@@ -923,11 +924,11 @@ namespace AirWare.UI.Views.FwdPgm
                                     for (UInt16 i1 = 1; i1 < (totalCurvePoints - 1); i1++) {
                                         // Middle points are spaced evenly over 0..4095. Y comes
                                         // from the smoothed curve at that position. X is rescaled
-                                        // from ±2048 to ±150 percent.
+                                        // from 0..4095 to ±150 percent.
                                         xValue = (UInt16)(cps_linearInterpolation(i1, 0, 0, totalCurvePoints, 4095));
                                         UInt16 temp2Byte = (UInt16)smoother.Smooth((short)xValue);
 
-                                        curveX[i1] = (UInt16)(cps_linearInterpolation(xValue, -2048, -150, 2048, 150));
+                                        curveX[i1] = (UInt16)(cps_linearInterpolation(xValue, 0, -150, 4095, 150));
                                         curveY[i1] = (UInt16)(mkFwdCurvePct(temp2Byte));
                                     }
                                 }
