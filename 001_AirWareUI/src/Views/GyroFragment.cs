@@ -49,9 +49,16 @@ namespace AirWare.UI.Views
         Dictionary<string, int> _gainOptions;
         #endregion
 
+        public GyroFragment()
+        {
+        }
+
         public GyroFragment(int pos)
         {
             _gyroInstanceId = pos;
+            var args = new Bundle();
+            args.PutInt(ITEM_CHANGE_BROADCAST_ID_EXTRA_INTENT_LABEL, pos);
+            Arguments = args;
         }
 
         #region Fragment Callbacks
@@ -61,6 +68,10 @@ namespace AirWare.UI.Views
 
             // The model must be loaded before FindControls, because FindControls calls UpdateUI,
             // which reads _viewModel.
+            if (Arguments != null)
+            {
+                _gyroInstanceId = Arguments.GetInt(ITEM_CHANGE_BROADCAST_ID_EXTRA_INTENT_LABEL, _gyroInstanceId);
+            }
             GetModel();
             FindControls(gyroView);
             RegisterEventHandlers(gyroView);
