@@ -329,8 +329,13 @@ namespace AirWare.UI.Views
                 else // The user selected a controller.
                 {
                     int index = args.Value;
-                    _configuredServo = (DEVID)(index + 1);
                     IServo servo = Globals.CPCache.GetServo((uint)index);
+                    if (servo == null)
+                    {
+                        _configuredServo = DEVID.DEVID_OFF;
+                        return;
+                    }
+                    _configuredServo = (DEVID)(index + 1);
                     servo.SourceId = DEVID.DEVID_VIRTUAL_STICK1 + 2;
                     servo.Name = ChName.CH_AS3X;
                     Globals.CPCache.SetServo(servo, (uint)index);
@@ -476,7 +481,8 @@ namespace AirWare.UI.Views
             }
 
             // Update the textview with the trim value
-            _trimTextViews[positionForRow].Text = $" ( {trimPlusCurve} ) ";
+            if (positionForRow >= 0 && positionForRow < _trimTextViews.Length)
+                _trimTextViews[positionForRow].Text = $" ( {trimPlusCurve} ) ";
         }
 
         private void SaveViewModel()
