@@ -29,6 +29,8 @@ namespace AirWare.UI.Views
         private HeliGyroFragment _heliGyroFragment;
         private IGovGyro _viewModel;
         HeaderBarControl _header;        
+        private readonly object _modelLock = new object();
+        private Task _valueTask = Task.CompletedTask;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -71,11 +73,14 @@ namespace AirWare.UI.Views
         {
             _heliGyroFragment.SelectedSwitchChanged += (object sender, DEVID args) => { HandleSwitchChanged(args); };
             // This handler runs on a worker thread, so it only changes model data and never views.
-            _heliGyroFragment.ValueChanged += (object sender, GyroValueChangeEventArgs args) => { Task.Run(() => HandlePosValueChanged(args)); };
+            _heliGyroFragment.ValueChanged += (object sender, GyroValueChangeEventArgs args) => { _valueTask = _valueTask.ContinueWith(t => HandlePosValueChanged(args), TaskScheduler.Default); };
             _heliGyroFragment.RefreshServoMonitor += (object sender, EventArgs args) => { RefreshServoMonitorFragment(); };
             _heliGyroFragment.SelectedChannelChanged += (object sender, int args) => {
-                _viewModel.OutChan = (DEVID)args;
-                SetGovernorParameters();
+                lock (_modelLock)
+                {
+                    _viewModel.OutChan = (DEVID)args;
+                    SetGovernorParameters();
+                }
             };
 
             var otfSupported = Globals.Features.OtfSupported;
@@ -90,9 +95,11 @@ namespace AirWare.UI.Views
                 // apply the change before servo outputs are shown again.
                 new Handler().PostDelayed(() =>
                 {
+                    if (IsDestroyed)
+                        return;
                     SupportFragmentManager.BeginTransaction()
                         .Replace(Resource.Id.GyroServoMonitor, new ServoMonitorHorizontalFragment())
-                        .Commit();
+                        .CommitAllowingStateLoss();
                 }, 500);
 
             });
@@ -100,18 +107,24 @@ namespace AirWare.UI.Views
         void HandleSwitchChanged(DEVID switchId)
         {
             // Writes go to the transmitter only when the condition switch actually changes.
-            if (_viewModel.ConditionId != switchId)
+            lock (_modelLock)
             {
-                _viewModel.ConditionId = switchId;
-                SetGovernorParameters();
+                if (_viewModel.ConditionId != switchId)
+                {
+                    _viewModel.ConditionId = switchId;
+                    SetGovernorParameters();
+                }
             }
         }
 
         void HandlePosValueChanged(GyroValueChangeEventArgs args)
         {
             // Position indexes Fpct directly, so it must be within that array's range.
-            _viewModel.Fpct[args.Position] = args.Value;
-            SetGovernorParameters();
+            lock (_modelLock)
+            {
+                _viewModel.Fpct[args.Position] = args.Value;
+                SetGovernorParameters();
+            }
         }
 
         IGovGyro GetViewModel()
