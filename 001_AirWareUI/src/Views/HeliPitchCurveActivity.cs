@@ -682,7 +682,7 @@ namespace AirWare.UI.Views
             int max = 7;
             // Rechecks the limits checked for showing the button, because the stick may have moved
             // since it was shown.
-            if (totalPoints >= max || _afterPoint < 0 || _afterPoint >= (totalPoints - 1))
+            if (totalPoints >= max || _nearPoint != -1 || _afterPoint < 0 || _afterPoint >= (totalPoints - 1))
             {
                 return;
             }
@@ -709,6 +709,7 @@ namespace AirWare.UI.Views
             _viewModel.Curve[activeCurve].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             // Reloads the controls so the slider rows match the new point count.
             UpdateActiveCurve();
         }
@@ -724,9 +725,9 @@ namespace AirWare.UI.Views
             byte totalPoints = curve.Points;
 
             int max = 7;
-            // Any curve with fewer than 3 points is rejected here. Deleting is only offered when
+            // Any curve with 3 or fewer points is rejected here. Deleting is only offered when
             // there are more than 3 points.
-            if (totalPoints < 3 || _nearPoint <= 0 || _nearPoint >= (totalPoints - 1))
+            if (totalPoints <= 3 || _nearPoint <= 0 || _nearPoint >= (totalPoints - 1))
             {
                 return;
             }
@@ -750,6 +751,7 @@ namespace AirWare.UI.Views
             _viewModel.Curve[activeCurve].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             UpdateActiveCurve();
         }
         #endregion
