@@ -166,7 +166,12 @@ namespace AirWare.UI.Views
                 return;
             };
             // Cancelling with the back key dismisses the dialog without running the Cancel
-            // handler, so the two screen buttons stay disabled.
+            // handler, so the two screen buttons are re-enabled here as well.
+            confirmDialog.CancelEvent += delegate
+            {
+                DialogButtonLeft.Enabled = true;
+                DialogButtonRight.Enabled = true;
+            };
             confirmDialog.SetCancelable(true);
             confirmDialog.Show();
         }
