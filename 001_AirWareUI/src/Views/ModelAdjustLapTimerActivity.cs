@@ -87,7 +87,8 @@ namespace AirWare.UI.Views
             // does not carry over.
             Util.LapTimerUtils.ResetLaptimer();
 
-            SaveLapTimer();
+            if (_spinnerMode != null)
+                SaveLapTimer();
         }
         private void FindControls()
         {
