@@ -226,6 +226,11 @@ namespace AirWare.UI.Views
 
 				}else if (requestCode == TakePictureId)
 				{
+                    if (_file == null)
+                    {
+                        this.FinishAfterTransition();
+                        return;
+                    }
                     // make it available in the gallery
                     Intent mediaScanIntent = new Intent("android.intent.action.MEDIA_SCANNER_SCAN_FILE");
                     // The media scanner is handed a file URI built from the same _file the camera
