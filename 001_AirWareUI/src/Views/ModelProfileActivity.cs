@@ -141,6 +141,7 @@ namespace AirWare.UI.Views
             // next line. Reordering these steps would hide the deselection.
             UpdateIfSelected();
             FinishIfModelDeleted();
+            if (_model == null) return;
             TryStartModelTimer();
             _oldIsSelected = _isSelected;
             // UpdateUI dereferences _model and fires spinner selection with _updateInProgress set,
