@@ -238,9 +238,15 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             _txtTitle.Text = this.Resources.GetString(Resource.String.Options);
             _txtSubTitle.Visibility = ViewStates.Gone;
             _alertDialog.SetView(view);
-            // The pop-up can close only by picking an entry, so ItemClick always runs and releases
-            // the stick subscription.
+            // The pop-up closes by picking an entry or by the back key; either way the stick
+            // subscription is released.
             _alertDialog.SetCanceledOnTouchOutside(false);
+            _alertDialog.CancelEvent += (s, args) =>
+            {
+                _stickSelector?.Dispose();
+                _stickSelector = null;
+                _alertDialog = null;
+            };
             _alertDialog.Show();
         }
         private void GetPopupSpinnerValues()
@@ -273,6 +279,10 @@ namespace AirWare.UI.Views.Model_Start_Warnings
         /// </summary>
         private void LstPopUpAnalogInput_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
+            if (_alertDialog == null)
+            {
+                return;
+            }
             _alertDialog.Dismiss();
             _alertDialog = null;
             if (e.Position == 0)
