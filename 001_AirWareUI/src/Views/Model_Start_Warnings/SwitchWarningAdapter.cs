@@ -80,13 +80,14 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             selectedswitchpositions.Text = temp;
 
             // The order matters. The model's list entry is removed and the device array compacted
-            // using the old position, and only then is the row dropped from the adapter list and
-            // the view refreshed.
+            // using that entry's old position in the model list, and only then is the row dropped
+            // from the adapter list and the view refreshed.
             delete.Click += (object sender, EventArgs e) =>
             {
                 var currentModel = AirWare.UI.Globals.GlobalModelCache.getSelectedModel();
+                int devicePos = currentModel.AudioEvent.ModelStartWarningList.SwitchList.IndexOf(_lstSwitch[position]);
                 currentModel.AudioEvent.ModelStartWarningList.SwitchList.Remove(_lstSwitch[position]);
-                int ReconcileWarningPos = ReconcileWarnings(position);
+                int ReconcileWarningPos = ReconcileWarnings(devicePos < 0 ? position : devicePos);
                 _lstSwitch.Remove(_lstSwitch[position]);
                 NotifyDataSetChanged();
             };
@@ -94,9 +95,10 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             {
                 var evenId = _lstSwitch[position].ModelStartSwitchEvent.EventId;
                 CommonProperty.SelectedSwitchName = string.Empty;
-                // The position and event id are passed as the "pos" and "val" extras.
+                // The entry's position in the model list and its event id are passed as the "pos"
+                // and "val" extras.
                 intent = new Intent(mContext, typeof(SwitchWarnings));
-                intent.PutExtra("pos", position);
+                intent.PutExtra("pos", AirWare.UI.Globals.GlobalModelCache.getSelectedModel().AudioEvent.ModelStartWarningList.SwitchList.IndexOf(_lstSwitch[position]));
                 intent.PutExtra("val", evenId);
                 mContext.StartActivity(intent);
             };
