@@ -344,7 +344,15 @@ namespace AirWare.UI.Views.Model_Start_Warnings
                 lstContent[0].dictValueStorage[_position0.GetSpinnerValue.Value] = _position0.GetEditTextValue;
             }
             _modelStartSwitch.ModelStartSwitchEvent.EventId = (int)_switchSelector.SelectedSwitch;
-            var switchName = SwitchNameUtils.GetFullName(Resources, _switchSelector.SelectedSwitch);
+            string switchName;
+            try
+            {
+                switchName = SwitchNameUtils.GetFullName(Resources, _switchSelector.SelectedSwitch);
+            }
+            catch (Exception)
+            {
+                switchName = DEVID_Util.IdName(_switchSelector.SelectedSwitch);
+            }
             _modelStartSwitch.SwitchName = switchName;
             _modelStartSwitch.Enable = true;
             _modelStartSwitch.ModelStartSwitchEvent.AssociatedEvent = default(ValidEventType);
