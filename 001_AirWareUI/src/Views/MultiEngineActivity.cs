@@ -101,7 +101,7 @@ namespace AirWare.UI.Views
             {
                 // Both switches on the shared position make every control active, including hidden
                 // ones.
-                if (_switchAPos == _allEnginesPos && _switchBPos == _allEnginesPos)
+                if (_switchAPos == _allEnginesPos && (multiEng.NumEngines < 3 || _switchBPos == _allEnginesPos))
                 {
                     //  Both switches are on "All"
                     foreach (var control in _engines)
