@@ -35,8 +35,8 @@ namespace AirWare.UI.Views
     public class MyListActivity : AirWareActivity, IItemTouchHelper
     {
         /// <summary>
-        /// True while a dialog-type item may be handled. It is reset to true only when a second
-        /// dialog tap arrives within one second of the last one.
+        /// True while a dialog-type item may be handled. It is reset to true once a dialog tap has
+        /// been handled or ignored.
         /// </summary>
         bool secondClick = true;
         private List<MyListItems> _checkedMenuItems;
@@ -102,9 +102,14 @@ namespace AirWare.UI.Views
             mAdapter.ItemClick += MAdapter_ItemClick;
             _recycleView.SetAdapter(mAdapter);
             RecheckMenuList();
-            // Static event, so this instance keeps its subscription after it is destroyed. It is
-            // never removed here.
+            // Static event, so the subscription is removed in OnDestroy.
             MyListConfigurationActivity._saveClicked += MyListConfigurationActivity__saveClicked;
+        }
+
+        protected override void OnDestroy()
+        {
+            MyListConfigurationActivity._saveClicked -= MyListConfigurationActivity__saveClicked;
+            base.OnDestroy();
         }
 
         private void FindControls()
@@ -120,12 +125,12 @@ namespace AirWare.UI.Views
         private void MyListConfigurationActivity__saveClicked(List<MyListItems> _checkedItems)
         {
             _checkedMenuItems = CloneListItems(_checkedItems);
-            // Rebuilds from menuModelSetup.MyListCheckedItems, so the clone made on the line above
+            menuModelSetup.MyListCheckedItems = CloneListItems(_checkedItems);
+            // Rebuilds from menuModelSetup.MyListCheckedItems, so the clone made above
             // is replaced.
             RecheckMenuList();
             mAdapter.list = _checkedMenuItems;
             mAdapter.NotifyDataSetChanged();
-            menuModelSetup.MyListCheckedItems = CloneListItems(_checkedMenuItems);
         }
 
         private void _configutrButton_Click(object sender, EventArgs e)
@@ -415,6 +420,7 @@ namespace AirWare.UI.Views
                 }
                 mLastClickTime = SystemClock.ElapsedRealtime();
                 Manual.HandleMenuClick(this);
+                secondClick = true;
             }
             else
             {
