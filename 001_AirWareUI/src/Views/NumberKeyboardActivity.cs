@@ -301,11 +301,10 @@ namespace AirWare.UI.Views
             {
                 try
                 {
-                    // Builds the candidate text by inserting the new chars at the cursor, e.g.
-                    // "12" with "5" at position 1 gives "152". The replaced span from dstart to
-                    // dend is not removed first, so replacing a selection is judged on the longer
-                    // text.
-                    string newVal = dest.ToString().Insert(dstart, source.ToString());
+                    // Builds the candidate text by putting the new chars in place of the span from
+                    // dstart to dend, e.g. "12" with "5" at position 1 gives "152".
+                    string destText = dest.ToString();
+                    string newVal = destText.Substring(0, dstart) + source.ToString().Substring(start, end - start) + destText.Substring(dend);
                     // A lone "-" or an empty field does not parse, so with a range set the first
                     // keystroke of a negative number is rejected, as is clearing the field.
                     if (double.TryParse(newVal, out double input) && IsInRange(_minValue, _maxValue, input))
