@@ -311,6 +311,10 @@ namespace AirWare.UI.Views
 
             // Touching outside the dialog does not close it, but the back key can. Cancelling that
             // way runs neither button handler, so the mapping is not changed.
+            CurrentDialog.CancelEvent += (s, e) =>
+            {
+                _switchSelector.SetSelectedSwitch(_options.TrimId, false);
+            };
             CurrentDialog.SetCanceledOnTouchOutside(false);
             CurrentDialog.SetCancelable(true);
             CurrentDialog.Show();
@@ -323,9 +327,9 @@ namespace AirWare.UI.Views
         {
             OtfFunction func = mapping.GetAssignment(selectedSwitch);
             var message = Resources.GetString(Resource.String.OTF_Template);
-            // Both lookups throw KeyNotFoundException if the function or trimmer has no entry in
-            // its table.
-            var assignedTo = Resources.GetString(functionStrings[func]);
+            // A function with no entry in its table is shown by its enum name. The trimmer lookup
+            // throws KeyNotFoundException if the trimmer has no entry in its table.
+            var assignedTo = functionStrings.ContainsKey(func) ? Resources.GetString(functionStrings[func]) : func.ToString();
             var switchName = Resources.GetString(trimmerStrings[selectedSwitch]);
             message = message.Replace("[otf]", switchName);
             message = message.Replace("[function]", assignedTo);
@@ -906,8 +910,8 @@ namespace AirWare.UI.Views
             { OtfFunction.OTF_SAILPLANE_RUD_ELE_MIX, new Tuple<int, int>(-125, 125) },
         };
         /// <summary>
-        /// Used only for the conflict message. An assigned function without an entry here makes
-        /// that message throw.
+        /// Used only for the conflict message. An assigned function without an entry here is
+        /// shown by its enum name in that message.
         /// </summary>
         private Dictionary<OtfFunction, int> functionStrings = new Dictionary<OtfFunction, int>
         {
