@@ -330,11 +330,11 @@ namespace AirWare.UI.Views
 
             subscription = _flightModeChangedObservable.Subscribe(flightModeEvent =>
             {
-                // _CurrentPos is updated on the event's thread. The label and slider refresh are
-                // posted to the UI thread, because views may only be touched there.
-                _CurrentPos = flightModeEvent.FlightMode;
+                // _CurrentPos, the label and the slider refresh are all updated on the UI thread,
+                // because views may only be touched there.
                 Application.SynchronizationContext.Post(_ =>
                 {
+                    _CurrentPos = flightModeEvent.FlightMode;
                     FlightModeLabelTextView.Text = _selectedModel.FlightModeDisplayName.ContainsKey(flightModeEvent.FlightMode) ?
                                                     _selectedModel.FlightModeDisplayName[flightModeEvent.FlightMode] :
                                                     string.Empty;
@@ -491,9 +491,14 @@ namespace AirWare.UI.Views
                 _offsetSetting.FirstValue = elem.Offset = 0;
                 WriteViewModel();
             };
-            // The offset slider's throttled stream only triggers a write of the current view
-            // model.
-            offsetObservable = _offsetSetting.GetFirstThrottledObservable(UserLetGoOfSliderTimeout).Subscribe(_ => WriteViewModel());
+            // The offset slider's throttled stream stores the slider's offset for the current
+            // position and writes the view model.
+            offsetObservable = _offsetSetting.GetFirstThrottledObservable(UserLetGoOfSliderTimeout).Subscribe(_ =>
+            {
+                var elem = _viewModel.Efmsub[_CurrentPos];
+                elem.Offset = ConvertProgressToRawValue(_offsetSetting.FirstValue);
+                WriteViewModel();
+            });
 
             if (Globals.Features.OtfSupported)
             {
