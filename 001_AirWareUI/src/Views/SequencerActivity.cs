@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -547,7 +548,7 @@ namespace AirWare.UI.Views
                     }
 
                     forwardDuration = forwardDuration.Replace("s", "");
-                    var forwardTime = Convert.ToDouble(forwardDuration);
+                    var forwardTime = Convert.ToDouble(forwardDuration, CultureInfo.InvariantCulture);
                     _forwardGraph.MoveCursorRight(forwardTime);
 
                 }
@@ -566,7 +567,7 @@ namespace AirWare.UI.Views
 
 
                     reverseDuration = reverseDuration.Replace("s", "");
-                    var reverseTime = Convert.ToDouble(reverseDuration);
+                    var reverseTime = Convert.ToDouble(reverseDuration, CultureInfo.InvariantCulture);
                     _reverseGraph.MoveCursorLeft(reverseTime);
                 }
             }
