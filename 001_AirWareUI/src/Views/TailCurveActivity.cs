@@ -660,7 +660,7 @@ namespace AirWare.UI.Views
             int kMaxPoints = 7;
             // Same bounds as the Add visibility test. This guards against a stale click after the
             // stick has moved.
-            if (curPoints >= kMaxPoints || _afterPoint < 0 || _afterPoint >= curPoints - 1)
+            if (_hideAdd || curPoints >= kMaxPoints || _afterPoint < 0 || _afterPoint >= curPoints - 1)
             {
                 return;
             }
@@ -681,6 +681,7 @@ namespace AirWare.UI.Views
             _viewModel.Curve[position].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             UpdateActiveCurve();
 
         }
@@ -702,7 +703,7 @@ namespace AirWare.UI.Views
             Curve curve = _viewModel.Curve[position].ToSupportCurve();
             byte curPoints = curve.Points;
             int kMaxPoints = 7;
-            if (curPoints < 3 || _nearPoint <= 0 || _nearPoint >= curPoints - 1)
+            if (_hideDel || curPoints <= 3 || _nearPoint <= 0 || _nearPoint >= curPoints - 1)
             {
                 return;
             }
@@ -720,6 +721,7 @@ namespace AirWare.UI.Views
             _viewModel.Curve[position].FromSupportCurve(curve);
             _viewModelDirty = true;
             WriteViewModel();
+            UpdateChannelMonitorData(_curStickPos);
             UpdateActiveCurve();
         }
 
