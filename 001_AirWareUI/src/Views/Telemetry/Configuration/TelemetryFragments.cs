@@ -298,7 +298,7 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                     _selectedModel.AudioEvent.TelemetryWarnings.Remove(warning);
                 }
 
-                _configuration.MaxVal = float.MinValue;
+                _configuration.MaxVal = float.MaxValue;
             }
             else
             {
