@@ -78,9 +78,9 @@ namespace AirWare.UI.Views.Telemetry.Configuration
 
         /// <summary>
         /// Each limit is handled on its own. An empty field removes that limit's warning from the
-        /// model and stores float.MinValue; a filled field stores the converted value and its alarm
-        /// settings, then updates the warning. A cleared field leaves the old alarm type, file,
-        /// frequency and dictionary unchanged.
+        /// model and stores float.MinValue for a voltage or float.MaxValue for a capacity; a filled
+        /// field stores the converted value and its alarm settings, then updates the warning. A
+        /// cleared field leaves the old alarm type, file, frequency and dictionary unchanged.
         /// </summary>
         public override void Configure(bool sensorEnable, List<int> events_deleted)
         {
@@ -147,9 +147,9 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                     _selectedModel.AudioEvent.TelemetryWarnings.Remove(warn);
                 }
 
-                // Capacities are maximum limits, but a cleared capacity also stores
-                // float.MinValue, unlike the GPS distance, which stores float.MaxValue.
-                _configuration.Capacity1Val = float.MinValue;
+                // Capacities are maximum limits, so a cleared capacity stores
+                // float.MaxValue, like the GPS distance, which no real reading exceeds.
+                _configuration.Capacity1Val = float.MaxValue;
             }
             else
             {
@@ -172,7 +172,7 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                     _selectedModel.AudioEvent.TelemetryWarnings.Remove(warn);
                 }
 
-                _configuration.Capacity2Val = float.MinValue;
+                _configuration.Capacity2Val = float.MaxValue;
             }
             else
             {
@@ -191,8 +191,8 @@ namespace AirWare.UI.Views.Telemetry.Configuration
         {
             bool alert;
             // Creates warnings for all four limits only when Display is set. Cleared limits are
-            // passed with their float.MinValue values like any others. Auto-configuration creates
-            // the warnings without alerting.
+            // passed with their float.MinValue or float.MaxValue values like any others.
+            // Auto-configuration creates the warnings without alerting.
             alert = !IsFromAutoConfig && _configuration.Display;
             if (_configuration.Display)
             {
