@@ -127,8 +127,8 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                 {
                     _selectedModel.AudioEvent.TelemetryWarnings.Remove(foundRpmMaxWarning);
                 }
-                // A blank maximum is stored as Single.MinValue on this screen.
-                _configuration.MaxVal = Single.MinValue;
+                // Single.MaxValue marks "no maximum".
+                _configuration.MaxVal = Single.MaxValue;
             }
             else
             {
