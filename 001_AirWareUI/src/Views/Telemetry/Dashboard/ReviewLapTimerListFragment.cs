@@ -47,6 +47,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             {
                 _BestLapList.Clear();
             }
+            _bestLapAdapter?.NotifyDataSetChanged();
 
             // The handler is removed on pause and re-added on resume, so updates only reach a
             // visible list. Removing a handler that is not subscribed has no effect.
@@ -62,6 +63,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             base.OnResume();
             TelemetryLapTimerFragment.updateList += new Action(UpdateList);
+            UpdateList();
         }
         private void UpdateList()
         {
@@ -72,8 +74,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                 // The same list instance is refilled, because the adapter keeps a reference to it.
                 _BestLapList.Clear();
                 Model selectedModel = Globals.GlobalModelCache.getSelectedModel();
-                // With no reports, the list stays cleared but the adapter is not notified, and the
-                // best-lap labels are not touched.
+                // With no reports, the list stays cleared, the adapter is notified, and the
+                // best-lap labels are emptied.
                 if (selectedModel.LapTimer.LapReports != null && selectedModel.LapTimer.LapReports.Count > 0)
                 {
                     foreach (BestLapModel item in selectedModel.LapTimer.LapReports)
@@ -108,6 +110,18 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                                 _currentTimer.Text = beastLap.LapTimer;
                             }
                         }
+                    });
+                }
+                else
+                {
+                    RunOnUiThread(() =>
+                    {
+                        if (_bestLapAdapter != null)
+                        {
+                            _bestLapAdapter.NotifyDataSetChanged();
+                        }
+                        _currentLap.Text = "";
+                        _currentTimer.Text = "";
                     });
                 }
             }
