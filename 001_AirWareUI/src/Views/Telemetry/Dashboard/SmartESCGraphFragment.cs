@@ -506,10 +506,12 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             ZoomViewContainer = view.FindViewById<RelativeLayout>(AirWare.UI.Resource.Id.ZoomViewContainer);
             ZoomViewContainer.Click += (object sender, EventArgs args) =>
             {
-                // Tapping the zoom background only hides it; the zoomed gauge stays in
-                // ZoomViewContainer with IsZoom still set.
-                IsZoomed = !IsZoomed;
-                ZoomedRootView.Visibility = ViewStates.Gone;
+                // Tapping the zoom background returns the zoomed gauge to its panel and hides
+                // the zoom view.
+                if (IsZoomed)
+                {
+                    Widgets_Click(smartGauges[selectedSensor], args);
+                }
                 return;
             };
 
