@@ -201,6 +201,10 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
             _telemHandlerInstance.RefreshChanged -= OnRefresh;
             _telemHandlerInstance.RefreshChanged += OnRefresh;
+
+            _batteryTimers[0].Start();
+            _batteryTimers[1].Start();
+            _escTimer.Start();
         }
 
         public override void OnPause()
@@ -210,6 +214,10 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             _telemHandlerInstance.BatteryPropertyChanged -= OnBatteryUpdate;
             _telemHandlerInstance.ESCPropertyChanged -= OnEscUpdate;
             _telemHandlerInstance.RefreshChanged -= OnRefresh;
+
+            _batteryTimers[0].Stop();
+            _batteryTimers[1].Stop();
+            _escTimer.Stop();
         }
 
         /// <summary>
