@@ -27,6 +27,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _voltsTextView;
         private TextView _statusTextView;
         private bool isInEvent;
+        private bool _isPageVisible;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -36,6 +37,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _isPageVisible = menuVisible;
 
             if (menuVisible)
             {
@@ -52,6 +54,16 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             base.OnPause();
             TelemetryHandler.GetInstance().Alpha6PropertyChanged -= TelemetryAlphaSixFragment_Alpha6PropertyChanged;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (_isPageVisible)
+            {
+                TelemetryHandler.GetInstance().Alpha6PropertyChanged -= TelemetryAlphaSixFragment_Alpha6PropertyChanged;
+                TelemetryHandler.GetInstance().Alpha6PropertyChanged += TelemetryAlphaSixFragment_Alpha6PropertyChanged;
+            }
         }
 
         /// <summary>
