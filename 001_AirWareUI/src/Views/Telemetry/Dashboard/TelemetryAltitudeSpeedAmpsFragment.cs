@@ -29,6 +29,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         /// cleared again once the update has been queued.
         /// </summary>
         bool isInEvent = false;
+        private bool _pageVisible = true;
 
         private IDisposable _centerLeftTrimProgressDisposable;
         private IDisposable _centerRightTrimProgressDisposable;
@@ -67,6 +68,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _pageVisible = menuVisible;
             if (menuVisible == false)
             {
                 TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged -= TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
@@ -220,7 +222,32 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (_pageVisible)
+            {
+                TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged -= TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
+                TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged += TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
+
+                TelemetryHandler.GetInstance().RefreshChanged -= TelemetryAltitudeSpeedAmpsFragment_RefreshChanged;
+                TelemetryHandler.GetInstance().RefreshChanged += TelemetryAltitudeSpeedAmpsFragment_RefreshChanged;
+            }
             PerformTrimUpdate();
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            DashboardActivity.TrimClickEvent -= OnTrimClickEvent;
+            DashboardActivity.TrimClickEvent += OnTrimClickEvent;
+            DashboardActivity.FlightModeEvent -= OnFlightModeEvent;
+            DashboardActivity.FlightModeEvent += OnFlightModeEvent;
+
+            if (view != null && _centerLeftTrimProgressDisposable == null)
+            {
+                WireProgressToLabelCenterLeftTrimProgressBar(0, Resource.Id.CenterLeftTrimProgressBar, Resource.Id.CenterLeftTrimLabel, view);
+                WireProgressToLabelBottomLeftTrimProgressBar(1, Resource.Id.BottomLeftTrimProgressBar, Resource.Id.BottomLeftTrimLabel, view);
+                WireProgressToLabelCenterRightTrimProgressBar(2, Resource.Id.CenterRightTrimProgressBar, Resource.Id.CenterRightTrimLabel, view);
+                WireProgressToLabelBottomRightTrimProgressBar(3, Resource.Id.BottomRightTrimProgressBar, Resource.Id.BottomRightTrimLabel, view);
+            }
         }
 
         public override void OnPause()
@@ -243,7 +270,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             DashboardActivity.FlightModeEvent -= OnFlightModeEvent;
 
             // Disposing the progress subscriptions stops label updates for views that may be torn
-            // down. OnCreateView creates them again.
+            // down. OnStart creates them again.
             _centerLeftTrimProgressDisposable?.Dispose();
             _centerLeftTrimProgressDisposable = null;
 
