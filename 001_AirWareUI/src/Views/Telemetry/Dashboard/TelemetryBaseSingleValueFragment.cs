@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using static Android.Views.View;
@@ -34,6 +35,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private static int _slotCount = 6;
         private Shared.StorageModels.Telemetry.Configuration.TelemetryConfiguration _telemetryConfiguration;
         private bool _updateActive = false;
+        private readonly List<IDisposable> _subscriptions = new List<IDisposable>();
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -45,6 +47,17 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             InitializeControlsFromConfiguration();
 
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            foreach (var subscription in _subscriptions)
+            {
+                subscription.Dispose();
+            }
+            _subscriptions.Clear();
+
+            base.OnDestroyView();
         }
 
         private void FindControls(View view)
@@ -109,12 +122,11 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             _labels[slotIndex].Text = Shared.StorageModels.Telemetry.TelemetrySensor.GetNameForSensorType(sensorType);
             _values[slotIndex].Text = "";
 
-            // The subscription is not disposed anywhere here, so it keeps updating this fragment's
-            // views for as long as the stream lives.
-            Globals.cpEvents.GetTelemetryObservable()
+            // The subscription is disposed when the view is destroyed.
+            _subscriptions.Add(Globals.cpEvents.GetTelemetryObservable()
                 .Where(packet => packet.Type == sensorType && packet is SingleValueTelemetryPacket)
                 .Select(packet => (SingleValueTelemetryPacket)packet )
-                .Subscribe(packet => UpdateValueForPosition(slotIndex, packet.GetValueWithUnits()));
+                .Subscribe(packet => UpdateValueForPosition(slotIndex, packet.GetValueWithUnits())));
         }
 
         private void UpdateValueForPosition(int i, string value)
