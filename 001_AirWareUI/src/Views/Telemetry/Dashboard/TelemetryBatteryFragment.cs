@@ -60,13 +60,15 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         public override void OnPause()
         {
             base.OnPause();
-            // Unsubscribes both handlers while paused; they are added back only in
-            // SetMenuVisibility, so a resumed fragment stays silent until its page is shown again.
+            // Unsubscribes both handlers while paused; they are added back in SetMenuVisibility,
+            // which OnResume calls again when the page is still visible.
             TelemetryHandler tHandler = TelemetryHandler.GetInstance();
             tHandler.BatteryPropertyChanged -= OnBatteryUpdate;
             tHandler.RefreshChanged -= OnRefresh;
