@@ -44,6 +44,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
         }
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+        }
+
         public override void OnPause()
         {
             base.OnPause();
@@ -76,14 +83,14 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                 if (pkt.IsValid_temp_A)
                 {
                     // Unit_System values of 2 and above select the metric temperature, lower
-                    // values the US one; the same unit label is appended in both cases.
+                    // values the US one; each is shown with its own unit label.
                     if (TelemetryHandler.GetInstance().Unit_System >= 2)
                     {
                         _tempMinLabel3.Text = string.Format("{0} {1}", pkt.temp_A_Metric, _tempLabel);
                     }
                     else
                     {
-                        _tempMinLabel3.Text = string.Format("{0} {1}", pkt.temp_A_US, _tempLabel);
+                        _tempMinLabel3.Text = string.Format("{0} {1}", pkt.temp_A_US, "°F");
                     }
                 }
                 else
