@@ -28,6 +28,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
         private bool isInEvent;
 
+        private bool _menuVisible = true;
+
 
         /// <summary>
         /// Cached once per fragment; all subscribe and unsubscribe calls must use this same handler
@@ -53,6 +55,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _menuVisible = menuVisible;
 
             if(!menuVisible)
             {
@@ -71,12 +74,17 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (_menuVisible)
+            {
+                _Instance.ESCPropertyChanged -= new PropertyChangedEventHandler(TelemetryEscFragment_ESCPropertyChanged);
+                _Instance.ESCPropertyChanged += new PropertyChangedEventHandler(TelemetryEscFragment_ESCPropertyChanged);
+            }
         }
 
         public override void OnPause()
         {
             base.OnPause();
-            // Unsubscribe on pause; re-subscription happens only through SetMenuVisibility.
+            // Unsubscribe on pause; re-subscription happens on resume when visible, or through SetMenuVisibility.
             _Instance.ESCPropertyChanged -= new PropertyChangedEventHandler(TelemetryEscFragment_ESCPropertyChanged);
         }
              
