@@ -50,6 +50,12 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
             FindControls(view);
 
+            if(_timer != null)
+            {
+                _timer.Stop();
+                _timer.Close();
+            }
+
             // Enabled in the initializer, so the one-second ticks start as soon as the view
             // exists, before Elapsed is hooked. A tick that fires in that gap is simply lost.
             _timer = new Timer {Enabled = true, Interval = 1000};
