@@ -23,6 +23,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _ylabel;
         private TextView _zlabel;
         private bool isInEvent;
+        private bool _pageVisible;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -46,6 +47,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _pageVisible = menuVisible;
             // Pages in a pager stay alive while off screen, so a page follows new data only while
             // it is the visible one.
             if (!menuVisible)
@@ -66,6 +68,16 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             // Pausing also drops the subscription, so a hidden or backgrounded page stops
             // receiving events even if the visibility callback is not called.
             TelemetryHandler.GetInstance().GForcePropertyChanged -= TelemetryGForceFragment_GForcePropertyChanged;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (_pageVisible)
+            {
+                TelemetryHandler.GetInstance().GForcePropertyChanged -= TelemetryGForceFragment_GForcePropertyChanged;
+                TelemetryHandler.GetInstance().GForcePropertyChanged += TelemetryGForceFragment_GForcePropertyChanged;
+            }
         }
 
         private void UpdateUI()
@@ -176,6 +188,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().PowerBoxPropertyChanged -= TelemetryPowerBoxFragment_PowerBoxPropertyChanged;
         }
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+        }
+
         private void TelemetryPowerBoxFragment_PowerBoxPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (this.Activity.IsFinishing) return;
@@ -273,6 +292,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _flow;
         private TextView _offCondition;
         private bool isInEvent;
+        private bool _pageVisible;
 
         private string _tempLabel;
         private string _voltLabel;
@@ -294,6 +314,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _pageVisible = menuVisible;
             if (!menuVisible)
                 TelemetryHandler.GetInstance().TurbinePropertyChanged -= TelemetryTurbineStatusFragment_TurbinePropertyChanged;
             else
@@ -310,6 +331,16 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             base.OnPause();
             // Stop following turbine data while paused.
             TelemetryHandler.GetInstance().TurbinePropertyChanged -= TelemetryTurbineStatusFragment_TurbinePropertyChanged;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (_pageVisible)
+            {
+                TelemetryHandler.GetInstance().TurbinePropertyChanged -= TelemetryTurbineStatusFragment_TurbinePropertyChanged;
+                TelemetryHandler.GetInstance().TurbinePropertyChanged += TelemetryTurbineStatusFragment_TurbinePropertyChanged;
+            }
         }
 
         private void TelemetryTurbineStatusFragment_TurbinePropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -425,6 +456,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().UserDefined4PropertyChanged -= TelemetryUserDefinedFourFragment_UserDefined4PropertyChanged;
         }
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+        }
+
         private void TelemetryUserDefinedFourFragment_UserDefined4PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (this.Activity.IsFinishing) return;
@@ -509,6 +547,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             base.OnPause();
             // Stop following this packet type while paused.
             TelemetryHandler.GetInstance().UserDefined1PropertyChanged -= TelemetryUserDefinedOneFragment_UserDefined1PropertyChanged;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -602,6 +647,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             base.OnPause();
             // Stop following this packet type while paused.
             TelemetryHandler.GetInstance().UserDefined3PropertyChanged -= TelemetryUserDefinedThreeFragment_UserDefined3PropertyChanged;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         private void TelemetryUserDefinedThreeFragment_UserDefined3PropertyChanged(object sender, PropertyChangedEventArgs e)
