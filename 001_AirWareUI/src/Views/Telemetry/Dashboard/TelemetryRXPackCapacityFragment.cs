@@ -36,6 +36,11 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         bool isInEvent;
 
         /// <summary>
+        /// Last visibility passed to SetMenuVisibility; fragments start with the menu visible.
+        /// </summary>
+        bool _menuVisible = true;
+
+        /// <summary>
         /// Minimum seconds between repeats of each alarm; replaced from the selected model's
         /// configuration, where a beep-type alarm with zero or negative frequency is forced to 5
         /// seconds.
@@ -48,9 +53,9 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         /// Start far in the past so the first alarm of each kind plays at once instead of waiting a
         /// full frequency interval.
         /// </summary>
-        DateTime _VoltageA_Alert_DateTime_Last = Convert.ToDateTime("01-Jan-1970");
-        DateTime _VoltageB_Alert_DateTime_Last = Convert.ToDateTime("01-Jan-1970");
-        DateTime _RxVoltage_Alert_DateTime_Last = Convert.ToDateTime("01-Jan-1970");
+        DateTime _VoltageA_Alert_DateTime_Last = new DateTime(1970, 1, 1);
+        DateTime _VoltageB_Alert_DateTime_Last = new DateTime(1970, 1, 1);
+        DateTime _RxVoltage_Alert_DateTime_Last = new DateTime(1970, 1, 1);
 
         /// <summary>
         /// Stays null when the selected model has no PowerSafeCapacity sensor; then no alarms are
@@ -87,6 +92,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _menuVisible = menuVisible;
 
             if (!menuVisible)
             {
@@ -126,6 +132,14 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             base.OnResume();
             GetRxPackAlertConfig();
+            if (_menuVisible)
+            {
+                TelemetryHandler.GetInstance().RxPackmAhPropertyChanged -= new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxPackmAhPropertyChanged);
+                TelemetryHandler.GetInstance().RxPackmAhPropertyChanged += new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxPackmAhPropertyChanged);
+
+                TelemetryHandler.GetInstance().RxBatteryPropertyChanged -= new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxBatteryPropertyChanged);
+                TelemetryHandler.GetInstance().RxBatteryPropertyChanged += new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxBatteryPropertyChanged);
+            }
             UpdateSmartRxVisibility();
         }
 
