@@ -576,6 +576,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 			{
 				timerUI.Stop();
 			}
+			timerVario.Stop();
+			timerSound.Stop();
 		}
 	}
 
