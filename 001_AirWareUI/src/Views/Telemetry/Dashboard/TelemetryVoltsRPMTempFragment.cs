@@ -43,6 +43,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _rpmValue;
         private TextView _tempValue;
         private bool isInEvent;
+        private bool _menuVisible;
         private View view;
 
         /// <summary>
@@ -87,6 +88,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
+            _menuVisible = menuVisible;
 
             if (menuVisible)
             {
@@ -142,6 +144,17 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (_menuVisible)
+            {
+                TelemetryHandler.GetInstance().RpmPropertyChanged -= TelemetryVoltsRPMTempFragment_RpmPropertyChanged;
+                TelemetryHandler.GetInstance().RpmPropertyChanged += TelemetryVoltsRPMTempFragment_RpmPropertyChanged;
+
+                TelemetryHandler.GetInstance().RefreshChanged -= TelemetryVoltsRPMTempFragment_RefreshChanged;
+                TelemetryHandler.GetInstance().RefreshChanged += TelemetryVoltsRPMTempFragment_RefreshChanged;
+
+                TelemetryHandler.GetInstance().ESCPropertyChanged -= TelemetryEscFragment_ESCPropertyChanged;
+                TelemetryHandler.GetInstance().ESCPropertyChanged += TelemetryEscFragment_ESCPropertyChanged;
+            }
             // Trims may have changed while the page was hidden, so the gauges are reread from the
             // model on resume.
             PerformTrimUpdate();
@@ -295,6 +308,22 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             // Called with a null args object just to show dashes; the handler does not read the
             // args.
             TelemetryVoltsRPMTempFragment_RefreshChanged(this, null);
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            DashboardActivity.TrimClickEvent -= OnTrimClickEvent;
+            DashboardActivity.TrimClickEvent += OnTrimClickEvent;
+            DashboardActivity.FlightModeEvent -= OnFlightModeEvent;
+            DashboardActivity.FlightModeEvent += OnFlightModeEvent;
+            if (view != null && _centerLeftTrimProgressDisposable == null)
+            {
+                WireProgressToLabelCenterLeftTrimProgressBar(0, Resource.Id.CenterLeftTrimProgressBar, Resource.Id.CenterLeftTrimLabel, view);
+                WireProgressToLabelBottomLeftTrimProgressBar(1, Resource.Id.BottomLeftTrimProgressBar, Resource.Id.BottomLeftTrimLabel, view);
+                WireProgressToLabelCenterRightTrimProgressBar(2, Resource.Id.CenterRightTrimProgressBar, Resource.Id.CenterRightTrimLabel, view);
+                WireProgressToLabelBottomRightTrimProgressBar(3, Resource.Id.BottomRightTrimProgressBar, Resource.Id.BottomRightTrimLabel, view);
+            }
         }
 
         public override void OnStop()
