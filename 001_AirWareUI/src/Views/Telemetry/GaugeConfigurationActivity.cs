@@ -70,9 +70,9 @@ namespace AirWare.UI.Views.Telemetry
             if ((_panelNumber == -1) || (_rowIndex == -1) || (_columnIndex == -1))
             {
                 SollazaLogger.WriteLine(string.Format("Gauge configuration - invalid intent value {0} {1} {2}", _panelNumber, _rowIndex, _columnIndex));
-                // Finish does not return, so execution continues into the lookups below even after
-                // an invalid intent.
+                // Finish does not stop this method, so return right after it.
                 Finish();
+                return;
             }
 
             _telemConfig = Globals.GlobalModelCache.getSelectedModel().telemetryConfiguration;
@@ -81,6 +81,7 @@ namespace AirWare.UI.Views.Telemetry
             {
                 SollazaLogger.WriteLine(string.Format("Gauge configuration - Panel index ({0}) greater than panel count ({1})", _panelNumber, gaugePanel.Panels.Count));
                 Finish();
+                return;
             }
 
             // CellMap is indexed column first, then row.
@@ -131,6 +132,11 @@ namespace AirWare.UI.Views.Telemetry
         protected override void OnResume()
         {
             base.OnResume();
+            if (!Globals.IsSplashStarted)
+            {
+                return;
+            }
+
             SetGaugeType(_gaugeModel.Gauge);
         }
 
@@ -254,8 +260,8 @@ namespace AirWare.UI.Views.Telemetry
             _minValueEntry.Value = _gaugeModel.Minimum;
             _maxValueEntry.Value = _gaugeModel.Maximum;
 
-            // DisplayUnitType indexes the display info by input type, so it throws for a sensor
-            // with no display info.
+            // DisplayUnitType looks up the display info by input type and leaves the unit blank for
+            // a sensor with no display info.
             DisplayUnitType();
 
             // The model's range is copied back into the sensor range table so that switching
@@ -363,7 +369,14 @@ namespace AirWare.UI.Views.Telemetry
 
         private void DisplayUnitType()
         {
-            UnitType unit = _displayInfoMapping[_gaugeModel.InputType].Unit;
+            TelemetryUtils.DisplayInfo displayInfo;
+            if (!_displayInfoMapping.TryGetValue(_gaugeModel.InputType, out displayInfo))
+            {
+                _unitLabel.Text = string.Empty;
+                return;
+            }
+
+            UnitType unit = displayInfo.Unit;
             string unitText = ConfigureFragmentHelper.GetUnitLabel(unit);
             _unitLabel.Text = unitText;
         }
