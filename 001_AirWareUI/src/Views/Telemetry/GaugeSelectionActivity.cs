@@ -48,9 +48,9 @@ namespace AirWare.UI.Views.Telemetry
             if ((panelIndex == -1) || (rowIndex == -1) || (columnIndex == -1))
             {
                 SollazaLogger.WriteLine(string.Format("Gauge selection - invalid intent value {0} {1} {2}", panelIndex, rowIndex, columnIndex));
-                // Finish does not stop this method, so the lookups below still run after an
-                // invalid intent.
+                // Finish does not stop this method, so return right after it.
                 Finish();
+                return;
             }
 
             TelemetryPanelGroup<SensorGaugeModel> gaugePanelGroup = Globals.GlobalModelCache.getSelectedModel().telemetryConfiguration.GaugePanel;
@@ -58,6 +58,7 @@ namespace AirWare.UI.Views.Telemetry
             {
                 SollazaLogger.WriteLine(string.Format("Gauge selection - Panel index ({0}) greater than panel count ({1})", panelIndex, gaugePanelGroup.Panels.Count));
                 Finish();
+                return;
             }
 
             _gaugeModel = gaugePanelGroup.Panels[panelIndex].CellMap[columnIndex, rowIndex];
