@@ -418,8 +418,7 @@ namespace AirWare.UI.Views.Telemetry
 			{
 				// Check that we have inputs available before continuing with the add
 				var type = FindFirstType();
-				// Adding is refused when no configured sensor can feed a gauge. It is also refused
-				// when the first sensor that matches is Inactive.
+				// Adding is refused when no configured sensor can feed a gauge.
 				if ( type == None || type == Disabled )
 				{
 					ShowErrorDialog( Resource.String.GaugeAddError );
@@ -500,6 +499,9 @@ namespace AirWare.UI.Views.Telemetry
 
 			// Add it all together
 			_contentCells[row, col].RemoveAllViews();
+			// A gauge cell drops its add handler once it holds a gauge, so a tap on the cell area
+			// does not replace the configured gauge with a new default record.
+			if ( _isGaugePanel ) _contentCells[row, col].Click -= OnAddClick;
 			_contentCells[row, col].AddView(contentText, textViewParams);
 			_contentCells[row, col].AddView(iconLayout, iconLayoutParams);
 			_contentCells[row, col].SetBackgroundResource(Resource.Drawable.border_box_orange_grey);
@@ -690,10 +692,9 @@ namespace AirWare.UI.Views.Telemetry
 						return GaugeInputType.Fuel;
 					case SensorType.LipoMonitor:
 						return GaugeInputType.CellVoltage;
-					// This returns Disabled rather than skipping, so an Inactive entry ahead of
-					// any real sensor stops the search. The caller then refuses the add.
+					// Inactive entries have no gauge input and are skipped, so the search goes on.
 					case SensorType.Inactive:
-						return GaugeInputType.Disabled;
+						break;
 					case SensorType.GForce:
 						return GaugeInputType.GForce;
 					case SensorType.Receiver:
