@@ -207,6 +207,7 @@ namespace AirWare.UI.Views.Telemetry
                 // bar is ignored.
                 FileLoggingConfiguration.StartThreshold = GetTrimmerThreshold();
                 FileLoggingConfiguration.FilePath = _filePath;
+                FileLoggingConfiguration.FileName = _fileNameControl.Text;
             }
             WriteTelemetryConfiguration();
             _switchSelector?.UnsubscribeSwitchEvent();
@@ -234,9 +235,8 @@ namespace AirWare.UI.Views.Telemetry
             {
                 if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)
                 {
-                    // The file name is stored only when the keyboard Done action fires; text typed
-                    // but not confirmed with Done is not saved. Handled stays false so the default
-                    // Done behaviour still runs.
+                    // The file name is stored when the keyboard Done action fires, and again in
+                    // OnDestroy. Handled stays false so the default Done behaviour still runs.
                     FileLoggingConfiguration.FileName = _fileNameControl.Text;
                     e.Handled = false;
                 }
@@ -354,8 +354,8 @@ namespace AirWare.UI.Views.Telemetry
             _analogUnderOverPercentageLayout.Visibility = IsAnalogInput(_switchSelector.SelectedSwitch) ? ViewStates.Visible : ViewStates.Gone;
             _switchSelector.SetActivePositionVisibility(!IsAnalogInput(_switchSelector.SelectedSwitch));
 
-            // SwitchSource still holds the previous switch here, because OnDestroy is the only
-            // place it is updated.
+            // SwitchSource still holds the previous switch here; it is updated below once the
+            // threshold has been carried across.
             var previousValue = FileLoggingConfiguration.SwitchSource;
             var newValue = _switchSelector.SelectedSwitch;
 
@@ -371,6 +371,7 @@ namespace AirWare.UI.Views.Telemetry
                 {
                     _throttleTrigger.FirstValue = _thrToNrmScaleMap.InvTransform(_normalTrigger.FirstValue);
                 }
+                FileLoggingConfiguration.SwitchSource = newValue;
             }
             UpdateTriggerThresholdVisibilty(newValue);
         }
