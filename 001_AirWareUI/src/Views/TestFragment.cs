@@ -350,6 +350,7 @@ namespace AirWare.UI.Views
         {
             bool _success = false;
             CurModel tmpCache = new CurModel(Globals.ixCp);
+            string _failed = null;
 
             Application.SynchronizationContext.Post(_ =>
             {
@@ -361,7 +362,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Generating Default Acro Model!";
+                    Status = _failed = "Error Occured Generating Default Acro Model!";
                 }, null);
             }
 
@@ -375,7 +376,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Generating Default Heli Model!";
+                    Status = _failed = "Error Occured Generating Default Heli Model!";
                 }, null);
             }
 
@@ -389,7 +390,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Generating Default Sail Model!";
+                    Status = _failed = "Error Occured Generating Default Sail Model!";
                 }, null);
             }
 
@@ -403,13 +404,13 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Generating Default Multi Model!";
+                    Status = _failed = "Error Occured Generating Default Multi Model!";
                 }, null);
             }
 
             Application.SynchronizationContext.Post(_ =>
             {
-                Status = "Generating Succeeded";
+                Status = _failed ?? "Generating Succeeded";
 
             }, null);
         }
@@ -462,6 +463,7 @@ namespace AirWare.UI.Views
         {
             bool _success = false;
             CurModel tmpCache = new CurModel(Globals.ixCp);
+            string _failed = null;
 
             Application.SynchronizationContext.Post(_ =>
             {
@@ -473,7 +475,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Pulling Default Acro Model!";
+                    Status = _failed = "Error Occured Pulling Default Acro Model!";
                 }, null);
             }
 
@@ -487,7 +489,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Pulling Default Heli Model!";
+                    Status = _failed = "Error Occured Pulling Default Heli Model!";
                 }, null);
             }
 
@@ -501,7 +503,7 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Pulling Default Sail Model!";
+                    Status = _failed = "Error Occured Pulling Default Sail Model!";
                 }, null);
             }
 
@@ -515,13 +517,13 @@ namespace AirWare.UI.Views
                 Application.SynchronizationContext.Post(_ =>
                 {
                     _progressBar.Progress = _progressBar.Max;
-                    Status = "Error Occured Pulling Default Multi Model!";
+                    Status = _failed = "Error Occured Pulling Default Multi Model!";
                 }, null);
             }
 
             Application.SynchronizationContext.Post(_ =>
             {
-                Status = "Pull Succeeded";
+                Status = _failed ?? "Pull Succeeded";
 
             }, null);
         }
