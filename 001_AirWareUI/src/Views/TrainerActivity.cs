@@ -471,10 +471,20 @@ namespace AirWare.UI.Views
         protected override void OnStop()
         {
             base.OnStop();
+            if (!Globals.IsSplashStarted)
+                return;
 
-            // Stops switch callbacks while stopped, but they are not re-added on restart because
-            // OnResume only calls the base.
+            // Stops switch callbacks while stopped; OnRestart re-adds them.
             _switchSelector.SelectedSwitchChanged -= SwitchSelector_SelectedSwitchChanged;
+        }
+
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            if (!Globals.IsSplashStarted)
+                return;
+
+            _switchSelector.SelectedSwitchChanged += SwitchSelector_SelectedSwitchChanged;
         }
 
 
