@@ -184,6 +184,9 @@ namespace AirWare.UI.Views
         {
             base.OnResume();
 
+            if (!Globals.IsSplashStarted)
+                return;
+
             // Controls and handlers are wired once; list contents are rebuilt on every resume so
             // edits made in SequencerActivity show up.
             if (!_initialSetupComplete)
