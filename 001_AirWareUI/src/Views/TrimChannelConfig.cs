@@ -375,13 +375,13 @@ namespace AirWare.UI.Views
 
         /// <summary>
         /// Servos 0 to 3 line up with altitude, roll, pitch and yaw. An out-of-range index falls
-        /// back to servo 0. Any trim id other than 0 or 150 to 155 is stored as 0.
+        /// back to servo 0. Any trim id that is not one of the spinner options is stored as 0.
         /// </summary>
         private void WriteServoTrimId(int servoIndex, DEVID trimId)
         {
             if (servoIndex < 0 || servoIndex > 3)
                 servoIndex = 0;
-            if (trimId != 0 && ((int)trimId < 150 || (int)trimId > 155))
+            if (!_trimOptions.ContainsValue((int)trimId))
                 trimId = 0;
 
             IXInterface.Model.IServo servo = _multiCP.GetServo((uint)servoIndex);
@@ -489,12 +489,12 @@ namespace AirWare.UI.Views
         }
 
         /// <summary>
-        /// Maps a stored trim id to a spinner value. Anything other than 0 or 150 to 155 shows as
-        /// Inhibit (0).
+        /// Maps a stored trim id to a spinner value. Anything that is not one of the spinner
+        /// options shows as Inhibit (0).
         /// </summary>
         private int SetSpinner(DEVID value)
         {
-            if (value == 0 || ((int)value >= 150 && (int)value <= 155))
+            if (_trimOptions.ContainsValue((int)value))
                 return (int)value;
 
             return 0;
