@@ -227,6 +227,8 @@ namespace AirWare.UI.Views
         {
             // Setting value to intent, so the flow will comeback to call back of 
             // OnActivityResult of DashboardActivity
+            if (_volumeSeekBar == null)
+                return;
             Intent resultIntent = new Intent();
             // The result comes from the seek bar progress, so it has two-decimal resolution, e.g.
             // progress 45 gives "0.45".
