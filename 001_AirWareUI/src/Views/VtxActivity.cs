@@ -64,16 +64,16 @@ namespace AirWare.UI.Views
             }
             _vtxModel = model.VtxModel;
 
-            // Spinners must have their options before GetVtxParameters and
-            // InitializeFromModelCache select items in them.
+            // Device values override whatever was cached in the model. They are read before the
+            // spinners are built, so the channel list is the one for the device's band.
+            GetVtxParameters();
+
+            // Spinners must have their options before InitializeFromModelCache selects items in
+            // them.
             InitializeSpinner();
             RegisterEventHandlers();
 
-            // Device values override whatever was cached in the model. The spinners are then set
-            // from the result.
-            GetVtxParameters();
-            // The band is selected before the channel. The channel list set up in
-            // InitializeSpinner depends on the band read from the device.
+            // The band is selected before the channel.
             InitializeFromModelCache();
         }
 
