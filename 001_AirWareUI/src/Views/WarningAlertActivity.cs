@@ -198,8 +198,8 @@ namespace AirWare.UI.Views
                 var warningList = CheckForWarnings();
 
                 // _Warninglist is the adapter's own backing list, so it is cleared and refilled in
-                // place rather than replaced.
-                _Warninglist.Clear();
+                // place on the UI thread rather than replaced.
+                var newWarnings = new List<Warnings>();
 
                 foreach (var txt in warningList)
                 {
@@ -209,16 +209,25 @@ namespace AirWare.UI.Views
                     };
                     if (warn != null && warn.WarningText != null)
                     {
-                        _Warninglist.Add(warn);
+                        newWarnings.Add(warn);
                     }
                 }
-                if (_Warninglist.Count > 0)
+                if (newWarnings.Count == 0)
                 {
-                    // Elapsed fires on a thread-pool thread, so the audio queue and the adapter
-                    // refresh are posted to the UI thread. The list itself was already rebuilt on
-                    // the timer thread before this post runs.
                     Application.SynchronizationContext.Post(_ =>
                     {
+                        _Warninglist.Clear();
+                        _warningsAdapter.NotifyDataSetChanged();
+                    }, null);
+                }
+                if (newWarnings.Count > 0)
+                {
+                    // Elapsed fires on a thread-pool thread, so the list rebuild, the audio queue
+                    // and the adapter refresh are posted to the UI thread.
+                    Application.SynchronizationContext.Post(_ =>
+                    {
+                        _Warninglist.Clear();
+                        _Warninglist.AddRange(newWarnings);
                         // lastWarningTime is a time of day, so Subtract yields now's date at (now
                         // - last). Second is only the 0-59 seconds field of that result, so the
                         // gap is judged modulo each minute, not by total elapsed time.
@@ -290,8 +299,9 @@ namespace AirWare.UI.Views
                 if (warning.conditionID != DEVID.DEVID_NONE && checkStickAnalogWarning(warning))
                 {
                     short value;
-                    // warningContent is not reset per item; when the content list is empty or
-                    // nothing matches on this pass, the earlier warning's content is reused.
+                    // warningContent is reset per item, so a warning without matching content
+                    // falls back to its generated text.
+                    warningContent = null;
                     if (WarningContentList.AnalogInputList.Count > 0)
                     {
                         // The lookup matches the user's content by device id and by the threshold
@@ -325,6 +335,7 @@ namespace AirWare.UI.Views
                 if (warning.conditionID != DEVID.DEVID_NONE && checkServoAnalogWarning(warning))
                 {
                     short value;
+                    warningContent = null;
                     if (WarningContentList.ServoOutputList.Count > 0)
                     {
                         value = MathUtils.MakeServoPercent(warning.setpoint);
@@ -351,6 +362,7 @@ namespace AirWare.UI.Views
                 STRU_SWITCH_WARNING warning = swWarnings.Items[i];
                 if (warning.conditionID != DEVID.DEVID_NONE && checkSwitchWarning(warning))
                 {
+                    warningContent = null;
                     if (WarningContentList.SwitchList.Count > 0)
                     {
                         warningContent = WarningContentList.SwitchList
