@@ -208,7 +208,7 @@ namespace IX12Implementation
         public static T ReadField<T>(uint fieldId, uint timeout = 0)
         {
             
-            var result = ReadField(fieldId, typeof(T), 0);
+            var result = ReadField(fieldId, typeof(T), timeout);
             
             return (T)result;
         }
@@ -301,12 +301,17 @@ namespace IX12Implementation
                 var result = writeFieldMulti(fieldId, dataPtr, (byte) length, timeout);
 
                 
-                // A -6 result gets exactly one more try with the same buffer; the result of that
-                // second try is only logged, never returned or thrown.
+                // A -6 result gets exactly one more try with the same buffer; a failed retry is
+                // logged and thrown.
                 if ((int)result == -6)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                     SollazaLogger.WriteLine($"!!Retrying WriteField ({nFoo}) ({result})");
+                    if ((int)result < 0)
+                    {
+                        Marshal.FreeHGlobal(dataPtr);
+                        throw new InvalidOperationException($"WriteField failed ({result})");
+                    }
                 }
                 nFoo++;
 
@@ -426,8 +431,13 @@ namespace IX12Implementation
 
                 if ((int)result == -6)
                 {
-                    writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
+                    result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                     SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({nFoo})");
+                    if ((int)result < 0)
+                    {
+                        Marshal.FreeHGlobal(dataPtr);
+                        throw new InvalidOperationException($"WriteFieldWords failed ({result})");
+                    }
                 }
                 nFoo++;
 
@@ -442,14 +452,13 @@ namespace IX12Implementation
         
         /// <summary>
         /// Every part is cast to byte, so values outside 0 to 255 keep only their low 8 bits; for
-        /// example group 300 becomes 44. subGroup is boxed as ValueType and unboxed by the cast, so
-        /// it must hold a type that converts to byte.
+        /// example group 300 becomes 44. subGroup may be any enum or numeric value.
         /// </summary>
         public static uint GetFieldId(int group, int index, ValueType subGroup, int subId = 0)
         {
             var gid = (byte)group;
             var idx = (byte) index;
-            var subGroupId = (byte) subGroup;
+            var subGroupId = (byte) Convert.ToInt64(subGroup);
             var subId1 = (byte) subId;
 
             return makeFieldId(gid, idx, subGroupId, subId1);
