@@ -29,7 +29,7 @@ namespace IX12Implementation
             VSourceId devid = VSourceId.VuD_ANLG_NONE;
             try
             {
-                if (_map.ContainsValue(id))
+                if (_map.ContainsValue(id) && id != _map[VSourceId.VuD_ANLG_NONE])
                     devid = _map.First(pair => pair.Value == id).Key;
             }
             catch (Exception){}
