@@ -80,7 +80,7 @@ namespace IX20App
 		/// </summary>
 		public DEVID[] AvailableInputs { get; set; } = System.Enum.GetValues<DEVID>().Distinct().ToArray();
 
-        private Dictionary<MenuActivityID, int> _pageNumMap;
+        private Dictionary<MenuActivityID, int> _pageNumMap = new Dictionary<MenuActivityID, int>();
         
         /// <summary>
         /// Returns -1 when no manual page is mapped for menuId.
