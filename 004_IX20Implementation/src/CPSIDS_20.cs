@@ -582,7 +582,7 @@ namespace IX20Implementation
         public const UInt16 ID_LOGSWITCH_14 = 329;			// Input: Logical Switch 14
         public const UInt16 ID_LOGSWITCH_15 = 330;			// Input: Logical Switch 15
         public const UInt16 ID_LOGSWITCH_16 = 331;			// Input: Logical Switch 16
-        public const UInt16 ID_LOGSWITCH_MAX = 330;
+        public const UInt16 ID_LOGSWITCH_MAX = 331;
         /// <summary>
         /// Combo switch n has ID 331 + n for n in 1..16, ending at 347.
         /// </summary>
