@@ -330,13 +330,17 @@ namespace IX20Implementation
 
                 var rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
 
-                // Only SIO_TIMEOUT gets a single retry. The result of the retry is logged but not
-                // returned or thrown.
+                // Only SIO_TIMEOUT gets a single retry. A failed retry is logged and thrown.
                 if (rv == SG3Error.SIO_TIMEOUT)
                 {
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
                         $"!!Retrying WriteField (0x{fieldId:X8}) ({nFoo}) ({rv})");
+                    if (rv < 0)
+                    {
+                        Marshal.FreeHGlobal(valuePtr);
+                        throw new InvalidOperationException($"WriteField failed ({rv})");
+                    }
                 }
 
                 // Counts completed write calls across all the write wrappers; it is only used in
@@ -398,6 +402,11 @@ namespace IX20Implementation
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
                         $"!!Retrying WriteFieldBytes ({nFoo})");
+                    if (rv < 0)
+                    {
+                        Marshal.FreeHGlobal(valuePtr);
+                        throw new InvalidOperationException($"WriteFieldBytes failed ({rv})");
+                    }
                 }
 
                 nFoo++;
@@ -455,6 +464,11 @@ namespace IX20Implementation
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
                         $"!!Retrying WriteFieldWords ({nFoo})");
+                    if (rv < 0)
+                    {
+                        Marshal.FreeHGlobal(valuePtr);
+                        throw new InvalidOperationException($"WriteFieldWords failed ({rv})");
+                    }
                 }
 
                 nFoo++;
@@ -474,7 +488,7 @@ namespace IX20Implementation
         /// </summary>
         public static uint GetFieldId(int group, int index, ValueType subGroup, int subId = 0)
         {
-            return makeFieldId((byte) group, (byte) index, (byte) subGroup, (byte) subId);
+            return makeFieldId((byte) group, (byte) index, (byte) Convert.ToInt64(subGroup), (byte) subId);
         }
 
         #endregion
