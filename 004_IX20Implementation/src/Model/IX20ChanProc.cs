@@ -174,13 +174,14 @@ namespace IX20Implementation.Model
 
         public IChanProc Clone(ICPComms cp = null)
         {
+            var link = _cp;
             if (cp != null)
             {
-                // A link passed in here replaces this instance's own link as well as being given
-                // to the clone.
-                _cp = cp;
+                // A link passed in here is given to the clone only; this instance keeps its own
+                // link.
+                link = cp;
             }
-            var clone = new IX20ChanProc(_cp);
+            var clone = new IX20ChanProc(link);
             // The clone is copied through the byte form, so it shares no structure with this
             // instance, and its sub-structure is built by FromBytes.
             clone.FromBytes(this.ToBytes());
