@@ -49,6 +49,7 @@ namespace ModelLib
                 Id = this.Id,
                 IsDeleted = this.IsDeleted,
                 Favorites = this.DuplicateStringList(Favorites),
+                Categories = this.Categories == null ? new List<CategoryInfo>() : this.Categories.ConvertAll(c => c.Copy()),
                 FilteredCategory = this.FilteredCategory.Copy(),
                 FilteredSubcategory = this.FilteredSubcategory
             };
