@@ -344,8 +344,8 @@ namespace ModelLib.GenericModel
                     _cp.SetField<REC_Curmodel_2CPU>(field, ModelInfoCache.ToRecord());
                     res = true;
                 }
-                // When the push fails, the halted state, transmit lock and stopped monitor are not
-                // restored here, and no 100 progress is sent.
+                // When the push fails, the halted state, transmit lock and stopped monitor are also
+                // restored, and a final 100 progress is sent.
                 if (res)
                 {
                     field = new FieldDataX
@@ -368,6 +368,14 @@ namespace ModelLib.GenericModel
 
                     LoadCacheProgress?.Invoke(this, 100);
 
+                }
+                else
+                {
+                    _cp.SetField<int>(field, 1);
+                    _cp.SetProcessingState(Constants.ProcessingState.OnAutoFrames);
+                    _cp.setTransmitLock(savedTransmitLock);
+                    _cp.StartChannelMonitorTimer();
+                    LoadCacheProgress?.Invoke(this, 100);
                 }
             }
             return res;
