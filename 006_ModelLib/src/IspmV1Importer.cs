@@ -530,6 +530,8 @@ namespace ModelLib
                         case TeleAttributes.RxTemp:
                         case TeleAttributes.EscTemp:
                         case TeleAttributes.SmartBatteryTemp:
+                        case TeleAttributes.CellTemp:
+                        case TeleAttributes.AmbientTemp:
                             {
                                 unitType = UnitType.Temperature;
                                 break;
