@@ -56,7 +56,7 @@ namespace ModelLib.NSPM
 
         /// <summary>
         /// Throws if the value is not a JSON object. Absent keys keep the existing value, except
-        /// telefile, which is reset every time.
+        /// telefile, which is reset to an empty string when its key is absent.
         /// </summary>
         public void Deserialize(string value)
         {
@@ -105,9 +105,8 @@ namespace ModelLib.NSPM
             chklist                .Deserialize            (json["chklist"]);
             FMode_Names            .Deserialize        (json["FMode_Names"]);
             tlm                    .Deserialize            (json["tlm"]);
-            // This reads the key "string", not "telefile", and falls back to an empty string
-            // rather than the current value.
-            telefile               = JUtils.GetString  (json["string"],                  string.Empty);
+            // This falls back to an empty string rather than the current value.
+            telefile               = JUtils.GetString  (json["telefile"],                string.Empty);
             tickerTape             .Deserialize        (json["tickerTape"]);
             myList                 .Deserialize            (json["myList"]);
 
