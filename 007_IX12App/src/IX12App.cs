@@ -984,7 +984,7 @@ namespace IX12App
             set;
         } = System.Enum.GetValues<IXInterface.Constants.DEVID>().Distinct().ToArray();
 
-        private Dictionary<MenuActivityID, int> _pageNumMap;
+        private Dictionary<MenuActivityID, int> _pageNumMap = new Dictionary<MenuActivityID, int>();
 
         public int ManualPageForFeature(Shared.ViewModels.MenuActivityID menuId)
         {
