@@ -56,8 +56,11 @@ namespace IX12App.Service
             IntentFilter intentFilter = new IntentFilter(Intent.ActionScreenOn);
             intentFilter.AddAction(Intent.ActionScreenOff);
 
-            _Receiver = new ScreenReceiver(this);
-            RegisterReceiver(_Receiver, intentFilter);
+            if (_Receiver == null)
+            {
+                _Receiver = new ScreenReceiver(this);
+                RegisterReceiver(_Receiver, intentFilter);
+            }
 
             //acquire wake-lock
             GrabWakeLock();
@@ -117,6 +120,11 @@ namespace IX12App.Service
             //Release resources we grabbed
             StopTimerTask();
             ReleaseWakeLock();
+            if (_Receiver != null)
+            {
+                UnregisterReceiver(_Receiver);
+                _Receiver = null;
+            }
             Comms?.TerminateProtocol();
         }
 
