@@ -3497,7 +3497,7 @@ namespace Shared.DataStructures
             // the reading, which means the reading is above the highest entry (2560).
             if (string.IsNullOrEmpty(keyStr))
             {
-                keyStr = "0.0%";
+                keyStr = _valueDictionary[_valueDictionary.Count - 1];
             }
             // Turns the chosen label back into its list position by scanning the position map. If
             // no label matches, FirstOrDefault yields 0, the position of the lowest entry.
