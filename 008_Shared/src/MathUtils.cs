@@ -34,9 +34,9 @@ namespace Shared
 
         public static float InterpolateF(float toMin, float toMax, float fromMin, float fromMax, float value)
         {
-            // This also returns 0 for a reversed source range (fromMax < fromMin), not only for an
-            // empty one.
-            if ((fromMax - fromMin) <= float.Epsilon)
+            // A zero-width source range would divide by zero, so 0 is returned instead of the
+            // interpolated value.
+            if (Math.Abs(fromMax - fromMin) <= float.Epsilon)
             {
                 return 0.0F;
             }
