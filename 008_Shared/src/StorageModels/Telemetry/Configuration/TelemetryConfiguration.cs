@@ -418,11 +418,12 @@ namespace Shared.StorageModels.Telemetry.Configuration
         {
             return new TelemetryGaugePanelConfiguration
             {
-                _numOfRowsList = _numOfRowsList,
-                _numOfColumnsList = _numOfColumnsList,
+                _numOfRowsList = new List<int>(_numOfRowsList),
+                _numOfColumnsList = new List<int>(_numOfColumnsList),
                 GaugePanelCount = GaugePanelCount,
-                ColumnWeightList = ColumnWeightList,
-                ColumnHeightArray = ColumnHeightArray
+                ColumnWeightList = ColumnWeightList.ConvertAll(w => new List<float>(w)),
+                ColumnHeightArray = ColumnHeightArray.ConvertAll(h => (float[,])h.Clone()),
+                GaugeColMap = GaugeColMap.ConvertAll(m => (KeyValuePair<string, Tuple<GaugeType, TelemetrySensor.SensorType>>[,])m.Clone())
             };
         }
     }
