@@ -25,8 +25,8 @@ namespace Obderex.Toolbox.Extensions
 
         public static DateTime OneDayBefore(this DateTime me)
         {
-            // Ignores the receiver and returns now minus 20 hours.
-            return DateTime.Now - new TimeSpan(20,0,0);
+            // Returns the receiver minus one day.
+            return me.AddDays(-1);
         }
 
         public static DateTime? GetDate(this DateTime? me)
