@@ -536,7 +536,7 @@ namespace AirWare.UI.Util
         public double MaxWorkingTemp { get; private set; }
         public double OverDischargedVoltage { get; private set; }
         public double ZeroCapacityVoltage { get; private set; }
-        public DateTime TimeStamp { get; private set; } = Convert.ToDateTime("01-Jan-2001");
+        public DateTime TimeStamp { get; private set; } = new DateTime(2001, 1, 1);
         public byte[] ID { get; private set; }
         public ulong UniqueId { get; private set; }
         public BatteryChemistryTypes Chemistry { get; private set; }
