@@ -61,6 +61,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
             UpdateSelectedModelText();
         }
 
