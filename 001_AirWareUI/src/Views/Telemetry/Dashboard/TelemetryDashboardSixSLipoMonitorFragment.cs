@@ -43,6 +43,13 @@ internal partial class TelemetryDashboardSixSLipoMonitorFragment : TelemetryBase
         TelemetryHandler.GetInstance().LipoMonPropertyChanged += TelemetryDashboardSixSLipoMonitorFragment_LipoMonPropertyChanged;
     }
 
+    public override void OnResume()
+    {
+        base.OnResume();
+        if (IsMenuVisible)
+            SetMenuVisibility(true);
+    }
+
     public override void OnPause()
     {
         base.OnPause();
