@@ -74,6 +74,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         public override void OnPause()
