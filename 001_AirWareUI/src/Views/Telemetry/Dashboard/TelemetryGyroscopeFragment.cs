@@ -46,6 +46,13 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             }
         }
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+        }
+
         public override void OnPause()
         {
             base.OnPause();
