@@ -40,6 +40,8 @@ internal partial class TelemetryTextGenFragment : TelemetryBaseFragment
     public override void OnResume()
     {
         base.OnResume();
+        if (IsMenuVisible)
+            SetMenuVisibility(true);
     }
 
     public override void OnPause()
