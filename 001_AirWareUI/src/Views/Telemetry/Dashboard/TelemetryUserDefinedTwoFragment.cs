@@ -60,11 +60,17 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         }
 
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+        }
+
         public override void OnPause()
         {
             base.OnPause();
-            // Stops updates while paused; nothing here re-subscribes on resume, so updates return
-            // only when visibility is set again.
+            // Stops updates while paused; OnResume subscribes again while the page is visible.
             TelemetryHandler.GetInstance().UserDefined2PropertyChanged -= new PropertyChangedEventHandler(TelemetryUserDefinedTwoFragment_UserDefined2PropertyChanged);
 
         }
