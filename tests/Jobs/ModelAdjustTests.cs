@@ -93,6 +93,17 @@ namespace Tests.Jobs
             Assert.Equal("DispValue3 TextView \"4\"", Lines(screens[5], "DispValue3")[0]);
         }
 
+        /// <summary>A sub-trim set after another screen covered the sub-trim screen is kept.</summary>
+        [Fact]
+        public void SubTrimSetAfterTheScreenWasCoveredStays()
+        {
+            var screen = Screen(_devices.Acro, "item GridView 0", "click SubTrimText", "start AirWare.UI.Views.ScreenBrightnessNoticeActivity",
+                "back", "wait 500", "click ChannelSubTrimValue", "progress ChannelSubTrimProgress 300", "wait 500", "back", Again,
+                "item GridView 0", "click SubTrimText");
+
+            Assert.Equal("ChannelSubTrimValue CheckBox \"-150\" unchecked", Lines(screen, "ChannelSubTrimValue")[0]);
+        }
+
         [Fact]
         public void DualRateAndExpoOfTheAileronStay()
         {

@@ -72,6 +72,14 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void WingTypePickerShowsEachTypesName()
+        {
+            var output = Setup("plane", "Aircraft_type", "click WingLayout", "screen", "back", "wait 500");
+
+            Assert.Equal("CellTitle TextView \"AirWare_18406_19113\"", TestDevice.Shown(output, "GridView", "CellTitle"));
+        }
+
+        [Fact]
         public void PlaneWingAndTailTypesPickedShowOnTheAircraftTypeScreen()
         {
             var output = Setup("plane", "Aircraft_type", "click WingLayout", "item GridView 1", "click TailLayout", "item GridView 1", "screen");
