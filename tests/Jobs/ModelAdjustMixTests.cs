@@ -122,6 +122,19 @@ namespace Tests.Jobs
             Assert.Equal("Row1 LinearLayout", Shown(screen, "Row1", "Row1"));
         }
 
+        /// <summary>
+        /// Cancel on a flap position gives back the values it had when opened, also after a tap on
+        /// its other value (that tap took the edited values as the ones Cancel gives back).
+        /// </summary>
+        [Fact]
+        public void FlapSystemPositionCancelGivesBackTheOpenedValues()
+        {
+            var screen = Reopened("plane", "Flap_System", Pick("SwitchSelectorControl", 2)
+                .Concat(new[] { "click Pos1/FirstValue", "progress Pos1/FirstSeekBar/slider 30", "wait 300", "click Pos1/SecondValue", "click Pos1/CancelButton" }).ToArray());
+
+            Assert.Equal("FirstValue TextView \"0\"", Shown(screen, "Pos1", "FirstValue"));
+        }
+
         [Fact]
         public void FlapSystemOnAKnobKeepsItsReversedDirection()
         {

@@ -54,14 +54,17 @@ namespace Tests.Jobs
         /// <summary>
         /// The trim setup's left top row is the left horizontal trim (TRIM11): set to 200 clicks,
         /// that trim moves 0.5 % a click (the row wrote the flap trim's record, so TRIM11 kept 2 %).
+        /// Its bar is reversed, as horizontal bars are, both as it moves and when the dashboard
+        /// opens again (the move showed it unreversed, so the bar jumped to the mirrored side).
         /// </summary>
         [Fact]
         public void TheLeftTopRowSetsTheLeftHorizontalTrimsStep()
         {
             var screens = Run("click DashboardRadioSetupButton", "item GridView 7", "clickin leftTopControl/stepSizeSpinner/AirWareSpinnerText",
-                "item SpinnerOptions 9", "back", "back", "wait 500", "trim TRIM11 4", "wait 500", "screen");
+                "item SpinnerOptions 9", "back", "back", "wait 500", "trim TRIM11 4", "wait 500", "screen", "click DashboardModelSetupButton", "back", "wait 1000", "screen");
 
-            Assert.Contains("ExtraLeftTrimLabel TextView \"+2\"", screens[1]);
+            Assert.Contains("ExtraLeftTrimLabel TextView \"-2\"", screens[1]);
+            Assert.Contains("ExtraLeftTrimLabel TextView \"-2\"", screens[2]);
         }
     }
 }
