@@ -115,7 +115,7 @@ namespace Tests.Jobs
             var device = _base.Copy();
             var output = device.Run(Steps(Profile(1), "click HeaderBarMoreButton", "menu ModelProfileSaveAsTemplate", "click DialogButtonRight", "back",
                 "click HeaderBarMoreButton", "menu AddANewModel", "click ModelProfileSelectTemplateModelButton", "item templateList 0", "wait 2000",
-                "click HeaderBarMoreButton", "menu AddANewModel", "click ModelProfileSelectTemplateModelButton", "click CellDeleteIcon", "click DialogButtonRight", "wait 500", "screen"));
+                "click HeaderBarMoreButton", "menu AddANewModel", "click ModelProfileSelectTemplateModelButton", "click CellDeleteIcon", "back", "click CellDeleteIcon", "click DialogButtonRight", "wait 500", "screen"));
 
             Assert.Equal(2, Models(device).Count(m => (string)m["Name"] == TwoModelDevice.Heli && (int)m["Category"] == 1));
             Assert.Empty(Models(device, "Templates"));
