@@ -194,6 +194,22 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// The timer reports' volume chosen on one model is not laid over the timers of the model
+        /// selected next when its Timer Reports open (the volume was kept for every model).
+        /// </summary>
+        [Fact]
+        public void TimerReportsVolumeStaysWithItsModel()
+        {
+            var device = new TwoModelDevice().Device;
+            device.Run("click DashboardRadioSetupButton", "item GridView 6", "item GridView 0", "click SoundButton", "progress VolumeSeekBar 30", "back", "back", "back", "back",
+                "click DashboardModelSelect", "item ModelSelectGridView 0", "click ModelProfileSelectModelButton", "wait 2000", "back", "back",
+                "click DashboardRadioSetupButton", "item GridView 6", "item GridView 0", "back", "back", "back");
+
+            var model = Directory.GetFiles(device.Files("ISPM"), "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).Single(m => (string)m["Name"] == "Model");
+            Assert.Equal(-1, (double)model["AudioEvent"]["TimerReportList"][0]["TimerStart"]["_IContent"]["Volume"]);
+        }
+
+        /// <summary>
         /// A centre tone set for the aileron (spoken) and the rudder (a vibration) sounds as its own
         /// stick passes through its centre (the CP stand-in sent no centre report, and the screen
         /// kept the aileron's row where the tones' list has the rudder's).
