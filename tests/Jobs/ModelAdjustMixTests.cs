@@ -103,6 +103,15 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void PitchCurvePointAddedTwiceWithoutMovingTheStickIsAddedOnce()
+        {
+            var screen = Reopened("heli", "Pitch_curve", "stick ID_THROTTLE_STICK 25", "wait 500", "click AddPtButton", "wait 300", "click AddPtButton", "wait 300");
+
+            Assert.Equal("Row6 LinearLayout", Shown(screen, "Row6", "Row6"));
+            Assert.Equal("Row7 LinearLayout gone", Shown(screen, "Row7", "Row7"));
+        }
+
+        [Fact]
         public void SwashplateAileronRateExpoAndElevatorCompensationStay()
         {
             var screen = Reopened("heli", "SwashPlate", Set("SeekBarAil", 60).Concat(Pick("elecomairware", 5)).Append("check SwitchExpo").ToArray());

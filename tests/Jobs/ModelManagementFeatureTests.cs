@@ -51,6 +51,30 @@ namespace Tests.Jobs
             Assert.Contains("SubCategoryTabLayout TabLayout [*Label_All, Scale]", output);
         }
 
+        /// <summary>A category list stored with only its first two categories takes the same sub-category.</summary>
+        [Fact]
+        public void ACategoryAddedToAShortStoredCategoryListShowsAsAModelListTab()
+        {
+            var device = _base.Copy();
+            var prefs = Path.Combine(device.Folder, "data", "shared_prefs", "IX20App_preferences.txt");
+            const string key = "storage%3AModelLib.CategoryConfiguration=s:";
+            File.WriteAllText(prefs, string.Join("\n", File.ReadAllText(prefs).Split('\n').Select(line =>
+            {
+                if (!line.StartsWith(key))
+                    return line;
+                var stored = JObject.Parse(System.Uri.UnescapeDataString(line.Substring(key.Length)));
+                var configuration = JObject.Parse((string)stored["CATCFG"]);
+                configuration["Categories"] = new JArray(configuration["Categories"].Take(2));
+                stored["CATCFG"] = configuration.ToString(Newtonsoft.Json.Formatting.None);
+                return key + System.Uri.EscapeDataString(stored.ToString(Newtonsoft.Json.Formatting.None));
+            })));
+
+            var output = device.Run("click DashboardModelSelect", "click HeaderBarMoreButton", "menu EditCategories",
+                "click CatInfoCtrl_2/imageButtonPlus", "text CatInfoCtrl_2/container/0/EditText Scale", "back", "tab ModelSelectTabLayout 2", "screen");
+
+            Assert.Contains("SubCategoryTabLayout TabLayout [*Label_All, Scale]", output);
+        }
+
         /// <summary>
         /// Leaving the helicopter for the airplane backs the helicopter up when the dashboard comes
         /// back; the backup folder (the second entry of AirWareData) offers its file to the import.

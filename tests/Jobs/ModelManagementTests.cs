@@ -227,7 +227,9 @@ namespace Tests.Jobs
         {
             var device = _base.Copy();
             Change(device, "Model", m => m["AudioEvent"]["PreflightCheckLists"]["Modulation"] = true);
-            device.Run(Steps(Profile(1), "click HeaderBarMoreButton", "menu ModelImportAudio", "item ModelSelectGridView 0", "click DialogButtonRight", "click DialogButtonVisit", "back", "back"));
+            // The first confirmation is closed with the back key; the screen's buttons still work.
+            device.Run(Steps(Profile(1), "click HeaderBarMoreButton", "menu ModelImportAudio", "item ModelSelectGridView 0", "click DialogButtonRight", "back",
+                "click DialogButtonRight", "click DialogButtonVisit", "back", "back"));
 
             Assert.True((bool)Model(device, TwoModelDevice.Heli)["AudioEvent"]["PreflightCheckLists"]["Modulation"]);
         }
