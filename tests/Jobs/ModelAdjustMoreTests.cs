@@ -123,13 +123,16 @@ namespace Tests.Jobs
             _devices.Sail.Run("click DashboardRadioSetupButton", "item GridView 2", "click WingLayout", "item GridView 4", "wait 500", "back", "back", "wait 500");
             var sail = Screens(_devices.Sail, "Mixing", "item MixingListView 1", "click mixingSwitchSelector/AirWareSpinnerText", "item SpinnerOptions 1",
                 "click mixingSeekBar/FirstValue", "progress mixingSeekBar/FirstSeekBar/slider 175", "wait 300", "click mixingSeekBar/OkButton", "back", Again,
-                "item MixingListView 2", "click AilAnalogSeekBar/FirstValue", "progress AilAnalogSeekBar/FirstSeekBar/slider 100", "wait 300", "click AilAnalogSeekBar/OkButton", "back", Again,
+                "item MixingListView 2", "click AilAnalogSeekBar/FirstValue", "progress AilAnalogSeekBar/FirstSeekBar/slider 100", "wait 300", "click AilAnalogSeekBar/OkButton",
+                "click Offset/FirstValue", "progress Offset/FirstSeekBar/slider 60", "wait 300", "back", Again,
                 "item MixingListView 3", "click throttleCurveSeekBar3/FirstValue", "progress throttleCurveSeekBar3/FirstSeekBar/slider 150", "wait 300", "click throttleCurveSeekBar3/OkButton", "back", Again,
                 "item MixingListView 1", "screen", "back", Again, "item MixingListView 2", "screen", "back", Again, "item MixingListView 3", "screen");
 
             Assert.Equal("FirstValue TextView \"25%\"", Lines(rae, "FirstValue")[0]);
             Assert.Equal(new[] { "SailAileronFlapMixingActivity 50%", "SailEleFlpMixingActivity -25%", "FlpEleMixingActivity 25%" },
                 sail.Select(s => s.Split('\n')[0].Split('.').Last() + " " + Lines(s, "FirstValue")[s.StartsWith("AirWare.UI.Views.FlpEle") ? 2 : 0].Split('"')[1]));
+            // The offset slider let go of without OK keeps its value too.
+            Assert.Equal("FirstValue TextView \"60\"", Lines(sail[1], "FirstValue")[2]);
         }
             [Fact]
         public void HeliSwashAndCyclicToThrottleMixesStay()
