@@ -183,6 +183,15 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void LogFileNameTypedWithoutDoneIsInTheModelFile()
+        {
+            Setup("sail", "Telemetry", "click FileSettingsButton", "clickin ModeSpinner/AirWareSpinnerText", "item SpinnerOptions 1",
+                "text FileName Field", "back", "back", "back");
+
+            Assert.Equal("Field", (string)ModelFile("sail")["telemetryConfiguration"]["FileLoggingConfiguration"]["FileName"]);
+        }
+
+        [Fact]
         public void PlaneTrimModeChosenStays()
         {
             var output = Setup("plane", "Trim_Setup", new[] { "clickin aileronControl/modeSpinner/AirWareSpinnerText", "item SpinnerOptions 1" }
@@ -203,10 +212,12 @@ namespace Tests.Jobs
         [Fact]
         public void MultirotorTrimChannelOfAFlightModeStays()
         {
-            var output = Setup("multi", "TrimConfig", new[] { "check rollSwitch", "clickin rollAirWareSpinner2/AirWareSpinnerText", "item SpinnerOptions 1" }
+            var output = Setup("multi", "TrimConfig", new[] { "check rollSwitch", "clickin rollAirWareSpinner2/AirWareSpinnerText", "item SpinnerOptions 1",
+                "check pitchSwitch", "clickin pitchAirWareSpinner2/AirWareSpinnerText", "item SpinnerOptions 7" }
                 .Concat(Reopen("multi", "TrimConfig")).ToArray());
 
             Assert.Contains("\"Altitude Trim\"", TestDevice.Shown(output, "rollAirWareSpinner2", "AirWareSpinnerText"));
+            Assert.Contains("\"Left Top TrimD\"", TestDevice.Shown(output, "pitchAirWareSpinner2", "AirWareSpinnerText"));
             Assert.EndsWith("\"\" checked", TestDevice.Shown(output, "rollSwitch"));
         }
 
