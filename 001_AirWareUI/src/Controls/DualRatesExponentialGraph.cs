@@ -33,8 +33,8 @@ namespace AirWare.UI.Controls {
         private Paint _curvePaint;
         private Paint _fillPaint;
         /// <summary>
-        /// The cached paths are rebuilt only when a rate or expo on their side changes. Rebuilding
-        /// runs about 100 expo evaluations.
+        /// The cached paths are rebuilt only when a rate or expo on their side changes, or the size
+        /// changes. Rebuilding runs about 100 expo evaluations.
         /// </summary>
         private bool _bLowPathDirty= true;
         private bool _bHighPathDirty= true;
@@ -218,6 +218,12 @@ namespace AirWare.UI.Controls {
             _inOutArrowPath.LineTo(arrowPt4.X, arrowPt4.Y);
         }
 
+        protected override void OnSizeChanged(int w, int h, int oldw, int oldh) {
+            base.OnSizeChanged(w, h, oldw, oldh);
+            // The cached paths are in screen coordinates, so a new size needs a rebuild.
+            _bLowPathDirty = true;
+            _bHighPathDirty = true;
+        }
 
         protected override void OnDraw(Canvas canvas) {
             base.OnDraw(canvas);
