@@ -466,14 +466,15 @@ namespace AirWare.UI.Controls
                 ? Resource.Drawable.button_box
                 : Resource.Drawable.button_box_dark;
             // The large buttons step by the drag interval and the small ones by 1. The small ones
-            // are shown only when the interval is above 1.
-            _minusButton.LongPressTick += (sender, args) => { IncrementValues(0 - _dragInterval); };
+            // are shown only when the interval is above 1. Ticks arrive on timer threads, so they
+            // are posted to the UI thread.
+            _minusButton.LongPressTick += (sender, args) => { Post(() => IncrementValues(0 - _dragInterval)); };
             _minusButton.SetBackgroundResource(buttonResource);
-            _plusButton.LongPressTick += (sender, args) => { IncrementValues(_dragInterval); };
+            _plusButton.LongPressTick += (sender, args) => { Post(() => IncrementValues(_dragInterval)); };
             _plusButton.SetBackgroundResource(buttonResource);
-            _smallDecButton.LongPressTick += (sender, args) => { IncrementValues(-1); };
+            _smallDecButton.LongPressTick += (sender, args) => { Post(() => IncrementValues(-1)); };
             _smallDecButton.SetBackgroundResource(buttonResource);
-            _smallIncButton.LongPressTick += (sender, args) => { IncrementValues(1); };
+            _smallIncButton.LongPressTick += (sender, args) => { Post(() => IncrementValues(1)); };
             _smallIncButton.SetBackgroundResource(buttonResource);
         }
 
@@ -494,8 +495,8 @@ namespace AirWare.UI.Controls
         }
 
         /// <summary>
-        /// Opening a value selects only that bar and saves both values so Cancel can restore them.
-        /// While expanded and locked, a tap is ignored so the lock stays in place.
+        /// Opening a value selects only that bar; opening the row saves both values so Cancel can
+        /// restore them. While expanded and locked, a tap is ignored so the lock stays in place.
         /// </summary>
         private void HandleTextViewClick(int seekBarIndex)
         {
@@ -510,8 +511,11 @@ namespace AirWare.UI.Controls
                 OptionAEnabled = false;
                 OptionBEnabled = true;
             }
-            _savedFirstValue = _firstSeekBar.Value;
-            _savedSecondValue = _secondSeekBar.Value;
+            if (!_isExpanded)
+            {
+                _savedFirstValue = _firstSeekBar.Value;
+                _savedSecondValue = _secondSeekBar.Value;
+            }
             // The default lock applies only on the first expand. A tap while already expanded and
             // unlocked switches bars and leaves them unlocked.
             SeekBarsLocked = _isLockedByDefault && !_isExpanded;
