@@ -347,22 +347,22 @@ namespace AirWare.UI.Controls
             int incrementorBackground = Globals.Theme == AppTheme.Light ? Resource.Drawable.button_box : Resource.Drawable.button_box_dark;
             _minusButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(-_dragInterval);
+                Post(() => IncrementValues(-_dragInterval));
             };
             _minusButton.SetBackgroundResource(incrementorBackground);
             _plusButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(_dragInterval);
+                Post(() => IncrementValues(_dragInterval));
             };
             _plusButton.SetBackgroundResource(incrementorBackground);
             _smallDecButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(-1);
+                Post(() => IncrementValues(-1));
             };
             _smallDecButton.SetBackgroundResource(incrementorBackground);
             _smallIncButton.LongPressTick += (sender, args) =>
             {
-                IncrementValues(+1);
+                Post(() => IncrementValues(+1));
             };
             _smallIncButton.SetBackgroundResource(incrementorBackground);
         }
