@@ -187,12 +187,13 @@ namespace AirWare.UI.Controls {
 			SetupHandlersForInputRow(_inputValueTextViewsA, 1);
 			SetupHandlersForInputRow(_inputValueTextViewsB, 2);
 			
-			// Increase/Decrease values by 1 simple
+			// Increase/Decrease values by 1 simple. Ticks arrive on timer threads, so they are posted
+			// to the UI thread.
 			_decrementButton.LongPressTick += (sender, args) => {
-				AdjustSelectedValueBy(-1);
+				Post(() => AdjustSelectedValueBy(-1));
 			};
 			_incrementButton.LongPressTick += (sender, args) => {
-				AdjustSelectedValueBy(1);
+				Post(() => AdjustSelectedValueBy(1));
 			};
 
 			// Min / Max button, displays either 0/100 or 0/-100. Shortcuts to 100% or -100%
@@ -220,10 +221,10 @@ namespace AirWare.UI.Controls {
 			
 			// Time value adjustment
 			_timeDecreaseButton.LongPressTick += (sender, args) => {
-				AdjustTimeValueBy(-1);
+				Post(() => AdjustTimeValueBy(-1));
 			};
 			_timeIncreaseButton.LongPressTick += (sender, args) => {
-				AdjustTimeValueBy(1);
+				Post(() => AdjustTimeValueBy(1));
 			};
 			
 			// Reset button event handler
