@@ -66,7 +66,8 @@ namespace AirWare.UI.Views
       // The seek bar itself is not clickable; IDs change only through the buttons.
       Utils.MakeViewClickable(_seekbar, false);
   
-      _minusBtn.LongPressTick += (sender, args) =>
+      // Ticks arrive on timer threads, so they are run on the UI thread.
+      _minusBtn.LongPressTick += (sender, args) => RunOnUiThread(() =>
       {
         // Each long-press tick moves the ID by one, stopping at 1; stepping down from 2 gives 1,
         // and a further tick does nothing.
@@ -76,9 +77,9 @@ namespace AirWare.UI.Views
           int i = BindControl();
           _lblCount.Text = i.ToString();
         }
-      };
+      });
 
-     _plusBtn.LongPressTick += (sender, args) =>
+     _plusBtn.LongPressTick += (sender, args) => RunOnUiThread(() =>
       {
         if (_seekbar.FirstValue < 250)
         {
@@ -87,7 +88,7 @@ namespace AirWare.UI.Views
           int i = BindControl();
           _lblCount.Text = i.ToString();
         }
-      };
+      });
     }
 
     /// <summary>
