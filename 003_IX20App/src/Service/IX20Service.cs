@@ -99,12 +99,13 @@ namespace IX20App.Service
 
             Console.WriteLine("IX20: OnStartCommand()");
 
-            // A new receiver is registered on every OnStartCommand. Repeated start commands add
-            // more receivers, and each delivers every screen event.
             IntentFilter filter = new IntentFilter("android.intent.action.SCREEN_ON");
             filter.AddAction("android.intent.action.SCREEN_OFF");
-            _Receiver = new ScreenReceiver(this);
-            RegisterReceiver(_Receiver, filter);
+            if (_Receiver == null)
+            {
+                _Receiver = new ScreenReceiver(this);
+                RegisterReceiver(_Receiver, filter);
+            }
 
             GrabWakeLock();
             StartTimer();
@@ -164,6 +165,11 @@ namespace IX20App.Service
                 _screenOnDelayTimer = null;
             }
             ReleaseWakeLock();
+            if (_Receiver != null)
+            {
+                UnregisterReceiver(_Receiver);
+                _Receiver = null;
+            }
             if (Comms != null)
                 Comms.TerminateProtocol();
         }
