@@ -115,12 +115,8 @@ namespace IX12Implementation.Model
         }
         public IChanProc Clone(ICPComms cp = null)
         {
-            // Passing a connection also rebinds this instance to it, not only the clone.
-            if (null != cp)
-            {
-                _cp = cp;
-            }
-            var newCP = new IX12ChanProc(_cp);
+            // A connection passed in goes to the clone only; this instance keeps its own.
+            var newCP = new IX12ChanProc(cp ?? _cp);
             // Copy the data from this chan proc to the new one.
             newCP.FromBytes(ToBytes());
             return newCP;
