@@ -63,6 +63,7 @@ namespace AirWare.Ui.Services
             catch (Exception ex)
             {
                 SollazaLogger.WriteLine(ex.Message);
+                SetAlarm(DateTimeOffset.Now.ToUnixTimeMilliseconds() + 60000, context);
             }
         }
     }
