@@ -114,14 +114,14 @@ namespace AirWare.UI.Views.Telemetry.Configuration
                 // Uses the configuration fields assigned just above, so they must be set first.
                 ConfigureFragmentHelper.ConfigureWarning(TeleAttributes.Voltage, CompareableState.Min, _configuration.MinVal, _configuration.MinAlarmType.Value, _configuration.MinAlarmFileName, _configuration.MinAlarmFrequency.Value, _configuration.MinDictionary, sensorEnable, " Min", _selectedModel, events_deleted);
             }
-            // A blank high limit removes the high warning and stores float.MinValue, the opposite
-            // of the blank low value.
+            // A blank high limit removes the high warning and stores float.MaxValue, like the
+            // blank low value.
             if (ismaxvalEmpty) {
                 TelemetryWarning warn = ConfigureFragmentHelper.FindWarning(TeleAttributes.Voltage, CompareableState.Max);
                 if (warn != null) {
                     _selectedModel.AudioEvent.TelemetryWarnings.Remove(warn);
                 }
-                _configuration.MaxVal = float.MinValue;
+                _configuration.MaxVal = float.MaxValue;
             }
             else {
                 _configuration.MaxVal = _maxControl.Value;
