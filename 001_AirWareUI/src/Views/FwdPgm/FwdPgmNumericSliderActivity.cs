@@ -167,7 +167,7 @@ namespace AirWare.UI.Views.FwdPgm
             // FWD_PGM_MODE_UNITS   0000   => # (signed?)
             // FWD_PGM_MODE_DEC1    0100   => #.# (signed?)
             // FWD_PGM_MODE_DEC2    1000   => #.## (signed?)
-            var mode = (FwdPgmRx.Mode)_lineOptions.modeUnits;
+            var mode = (FwdPgmRx.Mode)(byte)(_lineOptions.modeUnits & 28);
             // An unrecognised mode leaves every step button as laid out and _numDigits at 0.
             if (mode == FwdPgmRx.Mode.FWD_PGM_MODE_UNITS)
             {
