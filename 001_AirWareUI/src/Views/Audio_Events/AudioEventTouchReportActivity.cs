@@ -24,9 +24,11 @@ namespace AirWare.UI.Views.Audio_Events
         private AudioEventTouchAdapter _adapter;
         private List<AudioEventsSwitchChangedViewModel> list = new List<AudioEventsSwitchChangedViewModel>();
         /// <summary>
-        /// Minus one means no volume has been chosen yet; OnResume then reads it from the reports.
+        /// Minus one means no volume is known yet. Until one is chosen here, OnResume reads it from
+        /// the reports.
         /// </summary>
         private double volume = -1;
+        private bool volumeChosen = false;
         private ImageButton SoundButton;
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -65,7 +67,7 @@ namespace AirWare.UI.Views.Audio_Events
                 list[itemIndex].ReportText = Utils.GetInputDeviceName((Constants.DEVID)itm.AssociatedSwitch.EventId);
                 // A chosen volume is written to every report; otherwise the last content's volume
                 // becomes the screen's value.
-                if (volume != -1)
+                if (volumeChosen)
                 {
                     foreach (ModelLib.Audio_Events.IContent content in itm.Reports)
                     {
@@ -147,6 +149,7 @@ namespace AirWare.UI.Views.Audio_Events
                     try
                     {
                         volume = System.Convert.ToDouble(data.GetStringExtra("VOLUME"));
+                        volumeChosen = true;
                     }
                     catch (System.Exception exception)
                     {
