@@ -10,7 +10,8 @@ namespace Obderex.Toolbox
     /// </summary>
     public class InterfaceImplementorFactory<T> where T : class
     {
-        private readonly object _padlock = new object();
+        private static readonly object _padlock = new object();
+        private static volatile bool _typesLoaded;
         /// <summary>
         /// Keyed by simple type name, so two implementors with the same name in different
         /// namespaces keep only the first found.
@@ -31,17 +32,19 @@ namespace Obderex.Toolbox
 
         private void ConfirmTypesAreLoaded()
         {
-		    // Loads once; the count check sits outside the lock, so a concurrent caller can see a
-		    // partly filled map.
-		    if (Types.Count > 0) return;
+		    // Loads once; the flag is set only after the map is filled, so a concurrent caller
+		    // never sees a partly filled map.
+		    if (_typesLoaded) return;
 
 		    lock(_padlock)
 		    {
+			    if (_typesLoaded) return;
 			    foreach (var type in TypeCache.TypesInHostingAssembly
 												.Where(TypeImplementsDesiredInterface))
 			    {
 				    StoreThisType(type);
 			    }
+			    _typesLoaded = true;
 		    }
 	    }
 
