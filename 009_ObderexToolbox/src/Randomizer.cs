@@ -69,8 +69,8 @@ namespace Obderex.Toolbox
 		public static string NewStringWithMinMax(int min, int maxChars)
 		{
 			var count = NewIntWithMinMax(min, maxChars);
-			// Starts at offset min, so min plus count must not exceed 36.
-			return Guid.NewGuid().ToString().Substring(min, count);
+			// A GUID string has 36 characters, so maxChars above 36 throws.
+			return Guid.NewGuid().ToString().Substring(0, count);
 		}
 	}
 }
