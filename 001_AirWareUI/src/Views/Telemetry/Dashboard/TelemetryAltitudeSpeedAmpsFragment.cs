@@ -29,7 +29,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         /// cleared again once the update has been queued.
         /// </summary>
         bool isInEvent = false;
-        private bool _pageVisible = true;
 
         private IDisposable _centerLeftTrimProgressDisposable;
         private IDisposable _centerRightTrimProgressDisposable;
@@ -68,7 +67,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _pageVisible = menuVisible;
             if (menuVisible == false)
             {
                 TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged -= TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
@@ -222,14 +220,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            if (_pageVisible)
-            {
-                TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged -= TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
-                TelemetryHandler.GetInstance().AltitudeSpeedCurrentPropertyChanged += TelemetryAltitudeSpeedAmpsFragment_AltitudeSpeedCurrentPropertyChanged;
-
-                TelemetryHandler.GetInstance().RefreshChanged -= TelemetryAltitudeSpeedAmpsFragment_RefreshChanged;
-                TelemetryHandler.GetInstance().RefreshChanged += TelemetryAltitudeSpeedAmpsFragment_RefreshChanged;
-            }
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
             PerformTrimUpdate();
         }
 

@@ -28,8 +28,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
 
         private bool isInEvent;
 
-        private bool _menuVisible = true;
-
 
         /// <summary>
         /// Cached once per fragment; all subscribe and unsubscribe calls must use this same handler
@@ -55,7 +53,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _menuVisible = menuVisible;
 
             if(!menuVisible)
             {
@@ -74,11 +71,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            if (_menuVisible)
-            {
-                _Instance.ESCPropertyChanged -= new PropertyChangedEventHandler(TelemetryEscFragment_ESCPropertyChanged);
-                _Instance.ESCPropertyChanged += new PropertyChangedEventHandler(TelemetryEscFragment_ESCPropertyChanged);
-            }
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         public override void OnPause()

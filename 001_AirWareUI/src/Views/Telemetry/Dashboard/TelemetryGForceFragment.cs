@@ -23,7 +23,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _ylabel;
         private TextView _zlabel;
         private bool isInEvent;
-        private bool _pageVisible;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -47,7 +46,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _pageVisible = menuVisible;
             // Pages in a pager stay alive while off screen, so a page follows new data only while
             // it is the visible one.
             if (!menuVisible)
@@ -73,11 +71,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            if (_pageVisible)
-            {
-                TelemetryHandler.GetInstance().GForcePropertyChanged -= TelemetryGForceFragment_GForcePropertyChanged;
-                TelemetryHandler.GetInstance().GForcePropertyChanged += TelemetryGForceFragment_GForcePropertyChanged;
-            }
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         private void UpdateUI()
@@ -292,7 +287,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _flow;
         private TextView _offCondition;
         private bool isInEvent;
-        private bool _pageVisible;
 
         private string _tempLabel;
         private string _voltLabel;
@@ -314,7 +308,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _pageVisible = menuVisible;
             if (!menuVisible)
                 TelemetryHandler.GetInstance().TurbinePropertyChanged -= TelemetryTurbineStatusFragment_TurbinePropertyChanged;
             else
@@ -336,11 +329,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            if (_pageVisible)
-            {
-                TelemetryHandler.GetInstance().TurbinePropertyChanged -= TelemetryTurbineStatusFragment_TurbinePropertyChanged;
-                TelemetryHandler.GetInstance().TurbinePropertyChanged += TelemetryTurbineStatusFragment_TurbinePropertyChanged;
-            }
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
         }
 
         private void TelemetryTurbineStatusFragment_TurbinePropertyChanged(object sender, PropertyChangedEventArgs e)

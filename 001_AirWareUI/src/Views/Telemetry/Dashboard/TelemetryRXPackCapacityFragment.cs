@@ -36,11 +36,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         bool isInEvent;
 
         /// <summary>
-        /// Last visibility passed to SetMenuVisibility; fragments start with the menu visible.
-        /// </summary>
-        bool _menuVisible = true;
-
-        /// <summary>
         /// Minimum seconds between repeats of each alarm; replaced from the selected model's
         /// configuration, where a beep-type alarm with zero or negative frequency is forced to 5
         /// seconds.
@@ -92,7 +87,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _menuVisible = menuVisible;
 
             if (!menuVisible)
             {
@@ -131,16 +125,14 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            GetRxPackAlertConfig();
-            if (_menuVisible)
+            // A shown page reloads the alarms and re-subscribes through SetMenuVisibility.
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
+            else
             {
-                TelemetryHandler.GetInstance().RxPackmAhPropertyChanged -= new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxPackmAhPropertyChanged);
-                TelemetryHandler.GetInstance().RxPackmAhPropertyChanged += new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxPackmAhPropertyChanged);
-
-                TelemetryHandler.GetInstance().RxBatteryPropertyChanged -= new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxBatteryPropertyChanged);
-                TelemetryHandler.GetInstance().RxBatteryPropertyChanged += new PropertyChangedEventHandler(TelemetryRXPackCapacityFragment_RxBatteryPropertyChanged);
+                GetRxPackAlertConfig();
+                UpdateSmartRxVisibility();
             }
-            UpdateSmartRxVisibility();
         }
 
         /// <summary>

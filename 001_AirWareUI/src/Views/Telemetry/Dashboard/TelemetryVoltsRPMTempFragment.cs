@@ -43,7 +43,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _rpmValue;
         private TextView _tempValue;
         private bool isInEvent;
-        private bool _menuVisible;
         private View view;
 
         /// <summary>
@@ -88,7 +87,6 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void SetMenuVisibility(bool menuVisible)
         {
             base.SetMenuVisibility(menuVisible);
-            _menuVisible = menuVisible;
 
             if (menuVisible)
             {
@@ -144,17 +142,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override void OnResume()
         {
             base.OnResume();
-            if (_menuVisible)
-            {
-                TelemetryHandler.GetInstance().RpmPropertyChanged -= TelemetryVoltsRPMTempFragment_RpmPropertyChanged;
-                TelemetryHandler.GetInstance().RpmPropertyChanged += TelemetryVoltsRPMTempFragment_RpmPropertyChanged;
-
-                TelemetryHandler.GetInstance().RefreshChanged -= TelemetryVoltsRPMTempFragment_RefreshChanged;
-                TelemetryHandler.GetInstance().RefreshChanged += TelemetryVoltsRPMTempFragment_RefreshChanged;
-
-                TelemetryHandler.GetInstance().ESCPropertyChanged -= TelemetryEscFragment_ESCPropertyChanged;
-                TelemetryHandler.GetInstance().ESCPropertyChanged += TelemetryEscFragment_ESCPropertyChanged;
-            }
+            if (IsMenuVisible)
+                SetMenuVisibility(true);
             // Trims may have changed while the page was hidden, so the gauges are reread from the
             // model on resume.
             PerformTrimUpdate();
