@@ -1,7 +1,7 @@
 /*
  * Stand-in for the receiver behind the radio link, as forward programming reaches it through the
  * CP: the replies the CP relays for each forward programming message the app writes (STRU_QUEMSG,
- * a FwdPgmTx.Cmd and two field words), in the layouts FwdPgmReturn reads (008). Asked for a session,
+ * a FwdPgmTx.Cmd and two field words), in the layouts FwdPgmReturn reads (Shared). Asked for a session,
  * it tells its type, firmware, forward programming version and capabilities. It holds two pages: a
  * root menu (a line that opens the sub-menu, a numeric value with its limits, a list value) and the
  * sub-menu (a list drawn as images). It sends a page with its title, then each line and each value,

@@ -89,7 +89,7 @@ static double now(void)
     return t.tv_sec + t.tv_nsec / 1e9;
 }
 
-/* CRC-32 as IXInterface.CrcUtils.CalculateCRC (005) computes it */
+/* CRC-32 as IXInterface.CrcUtils.CalculateCRC (IXInterfaceModel) computes it */
 static uint32_t crc32(const uint8_t *data, uint32_t length)
 {
     uint32_t crc = 0xFFFFFFFF;
@@ -209,7 +209,7 @@ static void txcfg_part(uint32_t id, const void *data, uint32_t length)
 /*
  * The default model of a type: the image the app ships for it (DEFAULTS_DIR/def<Type>.json,
  * {"Data":"<base64>"}), which its test screen pulls from a device to write that file
- * (TestFragment, 001); an empty model of the type when there is none.
+ * (TestFragment, AirWareUI); an empty model of the type when there is none.
  */
 static void load_default(uint8_t type)
 {
@@ -795,7 +795,7 @@ static void flight_mode_now(void)
  * The host runner moves a control (CONTROL_*), named by its device's number: the runtime data,
  * the fields the app reads (position, output value, switch status, the raw values the calibration
  * reads) and the event the CP sends (ButtonClickArgs, ButtonClickArgsEx from number 256 up,
- * TouchEventArgs, TrimEventArgs, packed as EventArgs.cs of 008 says; a trim's percent is its clicks
+ * TouchEventArgs, TrimEventArgs, packed as EventArgs.cs of Shared says; a trim's percent is its clicks
  * of its step in the model image). The channels stay centred (nothing is mixed) and an analog input
  * is no switch.
  */

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Tests.AirWareUI
 {
-    /// <summary>The UI's helpers (001_AirWareUI/src/Util) as the screens and the dashboard use them.</summary>
+    /// <summary>The UI's helpers (AirWareUI/src/Util) as the screens and the dashboard use them.</summary>
     public class UtilTests
     {
         /// <summary>The comms service as the app's start hands it to the UI: its CP events.</summary>
@@ -37,10 +37,10 @@ namespace Tests.AirWareUI
             IObservable<OtfEvent> ICPEvents.GetOtfEventObservable() => Otf;
         }
 
-        /// <summary>The IX20 app's default template of a model type (003_IX20App/Assets).</summary>
+        /// <summary>The IX20 app's default template of a model type (IX20App/Assets).</summary>
         private static byte[] Template(string name, [CallerFilePath] string here = "")
         {
-            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "003_IX20App", "Assets", name + ".json");
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "IX20App", "Assets", name + ".json");
             return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
         }
 

@@ -16,12 +16,12 @@ namespace Tests.IX12
     public class IX12ChanProcTests
     {
         /// <summary>
-        /// The app's default template of a model type (007_IX12App/Assets), read as the app reads it.
+        /// The app's default template of a model type (IX12App/Assets), read as the app reads it.
         /// </summary>
         private static byte[] DefaultImage(ModelType type, [CallerFilePath] string here = "")
         {
             var name = type == ModelType.ACRO ? "defAcro" : type == ModelType.HELI ? "defHeli" : type == ModelType.GLIDER ? "defSail" : "defMulti";
-            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "007_IX12App", "Assets", name + ".json");
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "IX12App", "Assets", name + ".json");
             return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
         }
 

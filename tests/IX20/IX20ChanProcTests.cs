@@ -13,12 +13,12 @@ namespace Tests.IX20
     public class IX20ChanProcTests
     {
         /// <summary>
-        /// The app's default template of a model type (003_IX20App/Assets), read as the app reads it.
+        /// The app's default template of a model type (IX20App/Assets), read as the app reads it.
         /// </summary>
         private static byte[] DefaultImage(ModelType type, [CallerFilePath] string here = "")
         {
             var name = type == ModelType.Airplane ? "defAcro" : type == ModelType.Helicopter ? "defHeli" : type == ModelType.Sailplane ? "defSail" : "defMulti";
-            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "003_IX20App", "Assets", name + ".json");
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "IX20App", "Assets", name + ".json");
             return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
         }
 

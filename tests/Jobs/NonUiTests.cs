@@ -111,7 +111,7 @@ namespace Tests.Jobs
         public void ALegacyIX12FileIsImportedAsAnIX20ModelOfItsType()
         {
             var device = _devices.IX20;
-            var template = Path.Combine(RepoFolder(), "007_IX12App", "Assets", "defHeli.json");
+            var template = Path.Combine(RepoFolder(), "IX12App", "Assets", "defHeli.json");
             var image = Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(template))["Data"]);
             var sdcard = Path.Combine(device.Folder, "sdcard");
             File.WriteAllText(Path.Combine(sdcard, "Download", "Heli 5.SOLLAZA"),

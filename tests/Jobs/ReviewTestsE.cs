@@ -13,7 +13,7 @@ namespace Tests.Jobs
         public ReviewDeviceE() { Plane.Run(TestDevice.GiveOverlayPermission); }
     }
 
-    /// <summary>Faults found in the UI controls (001_AirWareUI/src/Controls) and mended.</summary>
+    /// <summary>Faults found in the UI controls (AirWareUI/src/Controls) and mended.</summary>
     public class ReviewTestsE : IClassFixture<ReviewDeviceE>
     {
         private readonly TestDevice _plane;

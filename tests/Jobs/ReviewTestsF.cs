@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>Faults found in the screens of 001_AirWareUI/src/Views' folders and mended.</summary>
+    /// <summary>Faults found in the screens of AirWareUI/src/Views' folders and mended.</summary>
     public class ReviewTestsF
     {
         private readonly TestDevice _device = new TestDevice("IX20");

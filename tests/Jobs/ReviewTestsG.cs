@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>Faults found in the audio events runtime (006_ModelLib Audio_Events, 001's telemetry and voice utilities) and mended.</summary>
+    /// <summary>Faults found in the audio events runtime (ModelLib Audio_Events, AirWareUI's telemetry and voice utilities) and mended.</summary>
     public class ReviewTestsG
     {
         private readonly TestDevice _device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "0100B004000000000000000000000000" } };

@@ -19,8 +19,8 @@ namespace Tests.Jobs
         /// and still showed Generating Succeeded).
         /// </summary>
         [Theory]
-        [InlineData("IX12", "007_IX12App")]
-        [InlineData("IX20", "003_IX20App")]
+        [InlineData("IX12", "IX12App")]
+        [InlineData("IX20", "IX20App")]
         public void GenerateWritesTheDefaultModels(string app, string folder)
         {
             var device = new TestDevice(app);

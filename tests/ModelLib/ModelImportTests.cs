@@ -42,11 +42,11 @@ namespace Tests.ModelLib
         }
 
         /// <summary>
-        /// The IX12 app's acro template (007_IX12App/Assets/defAcro.json).
+        /// The IX12 app's acro template (IX12App/Assets/defAcro.json).
         /// </summary>
         private static byte[] AcroImage([CallerFilePath] string here = "")
         {
-            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "007_IX12App", "Assets", "defAcro.json");
+            var path = Path.Combine(Path.GetDirectoryName(here), "..", "..", "IX12App", "Assets", "defAcro.json");
             return Convert.FromBase64String((string)JObject.Parse(File.ReadAllText(path))["Data"]);
         }
 

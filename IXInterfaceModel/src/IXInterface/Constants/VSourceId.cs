@@ -675,7 +675,7 @@ namespace IXInterface.Constants
 
         /// <summary>
         /// Names the UI uses: the sequencer outputs VRSEQA to VRSEQP, which are S1A to S8B (the
-        /// vectors Sequencer1A to Sequencer8B, 008), then the others numbered from 236, above
+        /// vectors Sequencer1A to Sequencer8B, Shared), then the others numbered from 236, above
         /// CM_NO_CHANNEL.
         /// </summary>
         VRSEQA = S1A,
