@@ -12,7 +12,6 @@ using MenuItem = AirWare.UI.Controls.MenuItem;
 using IXInterface.Constants;
 using AirWare.UI.Views.Model_Start_Warnings;
 using AirWare.UI.Views.Dialogs;
-using Completable = System.Threading.Tasks.Task;
 
 namespace AirWare.UI.Views
 {
@@ -33,7 +32,7 @@ namespace AirWare.UI.Views
             setMenuItemsDictAsynk().GetAwaiter().GetResult();
         }
 
-        private async Completable setMenuItemsDictAsynk()
+        private async Task setMenuItemsDictAsynk()
         {
             Model Model = Globals.GlobalModelCache.getSelectedModel();
 
