@@ -572,7 +572,7 @@ namespace AirWare.UI.Views
             if (telemConfig.SensorConfigurations.Length > 0)
             {
                 var sensorConfigs = new List<TelemetrySensorConfiguration>(telemConfig.SensorConfigurations);
-                aS3XTelemEnabled = sensorConfigs.Any(s => s.SensorType == Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.AS3R && ((ITelemetrySensorConfiguration)s.Configuration).Display);
+                aS3XTelemEnabled = sensorConfigs.Any(s => s.SensorType == Shared.StorageModels.Telemetry.TelemetrySensor.SensorType.AS3R && s.Configuration.Display);
             }
 
             return aS3XTelemEnabled;

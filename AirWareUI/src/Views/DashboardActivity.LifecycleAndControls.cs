@@ -104,9 +104,9 @@ namespace AirWare.UI.Views
             SubscribeToCpEvents();
             Globals.PriorityMon.Reset();
 
-            ((TextView)_settingsButton).Text = Resources.GetString(Resource.String.AirWare_1344_10064);
-            ((TextView)_modelSetupButton).Text = Resources.GetString(Resource.String.Untranslated_52);
-            ((TextView)_radioSetupButton).Text = Resources.GetString(Resource.String.Untranslated_53);
+            _settingsButton.Text = Resources.GetString(Resource.String.AirWare_1344_10064);
+            _modelSetupButton.Text = Resources.GetString(Resource.String.Untranslated_52);
+            _radioSetupButton.Text = Resources.GetString(Resource.String.Untranslated_53);
 
             Model model = Globals.GlobalModelCache.getSelectedModel();
 
@@ -526,9 +526,9 @@ namespace AirWare.UI.Views
             _protocol.LongClick += _protocol_LongClick;
 
             // Text for buttons
-            ((TextView)_settingsButton).Text = Resources.GetString(Resource.String.Untranslated_54);
-            ((TextView)_modelSetupButton).Text = Resources.GetString(Resource.String.Untranslated_52);
-            ((TextView)_radioSetupButton).Text = Resources.GetString(Resource.String.Untranslated_53);
+            _settingsButton.Text = Resources.GetString(Resource.String.Untranslated_54);
+            _modelSetupButton.Text = Resources.GetString(Resource.String.Untranslated_52);
+            _radioSetupButton.Text = Resources.GetString(Resource.String.Untranslated_53);
 
 
             _topRowLayout = FindViewById<LinearLayout>(Resource.Id.TopRowLayout);
@@ -565,10 +565,10 @@ namespace AirWare.UI.Views
             Utils.SetWindowLayout(CurrentDialog.Window, 367, 200);
 
             TextView title = CurrentDialog.FindViewById<TextView>(Resource.Id.DialogTitle);
-            TextView body = (TextView)CurrentDialog.FindViewById<TextView>(Resource.Id.DialogMessage);
+            TextView body = CurrentDialog.FindViewById<TextView>(Resource.Id.DialogMessage);
 
-            Button btnLeft = (Button)CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonLeft);
-            Button btnRight = (Button)CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonRight);
+            Button btnLeft = CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonLeft);
+            Button btnRight = CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonRight);
 
             body.Text = Resources.GetString(Resource.String.ResetTelemetryData);
 
@@ -793,8 +793,8 @@ namespace AirWare.UI.Views
             CurrentDialog.SetContentView(dialog);
             Utils.SetWindowLayout(CurrentDialog.Window, 367, 200);
 
-            Button btnLeft = (Button)CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonLeft);
-            Button btnRight = (Button)CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonRight);
+            Button btnLeft = CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonLeft);
+            Button btnRight = CurrentDialog.FindViewById<Button>(Resource.Id.DialogButtonRight);
 
             btnLeft.Click += (object a, EventArgs b) =>
             {

@@ -535,7 +535,7 @@ namespace AirWare.UI.Views
                             // The previous volume Toast is cancelled so quick moves show one
                             // updating value rather than a queue of Toasts.
                             _volumeToast?.Cancel();
-                            _volumeToast = Toast.MakeText(this, $"{_volumeStr}: {(int)analogVolPercent}%", ToastLength.Short);
+                            _volumeToast = Toast.MakeText(this, $"{_volumeStr}: {analogVolPercent}%", ToastLength.Short);
                             _volumeToast.Show();
                         }
                         catch (Exception ex)
@@ -813,7 +813,7 @@ namespace AirWare.UI.Views
                             {
                                 _postTrimEvent = false;
                             }
-                            if (((GenericReport)trimReport).Enable)
+                            if (trimReport.Enable)
                             {
                                 dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
                                 dummyTrimEvt.trimState = TrimState;
@@ -824,7 +824,7 @@ namespace AirWare.UI.Views
 
                     case Trim.Elevator:
                         {
-                            if (((GenericReport)trimReport).Enable)
+                            if (trimReport.Enable)
                             {
                                 dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
 
@@ -844,7 +844,7 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Rudder:
                         {
-                            if (((GenericReport)trimReport).Enable)
+                            if (trimReport.Enable)
                             {
                                 if (TrimState != 2)
                                 {
@@ -872,7 +872,7 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Throttle:
                         {
-                            if (((GenericReport)trimReport).Enable)
+                            if (trimReport.Enable)
                             {
                                 dummyTrimEvt.iContent = trimReport.TrimReports[TrimState];
 
@@ -892,7 +892,7 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Aux1:
                         {
-                            if (((GenericReport)_localTrimReportCache[4]).Enable)
+                            if (_localTrimReportCache[4].Enable)
                             {
                                 dummyTrimEvt.iContent = _localTrimReportCache[4].TrimReports[TrimState];
 
@@ -912,7 +912,7 @@ namespace AirWare.UI.Views
                         }
                     case Trim.Aux2:
                         {
-                            if (((GenericReport)_localTrimReportCache[5]).Enable)
+                            if (_localTrimReportCache[5].Enable)
                             {
                                 dummyTrimEvt.iContent = _localTrimReportCache[5].TrimReports[TrimState];
 
@@ -938,7 +938,7 @@ namespace AirWare.UI.Views
                                 // is checked before indexing.
                                 if (_localTrimReportCache.Count >= 7)
                                 {
-                                    if (((GenericReport)_localTrimReportCache[6]).Enable)
+                                    if (_localTrimReportCache[6].Enable)
                                     {
                                         dummyTrimEvt.iContent = _localTrimReportCache[6].TrimReports[TrimState];
 
@@ -965,7 +965,7 @@ namespace AirWare.UI.Views
                             {
                                 if (_localTrimReportCache.Count >= 8)
                                 {
-                                    if (((GenericReport)_localTrimReportCache[7]).Enable)
+                                    if (_localTrimReportCache[7].Enable)
                                     {
                                         dummyTrimEvt.iContent = _localTrimReportCache[7].TrimReports[TrimState];
 
