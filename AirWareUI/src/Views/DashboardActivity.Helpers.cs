@@ -698,7 +698,7 @@ namespace AirWare.UI.Views
                 }
                 else
                 {
-                    RequestPermissions(new String[] { storageWritePermission, storageReadPermission }, 1);
+                    RequestPermissions(new String[] { storageWritePermission, storageReadPermission }, RequestReadWritePermissionsId);
                     return;
                 }
             }
@@ -714,7 +714,7 @@ namespace AirWare.UI.Views
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            if (requestCode == 1)
+            if (requestCode == RequestReadWritePermissionsId)
             {
                 // Only the first result is checked. That first entry is the write permission,
                 // because it comes first in the request.
@@ -893,7 +893,7 @@ namespace AirWare.UI.Views
         {
             if (_flightLogTimer == null)
             {
-                _flightLogTimer = new System.Timers.Timer(1000);
+                _flightLogTimer = new System.Timers.Timer(FlightLogTimerDuration);
                 _flightLogTimer.Elapsed += FlightLogTimer_Elapsed;
             }
             _flightLogTimer.Start();

@@ -556,7 +556,7 @@ namespace AirWare.UI.Views
         public void ShowTelemResetDialog()
         {
             CurrentDialog = new AirWareDialog(this);
-            CurrentDialog.RequestWindowFeature(1);
+            CurrentDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
             // get layout/view
             View dialog = LayoutInflater.From(this).Inflate(Resource.Layout.RFOffOnDialog, null);
@@ -785,7 +785,7 @@ namespace AirWare.UI.Views
         public void ShowRFOffDialog()
         {
             CurrentDialog = new AirWareDialog(this);
-            CurrentDialog.RequestWindowFeature(1);
+            CurrentDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
             // get layout/view
             View dialog = LayoutInflater.From(this).Inflate(Resource.Layout.RFOffOnDialog, null);

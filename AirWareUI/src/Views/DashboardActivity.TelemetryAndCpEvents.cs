@@ -122,7 +122,7 @@ namespace AirWare.UI.Views
                         msgBundle.PutByteArray("telem_message", bytes);
                         // The receiving side must expect message code 10200 with the bytes under
                         // the "telem_message" key; changing either here breaks that contract.
-                        Message msg = Message.Obtain(null, 10200);
+                        Message msg = Message.Obtain(null, TelemConstants.SEND_TELEMENTRY_DATA);
                         msg.Data = msgBundle;
                         Globals.TelemMessenger.Send(msg);
                     }
@@ -387,7 +387,7 @@ namespace AirWare.UI.Views
             {
                 // Trigger value 0 is the double-click trigger, which is also the default when no
                 // configuration is available.
-                if (sleepModeTrigger == 0)
+                if (sleepModeTrigger == RFStateActivity.Triggers.DoubleClick)
                 {
                     SollazaLogger.WriteLine($"Power Button Double Click Received: IsScreenOn = {Globals.IsScreenOn}");
                     if (Globals.IsScreenOn && !Globals.IsRFScreenAlreadyOpened)
@@ -642,7 +642,7 @@ namespace AirWare.UI.Views
                                 Globals.TrainerNoSignalTimer?.Start();
                                 // Resetting the countdown to 5 means the timer waits five more
                                 // ticks before repeating the no-signal call.
-                                _noSignalCountdown = 5;
+                                _noSignalCountdown = NO_SIGNAL_COUNT_MAX;
                             }
                         }, null);
                     }
@@ -684,9 +684,9 @@ namespace AirWare.UI.Views
 
                     // Values above 5 are pulled back to 5, and decrements stop at 0, so the
                     // countdown stays within 0 to 5.
-                    if (_noSignalCountdown > 5)
+                    if (_noSignalCountdown > NO_SIGNAL_COUNT_MAX)
                     { // Overflowed
-                        _noSignalCountdown = 5;
+                        _noSignalCountdown = NO_SIGNAL_COUNT_MAX;
                     } else
                     {
                         _noSignalCountdown--;
@@ -702,7 +702,7 @@ namespace AirWare.UI.Views
                     } else if (trainerState.NoSignalSwitch && (status == 0) && (_noSignalCountdown == 0) )
                     {
                         AudioEventHandler.QueueInAudioEvent(trainerState.NoSignal._IContent);
-                        _noSignalCountdown = 5;
+                        _noSignalCountdown = NO_SIGNAL_COUNT_MAX;
                     }
                 }
             };
