@@ -296,9 +296,8 @@ namespace AirWare.UI.Views
                 {
                     _logFile.WritePacket(pktBytes);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var stio = ex.Message;
                 }
             }
         }
@@ -600,9 +599,8 @@ namespace AirWare.UI.Views
 
         private bool IsSailMotorActive()
         {
-            var j = Globals.CPCache.SubTypeC;
             // Any nonzero SubTypeC counts as the sail motor being active.
-            return j != 0;
+            return Globals.CPCache.SubTypeC != 0;
         }
 
         private bool ShowAirCraftType()
@@ -753,7 +751,7 @@ namespace AirWare.UI.Views
                         CopyRAWtoSDCard(toneId[i], path + Java.IO.File.Separator + fname);
                 }
             }
-            catch (Exception ex) { var err = ex.Message; }
+            catch (Exception) { }
         }
 
         /// <summary>
@@ -773,9 +771,8 @@ namespace AirWare.UI.Views
                     fs.Write(data, 0, read);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
                 sr.Close();
                 fs.Close();
             }

@@ -484,9 +484,8 @@ namespace AirWare.UI.Views
                     _logFile.WritePacket(_txInput.GetNextPacket());
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
             }
         }
 
