@@ -137,7 +137,7 @@ namespace AirWare.UI.Views.FwdPgm
                     }
                 }
 
-                //Issue: 1.3.53#133 - For preservation for HeliX compatibility but the Application should never be in this state
+                //For preservation for HeliX compatibility but the Application should never be in this state
                 if ((flightCon.SwitchC == DEVID.DEVID_NONE) && (cutSwitchID == DEVID.DEVID_NONE))
                 {
                     // The stick must be below -1000; exactly -1000 still counts as not low.
