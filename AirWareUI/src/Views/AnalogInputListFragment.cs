@@ -52,11 +52,11 @@ namespace AirWare.UI.Views
                 LayoutInflater _inflater = (LayoutInflater)Activity.GetSystemService(Context.LayoutInflaterService);
                 View addView = _inflater.Inflate(Resource.Layout.AnalogInputListItemRow, null);
 
-                TextView _lblSensorName = (TextView)addView.FindViewById<TextView>(Resource.Id.lblSensorType);                
+                TextView _lblSensorName = addView.FindViewById<TextView>(Resource.Id.lblSensorType);                
 
-                ReportVoiceAlertControl _voiceAlertControl = (ReportVoiceAlertControl)addView.FindViewById<ReportVoiceAlertControl>(Resource.Id.rvaAlertControlTelemetryWarning);
+                ReportVoiceAlertControl _voiceAlertControl = addView.FindViewById<ReportVoiceAlertControl>(Resource.Id.rvaAlertControlTelemetryWarning);
 
-               EditText _editTextValue = (EditText)_voiceAlertControl.FindViewById<EditText>(Resource.Id.rvaVoiceAlertEditText);
+               EditText _editTextValue = _voiceAlertControl.FindViewById<EditText>(Resource.Id.rvaVoiceAlertEditText);
                
                AirWareSpinner _warningReportSpinner = _voiceAlertControl.FindViewById<AirWareSpinner>(Resource.Id.rvaVoiceAlertAirWareSpinner);
 

@@ -1121,41 +1121,41 @@ namespace AirWare.UI.Views
 
             if (_selectedModel.FlightModeDisplayName.ContainsKey(flightModePos))
             {
-                ((EditText)_FlightmodeName.EditText).Text = _selectedModel.FlightModeDisplayName[flightModePos];
+                _FlightmodeName.EditText.Text = _selectedModel.FlightModeDisplayName[flightModePos];
                 if (AircraftType == ModelType.HELICOPTER)
                 {
-                    if (((EditText)_FlightmodeName.EditText).Text == "" || ((EditText)_FlightmodeName.EditText).Text == string.Empty)
+                    if (_FlightmodeName.EditText.Text == "" || _FlightmodeName.EditText.Text == string.Empty)
                     {
                         var _displayName = heliDisplayNames.Where(x => x.Value == flightModePos).FirstOrDefault().Key;
-                        ((EditText)_FlightmodeName.EditText).Text = _displayName;
+                        _FlightmodeName.EditText.Text = _displayName;
                     }
                 }
 
                 if (AircraftType == ModelType.SAILPLANE)
                 {
-                    if (((EditText)_FlightmodeName.EditText).Text == "" || ((EditText)_FlightmodeName.EditText).Text == string.Empty)
+                    if (_FlightmodeName.EditText.Text == "" || _FlightmodeName.EditText.Text == string.Empty)
                     {
                         var _displayName = priorityOption.Where(x => x.Value == flightModePos).FirstOrDefault().Key;
-                        ((EditText)_FlightmodeName.EditText).Text = _displayName;
+                        _FlightmodeName.EditText.Text = _displayName;
                     }
                 }
 
                 if(AircraftType == ModelType.F3A || AircraftType == ModelType.FWAirplane)
                 {
-                    if (((EditText)_FlightmodeName.EditText).Text == "" || ((EditText)_FlightmodeName.EditText).Text == string.Empty)
+                    if (_FlightmodeName.EditText.Text == "" || _FlightmodeName.EditText.Text == string.Empty)
                     {
                         var _displayName = defaultOption.Where(x => x.Value == flightModePos).FirstOrDefault().Key;
-                        ((EditText)_FlightmodeName.EditText).Text = _displayName;
+                        _FlightmodeName.EditText.Text = _displayName;
                     }
                 }
                 
-                ((EditText)_FlightmodeName.EditText).Text = Utils.GetFlightModeLangValue(((EditText)_FlightmodeName.EditText).Text, Java.Util.Locale.Default.Language);
+                _FlightmodeName.EditText.Text = Utils.GetFlightModeLangValue(_FlightmodeName.EditText.Text, Java.Util.Locale.Default.Language);
             }
             else
             {
-                ((EditText)_FlightmodeName.EditText).Text = string.Empty;
+                _FlightmodeName.EditText.Text = string.Empty;
             }
-            SetDisplayName(1, ((EditText)_FlightmodeName.EditText).Text);
+            SetDisplayName(1, _FlightmodeName.EditText.Text);
         }
 
         /// <summary>
@@ -1368,7 +1368,7 @@ namespace AirWare.UI.Views
                             if (Keyvalue == "" || Keyvalue == string.Empty)
                             {
                                 var _displayName = heliDisplayNames.Where(x => x.Value == ModeEventKey).FirstOrDefault().Key;
-                                ((EditText)_FlightmodeName.EditText).Text = Keyvalue = _displayName;
+                                _FlightmodeName.EditText.Text = Keyvalue = _displayName;
                             }
                         }
 
@@ -1377,7 +1377,7 @@ namespace AirWare.UI.Views
                             if (Keyvalue == "" || Keyvalue == string.Empty)
                             {
                                 var _displayName = priorityOption.Where(x => x.Value == ModeEventKey).FirstOrDefault().Key;
-                                ((EditText)_FlightmodeName.EditText).Text = Keyvalue = _displayName;
+                                _FlightmodeName.EditText.Text = Keyvalue = _displayName;
                             }
                         }
                         if(AircraftType == ModelType.F3A || AircraftType == ModelType.FWAirplane)
@@ -1385,7 +1385,7 @@ namespace AirWare.UI.Views
                             if (Keyvalue == "" || Keyvalue == string.Empty)
                             {
                                 var _displayName = defaultOption.Where(x => x.Value == ModeEventKey).FirstOrDefault().Key;
-                                ((EditText)_FlightmodeName.EditText).Text = Keyvalue=_displayName;
+                                _FlightmodeName.EditText.Text = Keyvalue=_displayName;
                             }
                         }
                         
