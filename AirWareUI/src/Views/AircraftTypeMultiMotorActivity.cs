@@ -138,7 +138,7 @@ namespace AirWare.UI.Views
       {
         // The racer flag is added to the camera value, so 3-axis plus racer gives 0x03 | 0x80 =
         // 0x83.
-        red = (byte)((int)(red | (byte)0x80)); 
+        red = (byte)(red | (byte)0x80); 
       }
  
       Globals.CPCache.SubTypeB = red;
@@ -165,7 +165,7 @@ namespace AirWare.UI.Views
       SetRotorImage();
       // Masking with 7 keeps only the camera bits, so 0x83 selects camera option 3. The racer bit
       // is added back only in SetAirCraftTypeParameters.
-      subTypeB = (byte)((byte)subTypeB & 7);
+      subTypeB = (byte)(subTypeB & 7);
       _CameraSpinner.SetSelectedItem(subTypeB, true);
       _FPVRacerSwitch.Checked = isRacer;
     }

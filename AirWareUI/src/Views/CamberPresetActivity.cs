@@ -228,10 +228,10 @@ namespace AirWare.UI.Views
 
             if (Globals.Features.OtfSupported)
             {
-                _flapsOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlap.ConditionId;
-                _tipsOtfSelector.LeftOTF = (DEVID)viewModel.OtfTiperon.ConditionId;
-                _ailOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlaperon.ConditionId;
-                _eleOtfSelector.LeftOTF = (DEVID)viewModel.OtfElevator.ConditionId;
+                _flapsOtfSelector.LeftOTF = viewModel.OtfFlap.ConditionId;
+                _tipsOtfSelector.LeftOTF = viewModel.OtfTiperon.ConditionId;
+                _ailOtfSelector.LeftOTF = viewModel.OtfFlaperon.ConditionId;
+                _eleOtfSelector.LeftOTF = viewModel.OtfElevator.ConditionId;
 
                 // Stored live-adjust limits are twice the values the selector shows, e.g. a stored
                 // Min of -40 shows as -20. An odd stored value loses its last unit through integer
@@ -385,12 +385,12 @@ namespace AirWare.UI.Views
                         viewModel.OtfFlap.ConditionId = selected;
                         WriteSettings();
                     }
-                    if (_tipsOtfSelector.LeftOTF != (DEVID)viewModel.OtfTiperon.ConditionId)
-                        _tipsOtfSelector.LeftOTF = (DEVID)viewModel.OtfTiperon.ConditionId;
-                    if (_ailOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlaperon.ConditionId)
-                        _ailOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlaperon.ConditionId;
-                    if (_eleOtfSelector.LeftOTF != (DEVID)viewModel.OtfElevator.ConditionId)
-                        _eleOtfSelector.LeftOTF = (DEVID)viewModel.OtfElevator.ConditionId;
+                    if (_tipsOtfSelector.LeftOTF != viewModel.OtfTiperon.ConditionId)
+                        _tipsOtfSelector.LeftOTF = viewModel.OtfTiperon.ConditionId;
+                    if (_ailOtfSelector.LeftOTF != viewModel.OtfFlaperon.ConditionId)
+                        _ailOtfSelector.LeftOTF = viewModel.OtfFlaperon.ConditionId;
+                    if (_eleOtfSelector.LeftOTF != viewModel.OtfElevator.ConditionId)
+                        _eleOtfSelector.LeftOTF = viewModel.OtfElevator.ConditionId;
                 };
                 _flapsOtfSelector.LeftRangeChanged += (sender, args) =>
                 {
@@ -418,12 +418,12 @@ namespace AirWare.UI.Views
                         viewModel.OtfTiperon.ConditionId = selected;
                         WriteSettings();
                     }
-                    if (_flapsOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlap.ConditionId)
-                        _flapsOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlap.ConditionId;
-                    if (_ailOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlaperon.ConditionId)
-                        _ailOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlaperon.ConditionId;
-                    if (_eleOtfSelector.LeftOTF != (DEVID)viewModel.OtfElevator.ConditionId)
-                        _eleOtfSelector.LeftOTF = (DEVID)viewModel.OtfElevator.ConditionId;
+                    if (_flapsOtfSelector.LeftOTF != viewModel.OtfFlap.ConditionId)
+                        _flapsOtfSelector.LeftOTF = viewModel.OtfFlap.ConditionId;
+                    if (_ailOtfSelector.LeftOTF != viewModel.OtfFlaperon.ConditionId)
+                        _ailOtfSelector.LeftOTF = viewModel.OtfFlaperon.ConditionId;
+                    if (_eleOtfSelector.LeftOTF != viewModel.OtfElevator.ConditionId)
+                        _eleOtfSelector.LeftOTF = viewModel.OtfElevator.ConditionId;
                 };
                 _tipsOtfSelector.LeftRangeChanged += (sender, args) =>
                 {
@@ -448,12 +448,12 @@ namespace AirWare.UI.Views
                         viewModel.OtfFlaperon.ConditionId = selected;
                         WriteSettings();
                     }
-                    if (_flapsOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlap.ConditionId)
-                        _flapsOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlap.ConditionId;
-                    if (_tipsOtfSelector.LeftOTF != (DEVID)viewModel.OtfTiperon.ConditionId)
-                        _tipsOtfSelector.LeftOTF = (DEVID)viewModel.OtfTiperon.ConditionId;
-                    if (_eleOtfSelector.LeftOTF != (DEVID)viewModel.OtfElevator.ConditionId)
-                        _eleOtfSelector.LeftOTF = (DEVID)viewModel.OtfElevator.ConditionId;
+                    if (_flapsOtfSelector.LeftOTF != viewModel.OtfFlap.ConditionId)
+                        _flapsOtfSelector.LeftOTF = viewModel.OtfFlap.ConditionId;
+                    if (_tipsOtfSelector.LeftOTF != viewModel.OtfTiperon.ConditionId)
+                        _tipsOtfSelector.LeftOTF = viewModel.OtfTiperon.ConditionId;
+                    if (_eleOtfSelector.LeftOTF != viewModel.OtfElevator.ConditionId)
+                        _eleOtfSelector.LeftOTF = viewModel.OtfElevator.ConditionId;
                 };
                 _ailOtfSelector.LeftRangeChanged += (sender, args) =>
                 {
@@ -478,12 +478,12 @@ namespace AirWare.UI.Views
                         viewModel.OtfElevator.ConditionId = selected;
                         WriteSettings();
                     }
-                    if (_flapsOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlap.ConditionId)
-                        _flapsOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlap.ConditionId;
-                    if (_tipsOtfSelector.LeftOTF != (DEVID)viewModel.OtfTiperon.ConditionId)
-                        _tipsOtfSelector.LeftOTF = (DEVID)viewModel.OtfTiperon.ConditionId;
-                    if (_ailOtfSelector.LeftOTF != (DEVID)viewModel.OtfFlaperon.ConditionId)
-                        _ailOtfSelector.LeftOTF = (DEVID)viewModel.OtfFlaperon.ConditionId;
+                    if (_flapsOtfSelector.LeftOTF != viewModel.OtfFlap.ConditionId)
+                        _flapsOtfSelector.LeftOTF = viewModel.OtfFlap.ConditionId;
+                    if (_tipsOtfSelector.LeftOTF != viewModel.OtfTiperon.ConditionId)
+                        _tipsOtfSelector.LeftOTF = viewModel.OtfTiperon.ConditionId;
+                    if (_ailOtfSelector.LeftOTF != viewModel.OtfFlaperon.ConditionId)
+                        _ailOtfSelector.LeftOTF = viewModel.OtfFlaperon.ConditionId;
                 };
                 _eleOtfSelector.LeftRangeChanged += (sender, args) =>
                 {

@@ -453,8 +453,8 @@ namespace AirWare.UI.Views
                     viewModel = GetViewModel();
                     // The selector shows half-scale values, so they are doubled back to the stored
                     // scale before comparing. A write happens only when min or max really changed.
-                    var newMin = (int)values.Item1 * 2;
-                    var newMax = (int)values.Item2 * 2;
+                    var newMin = values.Item1 * 2;
+                    var newMax = values.Item2 * 2;
                     if (viewModel.OtfFlap.Min != newMin || viewModel.OtfFlap.Max != newMax)
                     {
                         viewModel.OtfFlap.Min = newMin;
@@ -489,8 +489,8 @@ namespace AirWare.UI.Views
                 {
                     var values = _tipsOtfSelector.LeftRange;
                     viewModel = GetViewModel();
-                    var newMin = (int)values.Item1 * 2;
-                    var newMax = (int)values.Item2 * 2;
+                    var newMin = values.Item1 * 2;
+                    var newMax = values.Item2 * 2;
                     if (viewModel.OtfTiperon.Min != newMin || viewModel.OtfTiperon.Max != newMax)
                     {
                         viewModel.OtfTiperon.Min = newMin;
@@ -525,8 +525,8 @@ namespace AirWare.UI.Views
                 {
                     var values = _ailOtfSelector.LeftRange;
                     viewModel = GetViewModel();
-                    var newMin = (int)values.Item1 * 2;
-                    var newMax = (int)values.Item2 * 2;
+                    var newMin = values.Item1 * 2;
+                    var newMax = values.Item2 * 2;
                     if (viewModel.OtfFlaperon.Min != newMin || viewModel.OtfFlaperon.Max != newMax)
                     {
                         viewModel.OtfFlaperon.Min = newMin;

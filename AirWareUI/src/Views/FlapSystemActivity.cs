@@ -692,7 +692,7 @@ namespace AirWare.UI.Views
                 {
                     rt.UpdateTrimClick(runTrimID, 0, refn);
                 }
-                fiTrim.TrimMaxClicks = (int)TrimSetupConstants.TrimLimit[stepIndex];
+                fiTrim.TrimMaxClicks = TrimSetupConstants.TrimLimit[stepIndex];
                 // In channel mode the step size is 2047 divided by max clicks, plus one, rounded.
                 // Example: 100 clicks gives 1 + 20.47 + 0.5 = 21.97, stored as 21, so 100 × 21 =
                 // 2100 covers the full 2047 span.
@@ -706,7 +706,7 @@ namespace AirWare.UI.Views
                 {
                     rt.UpdateTrimClick(runTrimID, 0, refn);
                 }
-                fiTrim.TrimMaxClicks = (int)TrimSetupConstants.TrimLimit[stepIndex];
+                fiTrim.TrimMaxClicks = TrimSetupConstants.TrimLimit[stepIndex];
                 // In digital mode the step size is the second TrimLimit entry divided by max
                 // clicks, with integer division rounding down.
                 fiTrim.TrimStepSize = (uint)(TrimSetupConstants.TrimLimit[1] / fiTrim.TrimMaxClicks); /* round down */

@@ -699,11 +699,11 @@ namespace AirWare.UI.Views
                 _defaultSeekBarValues[i] = _defaultSeekBarValues[i - 1];
             }
 
-            curve.X[nearPointUI] = (short)_curStickPos;
+            curve.X[nearPointUI] = _curStickPos;
             int yValue = 0;
             _curveGraph.GetPointForStickPosition(_curStickPos, ref yValue);
             curve.Y[nearPointUI] = (short)yValue;
-            _defaultSeekBarValues[nearPointUI] = (int)_stickToPercentScaleMap.Transform(yValue);
+            _defaultSeekBarValues[nearPointUI] = _stickToPercentScaleMap.Transform(yValue);
             curve.Points = (byte)(totalPoints + 1);
 
             _viewModel.Curve[activeCurve].FromSupportCurve(curve);

@@ -181,11 +181,11 @@ namespace AirWare.UI.Views
             // Events from any other button are ignored without refreshing the display.
             if (multiEng.StartLockA == e.Button)
             {
-                _switchAPos = (int)e.Position;
+                _switchAPos = e.Position;
             }
             else if (multiEng.StartLockB == e.Button)
             {
-                _switchBPos = (int)e.Position;
+                _switchBPos = e.Position;
             }
             else
             {

@@ -435,7 +435,7 @@ namespace AirWare.UI.Views
                 if (TargetActivityDict.ContainsKey(_checkedMenuItems[e].Id))
                 {
                     var targetActivity = TargetActivityDict[_checkedMenuItems[e].Id];
-                    var menuItemWithTitlesAndDrawables = (MyListItems)_checkedMenuItems[e];
+                    var menuItemWithTitlesAndDrawables = _checkedMenuItems[e];
 
                     var turnOffCPProcessingMenus = TurnOffCPProcessingMenus.Contains(targetActivity);
                     if (targetActivity != null)

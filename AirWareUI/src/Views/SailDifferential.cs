@@ -148,7 +148,7 @@ namespace AirWare.UI.Views
 
             // This check runs after the loop, so a DEVNONE condition wins even when mix values are
             // set.
-            _mixConditionDevice = (DEVID)_afMix.ConditionId;
+            _mixConditionDevice = _afMix.ConditionId;
             if (_mixConditionDevice == DEVID.DEVNONE)
             {
                 IsMixEnable = false;

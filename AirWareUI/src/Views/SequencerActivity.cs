@@ -389,7 +389,7 @@ namespace AirWare.UI.Views
                 var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexA + 1);
                 // A channel shown on one side is removed from the other side's list, so A and B
                 // can never choose the same channel.
-                if (channelAOptions.ContainsValue((int)channelName))
+                if (channelAOptions.ContainsValue(channelName))
                 {
                     ChannelA = channelAOptions.First(x => x.Value == channelName);
                     if (channelBOptions.Any(kv => kv.Key == ChannelA.Key))
@@ -416,7 +416,7 @@ namespace AirWare.UI.Views
             if (_indexB != -1)
             {
                 var channelName = (int)Globals.CmContainer.GetDefaultChannelName(_indexB + 1);
-                if (channelBOptions.ContainsValue((int)channelName))
+                if (channelBOptions.ContainsValue(channelName))
                 {
                     ChannelB = channelBOptions.First(x => x.Value == channelName);
                     if (channelAOptions.Any(kv => kv.Key == ChannelB.Key))

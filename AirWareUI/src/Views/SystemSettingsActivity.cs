@@ -518,9 +518,9 @@ namespace AirWare.UI.Views
                 //............ReportVoiceAlert Battery Alarm Implementation..............//
 
 
-                _batteryAlarmMinSpinner.SetSelectedItem((int)_systemConfigurationRequest.BatteryAlarmPercentageValue, true);
-                _inactivityAlarmMinSpinner.SetSelectedItem((int)_systemConfigurationRequest.InactiveAlarmMinutesValue, true);
-                _hibernateAlarmMinSpinner.SetSelectedItem((int)_systemConfigurationRequest.HibernateAlarmMinutesValue, true);
+                _batteryAlarmMinSpinner.SetSelectedItem(_systemConfigurationRequest.BatteryAlarmPercentageValue, true);
+                _inactivityAlarmMinSpinner.SetSelectedItem(_systemConfigurationRequest.InactiveAlarmMinutesValue, true);
+                _hibernateAlarmMinSpinner.SetSelectedItem(_systemConfigurationRequest.HibernateAlarmMinutesValue, true);
 
 
                 // Alarm messages may be missing in a newly created entity. In that case the
@@ -770,7 +770,7 @@ namespace AirWare.UI.Views
                         Globals.BattAlarmMgr.SetAlarm(30);
                 }
                 else
-                    BatteryAlarmReciever.SetAlarm((long)DateTimeOffset.Now.ToUnixTimeMilliseconds() + (long)30000, Android.App.Application.Context);
+                    BatteryAlarmReciever.SetAlarm(DateTimeOffset.Now.ToUnixTimeMilliseconds() + (long)30000, Android.App.Application.Context);
 
                 Android.Util.Log.Debug("Alarm", "Battery Alarm Started");
             }
@@ -825,7 +825,7 @@ namespace AirWare.UI.Views
                 || val > (int)WarningReportTypes.DefaultWithCustomLastLocation
                 )
             {
-                return (WarningReportTypes)WarningReportTypes.DefaultWithCustomLastLocation;
+                return WarningReportTypes.DefaultWithCustomLastLocation;
             }
             return (ModelLib.Audio_Events.WarningReportTypes)val;
         }

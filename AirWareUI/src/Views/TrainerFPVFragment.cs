@@ -162,19 +162,19 @@ namespace AirWare.UI.Views
             {
                 // A checked switch gives the student the channel, stored as a mix ratio of 0;
                 // unchecked restores 100 (full instructor control).
-                activity.trainer.MixRatio[0] = (short) (args.IsChecked? (short)0 : (short)100);
+                activity.trainer.MixRatio[0] = args.IsChecked? (short)0 : (short)100;
             }
             else if (args.ViewId == Resource.Id.channel2Control)
             {
-                activity.trainer.MixRatio[1] = (short)(args.IsChecked ? (short)0 : (short)100);
+                activity.trainer.MixRatio[1] = args.IsChecked ? (short)0 : (short)100;
             }
             else if (args.ViewId == Resource.Id.channel3Control)
             {
-                activity.trainer.MixRatio[2] = (short)(args.IsChecked ? (short)0 : (short)100);
+                activity.trainer.MixRatio[2] = args.IsChecked ? (short)0 : (short)100;
             }
             else if (args.ViewId == Resource.Id.channel4Control)
             {
-                activity.trainer.MixRatio[3] = (short)(args.IsChecked ? (short)0 : (short)100);
+                activity.trainer.MixRatio[3] = args.IsChecked ? (short)0 : (short)100;
             }
 
             // Only channels 0-3 have switches; refresh the detail controls when the selected

@@ -360,7 +360,7 @@ namespace AirWare.UI.Views
                 selectedTrimClick += 1;
             }
 
-            selectedTrim.TrimMaxClicks = (int)TrimSetupConstants.TrimLimit[selectedTrimClick];
+            selectedTrim.TrimMaxClicks = TrimSetupConstants.TrimLimit[selectedTrimClick];
 
             // A zero maximum means the trim is off: the step size is zeroed and stored clicks in
             // all ten flight modes are cleared.

@@ -560,7 +560,7 @@ namespace AirWare.UI.Views
                 position += 1;
             }
 
-            int newLimit = (int)TrimLimits.TrimLimit[position];
+            int newLimit = TrimLimits.TrimLimit[position];
             trim.TrimMaxClicks = newLimit;
 
             // A limit of 0 means no trim steps, so every stored click is zeroed instead of
@@ -576,7 +576,7 @@ namespace AirWare.UI.Views
                 uint oldStepSize = trim.TrimStepSize;
                 // Step size times max clicks is held at about TrimLimit[1], using integer
                 // division, so total trim travel stays the same when the click count changes.
-                trim.TrimStepSize = (uint)((int)TrimLimits.TrimLimit[1] / newLimit);
+                trim.TrimStepSize = (uint)(TrimLimits.TrimLimit[1] / newLimit);
 
                 // Takes the new stepsize and determines new trim clicks based on the old stepsize.
                 for (int flightMode = 0; flightMode < 10; flightMode++)

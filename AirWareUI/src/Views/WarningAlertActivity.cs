@@ -276,7 +276,7 @@ namespace AirWare.UI.Views
                 {
                     // Each runtime event is copied so the timer thread reads a whole snapshot
                     // while later events replace the reference.
-                    _runtimeCache = (AirRuntimeDataEvent)evt.Copy();
+                    _runtimeCache = evt.Copy();
                 });
             }
         }
@@ -478,7 +478,7 @@ namespace AirWare.UI.Views
             else if (id >= DEVID.DEVID_VSWPOSBUS1 && id <= DEVID.DEVID_VSWPOSBUS30)
             {
                 int index = id - DEVID.DEVID_VSWPOSBUS1;
-                pos = (byte)_runtimeCache.SwitchPositions[index];
+                pos = _runtimeCache.SwitchPositions[index];
             }
             return pos;
         }

@@ -242,7 +242,7 @@ namespace AirWare.UI.Views.Adapters
 			// the slot at Pos is the one cleared.
 			for (i = Pos; i < (count - 1); i++)
 			{
-				if (((i + 1) == count) || ((DEVID)updatedAnalogWarnings.Items[(i + 1)].conditionID == DEVID.NOT_SET))
+				if (((i + 1) == count) || (updatedAnalogWarnings.Items[(i + 1)].conditionID == DEVID.NOT_SET))
 				{
 					break;
 				}

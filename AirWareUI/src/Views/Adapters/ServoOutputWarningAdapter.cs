@@ -321,7 +321,7 @@ namespace AirWare.UI.Views.Adapters
         /// <returns>The warnings.</returns>
         int ReconcileWarnings(int Pos)
         {
-            int existingServoWarning = (int)Globals.GetGenericModel().GetAllServoWarnings(false).Items.Length;
+            int existingServoWarning = Globals.GetGenericModel().GetAllServoWarnings(false).Items.Length;
             ServoWarningArray OriginalServoWarnings = Globals.GetGenericModel().GetAllServoWarnings(false);
             int index = 0;
             // Both counts come from the same call, so this cap only matters if the array length

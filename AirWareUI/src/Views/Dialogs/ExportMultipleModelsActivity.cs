@@ -789,7 +789,7 @@ namespace AirWare.UI.Views.Dialogs
             // complete. Intermediate events are ignored.
             if (progress >= 100 && (progressEvent.ErrStatus == 0))
             {
-                int iFileSize = (int)progressEvent.FileData.Length;
+                int iFileSize = progressEvent.FileData.Length;
 
                 // The payload is copied only when it is longer than one byte. A shorter payload
                 // still sets the completion flag but leaves _exportedFileBytes from any earlier

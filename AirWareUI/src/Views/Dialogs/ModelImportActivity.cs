@@ -212,7 +212,7 @@ namespace AirWare.UI.Views.Dialogs
         {
             // Example: 2 of 3 files loaded gives (2/3)*100 = 66.67, which truncates to 66. Zero
             // total gives NaN, but this is only called after a file succeeded.
-            int progress = (int)((_loadedCount / (double)_totalModelCount) * 100.0);
+            int progress = (int)((_loadedCount / _totalModelCount) * 100.0);
             string progressStr = progress.ToString();
 
             _progressBar.Progress = progress;

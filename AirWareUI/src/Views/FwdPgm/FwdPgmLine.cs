@@ -230,7 +230,7 @@ namespace AirWare.UI.Views.FwdPgm
                     case FwdPgmRx.Mode.pickAList:
                         // currentValue is an offset from minValue, so the sum is the message index
                         // to display.
-                        lineValue.Text = FwdMsgPD.Message(view.Resources, (int)(_lineDetails.currentValue + _lineDetails.minValue));
+                        lineValue.Text = FwdMsgPD.Message(view.Resources, _lineDetails.currentValue + _lineDetails.minValue);
                         // A two-entry list shows no drop arrow.
                         if (IsSelectable(pageId) && !IsTwoElementList())
                         {

@@ -600,7 +600,7 @@ namespace AirWare.UI.Views.FwdPgm
                         // Lines at index 7 and above are not stored but are still acknowledged
                         // below. Storing is skipped because the page has 7 slots.
                         if (fieldInfo.pageLine < 7) {
-                            byte pageLine = (byte)fieldInfo.pageLine;
+                            byte pageLine = fieldInfo.pageLine;
 
                             //Update page lines
                             if (pageLine >= _fwdPage.pageLines)
@@ -939,7 +939,7 @@ namespace AirWare.UI.Views.FwdPgm
                             byte thisPoint = 0;
                             byte nextPoint;
                             for (byte i1 = 0; i1 < totalCurvePoints; i1++) {
-                                nextPoint = fwdNextPoint(thisPoint, (byte)totalCurvePoints, curveX, curveY);
+                                nextPoint = fwdNextPoint(thisPoint, totalCurvePoints, curveX, curveY);
                                 fwdCurveData = 0;
                                 // Each 32-bit word holds bits 0-6 for this point and bits 7-13 for
                                 // the next point. X sits in bits 14-22 and Y in bits 23-31, each 9

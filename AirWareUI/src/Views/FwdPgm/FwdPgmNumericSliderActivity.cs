@@ -331,7 +331,7 @@ namespace AirWare.UI.Views.FwdPgm
                 return;
 
             SollazaLogger.WriteLine($"FPNSA: Cur Value changed to {newValue}");
-            _lineOptions.currentValue = (Int32)newValue;
+            _lineOptions.currentValue = newValue;
 
             // With modeOnExit set, the value is only stored here and reaches the device through
             // NotifyUpdate when the dialog pauses.

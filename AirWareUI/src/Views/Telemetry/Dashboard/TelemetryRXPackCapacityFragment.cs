@@ -479,7 +479,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                     _IContent_VoltageA  = new IContent();
                     _IContent_VoltageA.data = _RxConfig.PowerSafeAlertsVoltageAAlarmFileName;
                     _IContent_VoltageA.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageAAlarmType.Value;
-                    _VoltageA_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageAAlarmFrequency.Value;
+                    _VoltageA_Frequency     = _RxConfig.PowerSafeAlertsVoltageAAlarmFrequency.Value;
                     // Beep alarms need a positive repeat interval; without one they fall back to 5
                     // seconds. Other alarm types keep the configured value, even zero, which lets
                     // them play on every qualifying packet.
@@ -491,7 +491,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                     _IContent_VoltageB = new IContent();
                     _IContent_VoltageB.data = _RxConfig.PowerSafeAlertsVoltageBAlarmFileName;
                     _IContent_VoltageB.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsVoltageBAlarmType.Value;
-                    _VoltageB_Frequency     = (int)_RxConfig.PowerSafeAlertsVoltageBAlarmFrequency.Value;
+                    _VoltageB_Frequency     = _RxConfig.PowerSafeAlertsVoltageBAlarmFrequency.Value;
                     if (_IContent_VoltageB.type == WarningReportTypes.animal_noise_beep || _IContent_VoltageB.type == WarningReportTypes.animal_noise_beep_3) 
                     { 
                         if (_VoltageB_Frequency <= 0) _VoltageB_Frequency = 5; 
@@ -500,7 +500,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                     _IContent_RxVoltage = new IContent();
                     _IContent_RxVoltage.data = _RxConfig.PowerSafeAlertsRxVoltageAlarmFileName;
                     _IContent_RxVoltage.type = (WarningReportTypes)_RxConfig.PowerSafeAlertsRxVoltageAlarmType.Value;
-                    _RxVoltage_Frequency     = (int)_RxConfig.PowerSafeAlertsRxVoltageAlarmFrequency.Value;
+                    _RxVoltage_Frequency     = _RxConfig.PowerSafeAlertsRxVoltageAlarmFrequency.Value;
                     if (_IContent_RxVoltage.type  == WarningReportTypes.animal_noise_beep || 
                         _IContent_RxVoltage.type  == WarningReportTypes.animal_noise_beep_3) 
                     { 
