@@ -618,8 +618,7 @@ namespace AirWare.UI.Views
 
         private int cps_countFlightModes()
         {
-            int result = SwitchSelectorData.GetTotalAvailableFlightModes().Distinct().Count();
-            return result;
+            return SwitchSelectorData.GetTotalAvailableFlightModes().Distinct().Count();
         }
 
         bool checkSwitchWarning(STRU_SWITCH_WARNING warning)

@@ -21,8 +21,7 @@ namespace AirWare.UI.Views.Audio_Events
         /// </summary>
         public Range Copy()
         {
-            var retVal = new Range(Min, Max );
-            return retVal;
+            return new Range(Min, Max );
         }
     }
 }

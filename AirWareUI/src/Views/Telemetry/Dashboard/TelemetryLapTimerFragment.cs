@@ -537,8 +537,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private string TimeFormatter(double value)
         {
             TimeSpan timeSpan = TimeSpan.FromMilliseconds(value);
-            string _strhourMinuteSec = string.Format("{0:D2}:{1:D2}:{2:D3}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
-            return _strhourMinuteSec;
+            return string.Format("{0:D2}:{1:D2}:{2:D3}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
         }
 
         private void TelemetryLapTimerFragment_RpmPropertyChanged(object sender, PropertyChangedEventArgs e)
