@@ -31,7 +31,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
     {
         private SwitchSelectorControl _switchSelector;
         private ReportVoiceAlertControl _position0;
-        private bool flag = true;
+        private bool _addToList = true;
         private ModelStartSwitch _modelStartSwitch;
         private TextView _lblposition0;
         private LinearLayout _row0;
@@ -53,9 +53,9 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             AircraftType = Globals.CPCache.AircraftType;
             FindControls();
 
-            // Without the extra, flag is false and the entry at "pos" is overwritten; a missing
+            // Without the extra, _addToList is false and the entry at "pos" is overwritten; a missing
             // "pos" gives -1 and indexing throws.
-            flag = Intent.GetBooleanExtra("AddtoList", false);
+            _addToList = Intent.GetBooleanExtra("AddtoList", false);
             position = Intent.GetIntExtra("pos", -1);
             // Extras is null when the intent has no extras, so this line needs at least one.
             int val = Intent.Extras.GetInt("val");
@@ -245,7 +245,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             int[] localIds = SwitchSelectorData.GetToggleSwitchResourceIdsForSwitch(selectedId);
             int SwitchPostion = 0;
             var _model = Globals.GlobalModelCache.getSelectedModel();
-            if (flag)
+            if (_addToList)
             {
                 // Matches by switch id, so adding a switch that already has a warning updates that
                 // entry and slot rather than making a duplicate.

@@ -83,7 +83,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _textViewThisLapText;
         public static Action updateList;
         private string filePath;
-        private object obj = new object();
+        private object lapListLock = new object();
         bool IsTelemetry = false;
         private static bool isMaxLapCompleted = false;
         private Button EraseBtn;
@@ -1270,7 +1270,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             // The lock is shared with WriteListToFile, because lap handlers run on Task.Run and
             // telemetry threads as well as the UI thread.
-            lock (obj)
+            lock (lapListLock)
             {
                 try
                 {
@@ -1405,11 +1405,11 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         }
         /// <summary>
         /// This appends, never rewrites, so each call adds one or two lines to the log. The lock
-        /// shares obj with SaveListData, so the list is not copied and written at the same time.
+        /// shares lapListLock with SaveListData, so the list is not copied and written at the same time.
         /// </summary>
         public void WriteListToFile<T>(IEnumerable<T> items)
         {
-            lock (obj)
+            lock (lapListLock)
             {
                 // A log is written only when a file name is set and saving is enabled. The file
                 // lives in the public Downloads folder and is created empty on first use.
