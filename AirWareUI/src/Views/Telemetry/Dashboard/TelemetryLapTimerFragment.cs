@@ -83,7 +83,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private TextView _textViewThisLapText;
         public static Action updateList;
         private string filePath;
-        private object obj = new object();
+        private object lapListLock = new object();
         bool IsTelemetry = false;
         private static bool isMaxLapCompleted = false;
         private Button EraseBtn;
@@ -537,8 +537,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         private string TimeFormatter(double value)
         {
             TimeSpan timeSpan = TimeSpan.FromMilliseconds(value);
-            string _strhourMinuteSec = string.Format("{0:D2}:{1:D2}:{2:D3}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
-            return _strhourMinuteSec;
+            return string.Format("{0:D2}:{1:D2}:{2:D3}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
         }
 
         private void TelemetryLapTimerFragment_RpmPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -1271,7 +1270,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         {
             // The lock is shared with WriteListToFile, because lap handlers run on Task.Run and
             // telemetry threads as well as the UI thread.
-            lock (obj)
+            lock (lapListLock)
             {
                 try
                 {
@@ -1406,11 +1405,11 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         }
         /// <summary>
         /// This appends, never rewrites, so each call adds one or two lines to the log. The lock
-        /// shares obj with SaveListData, so the list is not copied and written at the same time.
+        /// shares lapListLock with SaveListData, so the list is not copied and written at the same time.
         /// </summary>
         public void WriteListToFile<T>(IEnumerable<T> items)
         {
-            lock (obj)
+            lock (lapListLock)
             {
                 // A log is written only when a file name is set and saving is enabled. The file
                 // lives in the public Downloads folder and is created empty on first use.
