@@ -1339,7 +1339,7 @@ namespace IX12App
                     {
                         // The runtime snapshot is updated here so that position queries made
                         // between runtime frames reflect the click.
-                        _curRuntimeData.SwitchPositions[indx] = (byte)eventArgs.Position;
+                        _curRuntimeData.SwitchPositions[indx] = eventArgs.Position;
                     }
                 }
                 if (switchId >= DEVID.ANCTL1 && switchId <= DEVID.ANCTL16)
@@ -1347,7 +1347,7 @@ namespace IX12App
                     int indx = (int)switchId - (int)DEVID.ANCTL1;
                     if ((indx >= 0) && (indx < 8))
                     {
-                        _analogSwitchPos[indx] = (byte)eventArgs.Position;
+                        _analogSwitchPos[indx] = eventArgs.Position;
                     }
                 }
 

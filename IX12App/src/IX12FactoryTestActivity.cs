@@ -296,7 +296,7 @@ namespace IX12App
         int GetNumPositions(DEVID switchID)
         {
             // Switch ids are contiguous from SWITCH_DGI_1, so SWITCH_DGI_3 gives index 2.
-            int index = (int)(switchID - DEVID.SWITCH_DGI_1);
+            int index = switchID - DEVID.SWITCH_DGI_1;
             // Ids outside the digital range report 0 positions.
             if (index >= 0 && index < Globals.CPCache.NumDigitals)
             {
@@ -337,7 +337,7 @@ namespace IX12App
                         // left unconfigured are skipped.
                         if (switchId >= DEVID.SWITCH_DGI_1 && switchId <= DEVID.SWITCH_DGI_30)
                         {
-                            switchIndex = (int)(switchId - DEVID.SWITCH_DGI_1);
+                            switchIndex = switchId - DEVID.SWITCH_DGI_1;
                             runtimeHasChanged = (rtCopy.SwitchPositions[switchIndex] != _runtimeSnapshot.SwitchPositions[switchIndex]);
                             if (runtimeHasChanged || stateHasChanged)
                             {

@@ -709,7 +709,7 @@ namespace IX20App
             // Returns -1 when the protocol is not initialized.
             var retVal = -1;
             if (IsInitialized())
-                retVal = (int) LibSg3v2Protocol.setProcessingState((byte) newState);
+                retVal = LibSg3v2Protocol.setProcessingState((byte) newState);
             return retVal;
         }
 
@@ -1182,14 +1182,14 @@ namespace IX20App
                     // fired.
                     if (localId >= 0 && localId < 25 && _curRuntimeData != null)
                     {
-                        _curRuntimeData.SwitchPositions[localId] = (byte) buttonEvent.Position;
+                        _curRuntimeData.SwitchPositions[localId] = buttonEvent.Position;
                     }
                 } else if ((int) switchId >= 96 && (int) switchId <= 111) {
                     var localId = (int) switchId - 96;
                 
                     if (localId >= 0 && localId < 16)
                     {
-                        _analogSwitchPos[localId] = (byte) buttonEvent.Position;
+                        _analogSwitchPos[localId] = buttonEvent.Position;
                     }
                 }
                 FireButtonEvent(switchId, buttonEvent.Position);

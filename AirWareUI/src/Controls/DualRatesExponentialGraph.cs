@@ -389,7 +389,7 @@ namespace AirWare.UI.Controls {
             r = ((float)k);     // convert to float
             p = ((float)1 / r);
             a = (((float)100) + r) / ((float)2);
-            b = (int)7;
+            b = 7;
             c = ((float)a * a) - (x * r);
             y = ((float)50) - ((r * (x - ((float)50))) / ((float)100));
             // iteration

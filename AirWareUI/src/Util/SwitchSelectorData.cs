@@ -942,7 +942,7 @@ namespace AirWare.UI.Util
                 for (var i = 0; i < numComboSwitches; i++)
                 {
                     // Relies on the 16 combo switch ids being contiguous from CS_SW0 in DEVID.
-                    var comboSwitch = (DEVID)(DEVID.DEVID_CS_SW0 + i);
+                    var comboSwitch = DEVID.DEVID_CS_SW0 + i;
                     if (switches.Contains(comboSwitch) && !Globals.CPCache.ComboSwitchConfigured(comboSwitch))
                     {
                         switches.Remove(comboSwitch);
@@ -957,7 +957,7 @@ namespace AirWare.UI.Util
                 var numLogicalSwitches = 16;
                 for (var i = 0; i < numLogicalSwitches; i++)
                 {
-                    var logicalSwitch = (DEVID)(DEVID.DEVID_LOGIC_SW0 + i);
+                    var logicalSwitch = DEVID.DEVID_LOGIC_SW0 + i;
                     if (switches.Contains(logicalSwitch) && !Globals.CPCache.LogicalSwitchConfigured(logicalSwitch))
                     {
                         switches.Remove(logicalSwitch);

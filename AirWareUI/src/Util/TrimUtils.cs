@@ -144,17 +144,17 @@ namespace AirWare.UI.Util
                 else if (devId == Constants.DEVID.TELE_DEVICE_TRIM_RIGHT)
                 {
                     // TRB Horizontal if on Right Stick Only
-                    trimNumber = (byte)TRIM_NORMALIZE_R;
+                    trimNumber = TRIM_NORMALIZE_R;
                 }
                 else if (devId == Constants.DEVID.TELE_DEVICE_TRIM_LA)
                 {
                     // TRA Horizontal
-                    trimNumber = (byte)TRIM_NORMALIZE_L_HOR;
+                    trimNumber = TRIM_NORMALIZE_L_HOR;
                 }
                 else if (devId == Constants.DEVID.TELE_DEVICE_TRIM_RA)
                 {
                     // TRB Horizontal
-                    trimNumber = (byte)TRIM_NORMALIZE_R_HOR;
+                    trimNumber = TRIM_NORMALIZE_R_HOR;
                 }
                 else
                 {

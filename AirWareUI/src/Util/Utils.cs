@@ -1313,7 +1313,7 @@ namespace AirWare.UI.Util
             // The offset is summed from the view's Top up to the scroll view. Subtracting the
             // margin leaves that much space above. Example: an offset of 300 with a margin of 50
             // scrolls to 250, and the result is clamped at 0.
-            int offsetY = (int)coordinates.Y - yMargin;
+            int offsetY = coordinates.Y - yMargin;
 
             // Set the values
             if (offsetY < 0)

@@ -193,7 +193,7 @@ namespace IX12App.Service
                 int readStatus = Comms.ReadBytesWithRetry(_rfStatefieldData, paramValue, 250);
 
                 if (readStatus >= 0)
-                    bRfCommState = (byte)paramValue[0];
+                    bRfCommState = paramValue[0];
             }
 
             if (_screenState != 0 & !bScreenTurningOn) //screen is turning off

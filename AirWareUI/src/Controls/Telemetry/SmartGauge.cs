@@ -467,11 +467,11 @@ namespace AirWare.UI.Controls.Telemetry
             for (int i = 4; i < points.Length - 1; i++)
             {
                 // points[i] maps to sample i - 3 because of the three leading buffer points.
-                points[i].Set(box.Left + xPoints[i - 3], (float)lineY - dpToPx(yPoints[i - 3]));
+                points[i].Set(box.Left + xPoints[i - 3], lineY - dpToPx(yPoints[i - 3]));
             }
 
             // increasing the width so that it looks matching to fill the empty space
-            points[points.Length - 1].Set(box.Left + xPoints[xPoints.Length - 1], (float)lineY);
+            points[points.Length - 1].Set(box.Left + xPoints[xPoints.Length - 1], lineY);
         }
 
         public void ProcessGraph()
