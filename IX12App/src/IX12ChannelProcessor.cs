@@ -513,8 +513,7 @@ namespace IX12App
                     return result;
                 }
 
-                object retVal = GetMarshaledField(fieldData, type);
-                return retVal;
+                return GetMarshaledField(fieldData, type);
             }
 
             return Activator.CreateInstance(type);
@@ -548,8 +547,7 @@ namespace IX12App
                 .Where(_ServoMonitorFilterCondition)
                 .Select(cmEvent =>
                 {
-                    ServoMonitorData monData = new ServoMonitorData(channelNumber, (int)cmEvent.ServoData[channelNumber]);
-                    return monData;
+                    return new ServoMonitorData(channelNumber, (int)cmEvent.ServoData[channelNumber]);
                 });
 
             return x;
@@ -1009,8 +1007,7 @@ namespace IX12App
         {
             if (_isInitialized)
             {
-                var retVal = LibSg3Protocol.ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
-                return retVal;
+                return LibSg3Protocol.ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
             }
             return Activator.CreateInstance(type);
         }

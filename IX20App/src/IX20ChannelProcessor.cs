@@ -501,8 +501,7 @@ namespace IX20App
                     return cpStruct;
                 }
 
-                var retVal = GetMarshaledField(fieldData, type);
-                return retVal;
+                return GetMarshaledField(fieldData, type);
             }
 
             // Without initialization, callers get a default-constructed value instead of an error.
@@ -833,8 +832,7 @@ namespace IX20App
         {
             if (_isInitialized)
             {
-                var retVal = ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
-                return retVal;
+                return ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
             }
 
             return Activator.CreateInstance(type);
@@ -842,21 +840,18 @@ namespace IX20App
 
         public int ReadBytes(IFieldData fieldData, byte[] bytes, uint timeoutMs)
         {
-            var retVal = readField(fieldData.FieldId, bytes, (uint) bytes.Length, timeoutMs);
-            return retVal;
+            return readField(fieldData.FieldId, bytes, (uint) bytes.Length, timeoutMs);
         }
 
         public int ReadBytes(uint fieldId, byte[] bytes, uint timeoutMs)
         {
-            var retVal = readField(fieldId, bytes, (uint) bytes.Length, timeoutMs);
-            return retVal;
+            return readField(fieldId, bytes, (uint) bytes.Length, timeoutMs);
         }
 
         public int ReadWords(IFieldData fieldData, short[] bytes, uint timeoutMs)
         {
             // The length is passed in bytes, so for example 10 words becomes 20.
-            var retVal = readField(fieldData.FieldId, bytes, (uint) (bytes.Length * 2), timeoutMs);
-            return retVal;
+            return readField(fieldData.FieldId, bytes, (uint) (bytes.Length * 2), timeoutMs);
         }
         
         public int ReadBytesWithRetry(IFieldData fieldData, byte[] bytes, uint timeoutMs)

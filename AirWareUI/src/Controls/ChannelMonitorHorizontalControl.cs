@@ -118,8 +118,7 @@ namespace AirWare.UI.Controls
         {
                 // Looks the label up again instead of relying on the cached field.
                 _valueView = FindViewById<SimpleLabel>(Resource.Id.ChannelPositionTextView);
-                int value = Convert.ToInt32(_valueView.Text);
-                return value;
+                return Convert.ToInt32(_valueView.Text);
         }
     }
 }

@@ -230,8 +230,7 @@ namespace AirWare.UI.Controls
             // The number is parsed from the shown text, so it lags behind Progress until the
             // posted update has run.
             _valueView = FindViewById<SimpleLabel>(Resource.Id.ChannelPositionTextView);
-            int temp = Convert.ToInt32(_valueView.Text);
-            return temp;
+            return Convert.ToInt32(_valueView.Text);
         }
 
     }

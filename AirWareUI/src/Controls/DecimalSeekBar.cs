@@ -97,8 +97,7 @@ namespace AirWare.UI.Controls
         private int ValueToProgress(double value)
         {
             int val = (int)(this._value * this._multiplier);
-            int p = MathUtils.Interpolate(0, _seekBar.Max, this._intMin, this._intMax, val);
-            return p;
+            return MathUtils.Interpolate(0, _seekBar.Max, this._intMin, this._intMax, val);
         }
 
         private double ProgressToValue(int progress)
@@ -106,8 +105,7 @@ namespace AirWare.UI.Controls
             // Progress is mapped back to scaled integers and then divided: progress 25 on range
             // 0-10 with 1 digit gives 2.5.
             int val = MathUtils.Interpolate(this._intMin, this._intMax, 0, _seekBar.Max, progress);
-            double dVal = val / this._multiplier;
-            return dVal;
+            return val / this._multiplier;
         }
 
         #region UI interface

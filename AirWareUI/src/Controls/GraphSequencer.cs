@@ -205,15 +205,13 @@ namespace AirWare.UI.Controls {
             // Any value above 100 maps to the left edge, not beyond the right edge. Negative
             // values are not clamped.
             if (percent > 100) { return 0; }
-            float v = Width * (percent / 100f);
-            return v;
+            return Width * (percent / 100f);
         }
 
         float GetYValue(int percent) {
             // This leaves a 2 px margin so ±100 stays inside the border. Example: Height 200 gives
             // MidpointY 100, so +100 maps to y = 2 and -100 maps to y = 198.
-            float v = MidpointY - ((MidpointY - 2) * (percent / 100f));
-            return v;
+            return MidpointY - ((MidpointY - 2) * (percent / 100f));
         }
 
         private void DrawCrosshair(Canvas canvas) {

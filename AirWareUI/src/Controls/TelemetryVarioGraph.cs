@@ -279,8 +279,7 @@ namespace AirWare.UI.Controls
 		{
 			// Width / XFactor is integer division before the multiply: width 600 and XFactor 40
 			// give 15 pixels per sample, so sample 4 lands at x = 60.
-			var ratio = X * (Width / XFactor);
-			return ratio;
+			return X * (Width / XFactor);
 		}
 
 		/// <summary>

@@ -850,8 +850,7 @@ namespace AirWare.UI.Util
 
         public static IServo GetNextAvailableChannelForSailMotor()
         {
-            var servo = _getNextAvailableChannelForSailMotor();
-            return servo;
+            return _getNextAvailableChannelForSailMotor();
         }
 
         public static Dictionary<string, int> GetAvailableChannelsForSequencer(Resources resources)

@@ -108,8 +108,7 @@ namespace AirWare.UI.Util
         public static TableEntry GetEntryForInputId(Constants.DEVID inputId)
         {
             var displayInput = SourceSwitchToDisplay(inputId);
-            var entry = MixTable.FirstOrDefault(e => e.InputId == displayInput);
-            return entry;
+            return MixTable.FirstOrDefault(e => e.InputId == displayInput);
         }
 
         /// <summary>
@@ -118,8 +117,7 @@ namespace AirWare.UI.Util
         /// </summary>
         public static TableEntry GetEntryForOutputId(Constants.DEVID outputId)
         {
-            var entry = MixTable.FirstOrDefault(e => e.OutputId == outputId);
-            return entry;
+            return MixTable.FirstOrDefault(e => e.OutputId == outputId);
         }
 
         /// <summary>

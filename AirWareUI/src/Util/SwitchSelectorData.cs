@@ -630,8 +630,7 @@ namespace AirWare.UI.Util
             // Unknown ids, and ids mapped to 0 such as DEVID_OO, get an empty label array, so
             // GetSwitchPositions returns 0 for them.
             var switchPosCount = SwitchValueDictionary.ContainsKey(switchId) ? SwitchValueDictionary[switchId] : 0;
-            var ids = SwitchValueLabelDictionary.ContainsKey(switchPosCount) ? SwitchValueLabelDictionary[switchPosCount] : SwitchValueLabelDictionary[0];
-            return ids;
+            return SwitchValueLabelDictionary.ContainsKey(switchPosCount) ? SwitchValueLabelDictionary[switchPosCount] : SwitchValueLabelDictionary[0];
         }
 
         /// <summary>

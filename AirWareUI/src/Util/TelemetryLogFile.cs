@@ -210,8 +210,7 @@ namespace AirWare.UI.Util
 
         private bool CreateLogFile()
         {
-            bool success = _logFile.CreateNewFile();
-            return success;
+            return _logFile.CreateNewFile();
         }
 
         private void WriteModelInfoRecord()

@@ -93,8 +93,7 @@ namespace AirWare.UI.Util
         /// 714.3, but 0.5 gives 7.14, which becomes 8.
         /// </summary>
         public static int GetVolumePitch(double updatedVolume) {
-            int volPitch = (int)Math.Ceiling(updatedVolume * 100 / 7);
-            return volPitch;
+            return (int)Math.Ceiling(updatedVolume * 100 / 7);
         }
     }
 }

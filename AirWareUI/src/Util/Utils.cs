@@ -922,8 +922,7 @@ namespace AirWare.UI.Util
                 }
             }
 
-            List<string> rv2 = rv.ToList();
-            return rv2;
+            return rv.ToList();
         }
 
         public static int dpToPx(int dp)

@@ -121,8 +121,7 @@ namespace AirWare.UI.Util.BNF
 			/// </summary>
 			public Item Copy()
             {
-                Item newMe = new Item() { Image = this.Image, Name = this.Name, ISPMPath = this.ISPMPath };
-				return newMe;
+				return new Item() { Image = this.Image, Name = this.Name, ISPMPath = this.ISPMPath };
 			}
 
 		}
