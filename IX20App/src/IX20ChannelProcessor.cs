@@ -281,7 +281,7 @@ namespace IX20App
                 {
                     return _curRuntimeData.SwitchPositions[localId];
                 }
-            } else if ((int)globalDeviceId == 195)
+            } else if (globalDeviceId == DevId.FLIGHT)
             {
                 // Id 195 is the flight-mode pseudo-device. It stays -1 until the first
                 // FlightModeChanged event, and until then the value is read from the device below.
@@ -1281,7 +1281,7 @@ namespace IX20App
                 FireNextEventMessage(EventType.CpFlightModeChanged, new FlightModeEvent {FlightMode = (int) newFlightMode });
                 // The flight mode is also published as a button event on device 195, which
                 // GetDevicePosition uses for the flight-mode pseudo-device.
-                FireButtonEvent((DevId)195, (int)newFlightMode);
+                FireButtonEvent(DevId.FLIGHT, (int)newFlightMode);
             }
             catch (Exception)
             {

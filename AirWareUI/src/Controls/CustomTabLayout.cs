@@ -13,9 +13,9 @@ namespace AirWare.UI.Controls
         {
             // Theme 0 uses a white bar with burnt-orange accents; any other theme uses a dark bar
             // with pumpkin-orange accents and white unselected text.
-            var selectedId = (int)Globals.Theme == 0 ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
-            var tabIndicatorColor = (int)Globals.Theme == 0 ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
-            var unselectedId = (int)Globals.Theme == 0 ? Resource.Color.UnselectedTab : Resource.Color.White;
+            var selectedId = Globals.Theme == AppTheme.Light ? Resource.Color.White : Resource.Color.ButtonDarkBkg;
+            var tabIndicatorColor = Globals.Theme == AppTheme.Light ? Resource.Color.BurntOrange : Resource.Color.PumpkinOrange;
+            var unselectedId = Globals.Theme == AppTheme.Light ? Resource.Color.UnselectedTab : Resource.Color.White;
             this.SetBackgroundResource(selectedId);
             // The first argument is the unselected text colour and the second the selected colour,
             // which matches the indicator.

@@ -556,7 +556,7 @@ namespace AirWare.UI.Util
             _newUniqueIdCount = MAX_UNIQUE_ID_DELTAS;
 
             Index = index;
-            LatestType = 0;
+            LatestType = TelemetrySensor.SensorType.NONE;
             _unitSystem = unitSystem;
             DischargeCurrent = new VerifiableFieldDouble();
             CapacityLevel = new VerifiableFieldInt();

@@ -782,7 +782,7 @@ namespace AirWare.UI.Util
                             // The reported cell count is used only once the first battery has a
                             // non-zero type and a positive count. Until telemetry arrives, the
                             // three-cell default stands.
-                            if ((int)_t.LatestType != 0 && _t.CellCount > 0) {
+                            if (_t.LatestType != TelemetrySensor.SensorType.NONE && _t.CellCount > 0) {
                                 numcells = _t.CellCount;
                             }
                             // min and max stay per cell because the lowest-cell gauges below use
@@ -822,7 +822,7 @@ namespace AirWare.UI.Util
                             float min = 3.5f, max = 4.1f; int numcells = 3;
                             //Look in the list and find battery 1 type and number of cells
                             Battery _t = TelemetryHandler.GetInstance().oRxBattery[0];
-                            if ((int)_t.LatestType != 0 && _t.CellCount > 0) {
+                            if (_t.LatestType != TelemetrySensor.SensorType.NONE && _t.CellCount > 0) {
                                 numcells = _t.CellCount;
                             }
                             // With the default three cells this gives 10.5 to 12.3 V before

@@ -169,7 +169,7 @@ namespace AirWare.UI.Controls.Telemetry {
         }
 
         private void InitTelemetryView() {
-            var themeColor = (int)Globals.Theme == 0 ? Resource.Color.DarkGrey : Resource.Color.White;
+            var themeColor = Globals.Theme == AppTheme.Light ? Resource.Color.DarkGrey : Resource.Color.White;
             var color = new Android.Graphics.Color(ContextCompat.GetColor(Context, themeColor));
 
             var batteryPercentTV = new TextView(Context);

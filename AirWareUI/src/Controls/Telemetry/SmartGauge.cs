@@ -635,8 +635,8 @@ namespace AirWare.UI.Controls.Telemetry
         /// <param name="labelValue"></param>
         private void drawText(Canvas canvas, string labelValue)
         {
-            Android.Graphics.Color inactiveColor = (int)Globals.Theme == 0 ? Android.Graphics.Color.DarkGray : Android.Graphics.Color.LightGray;
-            Android.Graphics.Color inactiveColor2 = (int)Globals.Theme == 0 ? Android.Graphics.Color.LightGray : Android.Graphics.Color.LightGray;
+            Android.Graphics.Color inactiveColor = Globals.Theme == AppTheme.Light ? Android.Graphics.Color.DarkGray : Android.Graphics.Color.LightGray;
+            Android.Graphics.Color inactiveColor2 = Globals.Theme == AppTheme.Light ? Android.Graphics.Color.LightGray : Android.Graphics.Color.LightGray;
 
             // Captured before the "NOT SETUP" swap, so the old title is still drawn this frame and
             // the swap shows only from the next one.

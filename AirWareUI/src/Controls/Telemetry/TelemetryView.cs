@@ -28,7 +28,7 @@ namespace AirWare.UI.Controls.Telemetry
             _width = 10;
             _height = 10;
             MinimumSize = null;
-            _txtColor = (int)Globals.Theme == 0 ? Resource.Color.DarkGrey : Resource.Color.White;
+            _txtColor = Globals.Theme == AppTheme.Light ? Resource.Color.DarkGrey : Resource.Color.White;
         } // TelemetryView
 
         public TelemetryView(Context context, IAttributeSet attrset) : base(context, attrset)
@@ -37,7 +37,7 @@ namespace AirWare.UI.Controls.Telemetry
             _width = 10;
             _height = 10;
             MinimumSize = null;
-            _txtColor = (int)Globals.Theme == 0 ? Resource.Color.DarkGrey : Resource.Color.White;
+            _txtColor = Globals.Theme == AppTheme.Light ? Resource.Color.DarkGrey : Resource.Color.White;
         } // TelemetryView
 
         protected Color GetColor(int resource)
