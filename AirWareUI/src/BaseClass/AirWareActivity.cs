@@ -367,8 +367,8 @@ namespace AirWare.UI.BaseClass
             var CurrentDialog = new AirWareDialog(this);
 
             CurrentDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
-            View poopView = LayoutInflater.From(this).Inflate(Resource.Layout.QRCodeDialog, null);
-            CurrentDialog.SetContentView(poopView);
+            View dialogView = LayoutInflater.From(this).Inflate(Resource.Layout.QRCodeDialog, null);
+            CurrentDialog.SetContentView(dialogView);
             AirWare.UI.Util.Utils.SetWindowLayout(CurrentDialog.Window, 450, 350);
             TextView dlgTitle = CurrentDialog.FindViewById<TextView>(Resource.Id.DialogTitle);
             TextView urlLabel = CurrentDialog.FindViewById<TextView>(Resource.Id.URLLabel);
@@ -407,8 +407,8 @@ namespace AirWare.UI.BaseClass
             var CurrentDialog = new AirWareDialog(this);
 
             CurrentDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
-            View poopView = LayoutInflater.From(this).Inflate(Resource.Layout.HelpManualDialog, null);
-            CurrentDialog.SetContentView(poopView);
+            View dialogView = LayoutInflater.From(this).Inflate(Resource.Layout.HelpManualDialog, null);
+            CurrentDialog.SetContentView(dialogView);
             AirWare.UI.Util.Utils.SetWindowLayout(CurrentDialog.Window, 450, 300);
             TextView dlgTitle = CurrentDialog.FindViewById<TextView>(Resource.Id.DialogTitle);
             TextView helpLabel = CurrentDialog.FindViewById<TextView>(Resource.Id.HelpLabel);

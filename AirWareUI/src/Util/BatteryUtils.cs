@@ -70,9 +70,9 @@ namespace AirWare.UI.Util
       // nothing stays registered.
       var batteryIntent = Application.Context.RegisterReceiver(null, batteryFilter);
 
-      var varegaVoltage = batteryIntent.GetIntExtra("voltage", -1);
+      var batteryIntentVoltage = batteryIntent.GetIntExtra("voltage", -1);
 
-      if (!useCPvalue) cpVoltage = varegaVoltage;
+      if (!useCPvalue) cpVoltage = batteryIntentVoltage;
       var level = batteryIntent.GetIntExtra("level", -1);
       var scale = batteryIntent.GetIntExtra("scale", -1);
       // Dividing as double keeps fractions, e.g. level 45 of scale 50 gives 90. If the extras are
@@ -95,7 +95,7 @@ namespace AirWare.UI.Util
       if (pct > 100)
         pct = 100;
 
-      mV = Globals.Features.PreferUIBatteryPercentage ? varegaVoltage : cpVoltage;
+      mV = Globals.Features.PreferUIBatteryPercentage ? batteryIntentVoltage : cpVoltage;
       percent = Globals.Features.PreferUIBatteryPercentage ? batterypct : pct;
 
       var percentFieldValue = DEFAULT_PERCENT_THRESHOLD;

@@ -62,7 +62,7 @@ namespace AirWare.UI.Util
             });
         }
 
-        private void Analyser_Elapsed1(object sender, ElapsedEventArgs e)
+        private void Analyser_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Unsubscribing first stops packets arriving after the window from changing the list
             // handed to listeners.
@@ -94,7 +94,7 @@ namespace AirWare.UI.Util
 
         private void BackgroundOperation()
         {
-            Analyser.Elapsed += Analyser_Elapsed1;
+            Analyser.Elapsed += Analyser_Elapsed;
             Analyser.Start();
         }
 
