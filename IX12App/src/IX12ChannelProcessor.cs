@@ -513,8 +513,7 @@ namespace IX12App
                     return result;
                 }
 
-                object retVal = GetMarshaledField(fieldData, type);
-                return retVal;
+                return GetMarshaledField(fieldData, type);
             }
 
             return Activator.CreateInstance(type);
@@ -548,8 +547,7 @@ namespace IX12App
                 .Where(_ServoMonitorFilterCondition)
                 .Select(cmEvent =>
                 {
-                    ServoMonitorData monData = new ServoMonitorData(channelNumber, (int)cmEvent.ServoData[channelNumber]);
-                    return monData;
+                    return new ServoMonitorData(channelNumber, (int)cmEvent.ServoData[channelNumber]);
                 });
 
             return x;
@@ -1009,8 +1007,7 @@ namespace IX12App
         {
             if (_isInitialized)
             {
-                var retVal = LibSg3Protocol.ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
-                return retVal;
+                return LibSg3Protocol.ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
             }
             return Activator.CreateInstance(type);
         }
@@ -1339,7 +1336,7 @@ namespace IX12App
                     {
                         // The runtime snapshot is updated here so that position queries made
                         // between runtime frames reflect the click.
-                        _curRuntimeData.SwitchPositions[indx] = (byte)eventArgs.Position;
+                        _curRuntimeData.SwitchPositions[indx] = eventArgs.Position;
                     }
                 }
                 if (switchId >= DEVID.ANCTL1 && switchId <= DEVID.ANCTL16)
@@ -1347,7 +1344,7 @@ namespace IX12App
                     int indx = (int)switchId - (int)DEVID.ANCTL1;
                     if ((indx >= 0) && (indx < 8))
                     {
-                        _analogSwitchPos[indx] = (byte)eventArgs.Position;
+                        _analogSwitchPos[indx] = eventArgs.Position;
                     }
                 }
 

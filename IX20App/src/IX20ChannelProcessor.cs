@@ -281,7 +281,7 @@ namespace IX20App
                 {
                     return _curRuntimeData.SwitchPositions[localId];
                 }
-            } else if ((int)globalDeviceId == 195)
+            } else if (globalDeviceId == DevId.FLIGHT)
             {
                 // Id 195 is the flight-mode pseudo-device. It stays -1 until the first
                 // FlightModeChanged event, and until then the value is read from the device below.
@@ -501,8 +501,7 @@ namespace IX20App
                     return cpStruct;
                 }
 
-                var retVal = GetMarshaledField(fieldData, type);
-                return retVal;
+                return GetMarshaledField(fieldData, type);
             }
 
             // Without initialization, callers get a default-constructed value instead of an error.
@@ -709,7 +708,7 @@ namespace IX20App
             // Returns -1 when the protocol is not initialized.
             var retVal = -1;
             if (IsInitialized())
-                retVal = (int) LibSg3v2Protocol.setProcessingState((byte) newState);
+                retVal = LibSg3v2Protocol.setProcessingState((byte) newState);
             return retVal;
         }
 
@@ -833,8 +832,7 @@ namespace IX20App
         {
             if (_isInitialized)
             {
-                var retVal = ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
-                return retVal;
+                return ReadField(fieldData.FieldId, type, DEFAULT_TIMEOUT);
             }
 
             return Activator.CreateInstance(type);
@@ -842,21 +840,18 @@ namespace IX20App
 
         public int ReadBytes(IFieldData fieldData, byte[] bytes, uint timeoutMs)
         {
-            var retVal = readField(fieldData.FieldId, bytes, (uint) bytes.Length, timeoutMs);
-            return retVal;
+            return readField(fieldData.FieldId, bytes, (uint) bytes.Length, timeoutMs);
         }
 
         public int ReadBytes(uint fieldId, byte[] bytes, uint timeoutMs)
         {
-            var retVal = readField(fieldId, bytes, (uint) bytes.Length, timeoutMs);
-            return retVal;
+            return readField(fieldId, bytes, (uint) bytes.Length, timeoutMs);
         }
 
         public int ReadWords(IFieldData fieldData, short[] bytes, uint timeoutMs)
         {
             // The length is passed in bytes, so for example 10 words becomes 20.
-            var retVal = readField(fieldData.FieldId, bytes, (uint) (bytes.Length * 2), timeoutMs);
-            return retVal;
+            return readField(fieldData.FieldId, bytes, (uint) (bytes.Length * 2), timeoutMs);
         }
         
         public int ReadBytesWithRetry(IFieldData fieldData, byte[] bytes, uint timeoutMs)
@@ -1182,14 +1177,14 @@ namespace IX20App
                     // fired.
                     if (localId >= 0 && localId < 25 && _curRuntimeData != null)
                     {
-                        _curRuntimeData.SwitchPositions[localId] = (byte) buttonEvent.Position;
+                        _curRuntimeData.SwitchPositions[localId] = buttonEvent.Position;
                     }
                 } else if ((int) switchId >= 96 && (int) switchId <= 111) {
                     var localId = (int) switchId - 96;
                 
                     if (localId >= 0 && localId < 16)
                     {
-                        _analogSwitchPos[localId] = (byte) buttonEvent.Position;
+                        _analogSwitchPos[localId] = buttonEvent.Position;
                     }
                 }
                 FireButtonEvent(switchId, buttonEvent.Position);
@@ -1286,7 +1281,7 @@ namespace IX20App
                 FireNextEventMessage(EventType.CpFlightModeChanged, new FlightModeEvent {FlightMode = (int) newFlightMode });
                 // The flight mode is also published as a button event on device 195, which
                 // GetDevicePosition uses for the flight-mode pseudo-device.
-                FireButtonEvent((DevId)195, (int)newFlightMode);
+                FireButtonEvent(DevId.FLIGHT, (int)newFlightMode);
             }
             catch (Exception)
             {

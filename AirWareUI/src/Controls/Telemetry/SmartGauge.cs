@@ -467,11 +467,11 @@ namespace AirWare.UI.Controls.Telemetry
             for (int i = 4; i < points.Length - 1; i++)
             {
                 // points[i] maps to sample i - 3 because of the three leading buffer points.
-                points[i].Set(box.Left + xPoints[i - 3], (float)lineY - dpToPx(yPoints[i - 3]));
+                points[i].Set(box.Left + xPoints[i - 3], lineY - dpToPx(yPoints[i - 3]));
             }
 
             // increasing the width so that it looks matching to fill the empty space
-            points[points.Length - 1].Set(box.Left + xPoints[xPoints.Length - 1], (float)lineY);
+            points[points.Length - 1].Set(box.Left + xPoints[xPoints.Length - 1], lineY);
         }
 
         public void ProcessGraph()
@@ -635,8 +635,8 @@ namespace AirWare.UI.Controls.Telemetry
         /// <param name="labelValue"></param>
         private void drawText(Canvas canvas, string labelValue)
         {
-            Android.Graphics.Color inactiveColor = (int)Globals.Theme == 0 ? Android.Graphics.Color.DarkGray : Android.Graphics.Color.LightGray;
-            Android.Graphics.Color inactiveColor2 = (int)Globals.Theme == 0 ? Android.Graphics.Color.LightGray : Android.Graphics.Color.LightGray;
+            Android.Graphics.Color inactiveColor = Globals.Theme == AppTheme.Light ? Android.Graphics.Color.DarkGray : Android.Graphics.Color.LightGray;
+            Android.Graphics.Color inactiveColor2 = Globals.Theme == AppTheme.Light ? Android.Graphics.Color.LightGray : Android.Graphics.Color.LightGray;
 
             // Captured before the "NOT SETUP" swap, so the old title is still drawn this frame and
             // the swap shows only from the next one.
