@@ -86,8 +86,8 @@ namespace IX12Implementation.CpStructs
         /// Each setter keeps the other bits of the shared byte and ORs in the new value, so the new
         /// value should lie within its own mask.
         /// </summary>
-        public uint Points { get { return (uint)points & (uint)Curve.CURVE_POINTS_MASK; } set { byte pts = (byte)(points & (byte)Curve.CURVE_FLAGS_MASK); points = (byte)(value | pts); } }
-        public uint CurveMode { get { return (uint)points & (uint)Curve.CURVE_FLAGS_MASK; } set { byte pts = (byte)(points & (byte)Curve.CURVE_POINTS_MASK); points = (byte)(value | pts); } }
+        public uint Points { get { return (uint)points & (uint)Curve.CURVE_POINTS_MASK; } set { byte pts = (byte)(points & Curve.CURVE_FLAGS_MASK); points = (byte)(value | pts); } }
+        public uint CurveMode { get { return (uint)points & (uint)Curve.CURVE_FLAGS_MASK; } set { byte pts = (byte)(points & Curve.CURVE_POINTS_MASK); points = (byte)(value | pts); } }
         public int[] XValues { get { return X; } set { X = value; } }
         public int[] YValues { get { return Y; } set { Y = value; } }
         [Newtonsoft.Json.JsonIgnore]

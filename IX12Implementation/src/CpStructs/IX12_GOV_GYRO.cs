@@ -72,7 +72,7 @@ namespace IX12Implementation.CpStructs
             offset++;
             for (var i = 0; i < 5; i++)
             {
-                fpct[i] = (Int16)BitConverter.ToInt16(bytes, offset);
+                fpct[i] = BitConverter.ToInt16(bytes, offset);
                 offset += 2;
             }
             normalTailhold = bytes[offset];

@@ -92,7 +92,7 @@ namespace IX12Implementation.CpStructs
             i += 2;
             this.rateLowEleAil = IXInterface.ServoRangeMap.To4096(BitConverter.ToInt16(bytes, i));
             i += 2;
-            this.activePositions = ((ushort)BitConverter.ToUInt16(bytes, i)); i += 2;
+            this.activePositions = BitConverter.ToUInt16(bytes, i); i += 2;
             conditionID = DevIdMap.Int2DevId(bytes[i]); i += 1;
             this.spare = bytes[i]; i += 1;
             // Each byte is widened straight to a char, so only single-byte characters come back

@@ -282,7 +282,7 @@ namespace IX12Implementation.CpStructs
             }
             this.conditionID = DevIdMap.Int2DevId(bytes[i]); i += 1;
             spare_8 = bytes[i]; i += 1;
-            this.activePositions = ((UInt16)BitConverter.ToUInt16(bytes, i)); i += 2;
+            this.activePositions = BitConverter.ToUInt16(bytes, i); i += 2;
             var nameBytes = new char[16];
             for (int j = 0; j < 16; j++, i += 1)
             {
@@ -635,7 +635,7 @@ namespace IX12Implementation.CpStructs
             }
             this.conditionID = DevIdMap.Int2DevId(bytes[i]); i += 1;
             spare_8 = bytes[i]; i += 1;
-            this.activePositions = ((UInt16)BitConverter.ToUInt16(bytes, i)); i += 2;
+            this.activePositions = BitConverter.ToUInt16(bytes, i); i += 2;
             var nameBytes = new char[16];
             for (int j = 0; j < 16; j++, i += 1)
             {

@@ -73,14 +73,14 @@ namespace IX12Implementation.CpStructs
                 // above 255 are truncated.
                 rval.Add((byte)assignedCurve[x]);
             }
-            rval.Add((byte)spare_8);
+            rval.Add(spare_8);
 
             for (Int32 x = 0; x < 5; x++)
             {
                 rval.AddRange(curve[x].ToBytes());
             }
-            rval.Add((byte)trimActiveMask);
-            rval.Add((byte)delay);
+            rval.Add(trimActiveMask);
+            rval.Add(delay);
             // The name is written into a fixed 16-byte field.
             rval.AddRange(CpSupportUtils.StringToBytes(mixName, 16));
             return rval.ToArray();

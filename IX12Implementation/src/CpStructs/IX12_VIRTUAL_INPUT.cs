@@ -39,8 +39,8 @@ namespace IX12Implementation.CpStructs
             List<byte> ret = new List<byte>();
 
             ret.Add((byte)DevIdMap.DevId2Int(conditionID));
-            ret.Add((byte)maxPos);
-            ret.Add((byte)mode);
+            ret.Add(maxPos);
+            ret.Add(mode);
             ret.Add(spare8);
             for (i = 0; i < 10; i++)
             {

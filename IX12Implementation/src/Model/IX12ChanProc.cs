@@ -799,7 +799,7 @@ namespace IX12Implementation.Model
             {
                 // Analog values are converted to the 2048 scale before sending. The stored flight
                 // mode keeps the caller's original scale.
-                analogArr.Array[i] = (short)ServoRangeMap.To2048(analogArr.Array[i]);
+                analogArr.Array[i] = ServoRangeMap.To2048(analogArr.Array[i]);
             }
 
             if (EnableWriteThrough && null != _cp)

@@ -58,12 +58,12 @@ namespace Shared.ViewModels
 
         public void SetActivePosition(int switchPos)
         {
-            ActivePositions |= (uint)(1 << (int)switchPos);
+            ActivePositions |= (uint)(1 << switchPos);
         }
 
         public void ClearActivePosition(int switchPos)
         {
-            ActivePositions &= ~((uint)(1 << (int)switchPos));
+            ActivePositions &= ~((uint)(1 << switchPos));
         }
 
         public int[] ActivePositionsToIntArray()

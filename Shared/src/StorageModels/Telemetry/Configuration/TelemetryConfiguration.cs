@@ -104,7 +104,7 @@ namespace Shared.StorageModels.Telemetry.Configuration
             for (var i = 0; i < slotCount; i++)
             {
                 // Every slot must be non-null here, or this throws.
-                configuration.SensorConfigurations[i] = new TelemetrySensorConfiguration((ITelemetrySensorConfiguration)SensorConfigurations[i].Configuration);
+                configuration.SensorConfigurations[i] = new TelemetrySensorConfiguration(SensorConfigurations[i].Configuration);
             }
             configuration.FileLoggingConfiguration = FileLoggingConfiguration.Copy();
             configuration.GaugePanel = (TelemetryPanelGroup<SensorGaugeModel>)GaugePanel.Clone();
