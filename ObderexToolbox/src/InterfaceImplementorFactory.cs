@@ -66,8 +66,7 @@ namespace Obderex.Toolbox
 
         private string GetKey(string name)
         {
-            var key = Types.Keys.SingleOrDefault(k => k.Equals(name));
-            return key;
+            return Types.Keys.SingleOrDefault(k => k.Equals(name));
         }
 
 

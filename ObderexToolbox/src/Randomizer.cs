@@ -31,8 +31,7 @@ namespace Obderex.Toolbox
 		private static string GetRandomCharacterFrom(Random randomizer)
 		{
 			// Picks a letter A–Z from 65 plus 0..25; the caller lowercases the result.
-			var character = string.Format ("{0}", (char)((int)(26 * randomizer.NextDouble ()) + 65));
-			return character;
+			return string.Format ("{0}", (char)((int)(26 * randomizer.NextDouble ()) + 65));
 		}
 
 		public static int NewInt()

@@ -179,8 +179,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ICurve[] rval = this._curveArray;
-                return rval;
+                return this._curveArray;
             }
             // Assigning an empty array breaks ToBytes and FromBytes, because both index element 0.
             set { this._curveArray = (IX12_CURVE[])value; }

@@ -95,8 +95,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ISubSailArAf[] o = mix;
-                return o;
+                return mix;
             }
             // The cast throws InvalidCastException unless the array really is IX12SUB_SAIL_ARAF[].
             set { mix = (IX12SUB_SAIL_ARAF[])value; }

@@ -304,8 +304,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ISubSailEfm[] rett = this.efmsub;
-                return rett;
+                return this.efmsub;
             }
             // Will throw if the array is not an IX12SUB_SAIL_EFM[]. An array shorter than ten
             // entries, or one holding nulls, breaks ToBytes and FromBytes later.
@@ -657,8 +656,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ISubSailCamberMix[] rett = this.efmsub;
-                return rett;
+                return this.efmsub;
             }
             set
             {

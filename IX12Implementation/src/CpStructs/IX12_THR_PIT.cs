@@ -170,8 +170,7 @@ namespace IX12Implementation.CpStructs
             {
                 // This returns the live array, not a copy, so callers that change its elements
                 // change this record.
-                ICurve[] rval = this.curve;
-                return rval;
+                return this.curve;
             }
             // The setter needs an IX12_CURVE[]; any other ICurve array type throws
             // InvalidCastException.

@@ -1416,8 +1416,7 @@ namespace IX12Implementation.Model
             // null.
             _cpBuffer = null;
             // Now convert to a config
-            IX12_CHANPROC retVal = CpUtilities.CpFromBytes(bytes);
-            return retVal; ;
+            return CpUtilities.CpFromBytes(bytes);
         }
         protected int StartDefaultPull(IXInterface.Constants.ModelType type)
         {
@@ -1477,8 +1476,7 @@ namespace IX12Implementation.Model
             var bytes = _cpBuffer.ToArray();
             _cpBuffer = null;
             // Now convert to a config
-            IX12_CHANPROC retVal = CpUtilities.CpFromBytes(bytes);
-            return retVal; ;
+            return CpUtilities.CpFromBytes(bytes);
         }
         private uint PullDefaultModelCrc()
         {
