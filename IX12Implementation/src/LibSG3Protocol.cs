@@ -241,7 +241,7 @@ namespace IX12Implementation
         {
             var ret = readField(fieldId, dataPtr, (uint) size, timeout);
 
-            if (ret == -6)
+            if (ret == (int)SG3Error.READ_TIMEOUT_EXCEEDED)
             {
                 if (attempt < MAX_ATTEMPTS)
                 {
@@ -303,7 +303,7 @@ namespace IX12Implementation
                 
                 // A -6 result gets exactly one more try with the same buffer; a failed retry is
                 // logged and thrown.
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                     SollazaLogger.WriteLine($"!!Retrying WriteField ({nFoo}) ({result})");
@@ -372,7 +372,7 @@ namespace IX12Implementation
 
                 var result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
 
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
                     SollazaLogger.WriteLine($"!!Retrying WriteFieldBytes ({nFoo})");
                     // The retry result is not checked.
@@ -429,7 +429,7 @@ namespace IX12Implementation
 
                 var result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
 
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                     SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({nFoo})");
