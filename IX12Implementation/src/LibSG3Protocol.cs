@@ -231,7 +231,7 @@ namespace IX12Implementation
         }       
         
         
-        private static int nFoo = 0;
+        private static int writeCount = 0;
         /// <summary>
         /// Retries only on return code -6, up to MAX_ATTEMPTS extra times, reusing the same buffer.
         /// Any other negative code, or running out of attempts, returns a default instance of the
@@ -306,14 +306,14 @@ namespace IX12Implementation
                 if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
-                    SollazaLogger.WriteLine($"!!Retrying WriteField ({nFoo}) ({result})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteField ({writeCount}) ({result})");
                     if ((int)result < 0)
                     {
                         Marshal.FreeHGlobal(dataPtr);
                         throw new InvalidOperationException($"WriteField failed ({result})");
                     }
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }
@@ -374,11 +374,11 @@ namespace IX12Implementation
 
                 if (result == SG3Error.SIO_TIMEOUT)
                 {
-                    SollazaLogger.WriteLine($"!!Retrying WriteFieldBytes ({nFoo})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteFieldBytes ({writeCount})");
                     // The retry result is not checked.
                     writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }
@@ -432,14 +432,14 @@ namespace IX12Implementation
                 if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
-                    SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({nFoo})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({writeCount})");
                     if ((int)result < 0)
                     {
                         Marshal.FreeHGlobal(dataPtr);
                         throw new InvalidOperationException($"WriteFieldWords failed ({result})");
                     }
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }

@@ -335,7 +335,7 @@ namespace IX20Implementation
                 {
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
-                        $"!!Retrying WriteField (0x{fieldId:X8}) ({nFoo}) ({rv})");
+                        $"!!Retrying WriteField (0x{fieldId:X8}) ({writeCount}) ({rv})");
                     if (rv < 0)
                     {
                         Marshal.FreeHGlobal(valuePtr);
@@ -345,7 +345,7 @@ namespace IX20Implementation
 
                 // Counts completed write calls across all the write wrappers; it is only used in
                 // the retry log lines.
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(valuePtr);
             }
@@ -401,7 +401,7 @@ namespace IX20Implementation
                 {
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
-                        $"!!Retrying WriteFieldBytes ({nFoo})");
+                        $"!!Retrying WriteFieldBytes ({writeCount})");
                     if (rv < 0)
                     {
                         Marshal.FreeHGlobal(valuePtr);
@@ -409,7 +409,7 @@ namespace IX20Implementation
                     }
                 }
 
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(valuePtr);
             }
@@ -463,7 +463,7 @@ namespace IX20Implementation
                 {
                     rv = writeFieldMulti(fieldId, valuePtr, (uint)size, timeout);
                     Console.WriteLine(
-                        $"!!Retrying WriteFieldWords ({nFoo})");
+                        $"!!Retrying WriteFieldWords ({writeCount})");
                     if (rv < 0)
                     {
                         Marshal.FreeHGlobal(valuePtr);
@@ -471,7 +471,7 @@ namespace IX20Implementation
                     }
                 }
 
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(valuePtr);
             }
@@ -493,6 +493,6 @@ namespace IX20Implementation
 
         #endregion
 
-        static int nFoo = 0;
+        static int writeCount = 0;
     }
 }
