@@ -20,13 +20,13 @@ namespace ModelLib.Audio_Events
         /// <summary>
         /// EventId is left at its default here.
         /// </summary>
-        public BindingAlert(ValidEventType cENTERTONEEVENT, WarningReportTypes tONE, string _textValue)
+        public BindingAlert(ValidEventType eventType, WarningReportTypes reportType, string textValue)
         {
             AssociatedTone = new IEvent();
             ReportData = new IContent();
-            AssociatedTone.AssociatedEvent = cENTERTONEEVENT;
-            ReportData.type = tONE;
-            ReportData.data = _textValue;
+            AssociatedTone.AssociatedEvent = eventType;
+            ReportData.type = reportType;
+            ReportData.data = textValue;
         }
 
         public BindingAlert Copy()

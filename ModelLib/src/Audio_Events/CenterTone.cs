@@ -18,15 +18,15 @@ namespace ModelLib.Audio_Events
         /// <summary>
         /// EventId holds the device id cast to int, so the event matches on that device.
         /// </summary>
-        public CenterTone(ValidEventType cENTERTONEEVENT, IXInterface.Constants.DEVID deviceId, WarningReportTypes tONE, string _textValue)
+        public CenterTone(ValidEventType eventType, IXInterface.Constants.DEVID deviceId, WarningReportTypes reportType, string textValue)
         {
             AssociatedTone = new IEvent();
             ReportData = new IContent();
 
-            AssociatedTone.AssociatedEvent = cENTERTONEEVENT;
+            AssociatedTone.AssociatedEvent = eventType;
             AssociatedTone.EventId = ((int)deviceId);
-            ReportData.type = tONE;
-            ReportData.data = _textValue;
+            ReportData.type = reportType;
+            ReportData.data = textValue;
 
         }
 
