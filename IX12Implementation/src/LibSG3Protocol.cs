@@ -231,7 +231,7 @@ namespace IX12Implementation
         }       
         
         
-        private static int nFoo = 0;
+        private static int writeCount = 0;
         /// <summary>
         /// Retries only on return code -6, up to MAX_ATTEMPTS extra times, reusing the same buffer.
         /// Any other negative code, or running out of attempts, returns a default instance of the
@@ -241,7 +241,7 @@ namespace IX12Implementation
         {
             var ret = readField(fieldId, dataPtr, (uint) size, timeout);
 
-            if (ret == -6)
+            if (ret == (int)SG3Error.READ_TIMEOUT_EXCEEDED)
             {
                 if (attempt < MAX_ATTEMPTS)
                 {
@@ -303,17 +303,17 @@ namespace IX12Implementation
                 
                 // A -6 result gets exactly one more try with the same buffer; a failed retry is
                 // logged and thrown.
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
-                    SollazaLogger.WriteLine($"!!Retrying WriteField ({nFoo}) ({result})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteField ({writeCount}) ({result})");
                     if ((int)result < 0)
                     {
                         Marshal.FreeHGlobal(dataPtr);
                         throw new InvalidOperationException($"WriteField failed ({result})");
                     }
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }
@@ -372,13 +372,13 @@ namespace IX12Implementation
 
                 var result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
 
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
-                    SollazaLogger.WriteLine($"!!Retrying WriteFieldBytes ({nFoo})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteFieldBytes ({writeCount})");
                     // The retry result is not checked.
                     writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }
@@ -429,17 +429,17 @@ namespace IX12Implementation
 
                 var result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
 
-                if ((int)result == -6)
+                if (result == SG3Error.SIO_TIMEOUT)
                 {
                     result = writeFieldMulti(fieldId, dataPtr, (byte)length, timeout);
-                    SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({nFoo})");
+                    SollazaLogger.WriteLine($"!!Retrying WriteFieldWords ({writeCount})");
                     if ((int)result < 0)
                     {
                         Marshal.FreeHGlobal(dataPtr);
                         throw new InvalidOperationException($"WriteFieldWords failed ({result})");
                     }
                 }
-                nFoo++;
+                writeCount++;
 
                 Marshal.FreeHGlobal(dataPtr);
             }

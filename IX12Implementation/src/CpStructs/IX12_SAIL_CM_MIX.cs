@@ -282,7 +282,7 @@ namespace IX12Implementation.CpStructs
             }
             this.conditionID = DevIdMap.Int2DevId(bytes[i]); i += 1;
             spare_8 = bytes[i]; i += 1;
-            this.activePositions = ((UInt16)BitConverter.ToUInt16(bytes, i)); i += 2;
+            this.activePositions = BitConverter.ToUInt16(bytes, i); i += 2;
             var nameBytes = new char[16];
             for (int j = 0; j < 16; j++, i += 1)
             {
@@ -304,8 +304,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ISubSailEfm[] rett = this.efmsub;
-                return rett;
+                return this.efmsub;
             }
             // Will throw if the array is not an IX12SUB_SAIL_EFM[]. An array shorter than ten
             // entries, or one holding nulls, breaks ToBytes and FromBytes later.
@@ -635,7 +634,7 @@ namespace IX12Implementation.CpStructs
             }
             this.conditionID = DevIdMap.Int2DevId(bytes[i]); i += 1;
             spare_8 = bytes[i]; i += 1;
-            this.activePositions = ((UInt16)BitConverter.ToUInt16(bytes, i)); i += 2;
+            this.activePositions = BitConverter.ToUInt16(bytes, i); i += 2;
             var nameBytes = new char[16];
             for (int j = 0; j < 16; j++, i += 1)
             {
@@ -657,8 +656,7 @@ namespace IX12Implementation.CpStructs
         {
             get
             {
-                ISubSailCamberMix[] rett = this.efmsub;
-                return rett;
+                return this.efmsub;
             }
             set
             {

@@ -73,14 +73,14 @@ namespace IX12Implementation.CpStructs
                 // above 255 are truncated.
                 rval.Add((byte)assignedCurve[x]);
             }
-            rval.Add((byte)spare_8);
+            rval.Add(spare_8);
 
             for (Int32 x = 0; x < 5; x++)
             {
                 rval.AddRange(curve[x].ToBytes());
             }
-            rval.Add((byte)trimActiveMask);
-            rval.Add((byte)delay);
+            rval.Add(trimActiveMask);
+            rval.Add(delay);
             // The name is written into a fixed 16-byte field.
             rval.AddRange(CpSupportUtils.StringToBytes(mixName, 16));
             return rval.ToArray();
@@ -170,8 +170,7 @@ namespace IX12Implementation.CpStructs
             {
                 // This returns the live array, not a copy, so callers that change its elements
                 // change this record.
-                ICurve[] rval = this.curve;
-                return rval;
+                return this.curve;
             }
             // The setter needs an IX12_CURVE[]; any other ICurve array type throws
             // InvalidCastException.

@@ -799,7 +799,7 @@ namespace IX12Implementation.Model
             {
                 // Analog values are converted to the 2048 scale before sending. The stored flight
                 // mode keeps the caller's original scale.
-                analogArr.Array[i] = (short)ServoRangeMap.To2048(analogArr.Array[i]);
+                analogArr.Array[i] = ServoRangeMap.To2048(analogArr.Array[i]);
             }
 
             if (EnableWriteThrough && null != _cp)
@@ -1416,8 +1416,7 @@ namespace IX12Implementation.Model
             // null.
             _cpBuffer = null;
             // Now convert to a config
-            IX12_CHANPROC retVal = CpUtilities.CpFromBytes(bytes);
-            return retVal; ;
+            return CpUtilities.CpFromBytes(bytes);
         }
         protected int StartDefaultPull(IXInterface.Constants.ModelType type)
         {
@@ -1477,8 +1476,7 @@ namespace IX12Implementation.Model
             var bytes = _cpBuffer.ToArray();
             _cpBuffer = null;
             // Now convert to a config
-            IX12_CHANPROC retVal = CpUtilities.CpFromBytes(bytes);
-            return retVal; ;
+            return CpUtilities.CpFromBytes(bytes);
         }
         private uint PullDefaultModelCrc()
         {
