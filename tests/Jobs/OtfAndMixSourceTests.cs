@@ -6,8 +6,8 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>
-    /// In-flight adjustment on the IX12 and a programmable mix's flap trim source (issue 14, items
-    /// 6 and 7), each tried as a user does on a new IX12.
+    /// In-flight adjustment on the IX12 and a programmable mix's flap trim source, each tried as a
+    /// user does on a new IX12.
     /// </summary>
     public class OtfAndMixSourceTests
     {

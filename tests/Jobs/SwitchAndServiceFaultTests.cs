@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>Faults found on the switch setup, service and test screens (issue 15) and mended.</summary>
+    /// <summary>Faults found on the switch setup, service and test screens and mended.</summary>
     public class SwitchAndServiceFaultTests
     {
         private readonly TestDevice _device = new TestDevice("IX20");

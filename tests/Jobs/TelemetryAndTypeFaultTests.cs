@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>Faults found on the bind, telemetry and model type paths (issue 15, items 1-5) and mended.</summary>
+    /// <summary>Faults found on the bind, telemetry and model type paths and mended.</summary>
     public class TelemetryAndTypeFaultTests
     {
         private readonly TestDevice _device = new TestDevice("IX20");

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>The telemetry log's triggers and the sensors' warnings (issue 20, items 2-4), each tried as a user does.</summary>
+    /// <summary>The telemetry log's triggers and the sensors' warnings, each tried as a user does.</summary>
     public class TelemetryLogAndWarningTests
     {
         /// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>
-    /// The trims on the dashboard (issue 20, items 1 and 9), moved with the runner's trim command
+    /// The trims on the dashboard, moved with the runner's trim command
     /// on a new IX20 (stick mode 1: elevator left, throttle and aileron right).
     /// </summary>
     public class TrimFaultTests
