@@ -4,8 +4,8 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-    /// <summary>Faults found in the UI screens (Views G to R) and mended.</summary>
-    public class ReviewTestsB
+    /// <summary>Faults found in the UI screens and mended.</summary>
+    public class ModelListFlingTests
     {
         /// <summary>
         /// A downward fling on the model list is a swipe down (which opens the search bar at the
