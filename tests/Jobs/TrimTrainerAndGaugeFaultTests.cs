@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>IX20 devices after their first start: its plane, and a helicopter added from the model list.</summary>
-    public class ReviewDeviceC
+    public class PlaneAndHelicopterDevices
     {
         public readonly TestDevice Plane = new TestDevice("IX20");
         public readonly System.Lazy<TestDevice> Heli = new System.Lazy<TestDevice>(() =>
@@ -17,16 +17,16 @@ namespace Tests.Jobs
             return device;
         });
 
-        public ReviewDeviceC() { Plane.Run(TestDevice.GiveOverlayPermission); }
+        public PlaneAndHelicopterDevices() { Plane.Run(TestDevice.GiveOverlayPermission); }
     }
 
-    /// <summary>Faults found in the UI screens (Views S to Z, their subfolders, Controls) and mended.</summary>
-    public class ReviewTestsC : IClassFixture<ReviewDeviceC>
+    /// <summary>Faults found in the UI screens and controls and mended.</summary>
+    public class TrimTrainerAndGaugeFaultTests : IClassFixture<PlaneAndHelicopterDevices>
     {
         private readonly TestDevice _plane;
-        private readonly ReviewDeviceC _devices;
+        private readonly PlaneAndHelicopterDevices _devices;
 
-        public ReviewTestsC(ReviewDeviceC devices) { _devices = devices; _plane = devices.Plane; }
+        public TrimTrainerAndGaugeFaultTests(PlaneAndHelicopterDevices devices) { _devices = devices; _plane = devices.Plane; }
 
         /// <summary>The commands that open the model setup menu's entry with this title (on the plane unless another device is given).</summary>
         private string[] Open(string title, TestDevice device = null)
