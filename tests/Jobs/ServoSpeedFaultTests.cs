@@ -6,19 +6,19 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>An IX20 device after its first start (its airplane).</summary>
-    public class ReviewDeviceE
+    public class StartedPlaneDevice
     {
         public readonly TestDevice Plane = new TestDevice("IX20");
 
-        public ReviewDeviceE() { Plane.Run(TestDevice.GiveOverlayPermission); }
+        public StartedPlaneDevice() { Plane.Run(TestDevice.GiveOverlayPermission); }
     }
 
     /// <summary>Faults found in the UI controls (AirWareUI/src/Controls) and mended.</summary>
-    public class ReviewTestsE : IClassFixture<ReviewDeviceE>
+    public class ServoSpeedFaultTests : IClassFixture<StartedPlaneDevice>
     {
         private readonly TestDevice _plane;
 
-        public ReviewTestsE(ReviewDeviceE device) { _plane = device.Plane; }
+        public ServoSpeedFaultTests(StartedPlaneDevice device) { _plane = device.Plane; }
 
         /// <summary>The trimmed lines of the last screen shown that hold the text.</summary>
         private static string[] Lines(string output, string text) =>
