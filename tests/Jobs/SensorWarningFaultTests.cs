@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>Faults found in the screens of AirWareUI/src/Views' folders and mended.</summary>
-    public class ReviewTestsF
+    public class SensorWarningFaultTests
     {
         private readonly TestDevice _device = new TestDevice("IX20");
 
