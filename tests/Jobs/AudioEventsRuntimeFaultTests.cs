@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Jobs
 {
     /// <summary>Faults found in the audio events runtime (ModelLib Audio_Events, AirWareUI's telemetry and voice utilities) and mended.</summary>
-    public class ReviewTestsG
+    public class AudioEventsRuntimeFaultTests
     {
         private readonly TestDevice _device = new TestDevice("IX20") { Hardware = { ["SG3_TELEMETRY"] = "0100B004000000000000000000000000" } };
 
