@@ -545,7 +545,7 @@ namespace Android.Views
 
         static ViewGroup.LayoutParams LayoutParams(XmlAttributeSet set, ViewGroup parent)
         {
-            int Size(string v) => v switch { null => -2, "match_parent" or "fill_parent" => -1, "wrap_content" => -2, _ => v.StartsWith("@") ? (int)Resources.Instance.GetDimension(ResourceTable.IdOfRef(v)) : (int)Resources.ParseDimension(v) };
+            int Size(string v) => v switch { null => ViewGroup.LayoutParams.WrapContent, "match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent, "wrap_content" => ViewGroup.LayoutParams.WrapContent, _ => v.StartsWith("@") ? (int)Resources.Instance.GetDimension(ResourceTable.IdOfRef(v)) : (int)Resources.ParseDimension(v) };
             int w = Size(set.Get("layout_width")), h = Size(set.Get("layout_height"));
             if (parent is Android.Widget.LinearLayout)
                 return new Android.Widget.LinearLayout.LayoutParams(w, h) { Weight = float.TryParse(set.Get("layout_weight"), NumberStyles.Float, CultureInfo.InvariantCulture, out var wt) ? wt : 0 };
