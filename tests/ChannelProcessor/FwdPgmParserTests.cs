@@ -8,7 +8,7 @@ namespace Tests.ChannelProcessor
     {
         private static FwdPgmReturn Parse(params byte[] bytes)
         {
-            var data = new byte[16];
+            var data = new byte[RawFwdPgmReturn.PacketLength];
             bytes.CopyTo(data, 0);
             var handle = GCHandle.Alloc(data, GCHandleType.Pinned);
             try

@@ -14,7 +14,7 @@ namespace Tests.ChannelProcessor
         /// </summary>
         internal static RawTelemetryPacket Parse(PacketId id, params (int offset, byte[] value)[] fields)
         {
-            var data = new byte[16];
+            var data = new byte[RawTelemetryPacket.PacketLength];
             data[0] = (byte)id;
             data[1] = 0xFF;
             foreach (var (offset, value) in fields)
