@@ -191,7 +191,7 @@ namespace Tests.IX12
             cp.EnableWriteThrough = false;
             cp.Helicopter.SetSwashplate(swash);
 
-            var sets = ((FieldRecorder)(object)comms).Sets;
+            var sets = ((FieldRecorder)comms).Sets;
             Assert.Equal(2, sets.Count);
             Assert.Equal((uint)GroupId.SG3_ID_HELI_SWASH_PLATE | (uint)CP_CmdCode.UPDATE << 16, sets[0].FieldId);
             Assert.Equal(((ICPStruct)cp.Helicopter.GetSwashplate()).ToBytes(), sets[0].Bytes);
@@ -217,7 +217,7 @@ namespace Tests.IX12
             Assert.Equal(0, cp.SetPMix(cp.GetPMix(DEVID.MIX1 + 23), DEVID.PMIX_A + 23));
 
             // Rudder dual rate 0x82, rudder stick 0x43, rudder trim 0x6F, the 24th mix 0xA9.
-            var sets = ((FieldRecorder)(object)comms).Sets;
+            var sets = ((FieldRecorder)comms).Sets;
             Assert.Equal(new uint[] { 0x82, 0x43, 0x6F, 0xA9 }, sets.Select(s => (s.FieldId >> 8) & 0xFF));
         }
 
