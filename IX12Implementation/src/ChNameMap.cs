@@ -36,21 +36,21 @@ namespace IX12Implementation
         /// </summary>
         public static uint ChName2Int(ChName name)
         {
-            uint num = 0u;
+            uint value = 0u;
             // Any exception is swallowed and the default of 0 is returned, so this method never
             // throws.
             try
             {
                 if (_map.ContainsKey(name))
                 {
-                    num = _map[name];
+                    value = _map[name];
                 }
             }
             catch (Exception)
             {
             }
 
-            return num;
+            return value;
         }
 
         public static ChName Int2ChName(int val) { return Int2ChName((uint)val); }

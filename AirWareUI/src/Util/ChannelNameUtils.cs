@@ -1091,7 +1091,6 @@ namespace AirWare.UI.Util
 
             var sequencerName = name;
       
-            var num = Globals.Features.NumSequencersDisplayed;
             // Sequencer channel names come from the model, not from resources. The loop must stay
             // within the eight-entry sequencer tables.
             for (var i = 0; i < Globals.Features.NumSequencersDisplayed; i++)

@@ -115,8 +115,8 @@ namespace IX12Implementation.CpStructs
             JArray arr = (JArray)obj["Rate"];
             if (arr != null)
             {
-                var num = Math.Min(arr.Count, Rate.Length);
-                for (var i = 0; i < num; i++)
+                var count = Math.Min(arr.Count, Rate.Length);
+                for (var i = 0; i < count; i++)
                 {
                     var val = JUtils.GetIntVal(arr[i], Rate[i]);
                     Rate[i] = convert4096 ? ServoRangeMap.To4096((short)val) : val;

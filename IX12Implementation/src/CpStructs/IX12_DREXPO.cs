@@ -47,51 +47,51 @@ namespace IX12Implementation.CpStructs
 		{
 			// The field order here is the wire order, and FromBytes reads in the same order.
 			// Reordering either method alone corrupts every field after the change.
-			int num = 0;
+			int i = 0;
 			List<byte> list = new List<byte>();
 			list.Add((byte)DevIdMap.DevId2Int(this.analogID));
 			list.Add((byte)DevIdMap.DevId2Int(this.conditionID));
 			list.Add((byte)DevIdMap.DevId2Int(this.conditionID1));
 			list.Add((byte)DevIdMap.DevId2Int(this.conditionID2));
 			list.AddRange(BitConverter.GetBytes(this.activePositions));
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
 				// Values are stored as int but packed as 16 bits, so anything outside
 				// -32768..32767 wraps. For example, 40000 is read back as -25536.
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh1[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh1[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow1[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow1[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh2[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateHigh2[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow2[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.dualRateLow2[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.expoHigh[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.expoHigh[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
-				list.AddRange(BitConverter.GetBytes((short)this.expoLow[num]));
+				list.AddRange(BitConverter.GetBytes((short)this.expoLow[i]));
 			}
-			for (num = 0; num < 10; num++)
+			for (i = 0; i < 10; i++)
 			{
 				// Only the low byte of each curve index is kept, so 256 is read back as 0.
-				list.Add((byte)this.assignedCurve[num]);
+				list.Add((byte)this.assignedCurve[i]);
 			}
 			return list.ToArray();
 		}
@@ -101,65 +101,65 @@ namespace IX12Implementation.CpStructs
 			// Reads 176 bytes from start without a length check. The caller must supply enough
 			// bytes, or BitConverter throws.
 			int i = 0;
-			int num = start;
-			this.analogID = DevIdMap.Int2DevId((int)bytes[num]);
-			num++;
-			this.conditionID = DevIdMap.Int2DevId((int)bytes[num]);
-			num++;
-			this.conditionID1 = DevIdMap.Int2DevId((int)bytes[num]);
-			num++;
-			this.conditionID2 = DevIdMap.Int2DevId((int)bytes[num]);
-			num++;
-			this.activePositions = BitConverter.ToUInt16(bytes, num);
-			num += 2;
+			int offset = start;
+			this.analogID = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.conditionID = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.conditionID1 = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.conditionID2 = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.activePositions = BitConverter.ToUInt16(bytes, offset);
+			offset += 2;
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateHigh[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateHigh[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateLow[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateLow[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateHigh1[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateHigh1[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateLow1[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateLow1[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateHigh2[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateHigh2[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.dualRateLow2[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.dualRateLow2[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.expoHigh[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.expoHigh[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.expoLow[i] = (int)BitConverter.ToInt16(bytes, num);
-				num += 2;
+				this.expoLow[i] = (int)BitConverter.ToInt16(bytes, offset);
+				offset += 2;
 			}
 			for (i = 0; i < 10; i++)
 			{
-				this.assignedCurve[i] = (uint)bytes[num];
-				num++;
+				this.assignedCurve[i] = (uint)bytes[offset];
+				offset++;
 			}
 			// Returns the offset just past this record so the caller can parse the next record in
 			// the same buffer.
-			return num;
+			return offset;
 		}
 
 		public IDualRateExpo Clone()
@@ -425,8 +425,8 @@ namespace IX12Implementation.CpStructs
 			JArray jarray = (JArray)obj["DualRateHigh"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateHigh.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateHigh.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateHigh[i] = JUtils.GetIntVal(jarray[i], this.DualRateHigh[i]);
 				}
@@ -434,8 +434,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["DualRateLow"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateLow.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateLow.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateLow[i] = JUtils.GetIntVal(jarray[i], this.DualRateLow[i]);
 				}
@@ -443,8 +443,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["DualRateHigh1"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateHigh1.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateHigh1.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateHigh1[i] = JUtils.GetIntVal(jarray[i], this.DualRateHigh1[i]);
 				}
@@ -452,8 +452,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["DualRateLow1"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateLow1.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateLow1.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateLow1[i] = JUtils.GetIntVal(jarray[i], this.DualRateLow1[i]);
 				}
@@ -461,8 +461,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["DualRateHigh2"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateHigh2.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateHigh2.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateHigh2[i] = JUtils.GetIntVal(jarray[i], this.DualRateHigh2[i]);
 				}
@@ -470,8 +470,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["DualRateLow2"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.DualRateLow2.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.DualRateLow2.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.DualRateLow2[i] = JUtils.GetIntVal(jarray[i], this.DualRateLow2[i]);
 				}
@@ -479,8 +479,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["ExpoHigh"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.ExpoHigh.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.ExpoHigh.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.ExpoHigh[i] = JUtils.GetIntVal(jarray[i], this.ExpoHigh[i]);
 				}
@@ -488,8 +488,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["ExpoLow"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.ExpoLow.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.ExpoLow.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.ExpoLow[i] = JUtils.GetIntVal(jarray[i], this.ExpoLow[i]);
 				}
@@ -497,8 +497,8 @@ namespace IX12Implementation.CpStructs
 			jarray = (JArray)obj["AssignedCurve"];
 			if (jarray != null)
 			{
-				int num = Math.Min(jarray.Count, this.AssignedCurve.Length);
-				for (int i = 0; i < num; i++)
+				int count = Math.Min(jarray.Count, this.AssignedCurve.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this.AssignedCurve[i] = JUtils.GetUIntVal(jarray[i], this.AssignedCurve[i]);
 				}

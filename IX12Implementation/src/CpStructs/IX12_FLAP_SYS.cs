@@ -165,8 +165,8 @@ namespace IX12Implementation.CpStructs
             JArray arr = (JArray)obj["Speed"];
             if (arr != null)
             {
-                var num = Math.Min(arr.Count, _speedArray.Length);
-                for (i = 0; i < num; i++)
+                var count = Math.Min(arr.Count, _speedArray.Length);
+                for (i = 0; i < count; i++)
                 {
                     var val = JUtils.GetUIntVal(arr[i], _speedArray[i]);
                     // When convert4096 is set, saved values are taken as 2048-range and scaled up;
@@ -185,8 +185,8 @@ namespace IX12Implementation.CpStructs
                 {
                     // Copies at most the current array length; a missing key leaves the array
                     // unchanged.
-                    var num = Math.Min(arr.Count, n == 0 ? FlapTarget.Length : ElevatorTarget.Length);
-                    for (i = 0; i < num; i++)
+                    var count = Math.Min(arr.Count, n == 0 ? FlapTarget.Length : ElevatorTarget.Length);
+                    for (i = 0; i < count; i++)
                     {
                         int val;
                         if (n == 0)

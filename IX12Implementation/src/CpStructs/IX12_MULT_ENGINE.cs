@@ -138,8 +138,8 @@ namespace IX12Implementation.CpStructs
             {
                 // Extra JSON entries are ignored and missing ones leave the existing engines
                 // unchanged.
-                int num = Math.Min(arr.Count, engine.Length);
-                for (int ix = 0; ix < num; ix++)
+                int count = Math.Min(arr.Count, engine.Length);
+                for (int ix = 0; ix < count; ix++)
                 {
                     engine[ix].Deserialize(arr[ix], convert4096);
                 }

@@ -76,53 +76,53 @@ namespace IX12Implementation.CpStructs
 		/// </summary>
 		public int FromBytes(byte[] bytes, int start)
 		{
-			int num = 0;
-			int num2 = start;
-			this.sourceID = DevIdMap.Int2DevId((int)bytes[num2]);
-			num2++;
-			this.conditionID = DevIdMap.Int2DevId((int)bytes[num2]);
-			num2++;
-			this.activePositions = BitConverter.ToUInt16(bytes, num2);
-			num2 += 2;
-			this.speed = ServoRangeMap.SpeedTo4096(BitConverter.ToUInt16(bytes, num2));
-			num2 += 2;
-			this.speedDown = ServoRangeMap.SpeedTo4096(BitConverter.ToUInt16(bytes, num2));
-			num2 += 2;
-			this.position = BitConverter.ToInt16(bytes, num2);
-			num2 += 2;
-			this.subTrim = ServoRangeMap.To4096(BitConverter.ToInt16(bytes, num2));
-			num2 += 2;
-			this.travelLimitHigh = BitConverter.ToInt16(bytes, num2);
-			num2 += 2;
-			this.travelLimitLow = BitConverter.ToInt16(bytes, num2);
-			num2 += 2;
-			this.reverse = bytes[num2];
-			num2++;
-			this.name = ChNameMap.Int2ChName((int)bytes[num2]);
-			num2++;
-			this.pulse = BitConverter.ToUInt16(bytes, num2);
-			num2 += 2;
-			this.absLimitHigh = ServoRangeMap.PulseTo4096(BitConverter.ToUInt16(bytes, num2));
-			num2 += 2;
-			this.absLimitLow = ServoRangeMap.PulseTo4096(BitConverter.ToUInt16(bytes, num2));
-			num2 += 2;
-			this.speedOutputValue = BitConverter.ToInt32(bytes, num2);
-			num2 += 4;
-			this.vSource = VSourceMap.ItoV((int)bytes[num2]);
-			num2++;
-			this.spare = bytes[num2];
-			num2++;
-			this.trimID = DevIdMap.Int2DevId((int)bytes[num2]);
-			num2++;
-			this.useManualName = bytes[num2];
-			num2++;
+			int i = 0;
+			int offset = start;
+			this.sourceID = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.conditionID = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.activePositions = BitConverter.ToUInt16(bytes, offset);
+			offset += 2;
+			this.speed = ServoRangeMap.SpeedTo4096(BitConverter.ToUInt16(bytes, offset));
+			offset += 2;
+			this.speedDown = ServoRangeMap.SpeedTo4096(BitConverter.ToUInt16(bytes, offset));
+			offset += 2;
+			this.position = BitConverter.ToInt16(bytes, offset);
+			offset += 2;
+			this.subTrim = ServoRangeMap.To4096(BitConverter.ToInt16(bytes, offset));
+			offset += 2;
+			this.travelLimitHigh = BitConverter.ToInt16(bytes, offset);
+			offset += 2;
+			this.travelLimitLow = BitConverter.ToInt16(bytes, offset);
+			offset += 2;
+			this.reverse = bytes[offset];
+			offset++;
+			this.name = ChNameMap.Int2ChName((int)bytes[offset]);
+			offset++;
+			this.pulse = BitConverter.ToUInt16(bytes, offset);
+			offset += 2;
+			this.absLimitHigh = ServoRangeMap.PulseTo4096(BitConverter.ToUInt16(bytes, offset));
+			offset += 2;
+			this.absLimitLow = ServoRangeMap.PulseTo4096(BitConverter.ToUInt16(bytes, offset));
+			offset += 2;
+			this.speedOutputValue = BitConverter.ToInt32(bytes, offset);
+			offset += 4;
+			this.vSource = VSourceMap.ItoV((int)bytes[offset]);
+			offset++;
+			this.spare = bytes[offset];
+			offset++;
+			this.trimID = DevIdMap.Int2DevId((int)bytes[offset]);
+			offset++;
+			this.useManualName = bytes[offset];
+			offset++;
 			char[] array = new char[4];
-			for (num = 0; num < 4; num++)
+			for (i = 0; i < 4; i++)
 			{
 				// Each byte becomes one char directly, so only single-byte characters come back as
 				// written.
-				array[num] = (char)bytes[num2];
-				num2++;
+				array[i] = (char)bytes[offset];
+				offset++;
 			}
 			// Dropping every zero char strips the padding, but it also removes any zero byte in
 			// the middle of the name.
@@ -130,20 +130,20 @@ namespace IX12Implementation.CpStructs
 			where c > '\0'
 			select c).ToArray<char>());
 			array = new char[16];
-			for (num = 0; num < 16; num++)
+			for (i = 0; i < 16; i++)
 			{
-				array[num] = (char)bytes[num2];
-				num2++;
+				array[i] = (char)bytes[offset];
+				offset++;
 			}
 			this.nameLong = new string((from c in array
 			where c > '\0'
 			select c).ToArray<char>());
 			// The curve parses its own bytes and returns where it stopped. Reading then continues
 			// from that offset.
-			num2 = this.balance.FromBytes(bytes, num2);
-			this.spare_16 = BitConverter.ToUInt16(bytes, num2);
-			num2 += 2;
-			return num2;
+			offset = this.balance.FromBytes(bytes, offset);
+			this.spare_16 = BitConverter.ToUInt16(bytes, offset);
+			offset += 2;
+			return offset;
 		}
 
 		public IServo Clone()

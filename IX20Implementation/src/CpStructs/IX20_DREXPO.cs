@@ -87,33 +87,33 @@ namespace IX20Implementation.CpStructs
 
         public int FromBytes(byte[] bytes, int start)
         {
-            int num = start;
-            analogID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            conditionID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            conditionID1 = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            conditionID2 = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            activePositions = BitConverter.ToUInt16(bytes, num); num += 2;
+            int offset = start;
+            analogID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            conditionID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            conditionID1 = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            conditionID2 = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            activePositions = BitConverter.ToUInt16(bytes, offset); offset += 2;
             foreach (int[] table in new int[][] { dualRateHigh, dualRateLow, dualRateHigh1, dualRateLow1, dualRateHigh2, dualRateLow2, expoHigh, expoLow })
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    table[i] = BitConverter.ToInt16(bytes, num);
-                    num += 2;
+                    table[i] = BitConverter.ToInt16(bytes, offset);
+                    offset += 2;
                 }
             }
             for (int i = 0; i < 10; i++)
             {
-                assignedCurve[i] = bytes[num++];
+                assignedCurve[i] = bytes[offset++];
             }
-            num = otfIdRatesHigh.FromBytes(bytes, num);
-            num = otfIdRatesLow.FromBytes(bytes, num);
-            num = otfIdExpoHigh.FromBytes(bytes, num);
-            num = otfIdExpoLow.FromBytes(bytes, num);
+            offset = otfIdRatesHigh.FromBytes(bytes, offset);
+            offset = otfIdRatesLow.FromBytes(bytes, offset);
+            offset = otfIdExpoHigh.FromBytes(bytes, offset);
+            offset = otfIdExpoLow.FromBytes(bytes, offset);
             for (int i = 0; i < 10; i++)
             {
-                num = augment[i].FromBytes(bytes, num);
+                offset = augment[i].FromBytes(bytes, offset);
             }
-            return num;
+            return offset;
         }
 
         public IDualRateExpo Clone()

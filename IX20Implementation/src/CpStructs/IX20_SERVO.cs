@@ -78,29 +78,29 @@ namespace IX20Implementation.CpStructs
 
         public int FromBytes(byte[] bytes, int start)
         {
-            int num = start;
-            sourceID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            conditionID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            activePositions = BitConverter.ToUInt16(bytes, num); num += 2;
-            speed = BitConverter.ToUInt16(bytes, num); num += 2;
-            speedDown = BitConverter.ToUInt16(bytes, num); num += 2;
-            subTrim = BitConverter.ToInt16(bytes, num); num += 2;
-            travelLimitHigh = BitConverter.ToInt16(bytes, num); num += 2;
-            travelLimitLow = BitConverter.ToInt16(bytes, num); num += 2;
-            reverse = bytes[num++];
-            name = ChNameMap.Int2ChName(bytes[num++]);
-            absLimitHigh = BitConverter.ToUInt16(bytes, num); num += 2;
-            absLimitLow = BitConverter.ToUInt16(bytes, num); num += 2;
-            vSource = VSourceMap.ItoV(bytes[num++]);
-            trimID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, num)); num += 2;
-            useManualName = bytes[num++];
+            int offset = start;
+            sourceID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            conditionID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            activePositions = BitConverter.ToUInt16(bytes, offset); offset += 2;
+            speed = BitConverter.ToUInt16(bytes, offset); offset += 2;
+            speedDown = BitConverter.ToUInt16(bytes, offset); offset += 2;
+            subTrim = BitConverter.ToInt16(bytes, offset); offset += 2;
+            travelLimitHigh = BitConverter.ToInt16(bytes, offset); offset += 2;
+            travelLimitLow = BitConverter.ToInt16(bytes, offset); offset += 2;
+            reverse = bytes[offset++];
+            name = ChNameMap.Int2ChName(bytes[offset++]);
+            absLimitHigh = BitConverter.ToUInt16(bytes, offset); offset += 2;
+            absLimitLow = BitConverter.ToUInt16(bytes, offset); offset += 2;
+            vSource = VSourceMap.ItoV(bytes[offset++]);
+            trimID = DevIdMap.Int2DevId(BitConverter.ToUInt16(bytes, offset)); offset += 2;
+            useManualName = bytes[offset++];
             // Zero bytes pad the names; they are dropped.
-            nameShort = new string(bytes.Skip(num).Take(4).Select(b => (char)b).Where(c => c > '\0').ToArray());
-            num += 4;
-            nameLong = new string(bytes.Skip(num).Take(16).Select(b => (char)b).Where(c => c > '\0').ToArray());
-            num += 16;
-            num = balance.FromBytes(bytes, num);
-            return num;
+            nameShort = new string(bytes.Skip(offset).Take(4).Select(b => (char)b).Where(c => c > '\0').ToArray());
+            offset += 4;
+            nameLong = new string(bytes.Skip(offset).Take(16).Select(b => (char)b).Where(c => c > '\0').ToArray());
+            offset += 16;
+            offset = balance.FromBytes(bytes, offset);
+            return offset;
         }
 
         public IServo Clone()

@@ -179,13 +179,13 @@ namespace AirWare.UI.Controls.Telemetry
       _isDisposed = false;
       _value = 0F;
       GaugeInputType inputType;
-      int num;
+      int capacityInput;
       if (_gaugeModel != null)
       {
         inputType = _gaugeModel.InputType;
         // These are the capacity-used inputs, whose fill should shrink as the reading grows. This
         // list has to stay in step with the mAh cases in GetUnitValue.
-        num = inputType == GaugeInputType.FLIGHTCONSUMPTIONA
+        capacityInput = inputType == GaugeInputType.FLIGHTCONSUMPTIONA
               || inputType == GaugeInputType.CONSUMPTIONA
               || inputType == GaugeInputType.CONSUMPTIONB
               || inputType == GaugeInputType.PWBOX_CAPACITY1
@@ -193,8 +193,8 @@ namespace AirWare.UI.Controls.Telemetry
               || inputType == GaugeInputType.FLIGHTCONSUMPTIONB ? 1 : 0;
       }
       else
-        num = 0;
-      _doFuelCorrection = num != 0;
+        capacityInput = 0;
+      _doFuelCorrection = capacityInput != 0;
       _graphArea = new Rect();
       _titlePoint = new Point(0, 0);
       _valueTextPoint = new Point(0, 0);
@@ -236,7 +236,7 @@ namespace AirWare.UI.Controls.Telemetry
     /// </summary>
     public override bool ProcessTelemetry()
     {
-      bool flag = false;
+      bool changed = false;
       if (_attributes != null)
       {
         TelemetryAttributeKeyValue attribute = _attributes.GetValue(_macro);
@@ -244,12 +244,12 @@ namespace AirWare.UI.Controls.Telemetry
         {
           // The attribute value is converted through double, so it must be numeric or a numeric
           // string. Otherwise Convert throws.
-          float num1 = (float) Convert.ToDouble(attribute.Value);
-          float num2 = Value;
-          if (num2 != (double) num1)
+          float newValue = (float) Convert.ToDouble(attribute.Value);
+          float oldValue = Value;
+          if (oldValue != (double) newValue)
           {
-            Value = num1;
-            flag = true;
+            Value = newValue;
+            changed = true;
           }
         }
         // The error flag is copied even when the value itself is invalid, so a gauge can show an
@@ -257,10 +257,10 @@ namespace AirWare.UI.Controls.Telemetry
         if (attribute != null && ErrFlag != attribute.ErrFlag)
         {
           ErrFlag = attribute.ErrFlag;
-          flag = true;
+          changed = true;
         }
       }
-      return flag;
+      return changed;
     }
 
     public void SetTeleMarco(string macro) => _macro = macro;
@@ -576,18 +576,18 @@ namespace AirWare.UI.Controls.Telemetry
     {
       // Values of 1000 or more from zero are split into a thousands part and a three-digit
       // remainder. For example, 12345.6 is shown as "12,345.60" and -1500 as "-1,500.00".
-      int num1 = (int) (value / 1000f);
-      float num2 = value % 1000f;
-      return num1 == 0 ? num2.ToString("0.00") : num1.ToString() + "," + Math.Abs(num2).ToString("000.00");
+      int thousands = (int) (value / 1000f);
+      float remainder = value % 1000f;
+      return thousands == 0 ? remainder.ToString("0.00") : thousands.ToString() + "," + Math.Abs(remainder).ToString("000.00");
     }
 
     private string FormatInteger(float value)
     {
       // Same split as FormatDecimal but truncated toward zero. For example, 1234.9 is shown as
       // "1,234" and 999.9 as "999".
-      int num1 = (int) (value / 1000f);
-      int num2 = (int) (value % 1000f);
-      return num1 <= 0 ? num2.ToString("0") : num1.ToString() + "," + num2.ToString("000");
+      int thousands = (int) (value / 1000f);
+      int remainder = (int) (value % 1000f);
+      return thousands <= 0 ? remainder.ToString("0") : thousands.ToString() + "," + remainder.ToString("000");
     }
 
     protected float GetRangePercent(float value)
@@ -602,16 +602,16 @@ namespace AirWare.UI.Controls.Telemetry
         // _maxValue, so this span is the configured Maximum minus Minimum. The result is then
         // flipped. With Minimum 0 and Maximum 2000, a reading of 500 gives 1 - 500/2000 = 0.75, so
         // the gauge empties as capacity is used.
-        float num = _minValue - _maxValue;
+        float configuredSpan = _minValue - _maxValue;
         float y = value - _maxValue;
-        return 1f - y / num;
+        return 1f - y / configuredSpan;
       }
       // The result is not clamped. Readings outside the range give values below 0 or above 1.
       // Equal minimum and maximum divide by zero, which for floats yields Infinity or NaN rather
       // than an exception.
-      float num1 = _maxValue - _minValue;
-      float num2 = value - _minValue;
-      return num2 / num1;
+      float span = _maxValue - _minValue;
+      float position = value - _minValue;
+      return position / span;
     }
 
     /// <summary>

@@ -50,9 +50,7 @@ namespace Shared.StorageModels.Telemetry.Configuration
         {
             var t = TelemetrySensor.GetConfigurationTypeForSensorType(SensorType);
 
-            var obj = JsonConvert.DeserializeObject(_configurationAsJson, t);
-
-            return obj;
+            return JsonConvert.DeserializeObject(_configurationAsJson, t);
         }
         #endregion
         #region Equality Members
