@@ -28,10 +28,10 @@ namespace Shared.DataStructures
 		private float[] cspp = new float[7];
         private float[] cspu = new float[7];
         /// <summary>
-        /// EXPO_STEPS + 1 sample cells, one extra for the padding at index 0, sized to fit the
-        /// highest index written.
+        /// EXPO_STEPS + 1 sample cells, with a padding cell at each end (index 0 and
+        /// EXPO_STEPS + 2).
         /// </summary>
-        private short[] smoothedOutput = new short[EXPO_STEPS +  2];
+        private short[] smoothedOutput = new short[EXPO_STEPS +  3];
 
         public CurveSmoother()
         {
@@ -358,7 +358,7 @@ namespace Shared.DataStructures
 			smoothedOutput[1] = _curve.Y[0];
 			smoothedOutput[(EXPO_STEPS  +1 )] = _curve.Y[points - 1];
 			smoothedOutput[0] = smoothedOutput[1];
-			smoothedOutput[EXPO_STEPS+1] = smoothedOutput[EXPO_STEPS];
+			smoothedOutput[EXPO_STEPS+2] = smoothedOutput[EXPO_STEPS+1];
 		}
 
     }
