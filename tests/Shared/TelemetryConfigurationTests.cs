@@ -24,6 +24,17 @@ namespace Tests.Shared
         }
 
         [Fact]
+        public void CopyThatEqualsTheOriginalHasItsHashCode()
+        {
+            var configuration = new TelemetryConfiguration { Id = "t1", ModelId = "m1" };
+
+            var copy = configuration.Copy();
+
+            Assert.Equal(configuration, copy);
+            Assert.Equal(configuration.GetHashCode(), copy.GetHashCode());
+        }
+
+        [Fact]
         public void CopyDoesNotShareTheDashboardWithTheOriginal()
         {
             var configuration = new TelemetryConfiguration();

@@ -152,7 +152,7 @@ namespace Shared.StorageModels.Telemetry.Configuration
             unchecked
             {
                 var hashCode = (Id != null ? Id.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (SensorConfigurations != null ? SensorConfigurations.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (SensorConfigurations != null ? SensorConfigurations.Aggregate(0, (slotsHash, slot) => (slotsHash * 397) ^ (slot != null ? slot.GetHashCode() : 0)) : 0);
                 hashCode = (hashCode * 397) ^ (ModelId != null ? ModelId.GetHashCode() : 0);
                 return hashCode;
             }
