@@ -85,6 +85,15 @@ namespace Tests.UseCases
         }
 
         [Fact]
+        public void ReinitializeCachesSucceeds()
+        {
+            var request = new global::UseCase.Boundary.Requests.BoundaryRequest();
+            new global::UseCases.UseCases.ReinitializeCaches().Execute(request);
+
+            Assert.True(request.DidSucceed);
+        }
+
+        [Fact]
         public void CustomMonitorReportsTheCustomOutput()
         {
             var request = new CustomMonitorRequest();

@@ -35,6 +35,7 @@ namespace UseCases.UseCases
                     SollazaLogger.WriteLine("*** Reinit Cache ERROR : " + e.Message);
                 }                
             }
+            boundaryRequest.DidSucceed = true;
         }
     }
 }
