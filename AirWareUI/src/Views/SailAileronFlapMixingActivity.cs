@@ -263,14 +263,14 @@ namespace AirWare.UI.Views
             // handlers.
             subscription = _flightModeChangedObservable.Subscribe(flightModeEvent =>
             {
-                // _CurrentPos is updated on the event thread before the UI post runs. An edit
-                // saved in between goes to the new position.
-                _CurrentPos = flightModeEvent.FlightMode;
-
                 // Flight mode events may arrive off the UI thread, so view updates are posted to
                 // the main thread.
                 Application.SynchronizationContext.Post(_ =>
                 {
+                    // _CurrentPos changes only here, together with the seekbar refresh below, so an
+                    // edit saved before this post runs still goes to the position it was shown for.
+                    _CurrentPos = flightModeEvent.FlightMode;
+
                     // _selectedModel is set in UpdateSelectedModelText. That method always runs
                     // before this subscription exists, because the subscription is only made while
                     // the flight mode switch is selected.
