@@ -172,6 +172,21 @@ namespace Tests.IX20
         }
 
         /// <summary>
+        /// A mix entry read from 2048-scale JSON that lacks one of its servo keys keeps that
+        /// servo's value as it was.
+        /// </summary>
+        [Fact]
+        public void AMixEntryKeepsTheServoItsJsonLacks()
+        {
+            var entry = new IX20Implementation.CpStructs.IX20SUB_SAIL_ARAF { Left1 = 1000 };
+
+            entry.Deserialize(JObject.Parse("{\"Left\": 500, \"Left2\": 0, \"Right\": 0, \"Right1\": 0, \"Right2\": 0}"), true);
+
+            Assert.Equal(1000, entry.Left);
+            Assert.Equal(1000, entry.Left1);
+        }
+
+        /// <summary>
         /// Each table is read in full: every code a name maps to comes back to a name with that
         /// code, so no two names share a code and the static tables load.
         /// </summary>

@@ -130,24 +130,25 @@ namespace IX12Implementation.CpStructs
         private byte spare_8;
         /// <summary>
         /// With convert4096 set, JSON values are taken as 2048 scale and rescaled; otherwise they
-        /// are stored as given. Each lookup passes the current value as its fallback.
+        /// are stored as given. Each lookup passes the current value as its fallback, which is
+        /// kept as it is when its key is missing.
         /// </summary>
         public void Deserialize(JToken obj, bool convert4096 = true)
         {
             if (obj == null) return;
             int val;
             val = JUtils.GetIntVal(obj["Left"], Left);
-            Left = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Left = convert4096 && obj["Left"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = JUtils.GetIntVal(obj["Left1"], Left1);
-            Left1 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Left1 = convert4096 && obj["Left1"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = JUtils.GetIntVal(obj["Left2"], Left2);
-            Left2 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Left2 = convert4096 && obj["Left2"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = JUtils.GetIntVal(obj["Right"], Right);
-            Right = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Right = convert4096 && obj["Right"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = JUtils.GetIntVal(obj["Right1"], Right1);
-            Right1 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Right1 = convert4096 && obj["Right1"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = JUtils.GetIntVal(obj["Right2"], Right2);
-            Right2 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Right2 = convert4096 && obj["Right2"] != null ? ServoRangeMap.To4096((short)val) : val;
             ConditionId = JUtils.GetDevId(obj["ConditionId"], ConditionId);
         }
 

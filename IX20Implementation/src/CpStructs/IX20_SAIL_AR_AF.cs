@@ -74,7 +74,7 @@ namespace IX20Implementation.CpStructs
             for (int i = 0; i < 6; i++)
             {
                 int v = obj[keys[i]].GetIntVal(val[i]);
-                val[i] = convert4096 ? ServoRangeMap.To4096((short)v) : (short)v;
+                val[i] = convert4096 && obj[keys[i]] != null ? ServoRangeMap.To4096((short)v) : (short)v;
             }
             ConditionId = obj["ConditionId"].GetDevId(ConditionId);
         }
