@@ -137,6 +137,18 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void TimerAlertsOpenedAndLeftKeepTheirStoredTexts()
+        {
+            Setup("multi", "Timer", "click TimerAlertsButton", "back", "tab TabLayout 1", "wait 500", "click TimerAlertsButton", "back", "back", "back");
+            _devices.Devices["multi"].Run("start AirWare.UI.Views.Audio_Events.LapTimerActivity", "back");
+
+            var reports = ModelFile("multi")["AudioEvent"]["TimerReportList"];
+            Assert.Equal(new[] { "TIMER START", "TIMER STOP", "TIME REMAINING $TIMER1_MIN", "TIMER EXPIRED", "TIMER START", "TIMER STOP", "TIMER EXPIRED", "Lap TIMER EXPIRED" },
+                new[] { (0, "TimerStart"), (0, "TimerStop"), (0, "EveryMinuteDown"), (0, "Expiration"), (1, "TimerStart"), (1, "TimerStop"), (1, "Expiration"), (2, "Expiration") }
+                    .Select(stage => (string)reports.Single(r => (int)r["TimertAlertType"] == stage.Item1)[stage.Item2]["_IContent"]["data"]));
+        }
+
+        [Fact]
         public void TemperatureSensorsMaximumAlarmIsInTheModelFile()
         {
             Setup("plane", "Telemetry", "item GridView 0", "item GridView 1", "text maxControl/nteEditText 120",

@@ -177,8 +177,10 @@ namespace AirWare.UI.Views.Audio_Events
             tReport.Expiration._Ievents.EventId = -1;
             tReport.Expiration._IContent.type = GetWarningReportType(_expirationRVA.GetSpinnerValue.Value);
             // Hidden rows are saved too, so an option that does not fit the current mode keeps
-            // whatever the control holds.
-            tReport.Expiration._IContent.data = _expirationRVA.GetEditTextValue;
+            // whatever the control holds. While it still shows the stored text as loaded (in the
+            // device language, upper-cased), the stored text is kept.
+            if (_expirationRVA.GetEditTextValue != Utils.GetSwitchLangValue(tReport.Expiration._IContent.data, Locale.Default.Language).ToUpper())
+                tReport.Expiration._IContent.data = _expirationRVA.GetEditTextValue;
             tReport.EveryMinute._Ievents.EventId = -1;
             tReport.EveryMinute._IContent.type = GetWarningReportType(_everyMinuteRVA.GetSpinnerValue.Value);
             tReport.EveryMinute._IContent.data = _everyMinuteRVA.GetEditTextValue;
