@@ -229,7 +229,11 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             LapTimerUtils.IsLapTimerVisible = true;
             InitializeLapTimer();
             LapTimerUtils.InitializeLapTimer();
+            // OnResume runs again each time the user comes back, without OnDestroy in between, so
+            // each handler is removed before it is added, keeping one subscription.
+            LapTimerUtils.LapTimerEvent -= AirWareApplication_LapTimerEvent;
             LapTimerUtils.LapTimerEvent += AirWareApplication_LapTimerEvent;
+            ScreenOnOffReciever._screenonOff -= ScreenOnOffReciever__screenonOff;
             ScreenOnOffReciever._screenonOff += ScreenOnOffReciever__screenonOff;
             // Returning while the review screen was open rebuilds it on top. Old back-stack
             // entries are popped first, so review screens do not pile up.
