@@ -265,11 +265,11 @@ namespace AirWare.UI.Util
                         }
                         else if (temAttrib.DataType == TeleAttributesDataType.LongDate)
                         {
-                            // Convert.ToDateTime runs before the IsValid check, so invalid date
-                            // data can still throw.
-                            string buff = Convert.ToDateTime(temAttrib.Value).ToLongTimeString();
+                            // The value is converted only when it is valid, so invalid date
+                            // data is spoken as NO DATA.
                             if (temAttrib.IsValid)
                             {
+                                string buff = Convert.ToDateTime(temAttrib.Value).ToLongTimeString();
                                 result = result.Replace(item, buff + " " + temAttrib.Unit);
                             }
                             else {
@@ -278,9 +278,9 @@ namespace AirWare.UI.Util
                         }
                         else if (temAttrib.DataType == TeleAttributesDataType.ShortDate)
                         {
-                            string buff = Convert.ToDateTime(temAttrib.Value).ToShortDateString();
                             if (temAttrib.IsValid)
                             {
+                                string buff = Convert.ToDateTime(temAttrib.Value).ToShortDateString();
                                 result = result.Replace(item, buff + " " + temAttrib.Unit);
                             }
                             else {
