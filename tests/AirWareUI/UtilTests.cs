@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
@@ -13,6 +14,7 @@ using ModelLib;
 using ModelLib.GenericModel;
 using Newtonsoft.Json.Linq;
 using Shared.Events;
+using Shared.StorageModels.Telemetry;
 using Tests.UseCases;
 using Xunit;
 
@@ -85,6 +87,19 @@ namespace Tests.AirWareUI
             minMax.ESC_TemperatureFound = true;
             minMax.ESC_TemperatureMax = 80;
             Assert.Equal(80, minMax.TemperatureMax);
+        }
+
+        /// <summary>
+        /// Two sensors that have no place of their own in the screen order (a G-meter and an ESC)
+        /// are both kept, after the placed ones, and a sensor listed after them is not dropped.
+        /// </summary>
+        [Fact]
+        public void SensorsWithoutAPlaceInTheScreenOrderAreAllKept()
+        {
+            var sorted = SensorPriority.SortList(new List<TelemetrySensor.SensorType>
+                { TelemetrySensor.SensorType.Gmeter, TelemetrySensor.SensorType.Esc, TelemetrySensor.SensorType.Voltage });
+
+            Assert.Equal(new[] { TelemetrySensor.SensorType.Voltage, TelemetrySensor.SensorType.Gmeter, TelemetrySensor.SensorType.Esc }, sorted);
         }
     }
 }
