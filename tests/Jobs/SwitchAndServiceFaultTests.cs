@@ -46,6 +46,20 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// Switch C picked as the second timer's start switch: the assign tab lists the second
+        /// timer under Switch C (both timers were looked up by the first timer's switch).
+        /// </summary>
+        [Fact]
+        public void DigitalSwitchAssignTabListsTheSecondTimer()
+        {
+            var output = _device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardRadioSetupButton", "item GridView 3",
+                "tab TabLayout 1", "clickin startSwitchControl/AirWareSpinnerText", "item SpinnerOptions 4", "wait 500", "back", "wait 700",
+                "item GridView 11", "click SwitchAssignmentText", "screen" }).ToArray());
+
+            Assert.Equal("Timer_Two", Regex.Match(output, "assignmentText TextView \"(.*)\"\n *switchText TextView \"AirWare_21223_27123\"").Groups[1].Value);
+        }
+
+        /// <summary>
         /// Timer mode stopwatch, then countdown again: the dashboard's timer counts down from its
         /// 5 minutes (the two mode buttons were not in one radio group, so ticking countdown left
         /// stopwatch ticked and the timer stayed a stopwatch at 00:00).

@@ -278,7 +278,7 @@ namespace AirWare.UI.Views
 
             // Timers
             CheckAndAdd(SwitchAssignableFeatures.AudioTimer, model.timerFirstViewModel.SwitchSource, 1);
-            CheckAndAdd(SwitchAssignableFeatures.AudioTimer, model.timerFirstViewModel.SwitchSource, 2);
+            CheckAndAdd(SwitchAssignableFeatures.AudioTimer, model.timerSecondViewModel.SwitchSource, 2);
         }
 
         /// <summary>
