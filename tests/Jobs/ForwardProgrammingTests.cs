@@ -33,5 +33,26 @@ namespace Tests.Jobs
             Assert.Equal(new[] { "75%", "FWDPGM_MSG_FWD_PD_Aux2" }, screens[1].Where(l => l.StartsWith("LineValue ")).Skip(1).Take(2).Select(l => l.Split('"')[1]));
             Assert.DoesNotContain("Nav request timed out", output);
         }
+
+        /// <summary>
+        /// A helicopter whose flight mode hold switch is Switch A, held at position 1: with the
+        /// switch at 0 the editor asks for the hold first, and moving it to 1 connects (the hold
+        /// was read from channel 6, so it connected at once whatever the switch showed).
+        /// </summary>
+        [Fact]
+        public void HelicopterConnectsOnlyWithItsHoldSwitchOn()
+        {
+            var device = new TestDevice("IX12");
+            device.Run(TestDevice.GiveOverlayPermission.Concat(new[] { "click DashboardModelSelect", "click HeaderBarMoreButton",
+                "menu AddANewModel", "click ModelProfileSelectDefaultModelButton", "item GridView 1", "click DialogButtonRight", "wait 6000" }).ToArray());
+            var output = device.Run("click DashboardRadioSetupButton", "item GridView 8", "clickin SwitchCSelector/AirWareSpinnerText",
+                "item SpinnerOptions 1", "wait 500", "clickin SwitchCSelector/SwitchValue1/ToggleButton", "wait 500", "back", "wait 700",
+                "item GridView 15", "click RfOnButton", "wait 2000", "back", "wait 1500", "click DashboardModelSetupButton", "item GridView 9",
+                "wait 1500", "screen", "switch SWITCH1 1", "wait 1500", "screen", "click BackButton", "wait 500");
+            var screens = output.Split("screen: ").Skip(1).ToArray();
+
+            Assert.Contains("StatusText TextView \"FwdPgm_ThrottleCutWarningEnter\"", screens[0]);
+            Assert.Contains("StatusText TextView \"Fwd_LongReset\"", screens[1]);
+        }
     }
 }

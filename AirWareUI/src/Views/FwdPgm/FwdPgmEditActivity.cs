@@ -108,9 +108,9 @@ namespace AirWare.UI.Views.FwdPgm
 
                 if (flightCon.SwitchC != DEVID.DEVID_NONE)            // Flight Condition Hold  Switch
                 {
-                    // Only CH6 position 0 is treated as hold engaged, whatever SwitchC names;
-                    // SwitchC is kept only so SwitchEventChanged can react when that switch moves.
-                    if (Globals.ixCp.GetDevicePosition(DEVID.CH6) == 0)
+                    // Hold is engaged while SwitchC sits in a position whose bit is set in
+                    // ActivePositions, the same test the throttle cut switch gets below.
+                    if (((1 << Globals.ixCp.GetDevicePosition(flightCon.SwitchC)) & flightCon.ActivePositions) != 0)
                     {
                         return_code = MOTOROFF_IS_OFF;
                     }
