@@ -172,12 +172,11 @@ namespace AirWare.UI.Views.Model_Start_Warnings
             {
 
                 // pos is an index into _popUpOptionsList: 1 is aileron, 2 elevator, 3 rudder, 4 R
-                // knob, 5 L slider, 6 R slider. The case names and these pos values are mapped by
-                // hand and do not follow the same naming.
+                // knob, 5 L slider, 6 R slider.
                 int pos = 0;
                 switch (e.Button)
                 {
-                    case IXInterface.Constants.DEVID.JOY_RUD:
+                    case IXInterface.Constants.DEVID.JOY_ALE:
                         {
                             pos = 1;
                             break;
@@ -189,7 +188,7 @@ namespace AirWare.UI.Views.Model_Start_Warnings
                             break;
                         }
 
-                    case IXInterface.Constants.DEVID.JOY_ALE:
+                    case IXInterface.Constants.DEVID.JOY_RUD:
                         {
                             pos = 3;
                             break;
