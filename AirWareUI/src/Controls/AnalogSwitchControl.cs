@@ -259,15 +259,15 @@ namespace AirWare.UI.Controls
                         break;
                 }
 
-                // The text is compared off the UI thread and the update posted to it only when the
-                // label would actually change.
-                if (!_analogPosText.Text.Equals(sPos))
+                // The text is compared on the UI thread, where earlier posted updates have already
+                // run, and set only when the label would actually change.
+                Android.App.Application.SynchronizationContext.Post(o =>
                 {
-                    Android.App.Application.SynchronizationContext.Post(o =>
+                    if (!_analogPosText.Text.Equals(sPos))
                     {
                         _analogPosText.Text = sPos;
-                    }, null);
-                }
+                    }
+                }, null);
             }
         }
 

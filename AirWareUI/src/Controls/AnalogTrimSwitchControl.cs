@@ -288,15 +288,15 @@ namespace AirWare.UI.Controls
             if (buttonClick.Button == _trimAnalogId) 
             {
                 var sPos = ButtonPosLabel(buttonClick.Position);
-                // The check runs on the calling thread, while the assignment is posted to the UI
-                // thread.
-                if (!_analogPosText.Text.Equals(sPos)) 
+                // The check and the assignment are both posted to the UI thread, so the check sees
+                // the label that earlier posted updates left.
+                Android.App.Application.SynchronizationContext.Post(_ => 
                 {
-                    Android.App.Application.SynchronizationContext.Post(_ => 
+                    if (!_analogPosText.Text.Equals(sPos)) 
                     {
                         _analogPosText.Text = sPos;
-                    }, null);               
-                }
+                    }
+                }, null);
             }
 
         }
