@@ -176,5 +176,18 @@ namespace Tests.Jobs
 
             Assert.Contains("speak: Transmitter Battery Low", output);
         }
+
+        /// <summary>
+        /// With RF on, the model select button asks to turn RF off; the back key closes that dialog
+        /// and the button works again (it stayed disabled).
+        /// </summary>
+        [Fact]
+        public void TheModelSelectButtonWorksAgainAfterTheRfOffDialogIsClosedWithBack()
+        {
+            var output = Run(new TestDevice("IX20"), "back", "wait 1000", "click DashboardModelSelect", "back", "screen");
+
+            Assert.Contains("dialog: dismiss AirWareDialog", output);
+            Assert.Equal("DashboardModelSelect TextView \"Model\"", TestDevice.Shown(output, "DashboardModelSelect"));
+        }
     }
 }

@@ -725,7 +725,7 @@ namespace AirWare.UI.Views
             };
 
             // The button is disabled while RF is checked. With RF on, the RF-off dialog takes over
-            // and re-enables the button from its buttons.
+            // and re-enables the button from its buttons or when it is cancelled.
             _modelSelectButton.Click += (object sender, EventArgs args) =>
             {
                 _modelSelectButton.Enabled = false;
@@ -819,6 +819,9 @@ namespace AirWare.UI.Views
             };
 
             CurrentDialog.SetCanceledOnTouchOutside(false);
+            // The back key cancels the dialog without either button, so the cancel listener
+            // enables the button again.
+            CurrentDialog.CancelEvent += (a, b) => _modelSelectButton.Enabled = true;
             CurrentDialog.SetCancelable(true);
             CurrentDialog.Show();
         }
