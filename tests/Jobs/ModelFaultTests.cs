@@ -135,6 +135,28 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// A helicopter whose model asks for 16 monitored channels shows the 12 servos on the
+        /// governor screen's servo monitor, and no X-Plus channel beside them (the first four
+        /// X-Plus monitors showed too).
+        /// </summary>
+        [Fact]
+        public void TheServoMonitorOfAGyroScreenShowsNoXPlusChannelBesideTheServos()
+        {
+            var device = _twoModels.Copy();
+            var file = Directory.GetFiles(device.Files("ISPM"), "*.json").Single(f => File.ReadAllText(f).Contains(TwoModelDevice.Heli));
+            var model = JObject.Parse(File.ReadAllText(file));
+            model["MonitorChannelCount"] = "16";
+            model["DBG_ServoModeCheckPerformed"] = true;
+            File.WriteAllText(file, model.ToString());
+
+            var output = device.Run("click DashboardModelSetupButton", "item GridView 6", "wait 500", "screen");
+
+            Assert.Contains("screen: AirWare.UI.Views.GovernorActivity", output);
+            Assert.Equal("Servo12 ChannelMonitorHorizontalCompactControl", Shown(output, "Servo12", "Servo12"));
+            Assert.Equal("XPlus1 ChannelMonitorHorizontalCompactControl gone", Shown(output, "XPlus1", "XPlus1"));
+        }
+
+        /// <summary>
         /// A model file that cannot be read stops the start only when it is the selected model's:
         /// with another one broken the dashboard opens on the selected model, with the selected
         /// one's broken the model-load-failed dialog shows (any unreadable file brought that dialog,

@@ -57,10 +57,10 @@ namespace AirWare.UI.Views
 		private void updateChannelMonitors()
 		{
 			_selectedModel = GetModel();
-			// The count is capped at the number of controls, e.g. 16 requested with 20 controls
-			// gives 16, and 30 gives 20.
+			// The count is capped at the number of servo controls, e.g. 8 requested gives 8, and
+			// 16 gives 12, so X-Plus slots never show in servo mode.
 			_displayCount = Convert.ToInt16(_selectedModel.MonitorChannelCount);
-			_displayCount = Math.Min(_displayCount, channelMonitorControls.Length);
+			_displayCount = Math.Min(_displayCount, _servosEnd);
 		}
 
 		private void ResetMonitors()
