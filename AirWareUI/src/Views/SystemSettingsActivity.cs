@@ -213,6 +213,7 @@ namespace AirWare.UI.Views
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            this.Application.UnregisterActivityLifecycleCallbacks(this);
         }
 
         TxSystemConfigViewModel GetTxViewModel()
