@@ -116,6 +116,20 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// Reset pressed twice in "both" mode of a travel row (the second time nothing moves), then
+        /// a drag of the low bar moves the high bar with it (it stayed where it was).
+        /// </summary>
+        [Fact]
+        public void TravelBarsMoveTogetherAfterAResetThatMovedNothing()
+        {
+            var screen = Screen(_devices.Acro, "item GridView 0", "click TravelText", "click ChannelDualSliderLowValue", "click ChannelDualSliderBoth",
+                "click ChannelDualSliderResetButton", "click ChannelDualSliderResetButton", "progress ChannelLowDualSliderProgress 120");
+
+            Assert.Equal("ChannelDualSliderLowValue RadioButton \"-120\" unchecked", Lines(screen, "ChannelDualSliderLowValue")[0]);
+            Assert.Equal("ChannelDualSliderHighValue RadioButton \"80\" unchecked", Lines(screen, "ChannelDualSliderHighValue")[0]);
+        }
+
+        /// <summary>
         /// IX12, the first right-hand channel reversed: its travel row shows the high limit first
         /// and the low one second right after a drag of each slider, as after the screen is opened
         /// again (the drags wrote the low limit into the first label and the high one into the second).

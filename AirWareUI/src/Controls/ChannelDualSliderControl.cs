@@ -172,6 +172,7 @@ namespace AirWare.UI.Controls
                         IsCancelBtnClicked = true;
                         _lowSeekBar.Progress = DefaultLowProgressValue;
                         _highSeekBar.Progress = DefaultHighProgressValue;
+                        IsCancelBtnClicked = false;
                     }
                     // Low Stick Selected
                     else if (_lowSeekBar.Enabled && _highSeekBar.Enabled != true)
@@ -210,6 +211,7 @@ namespace AirWare.UI.Controls
                         var interpolatedHighValue = MathUtils.Interpolate(0, _highSeekBar?.Max ?? 0,
                             MinHigh, MaxHigh, highValueToInterpolate);
                         _highSeekBar.Progress = interpolatedHighValue;
+                        IsCancelBtnClicked = false;
                     }
                     // Low Stick Selected
                     else if (_lowSeekBar.Enabled && _highSeekBar.Enabled != true)
@@ -411,8 +413,8 @@ namespace AirWare.UI.Controls
                 if (_lowSeekBar.Enabled)
                 {
                     // Reset and cancel in "both" mode set the low bar first and then the high bar.
-                    // This handler sees the second change and clears the flag, so later drags link
-                    // the bars again.
+                    // This handler sees the second change and clears the flag; the buttons clear it
+                    // too, for a high bar that did not move, so later drags link the bars again.
                     if (!IsCancelBtnClicked)
                     {
                         var newProgress = ClampLowProgress(_lowSeekBar.Progress + progressDelta);
