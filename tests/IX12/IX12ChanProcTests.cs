@@ -263,6 +263,19 @@ namespace Tests.IX12
         }
 
         /// <summary>
+        /// A servo read from 2048-scale JSON that lacks its speed key keeps its speed as it was.
+        /// </summary>
+        [Fact]
+        public void AServoKeepsTheSpeedItsJsonLacks()
+        {
+            var servo = new IX12Implementation.CpStructs.IX12_SERVO { Speed = 100 };
+
+            servo.Deserialize(JObject.Parse("{\"SubTrim\": 0}"), true);
+
+            Assert.Equal(100u, servo.Speed);
+        }
+
+        /// <summary>
         /// Each table is read in full: every code a name maps to comes back to a name with that
         /// code, so no two names share a code and the static tables load.
         /// </summary>

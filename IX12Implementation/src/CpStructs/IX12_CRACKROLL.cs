@@ -142,17 +142,17 @@ namespace IX12Implementation.CpStructs
         {
             if (obj == null) return;
             uint val = JUtils.GetUIntVal(obj["SpeedAil"], SpeedAil);
-            SpeedAil = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
+            SpeedAil = convert4096 && obj["SpeedAil"] != null ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
             val = JUtils.GetUIntVal(obj["SpeedEle"], SpeedEle);
-            SpeedEle = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
+            SpeedEle = convert4096 && obj["SpeedEle"] != null ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
             val = JUtils.GetUIntVal(obj["SpeedRud"], SpeedRud);
-            SpeedRud = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
+            SpeedRud = convert4096 && obj["SpeedRud"] != null ? ServoRangeMap.SpeedTo4096((ushort)val) : val;
             int sNum = JUtils.GetIntVal(obj["PctAil"], PctAil);
-            PctAil = convert4096 ? ServoRangeMap.To4096((short)sNum) : sNum;
+            PctAil = convert4096 && obj["PctAil"] != null ? ServoRangeMap.To4096((short)sNum) : sNum;
             sNum = JUtils.GetIntVal(obj["PctEle"], PctEle);
-            PctEle = convert4096 ? ServoRangeMap.To4096((short)sNum) : sNum;
+            PctEle = convert4096 && obj["PctEle"] != null ? ServoRangeMap.To4096((short)sNum) : sNum;
             sNum = JUtils.GetIntVal(obj["PctRud"], PctRud);
-            PctRud = convert4096 ? ServoRangeMap.To4096((short)sNum) : sNum;
+            PctRud = convert4096 && obj["PctRud"] != null ? ServoRangeMap.To4096((short)sNum) : sNum;
             ActivePositions = JUtils.GetUIntVal(obj["ActivePositions"], ActivePositions);
             ConditionId = JUtils.GetDevId(obj["ConditionId"], ConditionId);
         }

@@ -116,9 +116,9 @@ namespace IX12Implementation.CpStructs
             TrimId = JUtils.GetDevId(obj["TrimId"], TrimId);
             AnalogId = JUtils.GetDevId(obj["AnalogId"], AnalogId);
             int ival = JUtils.GetIntVal(obj["StartHold"], StartHold);
-            StartHold = convert4096 ? ServoRangeMap.To4096((Int16)ival) : ival;
+            StartHold = convert4096 && obj["StartHold"] != null ? ServoRangeMap.To4096((Int16)ival) : ival;
             ival = JUtils.GetIntVal(obj["TrimValue"], TrimValue);
-            TrimValue = convert4096 ? ServoRangeMap.To4096((Int16)ival) : ival;
+            TrimValue = convert4096 && obj["TrimValue"] != null ? ServoRangeMap.To4096((Int16)ival) : ival;
             NameShort = JUtils.GetString(obj["NameShort"], NameShort);
             NameLong = JUtils.GetString(obj["NameLong"], NameLong);
         }

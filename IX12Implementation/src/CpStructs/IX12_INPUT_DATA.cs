@@ -79,11 +79,11 @@ namespace IX12Implementation.CpStructs
                 return;
             }
             int val = obj["Pos0"].GetIntVal(Pos0);
-            Pos0 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Pos0 = convert4096 && obj["Pos0"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = obj["Pos1"].GetIntVal(Pos1);
-            Pos1 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Pos1 = convert4096 && obj["Pos1"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = obj["Pos2"].GetIntVal(Pos2);
-            Pos2 = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            Pos2 = convert4096 && obj["Pos2"] != null ? ServoRangeMap.To4096((short)val) : val;
         }
     }
 }

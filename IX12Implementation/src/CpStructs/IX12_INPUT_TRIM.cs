@@ -168,7 +168,7 @@ namespace IX12Implementation.CpStructs
             uint ss = JUtils.GetUIntVal(obj["TrimStepSize"], this.TrimStepSize);
             // Saved files in the older scale are rescaled only when convert4096 is set. Otherwise
             // the value is taken as is.
-            this.TrimStepSize = convert4096 ? ServoRangeMap.TrimTo4096((byte)ss) : ss;
+            this.TrimStepSize = convert4096 && obj["TrimStepSize"] != null ? ServoRangeMap.TrimTo4096((byte)ss) : ss;
             this.TrimNextDelta = JUtils.GetUIntVal(obj["TrimNextDelta"], this.TrimNextDelta);
             this.TrimMinRepeat = JUtils.GetUIntVal(obj["TrimMinRepeat"], this.TrimMinRepeat);
             this.TrimMode = JUtils.GetUIntVal(obj["TrimMode"], this.TrimMode);

@@ -223,17 +223,17 @@ namespace IX12Implementation.CpStructs
             var temp = obj["RateHighAilThr"].GetIntVal(RateHighAilThr);
             // The cast to Int16 comes before scaling, so a JSON value outside the Int16 range
             // wraps first.
-            RateHighAilThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateHighAilThr = convert4096 && obj["RateHighAilThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
             temp = obj["RateLowAilThr"].GetIntVal(RateLowAilThr);
-            RateLowAilThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateLowAilThr = convert4096 && obj["RateLowAilThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
             temp = obj["RateHighEleThr"].GetIntVal(RateHighEleThr);
-            RateHighEleThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateHighEleThr = convert4096 && obj["RateHighEleThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
             temp = obj["RateLowEleThr"].GetIntVal(RateLowEleThr);
-            RateLowEleThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateLowEleThr = convert4096 && obj["RateLowEleThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
             temp = obj["RateHighRudThr"].GetIntVal(RateHighRudThr);
-            RateHighRudThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateHighRudThr = convert4096 && obj["RateHighRudThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
             temp = obj["RateLowRudThr"].GetIntVal(RateLowRudThr);
-            RateLowRudThr = convert4096 ? ServoRangeMap.To4096((Int16)temp) : temp;
+            RateLowRudThr = convert4096 && obj["RateLowRudThr"] != null ? ServoRangeMap.To4096((Int16)temp) : temp;
 
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
             ConditionId = obj["ConditionId"].GetDevId(ConditionId);

@@ -205,13 +205,13 @@ namespace IX12Implementation.CpStructs
                 return;
             }
             var val = JUtils.GetIntVal(obj["RateHighAilEle"], this.RateHighAilEle);
-            this.RateHighAilEle = convert4096 ? ServoRangeMap.To4096((Int16)val) : val;
+            this.RateHighAilEle = convert4096 && obj["RateHighAilEle"] != null ? ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["RateLowAilEle"], this.RateLowAilEle);
-            this.RateLowAilEle = convert4096 ? ServoRangeMap.To4096((Int16)val) : val;
+            this.RateLowAilEle = convert4096 && obj["RateLowAilEle"] != null ? ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["RateHighEleAil"], this.RateHighEleAil);
-            this.RateHighEleAil = convert4096 ? ServoRangeMap.To4096((Int16)val) : val;
+            this.RateHighEleAil = convert4096 && obj["RateHighEleAil"] != null ? ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["RateLowEleAil"], this.RateLowEleAil);
-            this.RateLowEleAil = convert4096 ? ServoRangeMap.To4096((Int16)val) : val;
+            this.RateLowEleAil = convert4096 && obj["RateLowEleAil"] != null ? ServoRangeMap.To4096((Int16)val) : val;
             this.ActivePositions = JUtils.GetUIntVal(obj["ActivePositions"], this.ActivePositions);
             this.ConditionId = JUtils.GetDevId(obj["ConditionId"], this.ConditionId);
             this.MixName = JUtils.GetString(obj["MixName"], this.MixName);

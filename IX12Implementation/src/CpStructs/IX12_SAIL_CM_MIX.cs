@@ -176,24 +176,24 @@ namespace IX12Implementation.CpStructs
                 return;
             }
             var val = JUtils.GetIntVal(obj["Offset"], this.Offset);
-            this.Offset = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.Offset = convert4096 && obj["Offset"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["FlapLeft"], this.FlapLeft);
-            this.FlapLeft = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.FlapLeft = convert4096 && obj["FlapLeft"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["FlapRight"], this.FlapRight);
-            this.FlapRight = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.FlapRight = convert4096 && obj["FlapRight"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["FlaperonLeft"], this.FlaperonLeft);
-            this.FlaperonLeft = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.FlaperonLeft = convert4096 && obj["FlaperonLeft"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["FlaperonRight"], this.FlaperonRight);
-            this.FlaperonRight = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.FlaperonRight = convert4096 && obj["FlaperonRight"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["TiperonLeft"], this.TiperonLeft);
-            this.TiperonLeft = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.TiperonLeft = convert4096 && obj["TiperonLeft"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["TiperonRight"], this.TiperonRight);
-            this.TiperonRight = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.TiperonRight = convert4096 && obj["TiperonRight"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             val = JUtils.GetIntVal(obj["Elevator"], this.Elevator);
-            this.Elevator = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.Elevator = convert4096 && obj["Elevator"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             var uval = JUtils.GetUIntVal(obj["Speed"], this.Speed);
             // The cast to UInt16 drops everything above 16 bits before rescaling.
-            this.Speed = convert4096 ? IXInterface.ServoRangeMap.SpeedTo4096((UInt16)uval) : uval;
+            this.Speed = convert4096 && obj["Speed"] != null ? IXInterface.ServoRangeMap.SpeedTo4096((UInt16)uval) : uval;
             this.AnalogId = JUtils.GetDevId(obj["AnalogId"], this.AnalogId);
         }
         #endregion
@@ -551,7 +551,7 @@ namespace IX12Implementation.CpStructs
             }
 
             var val = JUtils.GetIntVal(obj["Offset"], this.Offset);
-            this.Offset = convert4096 ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
+            this.Offset = convert4096 && obj["Offset"] != null ? IXInterface.ServoRangeMap.To4096((Int16)val) : val;
             this.FlapLeft = JUtils.GetIntVal(obj["FlapLeft"], this.FlapLeft);
             this.FlapRight = JUtils.GetIntVal(obj["FlapRight"], this.FlapRight);
             this.FlaperonLeft = JUtils.GetIntVal(obj["FlaperonLeft"], this.FlaperonLeft);
@@ -560,7 +560,7 @@ namespace IX12Implementation.CpStructs
             this.TiperonRight = JUtils.GetIntVal(obj["TiperonRight"], this.TiperonRight);
             this.Elevator = JUtils.GetIntVal(obj["Elevator"], this.Elevator);
             var uval = JUtils.GetUIntVal(obj["Speed"], this.Speed);
-            this.Speed = convert4096 ? IXInterface.ServoRangeMap.SpeedTo4096((UInt16)uval) : uval;
+            this.Speed = convert4096 && obj["Speed"] != null ? IXInterface.ServoRangeMap.SpeedTo4096((UInt16)uval) : uval;
             this.AnalogId = JUtils.GetDevId(obj["AnalogId"], this.AnalogId);
         }
         #endregion

@@ -289,9 +289,9 @@ namespace IX12Implementation.CpStructs
             UInt32 uival = JUtils.GetUIntVal(obj["Speed"], Speed);
             // The cast to UInt16 keeps only the low 16 bits of a larger JSON speed before it is
             // rescaled.
-            Speed = convert4096 ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
+            Speed = convert4096 && obj["Speed"] != null ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
             uival = JUtils.GetUIntVal(obj["SpeedReverse"], SpeedReverse);
-            SpeedReverse = convert4096 ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
+            SpeedReverse = convert4096 && obj["SpeedReverse"] != null ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
 
             // The cast throws if the key holds something other than an array.
             JArray arr = (JArray)obj["TripPosition"];

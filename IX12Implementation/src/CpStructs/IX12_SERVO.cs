@@ -402,19 +402,19 @@ namespace IX12Implementation.CpStructs
 			uint uintVal = JUtils.GetUIntVal(obj["Speed"], this.Speed);
 			// The cast to ushort happens before rescaling, so a stored value above 65535 wraps
 			// first.
-			this.Speed = (convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uintVal) : uintVal);
+			this.Speed = (convert4096 && obj["Speed"] != null ? ServoRangeMap.SpeedTo4096((ushort)uintVal) : uintVal);
 			uintVal = JUtils.GetUIntVal(obj["SpeedDown"], this.SpeedDown);
-			this.SpeedDown = (convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uintVal) : uintVal);
+			this.SpeedDown = (convert4096 && obj["SpeedDown"] != null ? ServoRangeMap.SpeedTo4096((ushort)uintVal) : uintVal);
 			int intVal = JUtils.GetIntVal(obj["SubTrim"], this.SubTrim);
-			this.SubTrim = (convert4096 ? ServoRangeMap.To4096((short)intVal) : intVal);
+			this.SubTrim = (convert4096 && obj["SubTrim"] != null ? ServoRangeMap.To4096((short)intVal) : intVal);
 			this.TravelLimitHigh = JUtils.GetIntVal(obj["TravelLimitHigh"], this.TravelLimitHigh);
 			this.TravelLimitLow = JUtils.GetIntVal(obj["TravelLimitLow"], this.TravelLimitLow);
 			this.Reverse = JUtils.GetUIntVal(obj["Reverse"], this.Reverse);
 			this.Name = JUtils.GetChName(obj["Name"], this.Name);
 			uintVal = JUtils.GetUIntVal(obj["AbsLimitHigh"], this.AbsLimitHigh);
-			this.AbsLimitHigh = (convert4096 ? ServoRangeMap.PulseTo4096((ushort)uintVal) : uintVal);
+			this.AbsLimitHigh = (convert4096 && obj["AbsLimitHigh"] != null ? ServoRangeMap.PulseTo4096((ushort)uintVal) : uintVal);
 			uintVal = JUtils.GetUIntVal(obj["AbsLimitLow"], this.AbsLimitLow);
-			this.AbsLimitLow = (convert4096 ? ServoRangeMap.PulseTo4096((ushort)uintVal) : uintVal);
+			this.AbsLimitLow = (convert4096 && obj["AbsLimitLow"] != null ? ServoRangeMap.PulseTo4096((ushort)uintVal) : uintVal);
 			this.VSource = JUtils.GetVSourceId(obj["VSource"], this.VSource);
 			this.TrimId = JUtils.GetDevId(obj["TrimId"], this.TrimId);
 			this.UseManualName = JUtils.GetUIntVal(obj["UseManualName"], this.UseManualName);

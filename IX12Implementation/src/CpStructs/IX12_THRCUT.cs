@@ -89,9 +89,9 @@ namespace IX12Implementation.CpStructs
             }
             CutSwitchId = JUtils.GetDevId(obj["CutSwitchId"], CutSwitchId);
             int ival = JUtils.GetIntVal(obj["Percent"], Percent);
-            Percent = convert4096 ? ServoRangeMap.To4096((Int16)ival) : ival;
+            Percent = convert4096 && obj["Percent"] != null ? ServoRangeMap.To4096((Int16)ival) : ival;
             UInt32 uival = JUtils.GetUIntVal(obj["RampSpeed"], RampSpeed);
-            RampSpeed = convert4096 ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
+            RampSpeed = convert4096 && obj["RampSpeed"] != null ? ServoRangeMap.SpeedTo4096((UInt16)uival) : uival;
             ActivePositions = JUtils.GetUIntVal(obj["ActivePositions"], ActivePositions);
             ForceStickRst = JUtils.GetUIntVal(obj["ForceStickRst"], ForceStickRst);
         }

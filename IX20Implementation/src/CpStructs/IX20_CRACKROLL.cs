@@ -76,17 +76,17 @@ namespace IX20Implementation.CpStructs
         {
             if (obj == null) return;
             uint u = obj["SpeedAil"].GetUIntVal(SpeedAil);
-            SpeedAil = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
+            SpeedAil = convert4096 && obj["SpeedAil"] != null ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
             u = obj["SpeedEle"].GetUIntVal(SpeedEle);
-            SpeedEle = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
+            SpeedEle = convert4096 && obj["SpeedEle"] != null ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
             u = obj["SpeedRud"].GetUIntVal(SpeedRud);
-            SpeedRud = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
+            SpeedRud = convert4096 && obj["SpeedRud"] != null ? ServoRangeMap.SpeedTo4096((ushort)u) : u;
             int v = obj["PctAil"].GetIntVal(PctAil);
-            PctAil = convert4096 ? ServoRangeMap.To4096((short)v) : v;
+            PctAil = convert4096 && obj["PctAil"] != null ? ServoRangeMap.To4096((short)v) : v;
             v = obj["PctEle"].GetIntVal(PctEle);
-            PctEle = convert4096 ? ServoRangeMap.To4096((short)v) : v;
+            PctEle = convert4096 && obj["PctEle"] != null ? ServoRangeMap.To4096((short)v) : v;
             v = obj["PctRud"].GetIntVal(PctRud);
-            PctRud = convert4096 ? ServoRangeMap.To4096((short)v) : v;
+            PctRud = convert4096 && obj["PctRud"] != null ? ServoRangeMap.To4096((short)v) : v;
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
             ConditionId = obj["ConditionId"].GetDevId(ConditionId);
         }

@@ -82,9 +82,9 @@ namespace IX20Implementation.CpStructs
             TrimId = obj["TrimId"].GetDevId(TrimId);
             AnalogId = obj["AnalogId"].GetDevId(AnalogId);
             int val = obj["StartHold"].GetIntVal(StartHold);
-            StartHold = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            StartHold = convert4096 && obj["StartHold"] != null ? ServoRangeMap.To4096((short)val) : val;
             val = obj["TrimValue"].GetIntVal(TrimValue);
-            TrimValue = convert4096 ? ServoRangeMap.To4096((short)val) : val;
+            TrimValue = convert4096 && obj["TrimValue"] != null ? ServoRangeMap.To4096((short)val) : val;
             NameShort = obj["NameShort"].GetString(NameShort);
             NameLong = obj["NameLong"].GetString(NameLong);
         }

@@ -85,7 +85,7 @@ namespace IX20Implementation.CpStructs
             inputData.Deserialize(obj["InputData"], convert4096);
             TrimMaxClicks = obj["TrimMaxClicks"].GetIntVal(TrimMaxClicks);
             uint ss = obj["TrimStepSize"].GetUIntVal(TrimStepSize);
-            TrimStepSize = convert4096 ? ServoRangeMap.TrimTo4096((byte)ss) : ss;
+            TrimStepSize = convert4096 && obj["TrimStepSize"] != null ? ServoRangeMap.TrimTo4096((byte)ss) : ss;
             TrimNextDelta = obj["TrimNextDelta"].GetUIntVal(TrimNextDelta);
             TrimMinRepeat = obj["TrimMinRepeat"].GetUIntVal(TrimMinRepeat);
             TrimMode = obj["TrimMode"].GetUIntVal(TrimMode);

@@ -97,7 +97,7 @@ namespace IX20Implementation.CpStructs
             for (int i = 0; i < 4; i++)
             {
                 int temp = obj[rates[i]].GetIntVal(rate[i]);
-                rate[i] = convert4096 ? ServoRangeMap.To4096((short)temp) : (short)temp;
+                rate[i] = convert4096 && obj[rates[i]] != null ? ServoRangeMap.To4096((short)temp) : (short)temp;
             }
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
             ConditionId = obj["ConditionId"].GetDevId(ConditionId);

@@ -83,10 +83,10 @@ namespace IX20Implementation.CpStructs
             for (int i = 0; i < 8; i++)
             {
                 int v = obj[keys[i]].GetIntVal(val[i]);
-                val[i] = convert4096 ? ServoRangeMap.To4096((short)v) : (short)v;
+                val[i] = convert4096 && obj[keys[i]] != null ? ServoRangeMap.To4096((short)v) : (short)v;
             }
             uint uval = obj["Speed"].GetUIntVal(Speed);
-            Speed = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uval) : uval;
+            Speed = convert4096 && obj["Speed"] != null ? ServoRangeMap.SpeedTo4096((ushort)uval) : uval;
             AnalogId = obj["AnalogId"].GetDevId(AnalogId);
         }
     }
@@ -275,10 +275,10 @@ namespace IX20Implementation.CpStructs
             for (int i = 0; i < 8; i++)
             {
                 int v = obj[keys[i]].GetIntVal(val[i]);
-                val[i] = convert4096 ? ServoRangeMap.To4096((short)v) : (short)v;
+                val[i] = convert4096 && obj[keys[i]] != null ? ServoRangeMap.To4096((short)v) : (short)v;
             }
             uint uval = obj["Speed"].GetUIntVal(Speed);
-            Speed = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uval) : uval;
+            Speed = convert4096 && obj["Speed"] != null ? ServoRangeMap.SpeedTo4096((ushort)uval) : uval;
             AnalogId = obj["AnalogId"].GetDevId(AnalogId);
         }
     }

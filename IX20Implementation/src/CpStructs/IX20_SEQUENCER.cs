@@ -177,9 +177,9 @@ namespace IX20Implementation.CpStructs
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
             ActivePositionsReverse = obj["ActivePositionsReverse"].GetUIntVal(ActivePositionsReverse);
             uint uival = obj["Speed"].GetUIntVal(Speed);
-            Speed = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
+            Speed = convert4096 && obj["Speed"] != null ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
             uival = obj["SpeedReverse"].GetUIntVal(SpeedReverse);
-            SpeedReverse = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
+            SpeedReverse = convert4096 && obj["SpeedReverse"] != null ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
             string[] keys = { "TripPosition", "TripPositionRev", "TargetA", "TargetB", "TargetRevA", "TargetRevB" };
             int[][] tables = { tripPosition, tripPositionRev, target_a, target_b, targetRev_a, targetRev_b };
             for (int t = 0; t < keys.Length; t++)

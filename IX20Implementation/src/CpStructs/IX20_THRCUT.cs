@@ -82,9 +82,9 @@ namespace IX20Implementation.CpStructs
             }
             CutSwitchId = obj["CutSwitchId"].GetDevId(CutSwitchId);
             int ival = obj["Percent"].GetIntVal(Percent);
-            Percent = convert4096 ? ServoRangeMap.To4096((short)ival) : ival;
+            Percent = convert4096 && obj["Percent"] != null ? ServoRangeMap.To4096((short)ival) : ival;
             uint uival = obj["RampSpeed"].GetUIntVal(RampSpeed);
-            RampSpeed = convert4096 ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
+            RampSpeed = convert4096 && obj["RampSpeed"] != null ? ServoRangeMap.SpeedTo4096((ushort)uival) : uival;
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
             ForceStickRst = obj["ForceStickRst"].GetUIntVal(ForceStickRst);
             otfId.Deserialize(obj["OtfFuture"], convert4096);

@@ -65,7 +65,7 @@ namespace IX20Implementation.CpStructs
             }
             CutSwitchId = obj["CutSwitchId"].GetDevId(CutSwitchId);
             int ival = obj["Percent"].GetIntVal(Percent);
-            Percent = convert4096 ? ServoRangeMap.To4096((short)ival) : ival;
+            Percent = convert4096 && obj["Percent"] != null ? ServoRangeMap.To4096((short)ival) : ival;
             ActivePositions = obj["ActivePositions"].GetUIntVal(ActivePositions);
         }
     }
