@@ -292,12 +292,13 @@ namespace AirWare.UI.Views
             subscription?.Dispose();
             subscription = _flightModeChangedObservable.Subscribe(flightModeEvent =>
             {
-                // The new flight mode chooses the Mix entry, and so the sub switch and pair that
-                // UpdateUi shows.
-                _CurrentPos = flightModeEvent.FlightMode;
-
                 Application.SynchronizationContext.Post(_ =>
                 {
+                    // The new flight mode chooses the Mix entry, and so the sub switch and pair that
+                    // UpdateUi shows. It changes only here, together with that refresh, so an edit
+                    // saved before this post runs still goes to the entry it was shown for.
+                    _CurrentPos = flightModeEvent.FlightMode;
+
                     if (_selectedModel.FlightModeDisplayName.ContainsKey(flightModeEvent.FlightMode))
                     {
                         _switchPositionLabel.Text = _selectedModel.FlightModeDisplayName[flightModeEvent.FlightMode];
