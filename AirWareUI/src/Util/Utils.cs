@@ -380,6 +380,17 @@ namespace AirWare.UI.Util
             return GetSwitchLangValue(srtVal, Java.Util.Locale.Default.Language);
         }
 
+        /// <summary>
+        /// The text to store for a timer alert stage whose stored text is shown in the device
+        /// language: the stored text while the control still shows it as loaded, otherwise the
+        /// text it holds.
+        /// </summary>
+        public static string StoredAlertText(string stored, string shown)
+        {
+            string loaded = GetSwitchLangValue(stored?.Replace("TIME REMAINING", GetSwitchLangValue("TIME REMAINING", Java.Util.Locale.Default.Language)), Java.Util.Locale.Default.Language);
+            return shown == loaded ? stored : shown;
+        }
+
         public static string GetSwitchLangValue(string title, string lang)
         {
             // Switching language rebuilds only the switch dictionary. CurrentLang is shared with

@@ -212,7 +212,7 @@ namespace AirWare.UI.Views
 
             timerReport.TimerStart._Ievents.EventId = -1;
             timerReport.TimerStart._IContent.type = GetWarningReportType(_timerStartRVA.GetSpinnerValue.Value);
-            timerReport.TimerStart._IContent.data = StoredText(timerReport.TimerStart._IContent.data, _timerStartRVA.GetEditTextValue);
+            timerReport.TimerStart._IContent.data = Util.Utils.StoredAlertText(timerReport.TimerStart._IContent.data, _timerStartRVA.GetEditTextValue);
             // Only the start stage also stores its text in the dictionary, under the selected
             // spinner position.
             timerReport.TimerStart._IContent.dictValueStorage[_timerStartRVA.GetSpinnerValue.Value] = timerReport.TimerStart._IContent.data;
@@ -220,13 +220,13 @@ namespace AirWare.UI.Views
             timerReport.TimertAlertType = TimerAlertsType.NULL;
             timerReport.TimerStop._Ievents.EventId = -1;
             timerReport.TimerStop._IContent.type = GetWarningReportType(_timerStopRVA.GetSpinnerValue.Value);
-            timerReport.TimerStop._IContent.data = StoredText(timerReport.TimerStop._IContent.data, _timerStopRVA.GetEditTextValue);
+            timerReport.TimerStop._IContent.data = Util.Utils.StoredAlertText(timerReport.TimerStop._IContent.data, _timerStopRVA.GetEditTextValue);
             timerReport.TimerReset._Ievents.EventId = -1;
             timerReport.TimerReset._IContent.type = GetWarningReportType(_timerResetRVA.GetSpinnerValue.Value);
-            timerReport.TimerReset._IContent.data = StoredText(timerReport.TimerReset._IContent.data, _timerResetRVA.GetEditTextValue);
+            timerReport.TimerReset._IContent.data = Util.Utils.StoredAlertText(timerReport.TimerReset._IContent.data, _timerResetRVA.GetEditTextValue);
             timerReport.EveryMinuteDown._Ievents.EventId = -1;
             timerReport.EveryMinuteDown._IContent.type = GetWarningReportType(_everyMindDownRVA.GetSpinnerValue.Value);
-            timerReport.EveryMinuteDown._IContent.data = StoredText(timerReport.EveryMinuteDown._IContent.data, _everyMindDownRVA.GetEditTextValue);
+            timerReport.EveryMinuteDown._IContent.data = Util.Utils.StoredAlertText(timerReport.EveryMinuteDown._IContent.data, _everyMindDownRVA.GetEditTextValue);
             timerReport.oneMinute._Ievents.EventId = -1;
             timerReport.oneMinute._IContent.type = GetWarningReportType(_oneMinuteRVA.GetSpinnerValue.Value);
             timerReport.oneMinute._IContent.data = _oneMinuteRVA.GetEditTextValue;
@@ -246,7 +246,7 @@ namespace AirWare.UI.Views
 
             timerReport.Expiration._Ievents.EventId = -1;
             timerReport.Expiration._IContent.type = GetWarningReportType(_expirationRVA.GetSpinnerValue.Value);
-            timerReport.Expiration._IContent.data = StoredText(timerReport.Expiration._IContent.data, _expirationRVA.GetEditTextValue);
+            timerReport.Expiration._IContent.data = Util.Utils.StoredAlertText(timerReport.Expiration._IContent.data, _expirationRVA.GetEditTextValue);
 
             timerReport.EveryMinute._Ievents.EventId = -1;
             timerReport.EveryMinute._IContent.type = GetWarningReportType(_everyMinuteRVA.GetSpinnerValue.Value);
@@ -286,16 +286,6 @@ namespace AirWare.UI.Views
             {
                 Audio_Events.TimerReportsActivity.volume = timerReport.TimerStart._IContent.Volume;
             }
-        }
-
-        /// <summary>
-        /// The text to store for a stage whose stored text is shown in the device language: the
-        /// stored text while the control still shows it as loaded, otherwise the text it holds.
-        /// </summary>
-        private static string StoredText(string stored, string shown)
-        {
-            string loaded = Util.Utils.GetSwitchLangValue(stored?.Replace("TIME REMAINING", Util.Utils.GetSwitchLangValue("TIME REMAINING", Locale.Default.Language)), Locale.Default.Language);
-            return shown == loaded ? stored : shown;
         }
 
         /// <summary>

@@ -207,7 +207,7 @@ namespace AirWare.UI.Views.Audio_Events
             // Every event id is set to -1 each time this method saves.
             timerForm.TimerStart._Ievents.EventId = -1;
             timerForm.TimerStart._IContent.type = GetWarningReportType(_timerStartRVA.GetSpinnerValue.Value);
-            timerForm.TimerStart._IContent.data = StoredText(timerForm.TimerStart._IContent.data, _timerStartRVA.GetEditTextValue);
+            timerForm.TimerStart._IContent.data = Utils.StoredAlertText(timerForm.TimerStart._IContent.data, _timerStartRVA.GetEditTextValue);
             // Only the timer start text is also written into the dictionary under the spinner
             // value.
             timerForm.TimerStart._IContent.dictValueStorage[_timerStartRVA.GetSpinnerValue.Value] = timerForm.TimerStart._IContent.data;
@@ -215,15 +215,15 @@ namespace AirWare.UI.Views.Audio_Events
 
             timerForm.TimerStop._Ievents.EventId = -1;
             timerForm.TimerStop._IContent.type = GetWarningReportType(_timerStopRVA.GetSpinnerValue.Value);
-            timerForm.TimerStop._IContent.data = StoredText(timerForm.TimerStop._IContent.data, _timerStopRVA.GetEditTextValue);
+            timerForm.TimerStop._IContent.data = Utils.StoredAlertText(timerForm.TimerStop._IContent.data, _timerStopRVA.GetEditTextValue);
 
             timerForm.TimerReset._Ievents.EventId = -1;
             timerForm.TimerReset._IContent.type = GetWarningReportType(_timerResetRVA.GetSpinnerValue.Value);
-            timerForm.TimerReset._IContent.data = StoredText(timerForm.TimerReset._IContent.data, _timerResetRVA.GetEditTextValue);
+            timerForm.TimerReset._IContent.data = Utils.StoredAlertText(timerForm.TimerReset._IContent.data, _timerResetRVA.GetEditTextValue);
 
             timerForm.EveryMinuteDown._Ievents.EventId = -1;
             timerForm.EveryMinuteDown._IContent.type = GetWarningReportType(_everyMindDownRVA.GetSpinnerValue.Value);
-            timerForm.EveryMinuteDown._IContent.data = StoredText(timerForm.EveryMinuteDown._IContent.data, _everyMindDownRVA.GetEditTextValue);
+            timerForm.EveryMinuteDown._IContent.data = Utils.StoredAlertText(timerForm.EveryMinuteDown._IContent.data, _everyMindDownRVA.GetEditTextValue);
 
             timerForm.oneMinute._Ievents.EventId = -1;
             timerForm.oneMinute._IContent.type = GetWarningReportType(_oneMinuteRVA.GetSpinnerValue.Value);
@@ -248,7 +248,7 @@ namespace AirWare.UI.Views.Audio_Events
 
             timerForm.Expiration._Ievents.EventId = -1;
             timerForm.Expiration._IContent.type = GetWarningReportType(_expirationRVA.GetSpinnerValue.Value);
-            timerForm.Expiration._IContent.data = StoredText(timerForm.Expiration._IContent.data, _expirationRVA.GetEditTextValue);
+            timerForm.Expiration._IContent.data = Utils.StoredAlertText(timerForm.Expiration._IContent.data, _expirationRVA.GetEditTextValue);
 
             timerForm.EveryMinute._Ievents.EventId = -1;
             timerForm.EveryMinute._IContent.type = GetWarningReportType(_everyMinuteRVA.GetSpinnerValue.Value);
@@ -290,16 +290,6 @@ namespace AirWare.UI.Views.Audio_Events
                 TimerReportsActivity.volume = timerForm.TimerStart._IContent.Volume;
             }
 
-        }
-
-        /// <summary>
-        /// The text to store for a stage whose stored text is shown in the device language: the
-        /// stored text while the control still shows it as loaded, otherwise the text it holds.
-        /// </summary>
-        private static string StoredText(string stored, string shown)
-        {
-            string loaded = Utils.GetSwitchLangValue(stored?.Replace("TIME REMAINING", Utils.GetSwitchLangValue("TIME REMAINING", Java.Util.Locale.Default.Language)), Java.Util.Locale.Default.Language);
-            return shown == loaded ? stored : shown;
         }
 
         /// <summary>
