@@ -354,8 +354,8 @@ namespace AirWare.UI.Views
             confirmButton.Click += (s, e) =>
             {
                 Intent intent = new Intent(ApplicationContext, typeof(SplashActivity));
-                intent.SetFlags(ActivityFlags.ClearTask);
-                intent.SetFlags(ActivityFlags.ClearTop);
+                intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+                intent.AddFlags(ActivityFlags.ClearTop);
                 Globals.SplashShouldExit = true;
                 StartActivity(intent);
 
