@@ -99,8 +99,9 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
         public override View? OnCreateView(LayoutInflater inflater, ViewGroup? container, Bundle? savedInstanceState)
         {
             var view = inflater.Inflate(Resource.Layout.TelemetryLapTimer, null);
-            // InitializeSwicthes is a static multicast delegate. Each view creation adds another
-            // handler, which is never removed here.
+            // InitializeSwicthes is a static multicast delegate. The handler is removed before it is
+            // added, so a view created again keeps one, and OnDestroy removes it.
+            InitializeSwicthes -= InitializeObservable;
             InitializeSwicthes += InitializeObservable;
             selectedModel = Globals.GlobalModelCache.getSelectedModel();
 
@@ -220,6 +221,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             TelemetryHandler.GetInstance().LapTimerPropertyChanged -= TelemetryLapTimerFragment_LapTimerPropertyChanged;
             ScreenOnOffReciever._screenonOff -= ScreenOnOffReciever__screenonOff;
             ReviewLapTimerListFragment.ClearList -= ClearLapTimerList;
+            InitializeSwicthes -= InitializeObservable;
         }
         public override void OnResume()
         {
@@ -267,7 +269,8 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             }
         }
         /// <summary>
-        /// Lap timing pauses while the screen is locked and resumes when it unlocks.
+        /// Lap timing pauses while the screen is locked and resumes when it unlocks. A timer that
+        /// was not running has no heat time, as StopLaptimer clears it, and stays stopped.
         /// </summary>
         private void ScreenOnOffReciever__screenonOff(bool isScreenLocked)
         {
@@ -275,7 +278,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
             {
                 LapTimerUtils.PauseLaptimer();
             }
-            else
+            else if (LapTimerUtils.totallaptimeElapsed != 0)
             {
                 LapTimerUtils.StartLaptimer();
             }
@@ -404,6 +407,9 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                             // associated with the lap timer is handled.
                             if ((int)click.Button == model.AssociatedSwitch.EventId)
                             {
+                                // Clicks run on thread-pool tasks, so the lap lists are changed
+                                // under the same lock as telemetry packets and the saves.
+                                lock (lapListLock)
                                 try
                                 {
                                     Task.Delay(500);
@@ -587,7 +593,10 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                     return;
                 }
                 IsInEventLapTimer = true;
-                OnLapTimerTelemetryPacket((LapTimerPacket)sender);
+                lock (lapListLock)
+                {
+                    OnLapTimerTelemetryPacket((LapTimerPacket)sender);
+                }
             }
             catch (Exception)
             {
@@ -815,6 +824,7 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                                 LapTimerUtils.laptimerswitchLap = _BestLap.LapTimer;
                                 StartTimerEvent(TimerEventId.EverySwitchLap);
                             }
+                            WriteListToFile(_BestLapList);
                         }
                         else
                         {
@@ -843,8 +853,9 @@ namespace AirWare.UI.Views.Telemetry.Dashboard
                         TextTotalListTimer.Text = TimeFormatter((double.Parse(bestLapList.LapTimerValue)) * 1000);
                     });
                 }
+                // The lap is written to the log where it is recorded, so a packet that records
+                // none, or a countdown lap already written above, adds no line here.
                 SaveListData();
-                WriteListToFile(_BestLapList);
                 LastLap = packet.lapNumber;
                 LastGate = packet.gateNumber;
             }
