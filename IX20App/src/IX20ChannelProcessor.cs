@@ -362,13 +362,15 @@ namespace IX20App
                 WriteField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x03, 0), 0xff00, 0);
                 for (byte i = 0; i < 75; i++)
                 {
-                    readField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x01, i), devId,
+                    var result = readField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x01, i), devId,
                         (uint) devId.Length, 1000);
+                    if (result < 0)
+                        throw new InvalidOperationException($"ReadDefaultAcroModel failed ({result})");
                     // Adds a 50 ms pause between block reads, so a full read takes at least 3.75
                     // s.
                     Thread.Sleep(50);
-                    // The same buffer is reused for every block. If a read fails, whatever the
-                    // previous block left in it is appended again.
+                    // The same buffer is reused for every block; a failed read throws above, so
+                    // no stale block is appended.
                     allDevId.AddRange(devId);
                 }
 

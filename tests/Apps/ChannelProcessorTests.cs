@@ -73,5 +73,15 @@ namespace Tests.Apps
 
             Assert.Equal(2, new IX12ChannelProcessor(false).GetDevicePosition(DEVID.SWITCH1));
         }
+
+        /// <summary>
+        /// The IX20's default model read fails when a block read fails (here the CP is not
+        /// started), instead of returning the buffer's old bytes as the model.
+        /// </summary>
+        [Fact]
+        public void IX20DefaultModelReadFailsWhenABlockReadFails()
+        {
+            Assert.Throws<InvalidOperationException>(() => new IX20ChannelProcessor(false).ReadDefaultAcroModel());
+        }
     }
 }
