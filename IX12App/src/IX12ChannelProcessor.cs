@@ -316,7 +316,8 @@ namespace IX12App
 
         public void Dispose()
         {
-            LibSg3Protocol.termLibSG3();
+            _channelMonitorTimer?.Stop();
+            TerminateProtocol();
         }
         #region ICPComms functions
 

@@ -263,9 +263,8 @@ namespace IX20App
 
         public void Dispose()
         {
-            // Calls termLibSG3 directly. It does not clear _isInitialized and does not free the
-            // export delegate handle.
-            termLibSG3();
+            _channelMonitorTimer?.Stop();
+            TerminateProtocol();
         }
 
         public ushort GetDevicePosition(DevId globalDeviceId)

@@ -75,6 +75,22 @@ namespace Tests.Apps
         }
 
         /// <summary>
+        /// Disposing a processor ends its protocol, so the next one starts.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(IX12ChannelProcessor))]
+        [InlineData(typeof(IX20ChannelProcessor))]
+        public void ADisposedProcessorLetsTheNextOneStart(Type processor)
+        {
+            ((IDisposable)Activator.CreateInstance(processor)).Dispose();
+
+            var cp = (ICPComms)Activator.CreateInstance(processor);
+
+            Assert.True(cp.IsInitialized());
+            cp.TerminateProtocol();
+        }
+
+        /// <summary>
         /// The IX20's default model read fails when a block read fails (here the CP is not
         /// started), instead of returning the buffer's old bytes as the model.
         /// </summary>
