@@ -822,7 +822,8 @@ namespace IX12App
             return procState;
         }
 
-        protected static bool _inEventHandler = false;
+        [ThreadStatic]
+        protected static bool _inEventHandler;
 
         /// <summary>
         /// When the cache is Unknown this reads the device, and GetProcessingState stores the
@@ -1154,31 +1155,42 @@ namespace IX12App
             }
             catch (Exception e)
             {
-                // The exception is logged and then rethrown, so it propagates back into the native
-                // callback caller.
+                // The exception is logged and not rethrown, so it never propagates back into the
+                // native callback caller.
                 Console.WriteLine(e);
                 Thread.Sleep(250);
-                throw;
             }
         }
 
         /// <summary>
-        /// While a subscriber runs inside OnNext, _inEventHandler is true. This lets
-        /// GetDevicePosition answer from cached values instead of doing a serial read from inside
-        /// the callback. The flag is not reset if a subscriber throws.
+        /// While a subscriber runs inside OnNext, _inEventHandler is true on the dispatching
+        /// thread. This lets GetDevicePosition answer from cached values instead of doing a serial
+        /// read from inside the callback. The flag is reset even if a subscriber throws.
         /// </summary>
         static void FireNextEventMessage(EventType type, object payload)
         {
             _inEventHandler = true;
-            EventSubject.OnNext(new Event() { Type = type, Payload = payload });
-            _inEventHandler = false;
+            try
+            {
+                EventSubject.OnNext(new Event() { Type = type, Payload = payload });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         static void FireNextRunTimeEventMessage(EventType type, object payload)
         {
             _inEventHandler = true;
-            RunTimeEventSubject.OnNext(new Event() { Type = type, Payload = payload });
-            _inEventHandler = false;
+            try
+            {
+                RunTimeEventSubject.OnNext(new Event() { Type = type, Payload = payload });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         private static void OnTelemetryEvent(byte id, nint payload)

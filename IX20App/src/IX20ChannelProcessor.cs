@@ -61,7 +61,8 @@ namespace IX20App
         private static AirRuntimeDataEvent _curRuntimeData;
         private static bool _hasRecievedTelemetryData;
         private static DateTime _Last_Telemetry_Packet_TimeStamp = new DateTime(2001, 1, 1);
-        protected static bool _inEventHandler = false;
+        [ThreadStatic]
+        protected static bool _inEventHandler;
         private static ushort[] _analogSwitchPos = new ushort[16];
         private static int _curFlightMode = -1;
 
@@ -988,9 +989,8 @@ namespace IX20App
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                // Logs and pauses 250 ms, and does not rethrow into the native callback.
                 Thread.Sleep(250);
-                // Rethrows into the native callback after logging and a 250 ms pause.
-                throw;
             }
         }
 
@@ -999,26 +999,39 @@ namespace IX20App
         {
             // While this flag is set, GetDevicePosition answers from its cached positions or
             // returns 0 and never issues a field read. That holds for any subscriber that calls it
-            // during dispatch. The flag is static, so it is shared across all instances.
+            // during dispatch. The flag is per thread, so other threads still read the device, and
+            // it is cleared even if a subscriber throws.
             _inEventHandler = true;
-            EventSubject.OnNext(new Event
+            try
             {
-                Type = type,
-                Payload = payload
-            });
-            _inEventHandler = false;
+                EventSubject.OnNext(new Event
+                {
+                    Type = type,
+                    Payload = payload
+                });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         ///sends messages to all active observers
         private static void FireNextRunTimeEventMessage(EventType type, object payload)
         {
             _inEventHandler = true;
-            RunTimeEventSubject.OnNext(new Event
+            try
             {
-                Type = type,
-                Payload = payload
-            });
-            _inEventHandler = false;
+                RunTimeEventSubject.OnNext(new Event
+                {
+                    Type = type,
+                    Payload = payload
+                });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         private static void OnTelemetryEvent(byte id, IntPtr payload)

@@ -1,6 +1,8 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
+using AirWare.ChannelProcessor;
 using AirWare.ChannelProcessor.Protocol;
 using AirWare.ChannelProcessor.Protocol.Events;
 using IXInterface.Constants;
@@ -72,6 +74,54 @@ namespace Tests.Apps
             Marshal.FreeHGlobal(payload);
 
             Assert.Equal(2, new IX12ChannelProcessor(false).GetDevicePosition(DEVID.SWITCH1));
+        }
+
+        /// <summary>
+        /// Sets the position the CP holds for a device that no cache answers for, and returns it.
+        /// </summary>
+        private static DEVID DeviceAtSeven(ICPComms cp)
+        {
+            if (cp is IX20ChannelProcessor)
+            {
+                cp.SetField(new FieldDataX { GroupId = (byte)IdDefinitions.ObjectTypes.Device, SubGroupId = (byte)IdDefinitions.DeviceAttributes.PositionExt }, (byte)7);
+                return (DEVID)256;
+            }
+            cp.SetField(new FieldDataX { GroupId = 0xD1, SubGroupId = 0x08, SubGroupIndex = (byte)IX12Implementation.DevIdMap.DevId2Int(DEVID.DEV_ELEV) }, (byte)7);
+            return DEVID.DEV_ELEV;
+        }
+
+        /// <summary>
+        /// A subscriber that throws on a CP event (a power double-click) does not carry the
+        /// exception back into the native callback, and device positions are read from the
+        /// device again afterwards; another thread reads the device while the event is dispatched.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(IX12ChannelProcessor))]
+        [InlineData(typeof(IX20ChannelProcessor))]
+        public void ASubscriberThatThrowsOnACpEventStaysOnTheManagedSide(Type processor)
+        {
+            var cp = (ICPComms)Activator.CreateInstance(processor);
+            try
+            {
+                var device = DeviceAtSeven(cp);
+                var readElsewhere = -1;
+                using var subscription = ((ICPEvents)cp).GetPowerButtonObservable().Subscribe(_ =>
+                {
+                    var elsewhere = new Thread(() => readElsewhere = cp.GetDevicePosition(device));
+                    elsewhere.Start();
+                    elsewhere.Join();
+                    throw new InvalidCastException();
+                });
+
+                processor.GetMethod("OnCpEvent", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { (byte)EventId.PowerDoubleClick, IntPtr.Zero });
+
+                Assert.Equal(7, readElsewhere);
+                Assert.Equal(7, cp.GetDevicePosition(device));
+            }
+            finally
+            {
+                cp.TerminateProtocol();
+            }
         }
 
         /// <summary>
