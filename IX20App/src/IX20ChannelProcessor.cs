@@ -61,7 +61,8 @@ namespace IX20App
         private static AirRuntimeDataEvent _curRuntimeData;
         private static bool _hasRecievedTelemetryData;
         private static DateTime _Last_Telemetry_Packet_TimeStamp = new DateTime(2001, 1, 1);
-        protected static bool _inEventHandler = false;
+        [ThreadStatic]
+        protected static bool _inEventHandler;
         private static ushort[] _analogSwitchPos = new ushort[16];
         private static int _curFlightMode = -1;
 
@@ -263,9 +264,8 @@ namespace IX20App
 
         public void Dispose()
         {
-            // Calls termLibSG3 directly. It does not clear _isInitialized and does not free the
-            // export delegate handle.
-            termLibSG3();
+            _channelMonitorTimer?.Stop();
+            TerminateProtocol();
         }
 
         public ushort GetDevicePosition(DevId globalDeviceId)
@@ -362,13 +362,15 @@ namespace IX20App
                 WriteField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x03, 0), 0xff00, 0);
                 for (byte i = 0; i < 75; i++)
                 {
-                    readField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x01, i), devId,
+                    var result = readField(makeFieldId((byte) IdDefinitions.ObjectTypes.Defaults, groupIndex, 0x01, i), devId,
                         (uint) devId.Length, 1000);
+                    if (result < 0)
+                        throw new InvalidOperationException($"ReadDefaultAcroModel failed ({result})");
                     // Adds a 50 ms pause between block reads, so a full read takes at least 3.75
                     // s.
                     Thread.Sleep(50);
-                    // The same buffer is reused for every block. If a read fails, whatever the
-                    // previous block left in it is appended again.
+                    // The same buffer is reused for every block; a failed read throws above, so
+                    // no stale block is appended.
                     allDevId.AddRange(devId);
                 }
 
@@ -987,9 +989,8 @@ namespace IX20App
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                // Logs and pauses 250 ms, and does not rethrow into the native callback.
                 Thread.Sleep(250);
-                // Rethrows into the native callback after logging and a 250 ms pause.
-                throw;
             }
         }
 
@@ -998,26 +999,39 @@ namespace IX20App
         {
             // While this flag is set, GetDevicePosition answers from its cached positions or
             // returns 0 and never issues a field read. That holds for any subscriber that calls it
-            // during dispatch. The flag is static, so it is shared across all instances.
+            // during dispatch. The flag is per thread, so other threads still read the device, and
+            // it is cleared even if a subscriber throws.
             _inEventHandler = true;
-            EventSubject.OnNext(new Event
+            try
             {
-                Type = type,
-                Payload = payload
-            });
-            _inEventHandler = false;
+                EventSubject.OnNext(new Event
+                {
+                    Type = type,
+                    Payload = payload
+                });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         ///sends messages to all active observers
         private static void FireNextRunTimeEventMessage(EventType type, object payload)
         {
             _inEventHandler = true;
-            RunTimeEventSubject.OnNext(new Event
+            try
             {
-                Type = type,
-                Payload = payload
-            });
-            _inEventHandler = false;
+                RunTimeEventSubject.OnNext(new Event
+                {
+                    Type = type,
+                    Payload = payload
+                });
+            }
+            finally
+            {
+                _inEventHandler = false;
+            }
         }
 
         private static void OnTelemetryEvent(byte id, IntPtr payload)
