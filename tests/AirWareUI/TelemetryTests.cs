@@ -27,5 +27,24 @@ namespace Tests.AirWareUI
 
             Assert.Equal(25, battery.Temperature.Value);
         }
+
+        /// <summary>
+        /// A cells packet whose bank bits read 0 (banks run 1 to 3) is turned down as no bank of
+        /// the pack's cells (it was taken as cells -6 to -1 and threw).
+        /// </summary>
+        [Fact]
+        public void SmartBatteryTurnsDownACellsPacketOfBankZero()
+        {
+            var battery = new Battery((byte)ProtocolUnitSystems.Metric, 0);
+
+            var cells = new byte[16];
+            cells[2] = 1;       // cells, bank 0
+            cells[3] = 25;      // 25 °C
+            for (int i = 4; i < 16; i += 2)
+                cells[i + 1] = 0x0F;    // 3.84 V
+
+            Assert.False(battery.Process(new SmartBatteryCellPacket(TelemetrySensor.SensorType.Battery_Cells, cells)));
+            Assert.False(battery.Voltage.IsValid);
+        }
     }
 }

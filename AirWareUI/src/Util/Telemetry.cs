@@ -686,7 +686,7 @@ namespace AirWare.UI.Util
                 int idx = (packet.CellBank - 1) * 6;
                 int endIdx = idx + 6 - 1;
 
-                if (idx >= CellVoltages.Length || endIdx >= CellVoltages.Length)
+                if (idx < 0 || idx >= CellVoltages.Length || endIdx >= CellVoltages.Length)
                 {
                     Console.Error.WriteLine($"TelemetryHandler.Battery - Cell bank {packet.CellBank} outside {CellVoltages.Length}");
                     return false;
