@@ -16,7 +16,7 @@ namespace AirWare.UI.Util
     {
         /// <summary>
         /// Reentrancy guard: a scan that arrives while one is running is skipped. It is not
-        /// thread-safe, and an exception leaves it false, which stops all later scans.
+        /// thread-safe.
         /// </summary>
         static bool scanComplete = true;
         public static async Task DisableOnScreenTelemetryWarnings()
@@ -246,6 +246,7 @@ namespace AirWare.UI.Util
             catch (Exception ex)
             {
                 SollazaLogger.WriteLine(ex.Message);
+                scanComplete = true;
             }
         }
     }
