@@ -61,7 +61,7 @@ namespace AirWare.UI.Util
         {
             get
             {
-                return getSensorLimits(TelemetrySensor.SensorType.ESCCurrent).maxLimit;
+                return getSensorLimits(TelemetrySensor.SensorType.ESCRPM).maxLimit;
             }
         }
         public float MAX_TEMPERATURE_VALUE
@@ -169,7 +169,10 @@ namespace AirWare.UI.Util
                     }
                     break;
                 case TelemetrySensor.SensorType.ESCCurrent:
-                    limit = selectedModel.AudioEvent.TelemetryWarnings.Find(p => p.AssociatedAttribute.EventId == Convert.ToInt32(Configuration.TeleAttributes.ESCRPM) && p.AssociatedAttribute.ComparableState == CompareableState.Greater_Than);
+                case TelemetrySensor.SensorType.ESCRPM:
+                    // ESC current and ESC RPM share this lookup, each on its own attribute's warnings.
+                    var escAttribute = sensorType == TelemetrySensor.SensorType.ESCCurrent ? Configuration.TeleAttributes.EscCurrent : Configuration.TeleAttributes.ESCRPM;
+                    limit = selectedModel.AudioEvent.TelemetryWarnings.Find(p => p.AssociatedAttribute.EventId == Convert.ToInt32(escAttribute) && p.AssociatedAttribute.ComparableState == CompareableState.Greater_Than);
                     if (limit != null)
                     {
                         limits.minLimit = limit.AssociatedAttribute.Thrashold;
@@ -178,7 +181,7 @@ namespace AirWare.UI.Util
                     {
                         limits.minLimit = float.MinValue;
                     }
-                    limit = selectedModel.AudioEvent.TelemetryWarnings.Find(p => p.AssociatedAttribute.EventId == Convert.ToInt32(Configuration.TeleAttributes.ESCRPM) && p.AssociatedAttribute.ComparableState == CompareableState.Less_Than);
+                    limit = selectedModel.AudioEvent.TelemetryWarnings.Find(p => p.AssociatedAttribute.EventId == Convert.ToInt32(escAttribute) && p.AssociatedAttribute.ComparableState == CompareableState.Less_Than);
                     if (limit != null)
                     {
                         limits.maxLimit = limit.AssociatedAttribute.Thrashold;
